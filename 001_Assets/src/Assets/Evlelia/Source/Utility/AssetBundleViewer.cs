@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Evlelia
+{
+    public class AssetBundleViewer : MonoBehaviour
+    {
+        public AssetBundleViewer() {}
+    }
+}

@@ -1,0 +1,13 @@
+namespace Evlelia.Api
+{
+	/// <summary>
+	/// チュートリアルの戦闘開始.
+	/// </summary>
+	public class GameTutorialStart : GameStart
+	{
+		public GameTutorialStart()
+		{
+			type = global::Network.ApiType.GameTutorialStart;
+		}
+	}
+}

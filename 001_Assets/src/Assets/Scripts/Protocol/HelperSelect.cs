@@ -1,0 +1,87 @@
+namespace Evlelia.Api
+{
+	/// <summary>
+	/// ヘルパー選択.
+	/// </summary>
+	public class HelperSelect : Base
+	{
+		/// <summary>
+		/// responseのJSONをデシリアライズしたオブジェクト
+		/// </summary>
+		public Response response;
+
+		/// <summary>
+		/// requestのJSONをシリアライズするオブジェクト
+		/// </summary>
+		public Request request = new Request();
+
+		/// <summary>
+		/// コンストラクタ
+		/// </summary>
+		public HelperSelect()
+		{
+			type = global::Network.ApiType.HelperSelect;
+		}
+
+		/// <summary>
+		/// サーバーレスポンスのヘッダ部分を返す
+		/// </summary>
+		public override Header GetHeader()
+		{
+			if(response != null)
+			{
+				return response.header;
+			}
+
+			return null;
+		}
+
+		/// <summary>
+		/// requestのオブジェクトをJSONに変換
+		/// </summary>
+		public override string ConvertRequestToJson()
+		{
+			return JsonHelper.ObjectToJson(request);
+		}
+
+		/// <summary>
+		/// responseのJSONをオブジェクトに変換
+		/// </summary>
+		public override void ConvertJsonToResponse()
+		{
+			response = JsonHelper.JsonToObject<Response>(responseData);
+		}
+
+		/// <summary>
+		/// 通信なし用のレスポンス生成
+		/// </summary>
+		public override void CreateOfflineResponse()
+		{
+			response = new Response();
+			response.header = new Header();
+			response.header.status = Header.Status.Success;
+			response.header.status_param = string.Empty;
+			response.header.error_code = 0;
+		}
+
+		/// <summary>
+		/// リクエストクラス
+		/// </summary>
+		public class Request : BaseRequest
+		{
+			private CryptInt f_charaId = new CryptInt();
+			public int charaId
+			{
+				get { return f_charaId.value; }
+				set { f_charaId.value = value; }
+			}
+		}
+
+		/// <summary>
+		/// レスポンスクラス
+		/// </summary>
+		public class Response : BaseResponse
+		{
+		}
+	}
+}

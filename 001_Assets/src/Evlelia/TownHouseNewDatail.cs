@@ -1,0 +1,84 @@
+using UnityEngine;
+
+namespace Evlelia {
+	/**
+	 * 町の宿屋でキャラクターが出た時に出るキャラクターの詳細。
+	 */
+	public class TownHouseNewDatail : TownHouseDeatil {
+		/** メニュー名. */
+		public static readonly string[] MenuNames = new string[MENU_NUM]{"MenuPrefabs/townhouse/ui_townhouse_result_center", "MenuPrefabs/townhouse/ui_townhouse_result_new_center"};
+		
+		public TownHouseNewDatail() {}
+		
+		protected override void OnReady() {
+			SetBackKeyGroup(BACK_KEY_GROUP);
+			Task.DisableBackKey(BACK_KEY_GROUP);
+			SetName("TownHouseNewDatail");
+			Init();
+		}
+		
+		/**
+		 * 初期化
+		 */
+		protected override void Init() {
+			SetData(MenuNames);
+			int menuDepth = 356;
+			SetDepth(menuDepth, MENU_DETAIL, "bg");
+			SetDepth(MENU_DEPTH, MENU_DETAIL, "a3");
+			SetDepth(menuDepth + 16, MENU_DETAIL, "text");
+			SetDepth(menuDepth + 15, MENU_DETAIL, "transform");
+			SetDepth(MENU_DEPTH + 1, MENU_DETAIL, "attack");
+			SetDepth(menuDepth + 20);
+			for(int i = 0; i < MENU_NUM; i++) {
+				f_animationMenuSprite[i] = (MenuSprite)graphic.AddMenuSprite(typeof(MenuSprite));
+				f_animationMenuSprite[i].SetData(AnimationMenuNames[i]);
+				f_animationMenuSprite[i].Hide();
+			}
+			f_animationMenuSprite[MENU_ANIMATION_BASE].SetDepth(GetDepth(MENU_DETAIL, "bg")+10, "animation");
+			f_animationMenuSprite[MENU_ANIMATION_SP].SetDepth(GetDepth(MENU_DETAIL, "bg")+30);
+			f_loaded = true;
+		}
+		
+		/**
+		 * キャラクター獲得処理実行
+		 */
+		public void SetParam(int characterID, bool first, bool skip, bool bgmEnd, bool backKey) {
+			SetBackKeyGroup(BACK_KEY_GROUP);
+			Task.DisableBackKey(BACK_KEY_GROUP);
+			
+			f_bgmEnd	 = bgmEnd;
+			if(f_bgmEnd) {
+				Work.wipe.FadeIn(15);
+			}
+			f_enableBackKey = backKey;
+			f_newCharacter = true;
+			f_ended = false;
+			f_skipCounter   = 0;
+			f_first			= first;
+			f_skipEnable    = skip;
+			f_characterID	= characterID;
+			f_rarityAnimationCounter = 0;
+			if(skip || !first) {
+				f_rarityAnimationEnable = false;
+			}else{
+				f_rarityAnimationEnable = true;
+			}
+			f_rarityCounter = 0;
+			f_numRarity = 0;
+			for(int i=0; i<MENU_NUM; i++) {
+				f_animationMenuSprite[i].PlayAnimation(OPEN_NAME,true,null);
+				f_animationMenuSprite[i].Show();
+			}
+			SetCharacterInfoInDetail();
+			Open(GROUP_DEFAULT);
+			
+			f_menuSprites[MENU_DETAIL].PlayTweenAnimation("c11");
+			f_menuSprites[MENU_DETAIL].PlayTweenAnimation("tr01");
+			f_menuSprites[MENU_BG].PlayTweenAnimation("textures_charalist");
+			if(f_onEventBegin != null) {
+				f_onEventBegin(GetName());
+			}
+			PlayJingle();
+		}
+	}
+}

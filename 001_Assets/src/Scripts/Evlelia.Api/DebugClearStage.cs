@@ -1,0 +1,49 @@
+using System.Collections.Generic;
+
+namespace Evlelia.Api
+{
+	public class DebugClearStage : Base
+	{
+		public Response response;
+		public Request request = new Request();
+
+		public DebugClearStage ()
+		{
+			type = Network.ApiType.DebugClearStage;
+		}
+
+		public override Header GetHeader ()
+		{
+			if(response != null) return response.header; return null;
+		}
+		
+		public override string ConvertRequestToJson ()
+		{
+			return JsonHelper.ObjectToJson(request);
+		}
+		
+		public override void ConvertJsonToResponse ()
+		{
+			response = JsonHelper.JsonToObject<Response>(responseData);
+		}
+		
+		public override void CreateOfflineResponse ()
+		{
+			response = new Response();
+			response.header = new Header();
+			response.header.status = Header.Status.Success;
+			response.header.status_param = string.Empty;
+			response.header.error_code = 0;
+
+		}
+
+		public class Request : BaseRequest
+		{
+			public List<int> areaId = new List<int>(); 
+		}
+
+		public class Response : BaseResponse
+		{
+		}
+	}
+}

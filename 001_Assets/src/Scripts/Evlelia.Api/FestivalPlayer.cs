@@ -1,0 +1,8 @@
+namespace Evlelia.Api
+{
+	public class FestivalPlayer : PlayerCreate {
+		public FestivalPlayer () {
+			type = Network.ApiType.FestivalPlayer;
+		}
+	}
+}

@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+
+namespace Evlelia.Api
+{
+	public class FriendPendingList : Base
+	{
+		public Response response;
+		public Request request = new Request();
+
+		public FriendPendingList ()
+		{
+			type = Network.ApiType.FriendPendingList;
+		}
+
+		public override Header GetHeader ()
+		{
+			if(response != null) return response.header; return null;
+		}
+		
+		public override string ConvertRequestToJson ()
+		{
+			return string.Empty;
+		}
+		
+		public override void ConvertJsonToResponse ()
+		{
+			response = JsonHelper.JsonToObject<Response>(responseData);
+		}
+		
+		public override void CreateOfflineResponse ()
+		{
+			response = new Response();
+			response.header = new Header();
+			response.header.status = Header.Status.Success;
+			response.header.status_param = string.Empty;
+			response.header.error_code = 0;
+
+		}
+
+		public class Request : BaseRequest
+		{
+		}
+
+		public class Response : BaseResponse
+		{
+			// フレンドリスト
+			public List<Friend> friends;
+		}
+	}
+}

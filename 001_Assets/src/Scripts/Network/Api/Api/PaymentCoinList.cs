@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Evlelia {
+	namespace Api {
+		public class PaymentCoinList : Base {
+			public Response response;
+			public Request request = new Request();
+
+			public class Request : BaseRequest {
+			}
+			public class Response : BaseResponse {
+				public List<int> shopIds = new List<int>();
+			}
+			public PaymentCoinList() {
+				type = Network.ApiType.PaymentCoinList;
+			}
+			public override Header GetHeader() {
+				if (response != null) {
+					return response.header;
+				}
+				return null;
+			}
+			public override string ConvertRequestToJson() {
+				return string.Empty;
+			}
+			public override void ConvertJsonToResponse() {
+				response = JsonHelper.JsonToObject<Response>(responseData);
+			}
+			public override void CreateOfflineResponse() {
+				response = new Response();
+				response.header = new Header();
+				response.header.status = Header.Status.Success;
+				response.header.status_param = string.Empty;
+				response.header.error_code = 0;
+				if (response.shopIds == null) {
+					response.shopIds = new List<int>();
+				}
+				response.shopIds.Clear();
+
+				List<Evlelia.CoinPriceInfo> list = Evlelia.Data.GetCoinPriceInfoList();
+				foreach (CoinPriceInfo info in list) {
+					response.shopIds.Add( info.ID );
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,5 @@
+namespace Evlelia
+{
+	public class BaseRequest
+	{}
+}

@@ -1,0 +1,7 @@
+namespace Evlelia
+{
+	public class BaseResponse
+	{
+		public Header header;
+	}
+}

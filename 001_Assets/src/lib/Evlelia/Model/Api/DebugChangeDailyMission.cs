@@ -1,0 +1,45 @@
+namespace Evlelia.Api
+{
+	public class DebugChangeDailyMission : Base
+	{
+		public Response response;
+		public Request request = new Request();
+
+		public DebugChangeDailyMission()
+		{
+			type = Network.ApiType.DebugChangeDailyMission;
+		}
+
+		public override Header GetHeader()
+		{
+			if(response == null)
+				return null;
+
+			return response.header;
+		}
+
+		public override string ConvertRequestToJson()
+		{
+			return JsonHelper.ObjectToJson(request);
+		}
+
+		public override void ConvertJsonToResponse()
+		{
+			response = JsonHelper.JsonToObject<Response>(responseData);
+		}
+
+		public override void CreateOfflineResponse()
+		{
+			response = new Response();
+			response.header = new Header();
+			response.header.status = Header.Status.Success;
+			response.header.status_param = string.Empty;
+			response.header.error_code = 0;
+
+		}
+
+		public class Request : BaseRequest{}
+
+		public class Response : BaseResponse{}
+	}
+}

@@ -1,0 +1,830 @@
+using UnityEngine;
+
+namespace Evlelia{
+	public class Define{
+
+		public const		int		SCRIPT_COMMAND_QUIT						=1000000100;
+		public const		int		SCRIPT_COMMAND_RAND						=1000000200;
+		public const		int		SCRIPT_COMMAND_WAIT_TIME				=1000000300;
+		public const		int		SCRIPT_COMMAND_WAIT_TOUCH				=1000000400;
+		public const		int		SCRIPT_COMMAND_BGM_LOAD					=1000000500;
+		public const		int		SCRIPT_COMMAND_BGM_LOAD_WAIT			=1000000600;
+		public const		int		SCRIPT_COMMAND_BGM_UNLOAD				=1000000700;
+		public const		int		SCRIPT_COMMAND_BGM_PLAY					=1000000800;
+		public const		int		SCRIPT_COMMAND_BGM_STOP					=1000000900;
+		public const		int		SCRIPT_COMMAND_BGM_WAIT					=1000001000;
+		public const		int		SCRIPT_COMMAND_BGM_VOLUME_SET			=1000001100;
+		public const		int		SCRIPT_COMMAND_SE_PLAY					=1000001200;
+		public const		int		SCRIPT_COMMAND_SE_STOP					=1000001300;
+		public const		int		SCRIPT_COMMAND_SE_WAIT					=1000001400;
+		public const		int		SCRIPT_COMMAND_SE_VOLUME_SET			=1000001500;
+		public const		int		SCRIPT_COMMAND_PARAM_SET				=1000001600;
+		public const		int		SCRIPT_COMMAND_PARAM_ADD				=1000001700;
+		public const		int		SCRIPT_COMMAND_PARAM_MUL				=1000001800;
+		public const		int		SCRIPT_COMMAND_PARAM_DIV				=1000001900;
+		public const		int		SCRIPT_COMMAND_DEBUG_PRINT				=1000002000;
+		public const		int		SCRIPT_COMMAND_FADE_IN					=1000002100;
+		public const		int		SCRIPT_COMMAND_FADE_OUT					=1000002200;
+		public const		int		SCRIPT_COMMAND_FADE_WAIT				=1000002300;
+		public const		int		SCRIPT_COMMAND_CHARACTER_LOAD			=1000010000;
+		public const		int		SCRIPT_COMMAND_CHARACTER_LOAD_WAIT		=1000010100;
+		public const		int		SCRIPT_COMMAND_CHARACTER_UNLOAD			=1000010200;
+		public const		int		SCRIPT_COMMAND_CHARACTER_ENTRY			=1000010300;
+		public const		int		SCRIPT_COMMAND_CHARACTER_EXIT			=1000010400;
+		public const		int		SCRIPT_COMMAND_CHARACTER_POSITION_SET	=1000010500;
+		public const		int		SCRIPT_COMMAND_CHARACTER_GRID_POSITION_SET	=1000010600;
+		public const		int		SCRIPT_COMMAND_CHARACTER_IN				=1000010700;
+		public const		int		SCRIPT_COMMAND_CHARACTER_GRID_IN		=1000010800;
+		public const		int		SCRIPT_COMMAND_CHARACTER_OUT			=1000010900;
+		public const		int		SCRIPT_COMMAND_CHARACTER_MOVE			=1000011000;
+		public const		int		SCRIPT_COMMAND_CHARACTER_GRID_MOVE		=1000011100;
+		public const		int		SCRIPT_COMMAND_CHARACTER_MOVE_WAIT		=1000011200;
+		public const		int		SCRIPT_COMMAND_CHARACTER_MOVE_WAIT_ALL	=1000011300;
+		public const		int		SCRIPT_COMMAND_CHARACTER_MOVE_STOP		=1000011400;
+		public const		int		SCRIPT_COMMAND_CHARACTER_LAYER_SET		=1000011500;
+		public const		int		SCRIPT_COMMAND_CHARACTER_POSE_SET		=1000011600;
+		public const		int		SCRIPT_COMMAND_CHARACTER_EFFECT_PLAY	=1000011700;
+		public const		int		SCRIPT_COMMAND_CHARACTER_EFFECT_WAIT	=1000011800;
+		public const		int		SCRIPT_COMMAND_CHARACTER_EFFECT_STOP	=1000011900;
+		public const		int		SCRIPT_COMMAND_CHARACTER_JUMP			=1000012000;
+		public const		int		SCRIPT_COMMAND_CHARACTER_JUMP_WAIT		=1000012100;
+		public const		int		SCRIPT_COMMAND_CHARACTER_JUMP_STOP		=1000012200;
+		public const		int		SCRIPT_COMMAND_CHARACTER_SHAKE			=1000012300;
+		public const		int		SCRIPT_COMMAND_CHARACTER_SHAKE_WAIT		=1000012400;
+		public const		int		SCRIPT_COMMAND_CHARACTER_SHAKE_STOP		=1000012500;
+		public const		int		SCRIPT_COMMAND_CHARACTER_ROTATION_SET	=1000012600;
+		public const		int		SCRIPT_COMMAND_CHARACTER_ROTATION_MOVE	=1000012700;
+		public const		int		SCRIPT_COMMAND_CHARACTER_ROTATION_MOVE_WAIT	=1000012800;
+		public const		int		SCRIPT_COMMAND_CHARACTER_ROTATION_MOVE_STOP	=1000012900;
+		public const		int		SCRIPT_COMMAND_CHARACTER_SCALE_SET		=1000013000;
+		public const		int		SCRIPT_COMMAND_CHARACTER_SCALE_MOVE		=1000013100;
+		public const		int		SCRIPT_COMMAND_CHARACTER_SCALE_MOVE_WAIT=1000013200;
+		public const		int		SCRIPT_COMMAND_CHARACTER_SCALE_MOVE_STOP=1000013300;
+		public const		int		SCRIPT_COMMAND_CHARACTER_SHOW			=1000013400;
+		public const		int		SCRIPT_COMMAND_CHARACTER_HIDE			=1000013500;
+		public const		int		SCRIPT_COMMAND_CHARACTER_NAME_SHOW		=1000013600;
+		public const		int		SCRIPT_COMMAND_CHARACTER_NAME_HIDE		=1000013700;
+		public const		int		SCRIPT_COMMAND_CHARACTER_VOICE_PLAY		=1000013800;
+		public const		int		SCRIPT_COMMAND_CHARACTER_VOICE_STOP		=1000013900;
+		public const		int		SCRIPT_COMMAND_CHARACTER_VOICE_WAIT		=1000014000;
+		public const		int		SCRIPT_COMMAND_CHARACTER_VOICE_VOLUME_SET=1000014100;
+		public const		int		SCRIPT_COMMAND_MESSAGE_OPEN				=1000020000;
+		public const		int		SCRIPT_COMMAND_MESSAGE_SET				=1000020100;
+		public const		int		SCRIPT_COMMAND_MESSAGE_WAIT				=1000020200;
+		public const		int		SCRIPT_COMMAND_MESSAGE_CLOSE			=1000020300;
+		public const		int		SCRIPT_COMMAND_EFFECT_PLAY				=1000030000;
+		public const		int		SCRIPT_COMMAND_EFFECT_WAIT				=1000030100;
+		public const		int		SCRIPT_COMMAND_EFFECT_STOP				=1000030200;
+		public const		int		SCRIPT_COMMAND_BG_LOAD					=1000040000;
+		public const		int		SCRIPT_COMMAND_BG_LOAD_WAIT				=1000040100;
+		public const		int		SCRIPT_COMMAND_BG_UNLOAD				=1000040200;
+		public const		int		SCRIPT_COMMAND_BG_ENTRY					=1000040300;
+		public const		int		SCRIPT_COMMAND_BG_EXIT					=1000040400;
+		public const		int		SCRIPT_COMMAND_BG_POSITION_SET			=1000040500;
+		public const		int		SCRIPT_COMMAND_BG_POSITION_MOVE			=1000040600;
+		public const		int		SCRIPT_COMMAND_BG_POSITION_MOVE_WAIT	=1000040700;
+		public const		int		SCRIPT_COMMAND_BG_SHAKE					=1000040800;
+		public const		int		SCRIPT_COMMAND_BG_SHAKE_WAIT			=1000040900;
+		public const		int		SCRIPT_COMMAND_BG_SHAKE_STOP			=1000041000;
+		
+		public const		int		SCRIPT_PARAM_A							=1100000000;
+		public const		int		SCRIPT_PARAM_B							=1100000001;
+		public const		int		SCRIPT_PARAM_C							=1100000002;
+		public const		int		SCRIPT_PARAM_D							=1100000003;
+		public const		int		SCRIPT_PARAM_E							=1100000004;
+		public const		int		SCRIPT_PARAM_F							=1100000005;
+		public const		int		SCRIPT_PARAM_G							=1100000006;
+		public const		int		SCRIPT_PARAM_H							=1100000007;
+		public const		int		SCRIPT_PARAM_I							=1100000008;
+		public const		int		SCRIPT_PARAM_J							=1100000009;
+		public const		int		SCRIPT_PARAM_K							=1100000010;
+		public const		int		SCRIPT_PARAM_L							=1100000011;
+		public const		int		SCRIPT_PARAM_M							=1100000012;
+		public const		int		SCRIPT_PARAM_N							=1100000013;
+		public const		int		SCRIPT_PARAM_O							=1100000014;
+		public const		int		SCRIPT_PARAM_P							=1100000015;
+		
+		public const		int		SCRIPT_BOOL_TYPE_FALSE					=1200000000;
+		public const		int		SCRIPT_BOOL_TYPE_TRUE					=1200000001;
+		
+		public const		int		SCRIPT_WAIT_TIME_SHORT					=1200000000;
+		public const		int		SCRIPT_WAIT_TIME_NORMAL					=1200000001;
+		public const		int		SCRIPT_WAIT_TIME_LONG					=1200000002;
+		
+		public const		int		SCRIPT_FADE_TYPE_WHITE					=1200000000;
+		public const		int		SCRIPT_FADE_TYPE_BLACK					=1200000001;
+		
+		public const		int		SCRIPT_FADE_TIME_SHORT					=1200000000;
+		public const		int		SCRIPT_FADE_TIME_NORMAL					=1200000001;
+		public const		int		SCRIPT_FADE_TIME_LONG					=1200000002;
+		
+		public const		int		SCRIPT_WINDOW_TYPE_NORMAL_100			=1200000000;
+		public const		int		SCRIPT_WINDOW_TYPE_NORMAL_050			=1200000001;
+		public const		int		SCRIPT_WINDOW_TYPE_SURPRISE_100			=1200000002;
+		public const		int		SCRIPT_WINDOW_TYPE_SURPRISE_050			=1200000003;
+		public const		int		SCRIPT_WINDOW_TYPE_MUSING_100			=1200000004;
+		public const		int		SCRIPT_WINDOW_TYPE_MUSING_050			=1200000005;
+		public const		int		SCRIPT_WINDOW_TYPE_FEEL_SAD_100			=1200000006;
+		public const		int		SCRIPT_WINDOW_TYPE_FEEL_SAD_050			=1200000007;
+		public const		int		SCRIPT_WINDOW_TYPE_NARRATION_100		=1200000008;
+		public const		int		SCRIPT_WINDOW_TYPE_NARRATION_050		=1200000009;
+		
+		public const		int		SCRIPT_FONT_SIZE_NORMAL					=1200000000;
+		public const		int		SCRIPT_FONT_SIZE_LARGE					=1200000001;
+		
+		public const		int		SCRIPT_WINDOW_POSITION_LEFT_TOP			=1200000000;
+		public const		int		SCRIPT_WINDOW_POSITION_TOP				=1200000001;
+		public const		int		SCRIPT_WINDOW_POSITION_RIGHT_TOP		=1200000002;
+		public const		int		SCRIPT_WINDOW_POSITION_LEFT				=1200000003;
+		public const		int		SCRIPT_WINDOW_POSITION_CENTER			=1200000004;
+		public const		int		SCRIPT_WINDOW_POSITION_RIGHT			=1200000005;
+		public const		int		SCRIPT_WINDOW_POSITION_LEFT_BOTTOM		=1200000006;
+		public const		int		SCRIPT_WINDOW_POSITION_BOTTOM			=1200000007;
+		public const		int		SCRIPT_WINDOW_POSITION_RIGHT_BOTTOM		=1200000008;
+		
+		public const		int		SCRIPT_MOVE_SPEED_SLOW					=1200000000;
+		public const		int		SCRIPT_MOVE_SPEED_NORMAL				=1200000001;
+		public const		int		SCRIPT_MOVE_SPEED_FAST					=1200000002;
+		
+		public const		int		SCRIPT_MOVE_MODE_LINEAR					=1200000000;
+		public const		int		SCRIPT_MOVE_MODE_ADD					=1200000001;
+		public const		int		SCRIPT_MOVE_MODE_SUB					=1200000002;
+		
+		public const		int		SCRIPT_MOVE_DIRECTION_LEFT				=1200000000;
+		public const		int		SCRIPT_MOVE_DIRECTION_RIGHT				=1200000001;
+		
+		public const		int		SCRIPT_SHAKE_POWER_WEAK					=1200000000;
+		public const		int		SCRIPT_SHAKE_POWER_NORMAL				=1200000001;
+		public const		int		SCRIPT_SHAKE_POWER_STRONG				=1200000002;
+
+		public const		int		SCRIPT_SHAKE_TIME_SHORT					=1200000000;
+		public const		int		SCRIPT_SHAKE_TIME_NORMAL				=1200000001;
+		public const		int		SCRIPT_SHAKE_TIME_LONG					=1200000002;
+
+		public const		int		SCRIPT_JUMP_LOW							=1200000000;
+		public const		int		SCRIPT_JUMP_NORMAL						=1200000001;
+		public const		int		SCRIPT_JUMP_HIGH						=1200000002;
+		
+		public const		int		SCRIPT_BGM_THEME							=1200000000;
+		public const		int		SCRIPT_BGM_GAME1							=1200000001;
+		public const		int		SCRIPT_BGM_GAME2							=1200000002;
+		public const		int		SCRIPT_BGM_BOSS1							=1200000003;
+		public const		int		SCRIPT_BGM_STORY							=1200000004;
+		public const		int		SCRIPT_BGM_UNREST							=1200000005;
+		public const		int		SCRIPT_BGM_FUNNY							=1200000006;
+		public const		int		SCRIPT_BGM_TITLE							=1200000007;
+		public const		int		SCRIPT_BGM_RESULT							=1200000008;
+		public const		int		SCRIPT_BGM_GACHA							=1200000009;
+
+		public const		int		SCRIPT_SE_DECISION1							=1200000000;
+		public const		int		SCRIPT_SE_DECISION2							=1200000001;
+		public const		int		SCRIPT_SE_CANCEL							=1200000002;
+		public const		int		SCRIPT_SE_ERROR								=1200000003;
+		public const		int		SCRIPT_SE_BUY								=1200000004;
+		public const		int		SCRIPT_SE_PAGE								=1200000005;
+		public const		int		SCRIPT_SE_HOLD								=1200000006;
+		public const		int		SCRIPT_SE_SET								=1200000007;
+		public const		int		SCRIPT_SE_RELEASE							=1200000008;
+		public const		int		SCRIPT_SE_DRAG								=1200000009;
+		public const		int		SCRIPT_SE_JUMP								=1200000010;
+		public const		int		SCRIPT_SE_THROW								=1200000011;
+		public const		int		SCRIPT_SE_CUTIN								=1200000012;
+		public const		int		SCRIPT_SE_ITEMDROP							=1200000013;
+		public const		int		SCRIPT_SE_DAMAGE							=1200000014;
+		public const		int		SCRIPT_SE_IMPATIENCE						=1200000015;
+		public const		int		SCRIPT_SE_STAMINA							=1200000016;
+		public const		int		SCRIPT_SE_ALARM								=1200000017;
+		public const		int		SCRIPT_SE_FINISH							=1200000018;
+		public const		int		SCRIPT_SE_RUN								=1200000019;
+		public const		int		SCRIPT_SE_BREAK								=1200000020;
+		public const		int		SCRIPT_SE_CUT								=1200000021;
+		public const		int		SCRIPT_SE_SHURIKEN							=1200000022;
+		public const		int		SCRIPT_SE_GUN								=1200000023;
+		public const		int		SCRIPT_SE_HEAL								=1200000024;
+		public const		int		SCRIPT_SE_CHARGE							=1200000025;
+		public const		int		SCRIPT_SE_BLOW								=1200000026;
+		public const		int		SCRIPT_SE_PECK								=1200000027;
+		public const		int		SCRIPT_SE_BITE								=1200000028;
+		public const		int		SCRIPT_SE_EXPLOSION							=1200000029;
+		public const		int		SCRIPT_SE_OSCILLATION						=1200000030;
+		public const		int		SCRIPT_SE_ARROW								=1200000031;
+		public const		int		SCRIPT_SE_ROLL								=1200000032;
+		public const		int		SCRIPT_SE_BRIDGE							=1200000033;
+		public const		int		SCRIPT_SE_RESULT							=1200000034;
+		public const		int		SCRIPT_SE_GAUGE								=1200000035;
+		public const		int		SCRIPT_SE_ITEMOPEN							=1200000036;
+		public const		int		SCRIPT_SE_CLEVELUP							=1200000037;
+		public const		int		SCRIPT_SE_HAPPY								=1200000038;
+		public const		int		SCRIPT_SE_SAD								=1200000039;
+		public const		int		SCRIPT_SE_SUPRISE							=1200000040;
+		public const		int		SCRIPT_SE_NOTICE							=1200000041;
+		public const		int		SCRIPT_SE_QUESTION							=1200000042;
+		public const		int		SCRIPT_SE_WORRY								=1200000043;
+		public const		int		SCRIPT_SE_DASH								=1200000044;
+		public const		int		SCRIPT_SE_FALL								=1200000045;
+		public const		int		SCRIPT_SE_BRUSH								=1200000046;
+		public const		int		SCRIPT_SE_BEE								=1200000047;
+		public const		int		SCRIPT_SE_SPLASH_WATER						=1200000048;
+		public const		int		SCRIPT_SE_SWITCH							=1200000049;
+		public const		int		SCRIPT_SE_TRAP_OPEN							=1200000050;
+		public const		int		SCRIPT_SE_FALLOUT							=1200000051;
+		
+		public const		int		SCRIPT_SE_HIT_COMBO_1						=1200000052;
+		public const		int		SCRIPT_SE_HIT_COMBO_2						=1200000053;
+		public const		int		SCRIPT_SE_HIT_COMBO_3						=1200000054;
+		public const		int		SCRIPT_SE_HIT_COMBO_4						=1200000055;
+		public const		int		SCRIPT_SE_HIT_COMBO_5						=1200000056;
+		
+		public const		int		SCRIPT_SE_GUARD								=1200000057;
+		
+		public const		int		SCRIPT_SE_AGAIN								=1200000058;
+		public const		int		SCRIPT_SE_EFFECT							=1200000059;
+		public const		int		SCRIPT_SE_RESTART							=1200000060;
+		
+		public const		int		SCRIPT_SE_MISS_BIG							=1200000061;
+		public const		int		SCRIPT_SE_MISS_SMALL						=1200000062;
+		
+		public const		int		SE_DAMAGE_CRITICAL							=1200000063;
+		public const		int		SE_DAMAGE2									=1200000064;
+		public const		int		SE_DAMAGE2_CRITICAL							=1200000065;
+		public const		int		SE_LANDING									=1200000066;
+		public const		int		SE_PLAYER_SHOT								=1200000067;
+		public const		int		SE_EFFECT2									=1200000068;
+		public const		int		SE_GET_BONUS								=1200000069;
+		public const		int		SE_KIHADA									=1200000070;
+
+
+		public const		int		SCRIPT_VOICE_NONE						=1200000000;
+
+		public const		int		SCRIPT_CHARACTER_POSE_SMILE				=1200000000;
+		public const		int		SCRIPT_CHARACTER_POSE_NORMAL			=1200000001;
+		public const		int		SCRIPT_CHARACTER_POSE_ANGER				=1200000002;
+		public const		int		SCRIPT_CHARACTER_POSE_HAPPY				=1200000003;
+		public const		int		SCRIPT_CHARACTER_POSE_SAD				=1200000004;
+		public const		int		SCRIPT_CHARACTER_POSE_SURPRISE			=1200000005;
+		public const		int		SCRIPT_CHARACTER_POSE_WORRY				=1200000006;
+		public const		int		SCRIPT_CHARACTER_POSE_EX_1				=1200000007;
+		public const		int		SCRIPT_CHARACTER_POSE_EX_2				=1200000008;
+		
+		public const		int		SCRIPT_CHARACTER_EFFECT_EXCLAMATION		=1200000000;
+		public const		int		SCRIPT_CHARACTER_EFFECT_QUESTION		=1200000001;
+		public const		int		SCRIPT_CHARACTER_EFFECT_SURPRISE		=1200000002;
+		public const		int		SCRIPT_CHARACTER_EFFECT_SWEAT			=1200000003;
+		public const		int		SCRIPT_CHARACTER_EFFECT_FUNNY			=1200000004;
+		public const		int		SCRIPT_CHARACTER_EFFECT_CONFUSE			=1200000005;
+		public const		int		SCRIPT_CHARACTER_EFFECT_POSITION_LEFT	=1200000000;
+		public const		int		SCRIPT_CHARACTER_EFFECT_POSITION_RIGHT	=1200000001;
+
+		public const		int		SCRIPT_CHARACTER_NAME_POSITION_AUTO		=1200000000;
+		public const		int		SCRIPT_CHARACTER_NAME_POSITION_LEFT		=1200000001;
+		public const		int		SCRIPT_CHARACTER_NAME_POSITION_RIGHT	=1200000002;
+
+		public enum ActiveSkill
+		{
+			None = 0,
+			StaminaRecovery = 1,
+			Revival = 2,
+			ThrowingKnifeContinuous = 3,
+			ThrowingKnifePlural = 4,
+			SwordDrawing = 5,
+			SwordContinuous = 6,
+			SwordRightUnder = 7,
+			ContinuousKunai = 8,
+			PluralKunai = 9,
+			FirelockWideRange = 10,
+			FirelockDPIgnore = 11,
+			BurningArrowWhole = 12,
+			TargetSammons = 13,
+			StageQuake = 14,
+			Artillery = 15,
+			DeadlyBlow = 16,
+			SatAttackFumisuki = 17,
+			ForwardAndBackwardAttackSuntetsu = 18,
+			JumpAttackTessousekkon = 19,
+			BigRockBreakAttack = 20,
+		}
+
+		public enum AdvertiseType
+		{
+			None = 0,
+			Adfurikun = 1,
+		}
+
+		public enum AreaType
+		{
+			MainScenario = 0,
+			SubScenario = 1,
+			Event = 2,
+		}
+
+		public enum AreaViewPeriodType
+		{
+			Normal = 0,
+			DayOfTheWeek = 1,
+			Period = 2
+		}
+
+		public enum AttackRange
+		{
+			Single = 0,
+			Multiple = 1,
+			All = 2,
+		}
+
+		public enum AttackType
+		{
+			Body = 0,
+			Throw = 1,
+		}
+
+		public enum Attribute
+		{
+			None = -1,
+			Type1 = 0,
+			Type2 = 1,
+			Type3 = 2,
+			Type4 = 3,
+		}
+
+		public enum BodyType
+		{
+			Type1 = 0,
+			Type2 = 1,
+			Type3 = 2,
+			Type4 = 3,
+			Type5 = 4,
+			Type6 = 5,
+			Type7 = 6,
+			Type8 = 7,
+			Type9 = 8,
+			Type10 = 9,
+		}
+
+		public const int LARGE_CATEGORY_NONE = -1;
+		public const int LARGE_CATEGORY_1 = 1;
+		public const int LARGE_CATEGORY_2 = 2;
+		public const int LARGE_CATEGORY_3 = 3;
+		public const int LARGE_CATEGORY_4 = 4;
+		public const int LARGE_CATEGORY_5 = 5;
+		public const int LARGE_CATEGORY_6 = 6;
+		public const int LARGE_CATEGORY_7 = 7;
+
+		public enum CharaDropDownType
+		{
+			ItFellNot = 0,
+			DropDown = 1,
+		}
+
+		public enum ClothesType
+		{
+			Uniform = 0,
+			Plain = 1,
+		}
+
+		public enum Committee
+		{
+			None = 0,
+			Accounting = 1,
+			Etiquette = 2,
+			Books = 3,
+			PhysicalEducation = 4,
+			Health = 5,
+			Tool = 6,
+			Gunpowder = 7,
+			Creature = 8,
+			ClassPresident = 9,
+		}
+
+		public enum ConsumptionType
+		{
+			Gold = 1,
+			Coin = 2,
+			Item = 3,
+		}
+
+		public enum DailyMissionParamType
+		{
+			Kills = 1,
+			BossKills = 2,
+			TechniqueUsedCount = 3,
+			CombinationUsedCount = 4,
+			CheerCount = 5,
+			StageChallengeCount = 6,
+			StageClearCount = 7,
+			NoDamage = 8,
+			StaminaPresent = 9,
+		}
+
+		public enum DayOfTheWeekType
+		{
+			None = -1,
+			Monday = 1,
+			Tuesday = 2,
+			Wednesday = 3,
+			Thursday = 4,
+			Friday = 5,
+			Saturday = 6,
+			Sunday = 7,
+		}
+
+		public enum Direction
+		{
+			Up = 0,
+			Left = 1,
+			Right = 2,
+			Down = 3,
+		}
+
+		public enum EventPassiveSkill
+		{
+			None = 0,
+			APUpTarget = 1,
+			DropUpTicket = 2,
+			APUpArea = 3,
+		}
+
+		public enum FieldDataType
+		{
+			Int = 0,
+			Long = 1,
+			Float = 2,
+			String = 3,
+			Bool = 4,
+			Date = 5,
+		}
+
+		public enum GachaMoneyType
+		{
+			None = -1,
+			Coin = 0,
+			Gold = 1,
+			Ticket = 2,
+		}
+
+		public enum GachaSoundType
+		{
+			None = -1,
+			Normal = 0,
+			Premium = 1,
+		}
+
+		public enum GameConstantType
+		{
+			StaminaRecoveryTime = 0,
+			NumOfPresentStaminas = 1,
+			PresentStaminaResetTime = 2,
+			LoginBonusResetTime = 3,
+			NumOfFriends = 4,
+			NumOfGoldsRecoveryGuts = 5,
+			DailyMissionResetTime = 6,
+			NumOfCoinsRecoveryGuts = 7,
+		}
+
+		public enum Group
+		{
+			None = -1,
+			Group1 = 0,
+			Group2 = 1,
+			Group3 = 2,
+			Group4 = 3,
+			Group5 = 4,
+			Group6 = 5,
+			Group7 = 6,
+			Group8 = 7,
+			Group9 = 8,
+			Group10 = 9,
+			Group11 = 10,
+			Group12 = 11,
+			Group13 = 12,
+		}
+
+		public enum GrowthType
+		{
+			EarlyCommon = 0,
+			NormalCommon = 1,
+			SlowCommon = 2,
+			EarlyUncommon = 3,
+			NormalUncommon = 4,
+			SlowUncommon = 5,
+			EarlyRare = 6,
+			NormalRare = 7,
+			SlowRare = 8,
+			EarlySRare = 9,
+			NormalSRare = 10,
+			SlowSRare = 11,
+			EarlyURare = 12,
+			NormalURare = 13,
+			SlowURare = 14,
+		}
+
+		public enum ItemAbility
+		{
+			TurnReset = 0,
+			ImmediatelyReturn = 1,
+			AttackPointUp = 2,
+			AttackRangeUp = 3,
+			DamageInvalid = 4,
+			StaminaRecovery = 5,
+			GachaTicket = 6,
+		}
+
+		public enum ItemType
+		{
+			InGame = 1,
+			GutsRecovery = 2,
+			GachaTicket = 3,
+		}
+
+		public enum MissionAcceptance
+		{
+			Equal = 1,
+			NotEqual = 2,
+			GreaterThanOrEqual = 3,
+			GreaterThan = 4,
+			LessThanOrEqual = 5,
+			LessThan = 6,
+		}
+
+		public enum MissionParamType
+		{
+			Turns = 1,
+			Damages = 2,
+			ClearStages = 3,
+			CharaType = 4,
+			WeponType = 5,
+			GradeType = 6,
+			Clothes = 7,
+			TargetsAllClear = 8,
+			NumberOfPeople = 9,
+			NoneStamina = 10,
+			Skills = 11,
+			ComboNumber = 12,
+			ComboCount = 13,
+			CombinationUsed = 14,
+			Continue = 15,
+			Gimmicks = 16,
+			Cheers = 17,
+			FinishedByCheer = 18,
+		}
+
+		public enum MovieAdvertiseType
+		{
+			None = 0,
+			Adfurikun = 1,
+		}
+
+		public enum PassiveSkill
+		{
+			None = 0,
+			CriticalUp = 1,
+			APUpAttribute = 2,
+			APUpCharacter = 3,
+			APUpStage = 4,
+			APUpTarget = 5,
+			APUpGroup = 6,
+			APUpAllCharacter = 7,
+			DamageInvalid = 8,
+			ExpUp = 9,
+			CoinUp = 10,
+			AttributeReduce = 11,
+			HoldOutAgainst = 12,
+			CriticalUpPinch = 13,
+			ChaseProbability = 14,
+			Chase = 15,
+			DamageUpgimmick = 16,
+			APUpCommittee = 17,
+		}
+
+		public enum PlatformType
+		{
+			iOS = 1,
+			Android = 2,
+			Windows = 3,
+		}
+
+		public enum PossibleDecision
+		{
+			Impossible = 0,
+			possible = 1,
+		}
+
+		public enum PresenceOrAbsence
+		{
+			Presence = 0,
+			Absence = 1,
+		}
+
+		public enum Rarity
+		{
+			None = -1,
+			Common = 0,
+			Uncommon = 1,
+			Rare = 2,
+			SRare = 3,
+			URare = 4,
+		}
+
+		public enum RewardType
+		{
+			Character = 1,
+			Item = 2,
+			Coin = 3,
+			Gold = 4,
+			Stamina = 5,
+			Gacha = 6,
+		}
+
+		public const int SMALL_CATEGORY_NONE = -1;
+		public const int SMALL_CATEGORY_1 = 1;
+		public const int SMALL_CATEGORY_2 = 2;
+		public const int SMALL_CATEGORY_3 = 3;
+		public const int SMALL_CATEGORY_4 = 4;
+		public const int SMALL_CATEGORY_5 = 5;
+		public const int SMALL_CATEGORY_6 = 6;
+		public const int SMALL_CATEGORY_7 = 7;
+
+		public enum StageType
+		{
+			None = -1,
+			Waterside = 0,
+			Sea = 1,
+		}
+
+		public enum TargetAttackPattern
+		{
+			Probability = 0,
+			StaminaLow = 1,
+		}
+
+		public enum TargetHabitation
+		{
+			Land = 0,
+			Water = 1,
+			Sky = 2,
+		}
+
+		public enum TargetType
+		{
+			None = -1,
+			Animal = 0,
+			Bird = 1,
+			Ninja = 2,
+		}
+
+
+		public enum TrajectoryType
+		{
+			Straight = 0,
+			Curve = 1,
+		}
+
+		public enum TreasureBoxType
+		{
+			Default = 0,
+			Gold = 1,
+		}
+
+		public enum TutorialType
+		{
+			None = -1,
+			Dialog = 0,
+			Script = 1,
+			WindowDoiNormal = 2,
+		}
+		
+		public const int TUTORIAL_ID_001 = 1;
+		public const int TUTORIAL_ID_002 = 2;
+		public const int TUTORIAL_ID_003 = 3;
+		public const int TUTORIAL_ID_004 = 4;
+		public const int TUTORIAL_ID_005 = 5;
+		public const int TUTORIAL_ID_006 = 6;
+		public const int TUTORIAL_ID_007 = 7;
+		public const int TUTORIAL_ID_008 = 8;
+		public const int TUTORIAL_ID_009 = 9;
+		public const int TUTORIAL_ID_010 = 10;
+		public const int TUTORIAL_ID_011 = 11;
+		public const int TUTORIAL_ID_012 = 12;
+		public const int TUTORIAL_ID_013 = 13;
+		public const int TUTORIAL_ID_014 = 14;
+		public const int TUTORIAL_ID_015 = 15;
+		public const int TUTORIAL_ID_016 = 16;
+		public const int TUTORIAL_ID_017 = 17;
+		public const int TUTORIAL_ID_018 = 18;
+		public const int TUTORIAL_ID_019 = 19;
+		public const int TUTORIAL_ID_020 = 20;
+		public const int TUTORIAL_ID_021 = 21;
+		public const int TUTORIAL_ID_022 = 22;
+		public const int TUTORIAL_ID_023 = 23;
+		public const int TUTORIAL_ID_024 = 24;
+		public const int TUTORIAL_ID_025 = 25;
+		public const int TUTORIAL_ID_026 = 26;
+		public const int TUTORIAL_ID_027 = 27;
+		public const int TUTORIAL_ID_028 = 28;
+		public const int TUTORIAL_ID_029 = 29;
+		public const int TUTORIAL_ID_030 = 30;
+		public const int TUTORIAL_ID_031 = 31;
+		public const int TUTORIAL_ID_032 = 32;
+		public const int TUTORIAL_ID_033 = 33;
+		public const int TUTORIAL_ID_034 = 34;
+		public const int TUTORIAL_ID_035 = 35;
+		public const int TUTORIAL_ID_036 = 36;
+		public const int TUTORIAL_ID_037 = 37;
+		public const int TUTORIAL_ID_038 = 38;
+		public const int TUTORIAL_ID_039 = 39;
+		public const int TUTORIAL_ID_040 = 40;
+		public const int TUTORIAL_ID_041 = 41;
+		public const int TUTORIAL_ID_042 = 42;
+		public const int TUTORIAL_ID_043 = 43;
+		public const int TUTORIAL_ID_044 = 44;
+		public const int TUTORIAL_ID_045 = 45;
+		public const int TUTORIAL_ID_046 = 46;
+		public const int TUTORIAL_ID_047 = 47;
+		public const int TUTORIAL_ID_048 = 48;
+		public const int TUTORIAL_ID_049 = 49;
+		public const int TUTORIAL_ID_050 = 50;
+		public const int TUTORIAL_ID_051 = 51;
+		public const int TUTORIAL_ID_052 = 52;
+		public const int TUTORIAL_ID_053 = 53;
+		public const int TUTORIAL_ID_054 = 54;
+		public const int TUTORIAL_ID_055 = 55;
+		public const int TUTORIAL_ID_056 = 56;
+		public const int TUTORIAL_ID_057 = 57;
+		public const int TUTORIAL_ID_058 = 58;
+		public const int TUTORIAL_ID_059 = 59;
+		public const int TUTORIAL_ID_060 = 60;
+		public const int TUTORIAL_ID_061 = 61;
+		public const int TUTORIAL_ID_062 = 62;
+		public const int TUTORIAL_ID_063 = 63;
+		public const int TUTORIAL_ID_064 = 64;
+		public const int TUTORIAL_ID_065 = 65;
+		public const int TUTORIAL_ID_066 = 66;
+		public const int TUTORIAL_ID_067 = 67;
+		public const int TUTORIAL_ID_068 = 68;
+		public const int TUTORIAL_ID_069 = 69;
+		public const int TUTORIAL_ID_070 = 70;
+		public const int TUTORIAL_ID_071 = 71;
+		public const int TUTORIAL_ID_072 = 72;
+		public const int TUTORIAL_ID_073 = 73;
+		public const int TUTORIAL_ID_074 = 74;
+		public const int TUTORIAL_ID_075 = 75;
+		public const int TUTORIAL_ID_076 = 76;
+		public const int TUTORIAL_ID_077 = 77;
+		public const int TUTORIAL_ID_078 = 78;
+		public const int TUTORIAL_ID_079 = 79;
+		public const int TUTORIAL_ID_080 = 80;
+		public const int TUTORIAL_ID_081 = 81;
+		public const int TUTORIAL_ID_082 = 82;
+		public const int TUTORIAL_ID_083 = 83;
+		public const int TUTORIAL_ID_084 = 84;
+		public const int TUTORIAL_ID_085 = 85;
+		public const int TUTORIAL_ID_086 = 86;
+		public const int TUTORIAL_ID_087 = 87;
+		public const int TUTORIAL_ID_088 = 88;
+		public const int TUTORIAL_ID_089 = 89;
+		public const int TUTORIAL_ID_090 = 90;
+		public const int TUTORIAL_ID_091 = 91;
+		public const int TUTORIAL_ID_092 = 92;
+		public const int TUTORIAL_ID_093 = 93;
+		public const int TUTORIAL_ID_094 = 94;
+		public const int TUTORIAL_ID_095 = 95;
+		public const int TUTORIAL_ID_096 = 96;
+		public const int TUTORIAL_ID_097 = 97;
+		public const int TUTORIAL_ID_098 = 98;
+		public const int TUTORIAL_ID_099 = 99;
+		public const int TUTORIAL_ID_100 = 100;
+		public const int TUTORIAL_ID_500 = 500;
+
+		public enum WeaponAttackType
+		{
+			Jump = 1,
+			Horizontal = 2,
+			Still = 3,
+		}
+
+		public enum WeaponProperty
+		{
+			Penetrate = 0,
+			Lodge = 1,
+		}
+
+		public enum WeaponType
+		{
+			None = -1,
+			ThrowingKnife = 0,
+			ThrowingKnifeLineCircle = 1,
+			Sword = 2,
+			Kunai = 3,
+			Firelock = 4,
+			BurningArrow = 5,
+			Jump = 6,
+			Bite = 7,
+			Peck = 8,
+			Scratch = 9,
+			Tackle = 10,
+			Bow = 11,
+			Fumisuki = 12,
+			Suntetsu = 13,
+			TetsusoSetsuKon = 14
+		}
+	}
+}
