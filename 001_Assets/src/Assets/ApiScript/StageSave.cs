@@ -1,4 +1,4 @@
-using Network;
+using static Evlelia.Network;
 
 namespace Evlelia.Api
 {

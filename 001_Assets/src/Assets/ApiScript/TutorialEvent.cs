@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Network;
+using static Evlelia.Network;
 
 namespace Evlelia.Api
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Network;
+using static Evlelia.Network;
 using Evlelia;
 using Evlelia.Api;
 

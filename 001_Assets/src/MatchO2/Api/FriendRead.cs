@@ -1,6 +1,4 @@
-using GameHelper;
-using Network;
-using Dallevik;
+using static Evlelia.Network;
 
 namespace Evlelia.Api
 {

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using GameHelper;
-using Network;
-using Dallevik;
+using static Evlelia.Network;
 
 namespace Evlelia.Api
 {

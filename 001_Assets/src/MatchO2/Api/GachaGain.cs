@@ -1,6 +1,5 @@
 using System.Collections.Generic;
-using Network;
-using Dallevik;
+using static Evlelia.Network;
 
 namespace Evlelia.Api
 {

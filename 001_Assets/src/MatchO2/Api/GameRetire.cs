@@ -1,5 +1,4 @@
-using Network;
-using Dallevik;
+using static Evlelia.Network;
 
 namespace Evlelia.Api
 {

@@ -435,6 +435,13 @@ namespace Evlelia{
 			Down = 3,
 		}
 
+		public enum EffectiveRange
+		{
+			NONE = 0,
+			When_Challenge = 1,
+			FIRST_ONLY = When_Challenge,
+		}
+
 		public enum EventPassiveSkill
 		{
 			None = 0,
@@ -453,6 +460,11 @@ namespace Evlelia{
 			Date = 5,
 		}
 
+		public enum GachaType
+		{
+			TYPE_MULTI_USE = 1,
+		}
+
 		public enum GachaMoneyType
 		{
 			None = -1,
@@ -466,6 +478,12 @@ namespace Evlelia{
 			None = -1,
 			Normal = 0,
 			Premium = 1,
+		}
+
+		public enum GameClearType
+		{
+			WaveClear = 0,
+			SURVIVAL = 1,
 		}
 
 		public enum GameConstantType
@@ -535,6 +553,40 @@ namespace Evlelia{
 			GachaTicket = 3,
 		}
 
+		public enum LimitStageAcceptance
+		{
+			Match = 0,
+			NotMatch = 1,
+			LowerLimitOrExceeding = 2,
+			LowerLimit = 3,
+			UpperLimitOrLess = 4,
+			UpperLimit = 5,
+		}
+
+		public enum LimitStageType
+		{
+			UNSET = -1,
+			None = 0,
+			Character = 1,
+			CategoryIndex = 2,
+			Group = 3,
+			Attribute = 4,
+			WeaponType = 5,
+			ClothesType = 6,
+			Rarity = 7,
+			TotalPartyLevel = 8,
+			IndividualLevel = 9,
+			NumberOfMembers = 10,
+			NONE = None,
+			CHARACTER_ID = Character,
+			CATEGORY = CategoryIndex,
+			GROUP_TYPE = Group,
+			ATTRIBUTE = Attribute,
+			WEAPON_TYPE = WeaponType,
+			CLOTHES_TYPE = ClothesType,
+			RARITY = Rarity,
+		}
+
 		public enum MissionAcceptance
 		{
 			Equal = 1,
@@ -565,6 +617,10 @@ namespace Evlelia{
 			Gimmicks = 16,
 			Cheers = 17,
 			FinishedByCheer = 18,
+		}
+
+		public enum MissionResetTiming
+		{
 		}
 
 		public enum MovieAdvertiseType
@@ -642,6 +698,27 @@ namespace Evlelia{
 		public const int SMALL_CATEGORY_5 = 5;
 		public const int SMALL_CATEGORY_6 = 6;
 		public const int SMALL_CATEGORY_7 = 7;
+
+		public enum ScoreType
+		{
+			DelEnemyNum = 0,
+			ChangeWave = 1,
+			ChangeAllWave = 2,
+			DelBossNum = 3,
+			DelAllEnemy = 4,
+			NoJoin = 5,
+			RemainTurn = 6,
+			BundPower = 7,
+			OneShotDelNum = 8,
+			ChainAnktNum = 9,
+			CombNum = 10,
+			NoDamageAllWave = 11,
+			NoDamageWave = 12,
+			ResurveAllWave = 13,
+			GimmickUse = 14,
+			DelAllDamage = 15,
+			WaveCancelNum = 16,
+		}
 
 		public enum StageType
 		{

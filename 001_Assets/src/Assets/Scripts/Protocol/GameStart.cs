@@ -22,7 +22,7 @@ namespace Evlelia.Api
 		/// </summary>
 		public GameStart()
 		{
-			type = global::Network.ApiType.GameStart;
+			type = Network.ApiType.GameStart;
 		}
 
 		/// <summary>

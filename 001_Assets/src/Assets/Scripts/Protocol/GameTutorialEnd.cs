@@ -25,7 +25,7 @@ namespace Evlelia.Api
 		/// </summary>
 		public GameTutorialEnd()
 		{
-			type = global::Network.ApiType.GameTutorialEnd;
+			type = Network.ApiType.GameTutorialEnd;
 		}
 
 		/// <summary>

@@ -7,7 +7,7 @@ namespace Evlelia.Api
 	{
 		public GameTutorialStart()
 		{
-			type = global::Network.ApiType.GameTutorialStart;
+			type = Network.ApiType.GameTutorialStart;
 		}
 	}
 }

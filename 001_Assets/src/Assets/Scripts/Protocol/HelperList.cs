@@ -22,7 +22,7 @@ namespace Evlelia.Api
 		/// </summary>
 		public HelperList()
 		{
-			type = global::Network.ApiType.HelperList;
+			type = Network.ApiType.HelperList;
 		}
 
 		/// <summary>

@@ -20,7 +20,7 @@ namespace Evlelia.Api
 		/// </summary>
 		public HelperSelect()
 		{
-			type = global::Network.ApiType.HelperSelect;
+			type = Network.ApiType.HelperSelect;
 		}
 
 		/// <summary>

@@ -20,7 +20,7 @@ namespace Evlelia.Api
 		/// </summary>
 		public HomeUpdate()
 		{
-			type = global::Network.ApiType.HomeUpdate;
+			type = Network.ApiType.HomeUpdate;
 		}
 
 		/// <summary>

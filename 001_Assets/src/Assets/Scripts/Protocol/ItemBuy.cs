@@ -19,7 +19,7 @@ namespace Evlelia.Api
 		/// </summary>
 		public ItemBuy()
 		{
-			type = global::Network.ApiType.ItemBuy;
+			type = Network.ApiType.ItemBuy;
 		}
 
 		/// <summary>

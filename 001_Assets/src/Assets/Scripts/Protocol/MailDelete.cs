@@ -22,7 +22,7 @@ namespace Evlelia.Api
 		/// </summary>
 		public MailDelete()
 		{
-			type = global::Network.ApiType.MailDelete;
+			type = Network.ApiType.MailDelete;
 		}
 
 		/// <summary>

@@ -22,7 +22,7 @@ namespace Evlelia.Api
 		/// </summary>
 		public MailList()
 		{
-			type = global::Network.ApiType.MailList;
+			type = Network.ApiType.MailList;
 		}
 
 		/// <summary>

@@ -19,7 +19,7 @@ namespace Evlelia.Api
 		/// </summary>
 		public MailRead()
 		{
-			type = global::Network.ApiType.MailRead;
+			type = Network.ApiType.MailRead;
 		}
 
 		/// <summary>

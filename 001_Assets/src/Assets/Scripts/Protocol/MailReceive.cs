@@ -22,7 +22,7 @@ namespace Evlelia.Api
 		/// </summary>
 		public MailReceive()
 		{
-			type = global::Network.ApiType.MailReceive;
+			type = Network.ApiType.MailReceive;
 		}
 
 		/// <summary>

@@ -20,7 +20,7 @@ namespace Evlelia.Api
 		/// </summary>
 		public MailUnread()
 		{
-			type = global::Network.ApiType.MailUnread;
+			type = Network.ApiType.MailUnread;
 		}
 
 		/// <summary>

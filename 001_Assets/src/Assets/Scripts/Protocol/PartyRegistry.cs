@@ -20,7 +20,7 @@ namespace Evlelia.Api
 		/// </summary>
 		public PartyRegistry()
 		{
-			type = global::Network.ApiType.PartyRegistry;
+			type = Network.ApiType.PartyRegistry;
 		}
 
 		/// <summary>

@@ -20,7 +20,7 @@ namespace Evlelia.Api
 		/// </summary>
 		public PartySelect()
 		{
-			type = global::Network.ApiType.PartySelect;
+			type = Network.ApiType.PartySelect;
 		}
 
 		/// <summary>

@@ -20,7 +20,7 @@ namespace Evlelia.Api
 		/// </summary>
 		public PaymentAndroid()
 		{
-			type = global::Network.ApiType.PaymentAndroid;
+			type = Network.ApiType.PaymentAndroid;
 		}
 
 		/// <summary>

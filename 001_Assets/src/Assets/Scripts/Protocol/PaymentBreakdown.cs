@@ -20,7 +20,7 @@ namespace Evlelia.Api
 		/// </summary>
 		public PaymentBreakdown()
 		{
-			type = global::Network.ApiType.PaymentBreakdown;
+			type = Network.ApiType.PaymentBreakdown;
 		}
 
 		/// <summary>

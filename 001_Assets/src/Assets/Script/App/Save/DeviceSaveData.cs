@@ -1,5 +1,5 @@
 using UnityEngine;
-using Network;
+using static Evlelia.Network;
 using TeamEdit;
 using Define;
 

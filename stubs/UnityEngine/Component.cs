@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.Component.
+namespace UnityEngine
+{
+	public class Component : Object
+	{
+	}
+}
