@@ -51,5 +51,10 @@ public class SystemConfig : MonoBehaviour
     public   ButtonSeDefaultFileName      buttonSeDefaultFileName = new ButtonSeDefaultFileName();
     
     public   EnableDebugLogGroup          enableDebugLogGroup     = new EnableDebugLogGroup();
+
+    private void Awake()
+    {
+        Object.SetSystemConfig(this);
+    }
 }
 }

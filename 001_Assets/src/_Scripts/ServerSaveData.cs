@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Evlelia
 {
-public class ServerSaveData : UnityEngine.Object
+public class ServerSaveData : MonoBehaviour
 {
 	CryptInt f_numOfTotalLogin = new CryptInt(0);
 	CryptInt f_numOfContinueLogin = new CryptInt(0);

@@ -1,7 +1,7 @@
 namespace Evlelia
 {
 	/// <summary>
-	/// 簡易暗号（キーとの排他的論理和とビット回転）.
+	/// 簡易暗号（キーの加算とビット回転）.
 	/// </summary>
 	public class CryptSimple
 	{
@@ -16,7 +16,7 @@ namespace Evlelia
 
 		public static int EncryptInt(int value, int key, int shift)
 		{
-			uint v = (uint)(value ^ key);
+			uint v = unchecked((uint)(value + key));
 			shift &= 31;
 			return (int)((v << shift) | (v >> (32 - shift)));
 		}
@@ -25,7 +25,7 @@ namespace Evlelia
 		{
 			uint v = (uint)value;
 			shift &= 31;
-			return (int)((v >> shift) | (v << (32 - shift))) ^ key;
+			return unchecked((int)((v >> shift) | (v << (32 - shift))) - key);
 		}
 	}
 }

@@ -1,0 +1,223 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Evlelia
+{
+	///<summary>
+	///(ja)タスク：フェーズで進む画面や処理の単位
+	///</summary>
+	public class Task : Object
+	{
+		///<summary>(ja)ポーズグループ</summary>
+		public enum PauseGroup
+		{
+			A,
+			B,
+			C,
+			D,
+			E,
+			F,
+			G,
+			H,
+			I,
+			J,
+			System,
+		}
+
+		private static bool[] f_pausedGroups = new bool[(int)PauseGroup.System + 1];	// (ja)ポーズ中のグループ
+		private static List<Task> f_tasks = new List<Task>();							// (ja)生きているタスク
+
+		private int f_phase;					// (ja)フェーズ
+		private int f_lastPhase;				// (ja)前のフェーズ
+		private int f_phaseTime;				// (ja)フェーズ内時間（フレーム）
+		private bool f_phaseChanged;			// (ja)このフレームでフェーズ(時間)を設定したか
+		private bool f_exited;					// (ja)終了したか
+		private PauseGroup f_pauseGroup = PauseGroup.A;	// (ja)ポーズグループ
+
+		protected int f_exitCode;				// (ja)終了コード
+
+		protected override void Awake()
+		{
+			Task parent = GetParentTask();
+			if (parent != null)
+			{
+				f_pauseGroup = parent.f_pauseGroup;
+			}
+			f_tasks.Add(this);
+			base.Awake();
+		}
+
+		protected override void Update()
+		{
+			f_phaseChanged = false;
+			if (f_exited || IsPaused())
+			{
+				return;
+			}
+			base.Update();
+		}
+
+		protected override void LateUpdate()
+		{
+			if (f_exited || IsPaused())
+			{
+				return;
+			}
+			base.LateUpdate();
+			if (!f_phaseChanged)
+			{
+				f_phaseTime++;
+			}
+		}
+
+		protected override void FixedUpdate()
+		{
+			if (f_exited || IsPaused())
+			{
+				return;
+			}
+			base.FixedUpdate();
+		}
+
+		///<summary>
+		///(ja)子タスクを追加する（次のフレームから更新される）
+		///</summary>
+		public Task AddTask(Type type)
+		{
+			GameObject taskObject = new GameObject(type.Name);
+			taskObject.transform.parent = transform;
+			return taskObject.AddComponent(type) as Task;
+		}
+
+		///<summary>
+		///(ja)親タスクを返す
+		///</summary>
+		public Task GetParentTask()
+		{
+			if (transform.parent == null)
+			{
+				return null;
+			}
+			return transform.parent.GetComponent<Task>();
+		}
+
+		public void SetPhase(int phase)
+		{
+			if (f_phase != phase)
+			{
+				f_lastPhase = f_phase;
+				f_phase = phase;
+				SetPhaseTime(0);
+			}
+		}
+
+		public int GetPhase()
+		{
+			return f_phase;
+		}
+
+		public int GetLastPhase()
+		{
+			return f_lastPhase;
+		}
+
+		public void SetPhaseTime(int phaseTime)
+		{
+			f_phaseTime = phaseTime;
+			f_phaseChanged = true;
+		}
+
+		public int GetPhaseTime()
+		{
+			return f_phaseTime;
+		}
+
+		///<summary>
+		///(ja)タスクを終了する（子タスクも終了する）
+		///</summary>
+		public virtual void Exit(int exitCode = 0)
+		{
+			f_exitCode = exitCode;
+			f_exited = true;
+			foreach (Task child in GetComponentsInChildren<Task>(true))
+			{
+				child.f_exited = true;
+			}
+			Destroy(gameObject);
+		}
+
+		public bool IsExited()
+		{
+			return f_exited;
+		}
+
+		public int GetExitCode()
+		{
+			return f_exitCode;
+		}
+
+		///<summary>
+		///(ja)ポーズグループを設定する
+		///</summary>
+		public void SetPauseGroup(PauseGroup pauseGroup, bool inChildren = true)
+		{
+			f_pauseGroup = pauseGroup;
+			if (inChildren)
+			{
+				foreach (Task child in GetComponentsInChildren<Task>(true))
+				{
+					child.f_pauseGroup = pauseGroup;
+				}
+			}
+		}
+
+		public PauseGroup GetPauseGroup()
+		{
+			return f_pauseGroup;
+		}
+
+		public bool IsPaused()
+		{
+			return f_pausedGroups[(int)f_pauseGroup];
+		}
+
+		public bool IsPausing()
+		{
+			return IsPaused();
+		}
+
+		///<summary>
+		///(ja)ポーズ状態が変わった時に呼ばれる
+		///</summary>
+		public virtual void OnPause(bool paused) { }
+
+		///<summary>
+		///(ja)グループのタスクをポーズ/再開する
+		///</summary>
+		public static void Pause(PauseGroup pauseGroup, bool pause)
+		{
+			if (f_pausedGroups[(int)pauseGroup] == pause)
+			{
+				return;
+			}
+			f_pausedGroups[(int)pauseGroup] = pause;
+			f_tasks.RemoveAll(task => task == null);
+			foreach (Task task in f_tasks.ToArray())
+			{
+				if (task.f_pauseGroup == pauseGroup && !task.f_exited)
+				{
+					task.OnPause(pause);
+				}
+			}
+		}
+
+		///<summary>
+		///(ja)使われていないアセットを解放する
+		///</summary>
+		public static void UnloadUnusedAssets()
+		{
+			Resources.UnloadUnusedAssets();
+		}
+	}
+}

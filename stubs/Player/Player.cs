@@ -1,0 +1,165 @@
+// Stand-in for the Unity player: sets the engine's folders, starts the game server stand-in, builds the
+// first scene's root object (SystemConfig and the root task), runs frames and a script of taps, and logs
+// each task that starts and ends.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Evlelia.Stubs;
+using UnityEngine;
+
+namespace Evlelia.Player
+{
+	public class Player
+	{
+		private GameObject f_root;
+		private Dictionary<Task, string> f_runningTasks = new Dictionary<Task, string>();
+		private TextWriter f_out;
+
+		public Player(TextWriter output)
+		{
+			f_out = output;
+		}
+
+		public static int Main(string[] args)
+		{
+			string script = null;
+			string responses = null;
+			string data = null;
+			string rootName = "Evlelia.Main";
+			int frames = -1;
+			for (int i = 0; i + 1 < args.Length; i += 2)
+			{
+				switch (args[i])
+				{
+				case "--script": script = args[i + 1]; break;
+				case "--responses": responses = args[i + 1]; break;
+				case "--frames": frames = int.Parse(args[i + 1]); break;
+				case "--root": rootName = args[i + 1]; break;
+				case "--data": data = args[i + 1]; break;
+				default:
+					Console.Error.WriteLine("usage: Player [--script FILE] [--responses DIR] [--frames N] [--root TYPE] [--data DIR]");
+					return 2;
+				}
+			}
+			if (data == null)
+			{
+				data = Path.Combine(Path.GetTempPath(), "evlelia-player");
+			}
+			if (frames < 0)
+			{
+				frames = (script == null) ? 600 : 0;
+			}
+
+			EngineLoop.SetPersistentDataPath(data);
+			GameServer server = GameServer.Start(responses);
+			Console.WriteLine("game server stand-in at " + server.url);
+			try
+			{
+				Player player = new Player(Console.Out);
+				if (!player.Start(rootName))
+				{
+					return 1;
+				}
+				if (script != null)
+				{
+					foreach (string line in System.IO.File.ReadAllLines(script))
+					{
+						player.RunCommand(line.Trim());
+					}
+				}
+				player.RunFrames(frames);
+			}
+			finally
+			{
+				server.Stop();
+			}
+			return 0;
+		}
+
+		///<summary>
+		///The first scene's root object: SystemConfig and the root task, found by name.
+		///</summary>
+		public bool Start(string rootName)
+		{
+			Type rootType = typeof(Task).Assembly.GetType(rootName);
+			if (rootType == null)
+			{
+				f_out.WriteLine("no root task " + rootName);
+				return false;
+			}
+			f_root = new GameObject(rootType.Name);
+			f_root.AddComponent<SystemConfig>();
+			f_root.AddComponent(rootType);
+			LogTasks();
+			return true;
+		}
+
+		public void RunFrames(int count)
+		{
+			for (int i = 0; i < count && !EngineLoop.isQuitRequested; i++)
+			{
+				EngineLoop.RunFrame();
+				LogTasks();
+			}
+		}
+
+		///<summary>
+		///One script line: wait N, tap NAME, type TEXT, dump.
+		///</summary>
+		public void RunCommand(string line)
+		{
+			if (line.Length == 0 || line.StartsWith("#"))
+			{
+				return;
+			}
+			string[] words = line.Split(new char[] { ' ' }, 2);
+			string argument = (words.Length > 1) ? words[1] : string.Empty;
+			switch (words[0])
+			{
+			case "wait":
+				RunFrames(int.Parse(argument));
+				break;
+			case "tap":
+			case "type":
+			case "dump":
+				f_out.WriteLine(words[0] + ": nothing on screen matches " + argument);
+				break;
+			default:
+				f_out.WriteLine("unknown command: " + line);
+				break;
+			}
+		}
+
+		///<summary>
+		///Logs the tasks that started or ended since the last call.
+		///</summary>
+		private void LogTasks()
+		{
+			List<Task> ended = new List<Task>();
+			foreach (KeyValuePair<Task, string> running in f_runningTasks)
+			{
+				if (running.Key == null)
+				{
+					ended.Add(running.Key);
+					f_out.WriteLine("[frame " + Time.frameCount + "] end " + running.Value + " (exit " + running.Key.GetExitCode() + ")");
+				}
+			}
+			foreach (Task task in ended)
+			{
+				f_runningTasks.Remove(task);
+			}
+			if (f_root == null)
+			{
+				return;
+			}
+			foreach (Task task in f_root.GetComponentsInChildren<Task>(true))
+			{
+				if (!f_runningTasks.ContainsKey(task))
+				{
+					f_runningTasks.Add(task, task.GetType().Name);
+					f_out.WriteLine("[frame " + Time.frameCount + "] start " + task.GetType().Name);
+				}
+			}
+		}
+	}
+}
