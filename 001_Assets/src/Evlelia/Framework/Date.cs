@@ -10,22 +10,11 @@ namespace Evlelia
 		private static readonly DateTime UNIX_EPOCH = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
 		///<summary>
-		///(ja)UNIX時間を返す（負の値なら現在時刻）
+		///(ja)日時（DateTime.Ticks、負の値なら現在時刻）のUNIX時間を返す
 		///</summary>
-		public static long GetUnixTime(long time)
+		public static long GetUnixTime(long ticks)
 		{
-			if (time < 0)
-			{
-				return GetUnixTime(DateTime.Now);
-			}
-			return time;
-		}
-
-		///<summary>
-		///(ja)日時のUNIX時間を返す
-		///</summary>
-		public static long GetUnixTime(DateTime dateTime)
-		{
+			DateTime dateTime = (ticks < 0) ? DateTime.Now : new DateTime(ticks, DateTimeKind.Local);
 			return (long)(dateTime.ToUniversalTime() - UNIX_EPOCH).TotalSeconds;
 		}
 
@@ -49,7 +38,7 @@ namespace Evlelia
 
 		public static long StringToTime(string date)
 		{
-			return GetUnixTime(DateTime.Parse(date));
+			return GetUnixTime(DateTime.Parse(date).Ticks);
 		}
 	}
 }
