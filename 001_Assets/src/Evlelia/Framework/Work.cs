@@ -57,6 +57,7 @@ namespace Evlelia
 		public static string deviceToken;						// (ja)プッシュ通知のトークン
 
 		public static BushimoData bushimo;						// (ja)武士もアカウント
+		public static AdfurikunMovie adfurikunMovie;			// (ja)動画広告
 
 		///<summary>
 		///(ja)端末のメモリが少ないか（この環境では少なくない）
