@@ -1,4 +1,3 @@
-using Flute.Extension;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -123,5 +123,11 @@ namespace Evlelia
 		public const string SE_TRAP_OPEN = "Sounds/se/se_trap_open";
 		public const string SE_WIND_PRESSURE = "Sounds/se/se_wind_pressure";
 		public const string SE_WORRY = "Sounds/se/se_worry";
+		public const string VOICE_TUTORIAL_03 = "Sounds/voice/tutorial/voice_tutorial_03";	// (ja)チュートリアルボイス（TutorialVoice.Play）
+		public const string VOICE_TUTORIAL_04 = "Sounds/voice/tutorial/voice_tutorial_04";
+		public const string VOICE_TUTORIAL_06 = "Sounds/voice/tutorial/voice_tutorial_06";
+		public const string VOICE_TUTORIAL_07 = "Sounds/voice/tutorial/voice_tutorial_07";
+		public const string VOICE_TUTORIAL_09 = "Sounds/voice/tutorial/voice_tutorial_09";
+		public const string VOICE_TUTORIAL_10 = "Sounds/voice/tutorial/voice_tutorial_10";
 	}
 }

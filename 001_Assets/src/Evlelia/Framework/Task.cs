@@ -25,6 +25,29 @@ namespace Evlelia
 			System,
 		}
 
+		///<summary>(ja)バックキーグループ（グループごとにバックキーを有効/無効にする）</summary>
+		public enum BackKeyGroup
+		{
+			A,
+			B,
+			C,
+			D,
+			E,
+			F,
+			G,
+			H,
+			I,
+			J,
+		}
+
+		///<summary>(ja)イベント（子タスク）の開始・終了の通知：タスク名を受け取る</summary>
+		public delegate void EventCallback(string taskName);
+
+		private static bool[] f_backKeyEnabled = { true, true, true, true, true, true, true, true, true, true };	// (ja)バックキーグループが有効か
+
+		protected EventCallback f_onEventBegin;	// (ja)通知先：イベント開始
+		protected EventCallback f_onEventEnded;	// (ja)通知先：イベント終了（Exit で呼ぶ）
+
 		private static bool[] f_pausedGroups = new bool[(int)PauseGroup.System + 1];	// (ja)ポーズ中のグループ
 		private static List<Task> f_tasks = new List<Task>();							// (ja)生きているタスク
 
@@ -145,6 +168,21 @@ namespace Evlelia
 				child.f_exited = true;
 			}
 			Destroy(gameObject);
+			if (f_onEventEnded != null)
+			{
+				EventCallback onEventEnded = f_onEventEnded;
+				f_onEventEnded = null;
+				onEventEnded(GetName());
+			}
+		}
+
+		///<summary>
+		///(ja)イベントの開始・終了の通知先を設定する（終了は Exit で通知する）
+		///</summary>
+		public virtual void SetEvent(EventCallback onEventBegin, EventCallback onEventEnded)
+		{
+			f_onEventBegin = onEventBegin;
+			f_onEventEnded = onEventEnded;
 		}
 
 		public bool IsExited()
@@ -210,6 +248,30 @@ namespace Evlelia
 					task.OnPause(pause);
 				}
 			}
+		}
+
+		///<summary>
+		///(ja)バックキーグループを有効にする
+		///</summary>
+		public static void EnableBackKey(BackKeyGroup backKeyGroup)
+		{
+			f_backKeyEnabled[(int)backKeyGroup] = true;
+		}
+
+		///<summary>
+		///(ja)バックキーグループを無効にする
+		///</summary>
+		public static void DisableBackKey(BackKeyGroup backKeyGroup)
+		{
+			f_backKeyEnabled[(int)backKeyGroup] = false;
+		}
+
+		///<summary>
+		///(ja)バックキーグループが有効か
+		///</summary>
+		public static bool CheckBackKeyEnabled(BackKeyGroup backKeyGroup)
+		{
+			return f_backKeyEnabled[(int)backKeyGroup];
 		}
 
 		///<summary>

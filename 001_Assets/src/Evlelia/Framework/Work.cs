@@ -15,6 +15,8 @@ namespace Evlelia
 		public static bool dependencyAssetDownloaded;			// (ja)依存アセットをダウンロードしたか
 		public static bool excelAssetDownloaded;				// (ja)マスターデータをダウンロードしたか
 		public static bool soundAssetDownloaded;				// (ja)サウンドをダウンロードしたか
+		public static List<Api.AssetsDownload.FileInfo> assetDownloadList = new List<Api.AssetsDownload.FileInfo>();	// (ja)ダウンロードするアセット
+		public static List<string> assetDeleteList = new List<string>();	// (ja)削除するアセット
 
 		public static long gameTime;							// (ja)ゲーム内の現在時刻（UNIX時間）
 		public static long lastUpdateGameTime;					// (ja)ゲーム時刻を最後に進めた端末時刻
@@ -57,7 +59,13 @@ namespace Evlelia
 		public static string deviceToken;						// (ja)プッシュ通知のトークン
 
 		public static BushimoData bushimo;						// (ja)武士もアカウント
+		public static Wipe wipe;								// (ja)ワイプ
+		public static Tips tips;								// (ja)Tips
+		public static Camera[] cameras;							// (ja)カメラ（0: ゲーム、1: メニュー）
 		public static AdfurikunMovie adfurikunMovie;			// (ja)動画広告
+
+		public static Sound.Stream.Channel soundChannel = Sound.Stream.Channel.Error;	// (ja)BGMを鳴らしているチャンネル
+		public static Voice voice;								// (ja)ボイス
 
 		///<summary>
 		///(ja)端末のメモリが少ないか（この環境では少なくない）

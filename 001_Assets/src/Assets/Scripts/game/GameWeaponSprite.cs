@@ -1,8 +1,8 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using InterpolationMode = Mathf.InterpolationMode;
-using InterpolationLoopType = Mathf.InterpolationLoopType;
+using InterpolationMode = Evlelia.Mathf.InterpolationMode;
+using InterpolationLoopType = Evlelia.Mathf.InterpolationLoopType;
 
 namespace Evlelia
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FMODUnity;
 using System.Collections.Generic;
 
 
