@@ -23,6 +23,7 @@ namespace Tests
 			menuSprite = graphic.AddMenuSprite(typeof(MenuSprite), this);
 			menuSprite.SetData(MENU_NAME);
 			menuSprite.SetButtonCallback(OnDecided, "button_ok");
+			menuSprite.PlayAnimation("Open", true, null, null);
 		}
 
 		public override void OnUpdate()
@@ -42,6 +43,42 @@ namespace Tests
 		}
 	}
 
+	/// A screen that plays an effect as the battle does: the effect sprite is removed when its animation has ended.
+	public class EffectScreen : Task
+	{
+		public const string EFFECT_NAME = "AnimPrefabs/graphic_test/eff_graphic_test";
+
+		public AnimationSprite effectSprite;
+		public int playedFrames;
+		public bool removed;
+
+		public override void OnAwake()
+		{
+			resource.LoadRsPrefab(EFFECT_NAME, this);
+			effectSprite = graphic.AddSprite(typeof(AnimationSprite), this) as AnimationSprite;
+			effectSprite.SetData(EFFECT_NAME);
+			effectSprite.SetPosition(10.0f, 20.0f, 0.0f);
+			effectSprite.PlayAnimation("Open");
+		}
+
+		public override void OnUpdate()
+		{
+			if (removed)
+			{
+				return;
+			}
+			if (effectSprite.IsAnimating())
+			{
+				playedFrames++;
+			}
+			else
+			{
+				graphic.RemoveSprite(effectSprite);
+				removed = true;
+			}
+		}
+	}
+
 	/// The root task as Main is: it makes the wipe.
 	public class WipeScreen : Task
 	{
@@ -53,13 +90,44 @@ namespace Tests
 		}
 	}
 
+	/// A name entry as the profile screens do it: the keyboard opens, and the name is read once it closes.
+	public class NameEntryScreen : Task
+	{
+		public string enteredName;
+
+		public override void OnUpdate()
+		{
+			if (GetPhaseTime() == 0)
+			{
+				input.keyboard.Open(string.Empty, 10, false, false);
+			}
+			else if (enteredName == null && !input.keyboard.IsOpen())
+			{
+				enteredName = input.keyboard.GetText();
+			}
+		}
+	}
+
+	/// A screen that follows the first finger, as the battle's drag does.
+	public class TouchScreen : Task
+	{
+		public List<string> statuses = new List<string>();
+
+		public override void OnUpdate()
+		{
+			TouchPanel.TouchStatus status = input.touchPanel.GetTouchStatus(0);
+			Vector2 point = input.touchPanel.GetTouchPoint(0);
+			statuses.Add(status + " " + point.x + "," + point.y);
+		}
+	}
+
 	[Collection("engine")]
 	public class GraphicTests : System.IDisposable
 	{
 		// (ja)メニューのプレハブ：ボタン2つ（NGUI のボタンと当たり判定は子の "1"）、テキスト、3桁の数字
 		private static readonly string[] MenuLayout =
 		{
-			"ui_graphic_test UIPanel",
+			"ui_graphic_test UIPanel Animator AnimationListener",
 			"ui_graphic_test/button_ok",
 			"ui_graphic_test/button_ok/1 UISprite UIButton BoxCollider",
 			"ui_graphic_test/button_ok/1/label UILabel=OK",
@@ -70,6 +138,13 @@ namespace Tests
 			"ui_graphic_test/number_00_3/0 UISprite",
 			"ui_graphic_test/number_00_3/1 UISprite",
 			"ui_graphic_test/number_00_3/2 UISprite",
+		};
+
+		// (ja)エフェクトのプレハブ：アニメーターと、画像を差し替えるパーツ
+		private static readonly string[] EffectLayout =
+		{
+			"eff_graphic_test Animator",
+			"eff_graphic_test/1 SpriteRenderer",
 		};
 
 		private string f_oldRoot;
@@ -83,12 +158,16 @@ namespace Tests
 			string fileName = Path.Combine(f_root, MenuScreen.MENU_NAME + ".prefab.txt");
 			Directory.CreateDirectory(Path.GetDirectoryName(fileName));
 			System.IO.File.WriteAllLines(fileName, MenuLayout);
+			fileName = Path.Combine(f_root, EffectScreen.EFFECT_NAME + ".prefab.txt");
+			Directory.CreateDirectory(Path.GetDirectoryName(fileName));
+			System.IO.File.WriteAllLines(fileName, EffectLayout);
 			Resources.rootPath = f_root;
 			new GameObject("SystemConfig").AddComponent<SystemConfig>();
 		}
 
 		public void Dispose()
 		{
+			UnityEngine.Input.SetTouches(null);
 			EngineLoop.Reset();
 			Resources.UnloadUnusedAssets();
 			Resources.rootPath = f_oldRoot;
@@ -243,6 +322,67 @@ namespace Tests
 			RunFrames(5);
 			Assert.False(wipe.IsPlaying());
 			Assert.Equal(Wipe.PlayMode.Normal, wipe.GetPlayMode());
+		}
+
+		[Fact]
+		public void AnEffectAnimatesForItsStateLengthAndIsThenRemoved()
+		{
+			EffectScreen screen = new GameObject("EffectScreen").AddComponent<EffectScreen>();
+			AnimationSprite effectSprite = screen.effectSprite;
+			Assert.Equal(new Vector3(10.0f, 20.0f, 0.0f), effectSprite.transform.localPosition);
+			Assert.Same(screen, effectSprite.GetOwner());
+			RunFrames(10);
+			Assert.True(effectSprite.IsAnimating(Animator.StringToHash("Base Layer.Open")));
+			RunFrames(100);
+			Assert.True(screen.removed);
+			Assert.InRange(screen.playedFrames, 55, 62);
+			Assert.True(effectSprite == null);
+		}
+
+		[Fact]
+		public void AMenuOpenedWithItsDataAnimatesFromTheNextFrame()
+		{
+			MenuScreen screen = OpenMenu();
+			MenuSprite menuSprite = screen.menuSprite;
+			Assert.True(menuSprite.IsAnimating());
+			Assert.True(menuSprite.IsAnimating(Animator.StringToHash("Base Layer.Open")));
+			RunFrames(70);
+			Assert.False(menuSprite.IsAnimating());
+		}
+
+		[Fact]
+		public void TheKeyboardGivesTheTypedTextCutToItsLength()
+		{
+			NameEntryScreen screen = new GameObject("NameEntryScreen").AddComponent<NameEntryScreen>();
+			RunFrames(2);
+			Assert.Null(screen.enteredName);
+			Assert.True(TouchScreenKeyboard.Type("Hanako Yamada"));
+			RunFrames(1);
+			Assert.Equal("Hanako Yam", screen.enteredName);
+		}
+
+		[Fact]
+		public void TheTouchPanelFollowsTheFingerFrameByFrame()
+		{
+			TouchScreen screen = new GameObject("TouchScreen").AddComponent<TouchScreen>();
+			RunFrames(1);
+			UnityEngine.Input.SetTouches(new[] { NewTouch(TouchPhase.Began, 100.0f, 200.0f) });
+			RunFrames(1);
+			UnityEngine.Input.SetTouches(new[] { NewTouch(TouchPhase.Moved, 120.0f, 200.0f) });
+			RunFrames(1);
+			UnityEngine.Input.SetTouches(new[] { NewTouch(TouchPhase.Ended, 120.0f, 210.0f) });
+			RunFrames(1);
+			UnityEngine.Input.SetTouches(null);
+			RunFrames(1);
+			Assert.Equal(new[] { "None 0,0", "Began 100,200", "Moved 120,200", "Ended 120,210", "None 120,210" }, screen.statuses);
+		}
+
+		private static Touch NewTouch(TouchPhase phase, float x, float y)
+		{
+			Touch touch = new Touch();
+			touch.phase = phase;
+			touch.position = new Vector2(x, y);
+			return touch;
 		}
 	}
 }

@@ -52,6 +52,7 @@ namespace Evlelia.Player
 
 			EngineLoop.SetPersistentDataPath(data);
 			GameServer server = GameServer.Start(responses);
+			Network.serverURL = server.url;
 			Console.WriteLine("game server stand-in at " + server.url);
 			try
 			{

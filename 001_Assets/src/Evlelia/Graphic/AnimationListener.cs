@@ -4,12 +4,14 @@ namespace Evlelia
 {
 	///<summary>
 	///(ja)アニメーションのリスナー：アニメーションのイベント（終了・パラメータ）を受け取る。
-	///(ja)終了のイベントが無くても、ループしないステートが最後まで進めば終了とする
+	///(ja)終了のイベントが無くても、始めた後でステートに入ったアニメーターが、ループしないステートを最後まで進めるか
+	///(ja)ステートから出れば終了とする
 	///</summary>
 	public class AnimationListener : Object
 	{
 		private Animator f_animator;		// (ja)同じ GameObject のアニメーター
 		private bool f_playing;				// (ja)再生中
+		private bool f_stateEntered;		// (ja)始めた後でアニメーターがステートに入ったか
 		private int f_receiveParam = -1;	// (ja)イベントで受け取ったパラメータ（無ければ -1）
 
 		public override void OnAwake()
@@ -22,7 +24,11 @@ namespace Evlelia
 			if (f_playing && f_animator != null && f_animator.enabled)
 			{
 				AnimatorStateInfo stateInfo = f_animator.GetCurrentAnimatorStateInfo(0);
-				if (!stateInfo.loop && stateInfo.normalizedTime >= 1.0f)
+				if (stateInfo.nameHash != 0 && !f_stateEntered)
+				{
+					f_stateEntered = true;
+				}
+				if (f_stateEntered && (stateInfo.nameHash == 0 || (!stateInfo.loop && stateInfo.normalizedTime >= 1.0f)))
 				{
 					f_playing = false;
 				}
@@ -35,6 +41,7 @@ namespace Evlelia
 		public void OnAnimationStart()
 		{
 			f_playing = true;
+			f_stateEntered = false;
 		}
 
 		///<summary>

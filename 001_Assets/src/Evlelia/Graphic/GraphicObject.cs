@@ -746,6 +746,11 @@ namespace Evlelia
 			StartMove(MOVE_POSITION, null, new Vector3[] { new Vector3(x, y, z) }, time, mode, delay, false);
 		}
 
+		public void MovePosition(Vector3 position, int time, Mathf.InterpolationMode mode, Mathf.InterpolationLoopType loopType, int delay, string partsName, string parentName = null)
+		{
+			MovePosition(position.x, position.y, position.z, time, mode, loopType, delay, partsName, parentName);
+		}
+
 		public void MovePosition(float x, float y, float z, int time, Mathf.InterpolationMode mode, Mathf.InterpolationLoopType loopType, int delay, string partsName, string parentName = null)
 		{
 			PartsInfo partsInfo = GetPartsInfo(partsName, parentName);

@@ -1,14 +1,20 @@
+using System.Collections.Generic;
+
 namespace Evlelia
 {
 	///<summary>
-	///(ja)Tips：読み込み中に、ゲームのヒントのメニューをほかのメニューの上に出す
+	///(ja)Tips：読み込み中に、ゲームのヒント（タイトルと本文）のメニューをほかのメニューの上に出す
 	///</summary>
-	public class Tips : Task
+	public partial class Tips : Task
 	{
 		public const string MENU_NAME = Constant._MENU_PREFABS_PATH_ + "common/popup_tips";	// (ja)Tips のメニュー
+		private const string TEXT_TITLE = "text_title";		// (ja)タイトルのテキスト
+		private const string TEXT_BODY = "text_body";		// (ja)本文のテキスト
 
-		private MenuSprite f_menuSprite;	// (ja)メニュースプライト
-		private int f_depth;				// (ja)深度
+		private MenuSprite f_menuSprite;								// (ja)メニュースプライト
+		private List<TipsInfo> f_tipsInfos = new List<TipsInfo>();		// (ja)出すヒント（CreateTipsList で作る）
+		private int f_tipsIndex = -1;									// (ja)出しているヒント
+		private int f_depth;											// (ja)深度
 
 		public override void OnAwake()
 		{
@@ -26,7 +32,7 @@ namespace Evlelia
 		}
 
 		///<summary>
-		///(ja)メニューを出す（初めてならメニューを作る）
+		///(ja)次のヒントを出す（初めてならメニューを作る）
 		///</summary>
 		public void Show()
 		{
@@ -35,6 +41,12 @@ namespace Evlelia
 				f_menuSprite = graphic.AddMenuSprite(typeof(MenuSprite), this);
 				f_menuSprite.SetData(MENU_NAME);
 				f_menuSprite.SetDepth(f_depth, true);
+			}
+			if (f_tipsInfos.Count > 0)
+			{
+				f_tipsIndex = (f_tipsIndex + 1) % f_tipsInfos.Count;
+				f_menuSprite.SetText(f_tipsInfos[f_tipsIndex].titleText, TEXT_TITLE);
+				f_menuSprite.SetText(f_tipsInfos[f_tipsIndex].bodyText, TEXT_BODY);
 			}
 			f_menuSprite.Show();
 		}

@@ -14,6 +14,12 @@ namespace Evlelia
 		///<summary>(ja)通信がエラーで終わった時に呼ばれる（エラーダイアログが閉じた後）</summary>
 		protected virtual void OnConnectEventErrored(Network.ApiType apiType, Api.Base apiBase) { }
 
+		///<summary>(ja)チュートリアルのページが終わった時に呼ばれる（チュートリアルはこの版に無いので、まだ呼ばれない）</summary>
+		protected virtual void OnTutorialPageEnded(int tutorialID, int phaseNo) { }
+
+		///<summary>(ja)チュートリアルの保存の通信が終わった時に呼ばれる（チュートリアルはこの版に無いので、まだ呼ばれない）</summary>
+		protected virtual void OnTutorialSaveConnectEnded(int tutorialID) { }
+
 		///<summary>
 		///(ja)API をサーバーへ送る（通信はひとつずつ順番に）. 結果はこのメニューに通知される（終わる前に終了したメニューには通知しない）
 		///</summary>

@@ -251,7 +251,7 @@ namespace Evlelia
 		private const bool RESOURCE_DOWNLOAD_ENABLED = false;
 
 		public static string serverURL = string.Empty;						// (ja)サーバーのアドレス（例 http://127.0.0.1:8080/）. 起動側（プレイヤー）が設定する
-		public static ServerType connectServerType = ServerType.None;		// (ja)接続するサーバー
+		public static ServerType connectServerType = ServerType.None;		// (ja)接続するサーバー（DeviceSaveData がビルドに入るまでの置き場. 入ったら Work.deviceSaveData.connectServerType を読む）
 		public static string apiPath = PATH_API;							// (ja)API のパス
 		public static string webPath = PATH_WEBVIEW;						// (ja)内蔵ブラウザのパス
 		public static string assetsPath = PATH_ASSETS;						// (ja)アセットバンドルのパス

@@ -335,6 +335,7 @@ namespace Evlelia{
 		{
 			Body = 0,
 			Throw = 1,
+			FRIEND = Body,
 		}
 
 		public enum Attribute
@@ -344,6 +345,7 @@ namespace Evlelia{
 			Type2 = 1,
 			Type3 = 2,
 			Type4 = 3,
+			UNSET = None,
 		}
 
 		public enum BodyType
@@ -379,6 +381,7 @@ namespace Evlelia{
 		{
 			Uniform = 0,
 			Plain = 1,
+			UNSET = -1,
 		}
 
 		public enum Committee
@@ -496,6 +499,19 @@ namespace Evlelia{
 			NumOfGoldsRecoveryGuts = 5,
 			DailyMissionResetTime = 6,
 			NumOfCoinsRecoveryGuts = 7,
+			NUM_OF_LOWEST_USE_GUTS = 8,
+			ENEMY_DAMAGE_DECAY_RATE = 9,
+			STAGE_FAILURE_CHARACTER_EXP_MAGNIFICATION = 10,
+			STAGE_FAILURE_PLAYER_EXP_MAGNIFICATION = 11,
+			EVENT_STAGE_FAILURE_PLAYER_EXP_MAGNIFICATION = 12,
+			STAMINA_RECOVERY_TIME = StaminaRecoveryTime,
+			NUM_OF_PRESENT_STAMINAS = NumOfPresentStaminas,
+			PRESENT_STAMINA_RESET_TIME = PresentStaminaResetTime,
+			LOGIN_BONUS_RESET_TIME = LoginBonusResetTime,
+			NUM_OF_FRIENDS = NumOfFriends,
+			NUM_OF_GOLDS_RECOVERY_GUTS = NumOfGoldsRecoveryGuts,
+			DAILY_MISSION_RESET_TIME = DailyMissionResetTime,
+			NUM_OF_COINS_RECOVERY_GUTS = NumOfCoinsRecoveryGuts,
 		}
 
 		public enum Group
@@ -514,6 +530,7 @@ namespace Evlelia{
 			Group11 = 10,
 			Group12 = 11,
 			Group13 = 12,
+			UNSET = None,
 		}
 
 		public enum GrowthType
@@ -617,6 +634,14 @@ namespace Evlelia{
 			Gimmicks = 16,
 			Cheers = 17,
 			FinishedByCheer = 18,
+			SPECIFIC_CATEGORY = 19,
+			NUM_QUEST_REWARD_COIN = 20,
+			NUM_QUEST_REWARD_EXP = 21,
+			NUM_RECOVER_POINT = 22,
+			SPECIFIC_CHARACTER = CharaType,
+			SPECIFIC_WEAPON_TYPE = WeponType,
+			SPECIFIC_GROUP = GradeType,
+			SPECIFIC_CLOTHES_TYPE = Clothes,
 		}
 
 		public enum MissionResetTiming
@@ -656,6 +681,8 @@ namespace Evlelia{
 			iOS = 1,
 			Android = 2,
 			Windows = 3,
+			ANDROID = Android,
+			I_PHONE = iOS,
 		}
 
 		public enum PossibleDecision
@@ -668,6 +695,8 @@ namespace Evlelia{
 		{
 			Presence = 0,
 			Absence = 1,
+			PRESENCE = Presence,
+			ABSENCE = Absence,
 		}
 
 		public enum Rarity
@@ -678,6 +707,7 @@ namespace Evlelia{
 			Rare = 2,
 			SRare = 3,
 			URare = 4,
+			UNSET = None,
 		}
 
 		public enum RewardType
@@ -876,6 +906,7 @@ namespace Evlelia{
 			Jump = 1,
 			Horizontal = 2,
 			Still = 3,
+			NORMAL = Jump,
 		}
 
 		public enum WeaponProperty
@@ -901,7 +932,9 @@ namespace Evlelia{
 			Bow = 11,
 			Fumisuki = 12,
 			Suntetsu = 13,
-			TetsusoSetsuKon = 14
+			TetsusoSetsuKon = 14,
+			UNSET = None,
+			UNKNOWN = None,
 		}
 	}
 }
