@@ -121,13 +121,84 @@ namespace Evlelia.Player
 				RunFrames(int.Parse(argument));
 				break;
 			case "tap":
+				Tap(argument);
+				break;
 			case "type":
+				Type(argument);
+				break;
 			case "dump":
-				f_out.WriteLine(words[0] + ": nothing on screen matches " + argument);
+				Dump();
 				break;
 			default:
 				f_out.WriteLine("unknown command: " + line);
 				break;
+			}
+		}
+
+		///<summary>
+		///The active objects on screen, in hierarchy order.
+		///</summary>
+		private static List<GameObject> GetActiveObjects()
+		{
+			List<GameObject> objects = new List<GameObject>();
+			foreach (GameObject root in EngineLoop.GetRootObjects())
+			{
+				foreach (Transform child in root.GetComponentsInChildren<Transform>(false))
+				{
+					objects.Add(child.gameObject);
+				}
+			}
+			return objects;
+		}
+
+		private static bool IsButton(GameObject target)
+		{
+			return target.GetComponent<Collider>() != null && (target.GetComponent<UIButton>() != null || target.GetComponent<UIButtonMessage>() != null || target.GetComponent<UIEventTrigger>() != null || target.GetComponent("UIButtonListener") != null);
+		}
+
+		///<summary>
+		///NGUI's press and click on the active button of that name.
+		///</summary>
+		private void Tap(string name)
+		{
+			foreach (GameObject target in GetActiveObjects())
+			{
+				if (target.name == name && IsButton(target) && UICamera.Tap(target))
+				{
+					f_out.WriteLine("tap " + name);
+					return;
+				}
+			}
+			f_out.WriteLine("tap: nothing on screen matches " + name);
+		}
+
+		///<summary>
+		///Text into the open keyboard.
+		///</summary>
+		private void Type(string text)
+		{
+			f_out.WriteLine(TouchScreenKeyboard.Type(text) ? "type " + text : "type: no keyboard is open");
+		}
+
+		///<summary>
+		///Each active object that has a label or is a button, with the label's text.
+		///</summary>
+		private void Dump()
+		{
+			int count = 0;
+			foreach (GameObject target in GetActiveObjects())
+			{
+				UILabel label = target.GetComponent<UILabel>();
+				bool button = IsButton(target);
+				if (label != null || button)
+				{
+					f_out.WriteLine("  " + (button ? "[button] " : string.Empty) + target.name + ((label != null) ? " \"" + label.text + "\"" : string.Empty));
+					count++;
+				}
+			}
+			if (count == 0)
+			{
+				f_out.WriteLine("dump: nothing on screen");
 			}
 		}
 

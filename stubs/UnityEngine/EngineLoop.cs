@@ -179,6 +179,19 @@ namespace UnityEngine
 		}
 
 		/// <summary>
+		/// The scene's root objects (the stand-in's own, for the Player's script).
+		/// </summary>
+		public static GameObject[] GetRootObjects()
+		{
+			GameObject[] roots = new GameObject[f_roots.Count];
+			for (int i = 0; i < roots.Length; i++)
+			{
+				roots[i] = f_roots[i].gameObject;
+			}
+			return roots;
+		}
+
+		/// <summary>
 		/// A GameObject outside the scene, as a prefab asset is (for the Resources stand-in): it and what is put
 		/// under it are never active in the hierarchy (no Awake, Update …; Find does not see them; Reset keeps them).
 		/// Instantiate of it gives a live copy in the scene. Parent the children before adding their components.
