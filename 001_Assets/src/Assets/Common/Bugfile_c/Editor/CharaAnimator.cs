@@ -62,6 +62,11 @@ namespace Evlelia
 			Range15		= 49,
 			Range16		= 50,
 			Num,
+			Idle		= Wait,
+			ShowWait	= ShotWait,
+			JumpBegin	= Jump1,
+			JumpEnd		= Jump2,
+
 		};
 		
 		public enum LoopType
