@@ -489,6 +489,18 @@ namespace Evlelia
 			}
 		}
 
+		///<summary>
+		///(ja)パーツの名前を変える（ボタンなどは新しい名前で呼ぶ）
+		///</summary>
+		public void SetName(string name, int spriteIndex, string partsName, string parentName = null)
+		{
+			GameObject partsObject = f_menuSprites[spriteIndex].GetParts(partsName, parentName);
+			if (partsObject != null)
+			{
+				partsObject.name = name;
+			}
+		}
+
 		public MenuSprite GetMenuSprite(int spriteIndex)
 		{
 			return f_menuSprites[spriteIndex];
@@ -781,7 +793,7 @@ namespace Evlelia
 			}
 		}
 
-		public void SetCorrectionMode(GraphicObject.CorrectionMode correctionMode, int spriteIndex)
+		public void SetCorrectionMode(GraphicObject.CorrectionMode correctionMode, int spriteIndex = TARGET_ALL_SPRITE)
 		{
 			List<int> indexes = GetTargetIndexes(spriteIndex);
 			for (int i = 0; i < indexes.Count; i++)
