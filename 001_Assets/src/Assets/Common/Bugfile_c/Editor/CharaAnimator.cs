@@ -74,6 +74,7 @@ namespace Evlelia
 			Once,
 			Loop,
 			PingPong,
+			None = Once,
 		}
 		
 		[Serializable]
