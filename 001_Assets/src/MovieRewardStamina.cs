@@ -52,7 +52,7 @@ namespace Evlelia
             }
 
 			// ローカル通知リセット
-			global::Notification.Cancel();
+			Notification.Cancel();
 
 			OpenReflectDialog();
 		}

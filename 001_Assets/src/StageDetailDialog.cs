@@ -66,10 +66,10 @@ namespace Evlelia {
 
 			if (f_stageInfo.gameClearType == Define.GameClearType.SURVIVAL) { //生存タイプであれば
 				for (int i = 0; i < 3; i++) {
-					resourceLoader.LoadRsTexture(GetIconTextureName(f_stageMissionStatus.missionStatusList[i].rewardType, f_stageMissionStatus.missionStatusList[i].rewardID), null); //テクスチャーをロードする
+					resourceLoader.LoadRsTexture(GetIconTextureName((Define.RewardType)f_stageMissionStatus.missionStatusList[i].rewardType, f_stageMissionStatus.missionStatusList[i].rewardID), null); //テクスチャーをロードする
 				}
 			} else {
-				resourceLoader.LoadRsTexture(GetIconTextureName(f_stageMissionStatus.rewardType, f_stageMissionStatus.rewardID), null); //ロードする、テクスチャ
+				resourceLoader.LoadRsTexture(GetIconTextureName((Define.RewardType)f_stageMissionStatus.rewardType, f_stageMissionStatus.rewardID), null); //ロードする、テクスチャ
 			}
 
 			resourceLoader.LoadRsPrefab(MenuNames, null); //ロードする、PREFA
@@ -151,7 +151,7 @@ namespace Evlelia {
 				for (int i = 0; i < 3; i++) {
 					Hide(MENU_DETAIL, "clear_mission_" + (i + 1), null); //かくせよ
 
-					string fileName = GetIconTextureName(f_stageMissionStatus.missionStatusList[i].rewardType, f_stageMissionStatus.missionStatusList[i].rewardID); //補足されたイテｍのファイル名を取得
+					string fileName = GetIconTextureName((Define.RewardType)f_stageMissionStatus.missionStatusList[i].rewardType, f_stageMissionStatus.missionStatusList[i].rewardID); //補足されたイテｍのファイル名を取得
 					if (fileName != null) {
 						SetTexture(fileName, MENU_DETAIL, "null_item_icon_" + (i + 1), null); //設置されたテクスチャー
 					} else {
@@ -167,14 +167,14 @@ namespace Evlelia {
 					Hide(MENU_DETAIL, "stamp_" + (i + 1), null);  //かくせよ
 					SetSprite(f_stageInfo.missionStampName + "_target", MENU_DETAIL, "" + (i + 1), "icon_dart", true);  //セットせよ、スプライト
 				}
-				string fileName = GetIconTextureName(f_stageMissionStatus.rewardType, f_stageMissionStatus.rewardID); //補足されたイテｍのファイル名を取得
+				string fileName = GetIconTextureName((Define.RewardType)f_stageMissionStatus.rewardType, f_stageMissionStatus.rewardID); //補足されたイテｍのファイル名を取得
 				if (fileName != null) {
 					SetTexture(fileName, MENU_DETAIL, "null_item_icon", null); // セットせよ、テクスチャ、メニューダイアログ定数、ヌルイテムアイコン
 				} else {
 					Hide(MENU_DETAIL, "null_item_icon", null); //隠す
 				}
 
-				SetText(GetRewardItemNumText(f_stageMissionStatus.rewardType, f_stageMissionStatus.numRewards), MENU_DETAIL, "text_item", null); // テキストを更新する
+				SetText(GetRewardItemNumText((Define.RewardType)f_stageMissionStatus.rewardType, f_stageMissionStatus.numRewards), MENU_DETAIL, "text_item", null); // テキストを更新する
 			}
 			Hide(MENU_DETAIL, "stamp", null); //スタンプを隠す
 

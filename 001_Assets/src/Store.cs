@@ -331,7 +331,7 @@ public class Store : Task
         }
     }
 
-    public void Request_InventoryGet(string[] productIDs)
+    public void Request_InventoryGet(string[] productIDs = null)
     {
         if (f_connectStatus == ConnectStatus.Ready)
         {

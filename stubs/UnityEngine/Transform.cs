@@ -161,6 +161,14 @@ namespace UnityEngine
 		}
 
 		/// <summary>
+		/// Unity's older name of Find.
+		/// </summary>
+		public Transform FindChild(string name)
+		{
+			return Find(name);
+		}
+
+		/// <summary>
 		/// Finds a descendant by a path of child names ("a/b/c"), inactive ones too.
 		/// </summary>
 		public Transform Find(string name)

@@ -75,7 +75,7 @@ namespace Evlelia
 				resource.UnloadRsSpriteCollection("SpriteCollections/" + targetInfo.gameFilePath, null);
 			}
 
-			if (targetInfo.weaponType != Define.Weapon.None) {
+			if (targetInfo.weaponType != Define.WeaponType.None) {
 				bool sameResource		= true;	// キャラクター武器リソース参照チェック.
 				bool sameGameFile		= true;	// キャラクター武器Gameリソース参照チェック.
 				bool sameAttackFile		= true;	// キャラクター武器AttackEffectリソース参照チェック.
@@ -180,8 +180,8 @@ namespace Evlelia
 			if (Work.deviceSaveData.push && Work.serverSaveData.stamina < Work.serverSaveData.maxStamina) {
 				int staminaDiff = Work.serverSaveData.maxStamina - Work.serverSaveData.stamina;
 				long predictTime = Work.staminaRecoveryTime * staminaDiff * 1000;
-				global::Notification.Cancel();
-				global::Notification.Play(Data.GetSystemText("400000"), Data.GetSystemText("400000"), predictTime);
+				Notification.Cancel();
+				Notification.Play(Data.GetSystemText("400000"), Data.GetSystemText("400000"), predictTime);
 			}
 		}
 
@@ -415,7 +415,7 @@ namespace Evlelia
 		/// <summary>
 		/// コンビネーションスキルが使用できるかを返す.
 		/// </summary>
-		public bool CanCombinationSkillUsed (int uniqueCharaID) {
+		public bool CanCombinationSkillUsed (int uniqueCharaID = -1) {
 			if (f_totalBoundPower.value >= BOUND_POWER_MAX) {
 				if (uniqueCharaID == -1) {
 					return true;

@@ -2,7 +2,6 @@
  * @brief Home画面のクラス
  * @file  HomeMenu.cs
  */
-using Defines;
 using Evlelia.Api;
 using UnityEngine;
 using System.Collections;
@@ -17,12 +16,16 @@ namespace Evlelia
 	{
 		public const int EXIT_CODE_CLASSROOM		= 0;	///< クラスルーム画面
 		public const int EXIT_CODE_ENTRANCE			= 1;	///< エントランス画面
+		public const int EXIT_CODE_ADVENTURE = EXIT_CODE_ENTRANCE;
 		public const int EXIT_CODE_TOWN_HOUSE		= 2;	///< 里庵画面
 		public const int EXIT_CODE_FRIEND			= 3;	///< フレンド画面
+		public const int EXIT_CODE_FRIEND_MENU = EXIT_CODE_FRIEND;
 		public const int EXIT_CODE_MAIL				= 4;	///< メール画面
 		public const int EXIT_CODE_OTHER_MENU		= 5;	///< その他のメニュー画面
 		public const int EXIT_CODE_TITLE			= 6;	///< タイトル画面
+		public const int EXIT_CODE_TITLE_BACK = EXIT_CODE_TITLE;
 		public const int EXIT_CODE_EVENT_STAGE		= 7;	///< イベント画面 (時限イベント)
+		public const int EXIT_CODE_SUSUME_ADVENTURE = EXIT_CODE_EVENT_STAGE;
 
 		private const float GRID_WIDTH = 672;					///< プレイヤーキャラの1つのフレーム幅
 		private const float DOT_SPACE = 32;						///< ドットの間隔

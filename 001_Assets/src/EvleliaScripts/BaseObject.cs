@@ -258,7 +258,7 @@ namespace Evlelia
 		/// トリガーを設定する
 		/// </summary>
 		/// <param name="trigger">true = トリガーにする</param>
-		public void SetTrigger( bool trigger )
+		public void SetTrigger( bool trigger = true )
 		{
 			this.f_rigidbody.collider.isTrigger = trigger;
 		}

@@ -17,6 +17,11 @@ namespace Evlelia {
 		private const int PHASE_HIT_STOP = 14;
 		private const int PHASE_COUNT_DOWN = 15;
 		private const int PHASE_ATTACK_CONFUSE = 16;
+		private const int PHASE_FAINT = PHASE_DEFEAT;
+		private const int PHASE_ATTACK_WAIT = PHASE_CAMERA_FOCUS;
+		private const int PHASE_LOOK = PHASE_CAMERA_FOCUS;
+		private const float LAYER_SKILL_BASE = -15f;
+		private const float LAYER_CHARACTER_LAST = LAYER_SKILL_BASE - 1f;
 		private const int ATTACK_STEP_PECK_DESCENT = 0;
 		private const int ATTACK_STEP_PECK = 1;
 		private const int ATTACK_STEP_PECK_ASCENT = 2;
@@ -2504,7 +2509,7 @@ namespace Evlelia {
 			}
 			return defeated;
 		}
-		public void Damage(GameCharacter gameCharacter, GameObject attackObject, GameWeaponSprite weaponSprite)
+		public void Damage(GameCharacter gameCharacter, GameObject attackObject, GameWeaponSprite weaponSprite = null)
 		{
 			if (!ExistsAttackObject(attackObject))
 			{

@@ -85,7 +85,7 @@ namespace Evlelia
 					}
 				}else if(status == TouchPanel.TouchStatus.Began && !Work.game.GetStage().IsZooming()){
 					// タッチ開始を検知
-					Camera camera = Work.game.GetStage().GetStageCamera().GetCameraOfUnityEngine();
+					UnityEngine.Camera camera = Work.game.GetStage().GetStageCamera().GetCameraOfUnityEngine();
 					Ray ray = camera.ScreenPointToRay(graphic.GetMenuCamera().WorldToScreenPoint(input.touchPanel.GetTouchPosition(0)));
 					RaycastHit[] hits = Physics.RaycastAll(ray, Mathf.Infinity, 256);
 					foreach (RaycastHit hit in hits)
@@ -169,7 +169,7 @@ namespace Evlelia
 							Work.game.GetStage().ReturnCamera(10, Mathf.InterpolationMode.Linear);
 						}
 					}else{
-						Camera camera = Work.game.GetStage().GetStageCamera().GetCameraOfUnityEngine();
+						UnityEngine.Camera camera = Work.game.GetStage().GetStageCamera().GetCameraOfUnityEngine();
 						
 						// empty->menu
 						Vector3 playerScreenPos = camera.WorldToScreenPoint(f_guideNullObject.transform.position);

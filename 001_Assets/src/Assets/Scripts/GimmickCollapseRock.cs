@@ -116,7 +116,7 @@ namespace Evlelia {
 						}
 						else {
 							// カメラの外にいったら止める
-							Camera camera = Work.game.GetStage().GetStageCamera().GetCameraOfUnityEngine();
+							UnityEngine.Camera camera = Work.game.GetStage().GetStageCamera().GetCameraOfUnityEngine();
 							Vector3 pos = camera.WorldToViewportPoint(f_gameObjects[i].transform.position);
 							if (pos.x <= -0.1f || pos.x >= 1.1f || pos.y <= -0.1f || pos.y >= 1.1f) {
 								f_gameObjects[i].rigidbody.isKinematic = true;

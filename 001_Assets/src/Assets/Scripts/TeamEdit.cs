@@ -9,6 +9,7 @@ namespace Evlelia
 	public class TeamEdit : MenuEx
 	{
 		public const int EXIT_CODE_CLASS_ROOM = 0;
+		public const int EXIT_CODE_CLASSROOM = EXIT_CODE_CLASS_ROOM;
 		public const int EXIT_CODE_HOME = 1;
 
 		//////////////////////////////////////////////////
@@ -3444,7 +3445,7 @@ namespace Evlelia
 		//引数から画面上のキャラを取る　存在しなかったらnullを返す
 		private GameObject GetCharaUnderScreenPoint (Vector2 screenPoint)
         {
-			Camera camera = Work.cameras[0].GetCameraOfUnityEngine();
+			UnityEngine.Camera camera = Work.cameras[0].GetCameraOfUnityEngine();
 			Ray ray = camera.ScreenPointToRay (screenPoint);
 			RaycastHit[] hits = Physics.RaycastAll (ray, Mathf.Infinity, 32768);
             bool touchEnable = true;

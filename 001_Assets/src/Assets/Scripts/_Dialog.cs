@@ -16,6 +16,8 @@ namespace Evlelia {
 			/// 自動で閉じる。
 			/// </summary>
 			AutoClose,
+			Ready = None,
+			Invalid = None,
 		}
 		
 		private const int PHASE_IDLE = 0;        // アイドル

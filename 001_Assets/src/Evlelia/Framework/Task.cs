@@ -59,9 +59,16 @@ namespace Evlelia
 		private PauseGroup f_pauseGroup = PauseGroup.A;	// (ja)ポーズグループ
 
 		protected int f_exitCode;				// (ja)終了コード
+		protected object[] f_args = new object[0];	// (ja)AddTask で渡された引数
+		private static object[] f_nextArgs;			// (ja)次に作るタスクに渡す引数
 
 		protected override void Awake()
 		{
+			if (f_nextArgs != null)
+			{
+				f_args = f_nextArgs;
+				f_nextArgs = null;
+			}
 			Task parent = GetParentTask();
 			if (parent != null)
 			{
@@ -114,6 +121,17 @@ namespace Evlelia
 		}
 
 		///<summary>
+		///(ja)引数を渡して子タスクを追加する（タスクは f_args で受け取る）
+		///</summary>
+		public Task AddTask(Type type, params object[] args)
+		{
+			f_nextArgs = args;
+			Task task = AddTask(type);
+			f_nextArgs = null;
+			return task;
+		}
+
+		///<summary>
 		///(ja)親タスクを返す
 		///</summary>
 		public Task GetParentTask()
@@ -133,6 +151,29 @@ namespace Evlelia
 				f_phase = phase;
 				SetPhaseTime(0);
 			}
+		}
+
+		///<summary>
+		///(ja)フェーズを設定する. phaseTimeReset なら同じフェーズでもフェーズ時間を 0 に戻す
+		///</summary>
+		public void SetPhase(int phase, bool phaseTimeReset)
+		{
+			if (phaseTimeReset && f_phase == phase)
+			{
+				SetPhaseTime(0);
+			}
+			else
+			{
+				SetPhase(phase);
+			}
+		}
+
+		///<summary>
+		///(ja)前のフェーズに戻る
+		///</summary>
+		public void ReturnLast()
+		{
+			SetPhase(f_lastPhase);
 		}
 
 		public int GetPhase()

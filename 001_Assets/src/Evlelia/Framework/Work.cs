@@ -66,6 +66,7 @@ namespace Evlelia
 
 		public static Sound.Stream.Channel soundChannel = Sound.Stream.Channel.Error;	// (ja)BGMを鳴らしているチャンネル
 		public static Voice voice;								// (ja)ボイス
+		public static BannedWord bannedWord;					// (ja)禁止ワード（名前に使えない言葉）
 
 		///<summary>
 		///(ja)端末のメモリが少ないか（この環境では少なくない）

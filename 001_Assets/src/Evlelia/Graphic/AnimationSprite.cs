@@ -85,6 +85,11 @@ namespace Evlelia
 			PauseAnimation(true);
 		}
 
+		public void PauseAnimation()
+		{
+			PauseAnimation(true);
+		}
+
 		public void PauseAnimation(bool paused)
 		{
 			f_animationPaused = paused;
@@ -113,6 +118,33 @@ namespace Evlelia
 		public bool IsAnimating(string animationName)
 		{
 			return f_animator != null && f_animator.GetCurrentAnimatorStateInfo(0).IsName(animationName);
+		}
+
+		///<summary>
+		///(ja)アニメーションのイベントで受け取ったパラメータ（無ければ -1）
+		///</summary>
+		public int GetAnimationReceiveParam()
+		{
+			return (f_animationListener != null) ? f_animationListener.GetReceiveParam() : -1;
+		}
+
+		public void ResetAnimationReceiveParam()
+		{
+			if (f_animationListener != null)
+			{
+				f_animationListener.InitReceiveParam();
+			}
+		}
+
+		///<summary>
+		///(ja)アニメーションの速さ（1：等速）
+		///</summary>
+		public void SetAnimationSpeed(float speed)
+		{
+			if (f_animator != null)
+			{
+				f_animator.speed = speed;
+			}
 		}
 
 		///<summary>

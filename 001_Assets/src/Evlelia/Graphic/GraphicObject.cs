@@ -680,6 +680,14 @@ namespace Evlelia
 			SetValue(MOVE_POSITION, partsInfo, null, new Vector3(x, y, z));
 		}
 
+		///<summary>
+		///(ja)位置の x, y を設定する（z はそのまま）
+		///</summary>
+		public void SetPosition(float x, float y)
+		{
+			SetPosition(x, y, GetPosition().z);
+		}
+
 		public virtual Vector3 GetPosition()
 		{
 			return f_position;
@@ -924,6 +932,14 @@ namespace Evlelia
 		public void SetScale(float x, float y, float z, string partsName, string parentName = null)
 		{
 			SetValue(MOVE_SCALE, GetPartsInfo(partsName, parentName), partsName, new Vector3(x, y, z));
+		}
+
+		///<summary>
+		///(ja)拡縮の x, y を設定する（z はそのまま）
+		///</summary>
+		public void SetScale(float x, float y)
+		{
+			SetScale(x, y, GetScale().z);
 		}
 
 		public Vector3 GetScale()

@@ -69,6 +69,11 @@ namespace Evlelia
 			return ToWorldPosition(GetTouchPoint(touchNo));
 		}
 
+		public Vector3 GetTouchPosition(TouchNo touchNo)
+		{
+			return GetTouchPosition((int)touchNo);
+		}
+
 		///<summary>
 		///(ja)前のフレームのタッチのメニューの座標での位置
 		///</summary>

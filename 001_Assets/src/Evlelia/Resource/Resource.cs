@@ -121,6 +121,14 @@ namespace Evlelia
 			}
 		}
 
+		public void UnloadRsPrefab(string[] fileNames, Object owner = null)
+		{
+			for (int i = 0; i < fileNames.Length; i++)
+			{
+				UnloadRsPrefab(fileNames[i], owner);
+			}
+		}
+
 		public void UnloadRsTexture(string fileName, Object owner = null)
 		{
 			UnloadRsObject(typeof(RsTexture), fileName, owner);

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Real;
 
 namespace Evlelia
 {
@@ -264,7 +263,7 @@ namespace Evlelia
                 }
 
                 // 移動終了位置
-                Camera camera = Work.game.GetStage().GetStageCamera().GetCameraOfUnityEngine();
+                UnityEngine.Camera camera = Work.game.GetStage().GetStageCamera().GetCameraOfUnityEngine();
                 Vector3 backTop = camera.ViewportToWorldPoint(Vector2.one);
                 Vector3 position = f_objects[1].transform.position;
                 Vector3[] targets = new Vector3[2];

@@ -9,6 +9,7 @@ namespace Evlelia
 	{
 		/// <summary>終了コード</summary>
 		public const int EXIT_CODE_CLASS_ROOM		= 0;
+		public const int EXIT_CODE_CLASSROOM = EXIT_CODE_CLASS_ROOM;
 		public const int EXIT_CODE_HOME				= 1;
 
 		/// <summary>メニュー番号リスト</summary>

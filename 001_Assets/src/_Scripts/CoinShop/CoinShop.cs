@@ -30,6 +30,7 @@ namespace Evlelia
         /// ジェムショップ
         /// </summary>
         public const int EXIT_CODE_SHOP_GOLD = 1;
+        public const int EXIT_CODE_BUY_GOLD = EXIT_CODE_SHOP_GOLD;
 
         const int MENU_UI_CENTER = 0;
         const int MENU_UI_TOP = 1;

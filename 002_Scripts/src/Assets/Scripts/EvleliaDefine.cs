@@ -302,6 +302,86 @@ namespace Evlelia{
 			ForwardAndBackwardAttackSuntetsu = 18,
 			JumpAttackTessousekkon = 19,
 			BigRockBreakAttack = 20,
+			NONE = None,
+			HitPointRecovery = StaminaRecovery,
+			AllRecovery = StaminaRecovery,
+			Kunai = ContinuousKunai,
+			TwinKunai = PluralKunai,
+			REVIVE = Revival,
+			Heal = StaminaRecovery,
+			HealHp = StaminaRecovery,
+			HealAll = StaminaRecovery,
+			MoonBreak = 21,
+			WeakPointCover = 22,
+			RANDOM = 23,
+			SMITE = 24,
+			UPPER = 25,
+			MONSTER_X = 26,
+			ARROW_BOW = 27,
+			GUN_5 = 28,
+			GRENADE = 29,
+			Random = 30,
+			Siphon = 31,
+			Grenade = 32,
+			Smash = 33,
+			Hammer = 34,
+			BlackDeath = 35,
+			BlueDeath = 36,
+			ThunderBlast = 37,
+			BackAttack = 38,
+			Berserk = 39,
+			Item = 40,
+			EnemyCountDown = 41,
+			LoadPlayerRecover = 42,
+			EnemyConfuse = 43,
+			yukkuri_ouhurei = 44,
+			dm4m_simple = 45,
+			hoshi_no_ame = 46,
+			danmaku_kekkai = 47,
+			hale = 48,
+			kaidou_kiyouko = 49,
+			mottyatattcha = 50,
+			gin_neko_slider = 51,
+			mike_q = 52,
+			jotou_no_zuzaki = 53,
+			mahou_tsukai = 54,
+			sarori = 55,
+			gin_gosan_chen = 56,
+			kitsune_bi = 57,
+			tsunaide = 58,
+			yuki_onna = 59,
+			kaze_kiri = 60,
+			boost = 61,
+			materia_sokushi = 62,
+			famicom_pulldown = 63,
+			majikakaru = 64,
+			kasou_no_sisin = 65,
+			gonzales_lightwing = 66,
+			kokoro_sansui = 67,
+			ABSORPTION_OF_HITPOINT = 68,
+			CAUSE_CONFUSION = 69,
+			ASSIST_DYING_ESCAPE_RESURRECTION = 70,
+			ASSIST_GUARD_AND_MOVE_EFFECT = 71,
+			ASSIST_GUARD_AND_MOVE_EFFECT_SPOT = 72,
+			ASSIST_RANDOM_FOLLOWING_EFFECT = 73,
+			ATTACK_CONFUSE = 74,
+			HIT_STOP = 75,
+			ZTORM = 76,
+			DEFENSE_DOWN = 77,
+			PIERCE = 78,
+			ULTIMATE_BULLET1 = 79,
+			BULLET_RAIN = 80,
+			MILITARY = 81,
+			TORNADO = 82,
+			IMPACT = 83,
+			SONIC_REAVER1 = 84,
+			SONIC_REAVER2 = 85,
+			GREASE = 86,
+			CLONE = 87,
+			WIND_BLADE = 88,
+			Defeat = 89,
+			AllPhysicalUp = 90,
+			HpDamage = 91,
 		}
 
 		public enum AdvertiseType
@@ -315,6 +395,7 @@ namespace Evlelia{
 			MainScenario = 0,
 			SubScenario = 1,
 			Event = 2,
+			TrainingPlace = 3,
 		}
 
 		public enum AreaViewPeriodType
@@ -329,6 +410,9 @@ namespace Evlelia{
 			Single = 0,
 			Multiple = 1,
 			All = 2,
+			Forward = Single,
+			Near = Multiple,
+			LINE = Multiple,
 		}
 
 		public enum AttackType
@@ -336,6 +420,19 @@ namespace Evlelia{
 			Body = 0,
 			Throw = 1,
 			FRIEND = Body,
+			Near = Body,
+			APART = Throw,
+			Melee = Body,
+			Range = Throw,
+			Attack = Body,
+			StraightMove = Body,
+			Long = Throw,
+			Short = Body,
+			SHOT_MOTION = Throw,
+			MELEE = Body,
+			NORMAL = Body,
+			WAIT = 2,
+			Direct = 3,
 		}
 
 		public enum Attribute
@@ -346,6 +443,24 @@ namespace Evlelia{
 			Type3 = 2,
 			Type4 = 3,
 			UNSET = None,
+			Fire = Type4,
+			Water = Type2,
+			Leaf = Type3,
+			Earth = Type1,
+			Wind = Type2,
+			Darkness = Type3,
+			A = Type1,
+			D = Type2,
+			P = Type3,
+			A__D__P = Type4,
+			Janken = Type1,
+			Scissors = Type2,
+			Paper = Type3,
+			All = Type4,
+			STONE = Type1,
+			SCISSORS = Type2,
+			PAPER = Type3,
+			ALL = Type4,
 		}
 
 		public enum BodyType
@@ -360,6 +475,11 @@ namespace Evlelia{
 			Type8 = 7,
 			Type9 = 8,
 			Type10 = 9,
+			Normal = Type1,
+			AA = Type1,
+			nyagari = Type1,
+			Small = Type1,
+			A = Type1,
 		}
 
 		public const int LARGE_CATEGORY_NONE = -1;
@@ -403,6 +523,9 @@ namespace Evlelia{
 			Gold = 1,
 			Coin = 2,
 			Item = 3,
+			GOLD = Gold,
+			COIN = Coin,
+			ITEM = Item,
 		}
 
 		public enum DailyMissionParamType
@@ -416,6 +539,14 @@ namespace Evlelia{
 			StageClearCount = 7,
 			NoDamage = 8,
 			StaminaPresent = 9,
+			TargetKill = Kills,
+			TargetKillBoss = BossKills,
+			ActiveSkill = TechniqueUsedCount,
+			MultiAttack = CombinationUsedCount,
+			LimitPower = CheerCount,
+			ThrowCnt = StageChallengeCount,
+			GameClear = StageClearCount,
+			NoFaint = NoDamage,
 		}
 
 		public enum DayOfTheWeekType
@@ -451,6 +582,10 @@ namespace Evlelia{
 			APUpTarget = 1,
 			DropUpTicket = 2,
 			APUpArea = 3,
+			AttackPointMagnification_StatusEvent = APUpTarget,
+			DropRate = DropUpTicket,
+			AttackPointMagnification_JointBattleEvent = 4,
+			AttackPointMagnification_AddTicket = 5,
 		}
 
 		public enum FieldDataType
@@ -474,6 +609,13 @@ namespace Evlelia{
 			Coin = 0,
 			Gold = 1,
 			Ticket = 2,
+			TYPE_GOLD = Gold,
+			TYPE_COIN = Coin,
+			TYPE_TICKET = Ticket,
+			RareCoin = TYPE_PURCHASE_1,
+			RareGold = TYPE_PURCHASE_2,
+			TYPE_PURCHASE_1 = 3,
+			TYPE_PURCHASE_2 = 4,
 		}
 
 		public enum GachaSoundType
@@ -481,12 +623,29 @@ namespace Evlelia{
 			None = -1,
 			Normal = 0,
 			Premium = 1,
+			TYPE_NORMAL = Normal,
+			TYPE_RARE = Premium,
 		}
 
 		public enum GameClearType
 		{
 			WaveClear = 0,
 			SURVIVAL = 1,
+			Clear = WaveClear,
+			Endless = SURVIVAL,
+			DefeatEnemy = WaveClear,
+			DefeatNumber = WaveClear,
+			Score1 = 2,
+			Special = 3,
+			EXPLORE = 4,
+			QualityScore = 5,
+			Score = 6,
+			TURN_LIMIT = 7,
+			ATTACK_COUNT_DOWN = 8,
+			Boss = 9,
+			Mission = 10,
+			STANDBY = 11,
+			POINT_AND_LEVEL = 12,
 		}
 
 		public enum GameConstantType
@@ -531,6 +690,8 @@ namespace Evlelia{
 			Group12 = 11,
 			Group13 = 12,
 			UNSET = None,
+			NULL = None,
+			NONE = None,
 		}
 
 		public enum GrowthType
@@ -561,6 +722,15 @@ namespace Evlelia{
 			DamageInvalid = 4,
 			StaminaRecovery = 5,
 			GachaTicket = 6,
+			HitPointRecovery = StaminaRecovery,
+			Invalid = DamageInvalid,
+			Attack = AttackPointUp,
+			AttackRange = AttackRangeUp,
+			ScoreMagnification = 7,
+			RECORD_TICKET = 8,
+			RightPassion = 9,
+			HelperAtkUp = 10,
+			Coin = 11,
 		}
 
 		public enum ItemType
@@ -568,6 +738,8 @@ namespace Evlelia{
 			InGame = 1,
 			GutsRecovery = 2,
 			GachaTicket = 3,
+			POINT_CLOSE = InGame,
+			SCORE_CLOSE = GutsRecovery,
 		}
 
 		public enum LimitStageAcceptance
@@ -612,6 +784,10 @@ namespace Evlelia{
 			GreaterThan = 4,
 			LessThanOrEqual = 5,
 			LessThan = 6,
+			EqualAndLess = LessThanOrEqual,
+			Less = LessThan,
+			EqualAndThan = GreaterThanOrEqual,
+			Than = GreaterThan,
 		}
 
 		public enum MissionParamType
@@ -642,6 +818,17 @@ namespace Evlelia{
 			SPECIFIC_WEAPON_TYPE = WeponType,
 			SPECIFIC_GROUP = GradeType,
 			SPECIFIC_CLOTHES_TYPE = Clothes,
+			AttackNum = Turns,
+			TotalDamage = Damages,
+			StageClear = ClearStages,
+			ActiveSkill = Skills,
+			OverPower = ComboNumber,
+			CombinationAttack = CombinationUsed,
+			GimmickAttack = Gimmicks,
+			LimitPower = Cheers,
+			RecoverCount = FinishedByCheer,
+			CharacterDeath = 23,
+			Score = 24,
 		}
 
 		public enum MissionResetTiming
@@ -652,6 +839,7 @@ namespace Evlelia{
 		{
 			None = 0,
 			Adfurikun = 1,
+			ADFURIKUN_MOVIE = Adfurikun,
 		}
 
 		public enum PassiveSkill
@@ -674,6 +862,53 @@ namespace Evlelia{
 			Chase = 15,
 			DamageUpgimmick = 16,
 			APUpCommittee = 17,
+			AttackPointMagnification_Self = APUpCharacter,
+			AttackPointMagnification_OneAttribute = APUpAttribute,
+			AttackPointMagnification_SameCommitteeEvent = APUpCommittee,
+			AttackPointMagnification_SameTypeMapEvent = APUpStage,
+			AttackPointMagnification_SameClassEvent = APUpGroup,
+			AttackPointMagnification_Anything = APUpAllCharacter,
+			DamageInvalidCount = DamageInvalid,
+			EarnedExpMagnification = ExpUp,
+			CoinMagnification = CoinUp,
+			HoldOutCount = HoldOutAgainst,
+			CriticalProbability_Attack_Boss = CriticalUp,
+			ChaseProbability_Boss = ChaseProbability,
+			GimmickDamageMagnification = DamageUpgimmick,
+			EnemyCountDown = 18,
+			AttributeUp = 19,
+			Revenge = 20,
+			AttackPointMagnification_WaveMatchHitProbability = 21,
+			AttributeRevisePoint = 22,
+			ChaseProbability_BossAI = 23,
+			AttackPointMagnification_LoadCommittee = 24,
+			DamageInvalidProbability = 25,
+			CounterProbability = 26,
+			AttackPointMagnification_EnemyKindNumber = 27,
+			DrainHitPointProbability_UseEnemy = 28,
+			ConfuseProbability_UseEnemy = 29,
+			DamageCutProbability_GimmickEffect = 30,
+			ClearCountDown = 31,
+			AttackPointMagnification_WeaponType = 32,
+			AttackPointMagnification_OneSelectTypeEvent = 33,
+			ChaseProbability_Boss2 = 34,
+			ExpMagnification_LoadItems = 35,
+			ClearEnemy = 36,
+			HighEnemyFainting = 37,
+			EnemyAilmentRecover = 38,
+			mini_koumori = 39,
+			kyouron_siteitai = 40,
+			ATTACK_ENHANCEMENT_IF_IN_SAME_WAVE = 41,
+			COUNTER_ATTACK = 42,
+			ABSORPTION_OF_HITPOINT = 43,
+			CONFUSION_ATTACK = 44,
+			ATK_AP_UEP_CHANGE_BY_OD = 45,
+			Berserk = 46,
+			BoatHpRecover = 47,
+			HpRecover = 48,
+			AilmentRecover = 49,
+			HpCritical = 50,
+			EmoteRecover = 51,
 		}
 
 		public enum PlatformType
@@ -689,6 +924,12 @@ namespace Evlelia{
 		{
 			Impossible = 0,
 			possible = 1,
+			POSSIBLE = possible,
+			IMPOSSIBLE = Impossible,
+			OK = possible,
+			NG = Impossible,
+			Possible = possible,
+			Forbid = Impossible,
 		}
 
 		public enum PresenceOrAbsence
@@ -708,6 +949,18 @@ namespace Evlelia{
 			SRare = 3,
 			URare = 4,
 			UNSET = None,
+			SR = SRare,
+			D = Common,
+			TypeN = Common,
+			TypeR = Uncommon,
+			TypeRA = Rare,
+			TypeSR = SRare,
+			TypeSP = URare,
+			COMMON = Common,
+			UNCOMMON = Uncommon,
+			RARE = Rare,
+			EPIC = SRare,
+			LEGENDARY = URare,
 		}
 
 		public enum RewardType
@@ -718,6 +971,19 @@ namespace Evlelia{
 			Gold = 4,
 			Stamina = 5,
 			Gacha = 6,
+			ITEM = Item,
+			COIN = Coin,
+			TreasureBox = Item,
+			GOLD = Gold,
+			Fish = Character,
+			STAMINA = Stamina,
+			Fart = 7,
+			RB = 8,
+			BRAVE = 9,
+			GDO = 10,
+			SICK_ROOM = 11,
+			EXPERIENCE_COUNT = 12,
+			MANI = 13,
 		}
 
 		public const int SMALL_CATEGORY_NONE = -1;
@@ -761,6 +1027,8 @@ namespace Evlelia{
 		{
 			Probability = 0,
 			StaminaLow = 1,
+			PROBABILITY = Probability,
+			HP_RATE = StaminaLow,
 		}
 
 		public enum TargetHabitation
@@ -768,6 +1036,8 @@ namespace Evlelia{
 			Land = 0,
 			Water = 1,
 			Sky = 2,
+			SKY = Sky,
+			GROUND = Land,
 		}
 
 		public enum TargetType
@@ -776,6 +1046,7 @@ namespace Evlelia{
 			Animal = 0,
 			Bird = 1,
 			Ninja = 2,
+			CHASE = 3,
 		}
 
 
@@ -783,12 +1054,26 @@ namespace Evlelia{
 		{
 			Straight = 0,
 			Curve = 1,
+			Thrown = Curve,
+			Spline = Curve,
+			LINE = Straight,
+			PARABOLA = Curve,
+			SINE = Homing,
+			Horizontal = Straight,
+			Homing = 2,
 		}
 
 		public enum TreasureBoxType
 		{
 			Default = 0,
 			Gold = 1,
+			Heavy = Gold,
+			Simple = Default,
+			Normal = Default,
+			NORMAL = Default,
+			Silver = Default,
+			GoldMouth = Gold,
+			None = -1,
 		}
 
 		public enum TutorialType
@@ -907,12 +1192,27 @@ namespace Evlelia{
 			Horizontal = 2,
 			Still = 3,
 			NORMAL = Jump,
+			BELOW = Jump,
+			BACK = Horizontal,
+			UP = Still,
+			RANGED = Jump,
+			ADJUSTED_SPOT = Horizontal,
+			FRONT = 4,
 		}
 
 		public enum WeaponProperty
 		{
 			Penetrate = 0,
 			Lodge = 1,
+			Normal = Penetrate,
+			Physics = Penetrate,
+			Odd = Lodge,
+			atari = Penetrate,
+			Physical = Penetrate,
+			SHOT = Penetrate,
+			ATTACK = Penetrate,
+			RESPENCT = Penetrate,
+			Upward = Penetrate,
 		}
 
 		public enum WeaponType
@@ -935,6 +1235,59 @@ namespace Evlelia{
 			TetsusoSetsuKon = 14,
 			UNSET = None,
 			UNKNOWN = None,
+			HANDGUN = Firelock,
+			SHOTGUN = Firelock,
+			BOW = Bow,
+			SNIPER_RIFLE = Firelock,
+			Invalid = None,
+			invalid = None,
+			Yumi = Bow,
+			Shuriken = ThrowingKnife,
+			THROW = ThrowingKnife,
+			NONE = None,
+			SWORD = Sword,
+			TACKLE = Tackle,
+			PECK = Peck,
+			Undefined = None,
+			FLYING = 15,
+			EXPLOSION = 16,
+			Gimmick = 17,
+			beam_ufo_1 = 18,
+			beam_ufo_2 = 19,
+			cfbullet_shei_get = 20,
+			MAGIC = 21,
+			BOMB = 22,
+			ROCK = 23,
+			PROMINENCE = 24,
+			KICK = 25,
+			PUNCH = 26,
+			Special = 27,
+			Martial = 28,
+			Science = 29,
+			Unexplained = 30,
+		}
+
+		public const int TEAM_NUM = 6;
+		public const int OPERATIONAL_TEAM_MEMBER_NUM = 6;
+		public const int REWARD_TYPE_CHARACTER = (int)RewardType.Character;
+		public const int REWARD_TYPE_ITEM = (int)RewardType.Item;
+		public const int REWARD_TYPE_COIN = (int)RewardType.Coin;
+
+		public enum DropItemType
+		{
+			Ticket = RewardType.Item,
+		}
+
+		public class RenderTarget
+		{
+			public const int GAME_OBJECT_ATTACK = 8;
+			public const int GAME_OBJECT_FRONT = 15;
+		}
+
+		public enum UnityLayer
+		{
+			Game = RenderTarget.GAME_OBJECT_ATTACK,
+			GameForeground = RenderTarget.GAME_OBJECT_FRONT,
 		}
 	}
 }

@@ -3,7 +3,7 @@ namespace Evlelia
 	using UnityEngine;
 	using System;
 	
-	using Evlelia.TeamEdit;
+	using static Evlelia.TeamEdit;
 
 	/*
 	 * ソートダイアログ

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using UnityEngine;
-using Define;
+using static Evlelia.Define;
 
 
 //----------------------------------------------------

@@ -12,7 +12,9 @@ namespace Evlelia
 	{
 		public const int EXIT_CODE_BACK       = 0;	// 終了コード【戻る】
 		public const int EXIT_CODE_SHORT_CUT  = 1;	// 終了コード【ショートカット】
+		public const int EXIT_CODE_SHORTCUT = EXIT_CODE_SHORT_CUT;
 		public const int EXIT_CODE_HOME       = 2;	// 終了コード【ホーム】
+		public const int EXIT_CODE_END = EXIT_CODE_HOME;
 
 		// メニュー
 		private const int MENU_UI_BG        = 0;	// bgUI

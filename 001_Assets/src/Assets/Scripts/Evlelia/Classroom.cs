@@ -13,6 +13,7 @@ namespace Evlelia
         /// </summary>
         public const int EXIT_CODE_TEAM_EDIT = 0;
         public const int EXIT_CODE_LIST_OF_NAMES = 1;
+        public const int EXIT_CODE_DATA = EXIT_CODE_LIST_OF_NAMES;
         public const int EXIT_CODE_HOME = 2;
         public const int EXIT_CODE_COLLECTION = 3;
 

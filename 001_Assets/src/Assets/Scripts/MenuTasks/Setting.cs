@@ -190,7 +190,7 @@ namespace Evlelia
 			base.OnClose(groupNo);
 			if (Work.deviceSaveData.push == false)
 			{
-				global::Notification.Cancel();
+				Notification.Cancel();
 			}
 		}
 

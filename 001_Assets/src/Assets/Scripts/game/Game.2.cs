@@ -349,7 +349,7 @@ namespace Evlelia
 				break;
 			case TouchPanel.TouchStatus.Began:
 				if( !f_characters[f_actIndex.value].IsTouched() ) {
-					Camera cameraUnity = Work.cameras[0].GetCameraOfUnityEngine();
+					UnityEngine.Camera cameraUnity = Work.cameras[0].GetCameraOfUnityEngine();
 					Ray ray = cameraUnity.ScreenPointToRay( cameraUnity.WorldToScreenPoint( input.touchPanel.GetTouchPosition(0) ) );
 					RaycastHit hitInfo;
 					f_menuTouched = Physics.Raycast( ray, out hitInfo, Mathf.Infinity, 32768 );

@@ -926,7 +926,7 @@ namespace Evlelia
       gameObject.collider.enabled = false;
     }
 
-    public void SetSkillMode(bool skillMode)
+    public void SetSkillMode(bool skillMode = true)
     {
       f_skillMode = skillMode;
       gameObject.rigidbody.isKinematic = skillMode; // これがトリガー入るのに必要

@@ -320,7 +320,7 @@ namespace Evlelia
 	
 
 				int nBeforeStamina = Work.serverSaveData.stamina;
-				global::Notification.Cancel();
+				Notification.Cancel();
 				
 				// スタミナ回復
 				Work.serverSaveData.stamina = Work.serverSaveData.maxStamina;

@@ -20,7 +20,9 @@ public class ItemSelect : MenuEx
 	public const int EXIT_CODE_FRIEND_SELECT	= 0;
 	public const int EXIT_CODE_GAME				= 1;
 	public const int EXIT_CODE_SHOP_GOLD		= 2;
+	public const int EXIT_CODE_BUY_GOLD = EXIT_CODE_SHOP_GOLD;
 	public const int EXIT_CODE_SHOP_COIN		= 3;
+	public const int EXIT_CODE_BUY_COIN = EXIT_CODE_SHOP_COIN;
 	public const int EXIT_CODE_HOME				= 4;
 	
 	private const int MENU_UI_TOP			= 0;
@@ -776,7 +778,7 @@ public class ItemSelect : MenuEx
 			int nStamina = Work.serverSaveData.maxStamina - Work.serverSaveData.stamina;
 			long pushTime = (Work.staminaRecoveryTime * nStamina) * 1000;
 			
-			global::Notification.Play("忍たま",  
+			Notification.Play("忍たま",  
 			                          "スタミナが回復しました（仮）", 
 			                          pushTime);
 		}

@@ -10,7 +10,8 @@ public partial class GameCharacter : BaseCharacter
 	private enum AttackDirection
 	{
 		Horizontal,
-		Vertical
+		Vertical,
+		HORIZONTAL = Horizontal,
 	}
 	
 	/** 状態をリセットします */
@@ -340,7 +341,7 @@ public partial class GameCharacter : BaseCharacter
 		SetPhase(PHASE.TRUN);
 	}
 	
-	public void Skill(bool helper)
+	public void Skill(bool helper = false)
 	{
 		f_helper = helper;
 		if (!helper) {

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using BlueMarble;
 using Evlelia;
 using Evlelia.Api;
 
@@ -78,8 +77,11 @@ namespace Evlelia
             AdMoviePlayErrored      = 6,
         }
         public const int EXIT_CODE_SHOP_COIN    = 0;
+        public const int EXIT_CODE_BUY_COIN = EXIT_CODE_SHOP_COIN;
         public const int EXIT_CODE_SHOP_GOLD    = 1;
+        public const int EXIT_CODE_BUY_GOLD = EXIT_CODE_SHOP_GOLD;
         public const int EXIT_CODE_BACK         = 2;
+        public const int EXIT_CODE_HOME = EXIT_CODE_BACK;
 
         private const int ERROR_NONE            = -1;
         private const int ERROR_INPUT_AGE       = 0;
@@ -2809,13 +2811,13 @@ namespace Evlelia
                         {
                             if(itemInfoList[index].productID.Equals(gachaProductInfo.productID))
                             {
-                                ServerSaveData.GachaProductStatus gachaProductStatus = new ServerSaveData.GachaProductStatus();
-                                gachaProductStatus.ID = gachaProductInfo.ID;
-                                gachaProductStatus.moneyType = gachaProductInfo.moneyType;
-                                gachaProductStatus.productID = itemInfoList[index].productID;
-                                gachaProductStatus.realMoney = itemInfoList[index].price;
-                                gachaProductStatus.formattedPrice = itemInfoList[index].formattedPrice;
-                                Work.serverSaveData.AddGachaProductStatus(gachaProductStatus);
+                                ServerSaveData.GachaProductStatus productStatus = new ServerSaveData.GachaProductStatus();
+                                productStatus.ID = gachaProductInfo.ID;
+                                productStatus.moneyType = gachaProductInfo.moneyType;
+                                productStatus.productID = itemInfoList[index].productID;
+                                productStatus.realMoney = itemInfoList[index].price;
+                                productStatus.formattedPrice = itemInfoList[index].formattedPrice;
+                                Work.serverSaveData.AddGachaProductStatus(productStatus);
                             }
                         }
                     }

@@ -251,7 +251,7 @@ namespace Evlelia
 			{
 				this.f_actIndex.value = 0;
 				this.f_flyCount = 0;
-				Camera cameraOfUnityEngine = this.f_stage.GetStageCamera().GetCameraOfUnityEngine();
+				UnityEngine.Camera cameraOfUnityEngine = this.f_stage.GetStageCamera().GetCameraOfUnityEngine();
 				Vector2 vector = cameraOfUnityEngine.ViewportToWorldPoint(Vector2.one);
 				for (int i = 0; i < this.f_characters.Length; i++)
 				{
@@ -301,7 +301,7 @@ namespace Evlelia
 		{
 			if (this.GetPhaseTime() == 0)
 			{
-				Camera cameraOfUnityEngine = this.f_stage.GetStageCamera().GetCameraOfUnityEngine();
+				UnityEngine.Camera cameraOfUnityEngine = this.f_stage.GetStageCamera().GetCameraOfUnityEngine();
 				Vector2 vector = cameraOfUnityEngine.ViewportToWorldPoint(Vector2.one);
 				Vector3 characterInitPosition = this.f_stage.GetStageConstruct().GetCharacterInitPosition();
 				float num = -(vector.x - this.f_stage.GetStageConstruct().GetParentObject().transform.localPosition.x) + this.f_stage.GetStageConstruct().GetParentObject().transform.localPosition.x;
@@ -778,7 +778,7 @@ namespace Evlelia
 				this.f_stage.MoveCamera(vector, 1f, 0, Mathf.InterpolationMode.Linear);
 				if (activeSkill == Define.ActiveSkill.Heal || activeSkill == Define.ActiveSkill.HealHp || activeSkill == Define.ActiveSkill.HealAll)
 				{
-					Camera cameraOfUnityEngine = Work.game.GetStage().GetStageCamera().GetCameraOfUnityEngine();
+					UnityEngine.Camera cameraOfUnityEngine = Work.game.GetStage().GetStageCamera().GetCameraOfUnityEngine();
 					this.f_helperCharacter.SetPosition(cameraOfUnityEngine.ViewportToWorldPoint(Vector2.zero).x - 200f, characterInitPosition.y, -15.5f);
 				}
 				else

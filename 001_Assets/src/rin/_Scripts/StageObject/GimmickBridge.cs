@@ -163,7 +163,7 @@ namespace Evlelia
 					}
 				}
 
-				Camera stageCamera = Work.game.GetStage().GetStageCamera().GetCameraOfUnityEngine();
+				UnityEngine.Camera stageCamera = Work.game.GetStage().GetStageCamera().GetCameraOfUnityEngine();
 				Vector3 bottom = stageCamera.ViewportToWorldPoint(Vector2.zero);
 				MovePosition(0,
 							 f_objects[OBJECT_BRIDGE].transform.position.x,

@@ -1076,7 +1076,7 @@ namespace Evlelia
 		/// <summary>
 		/// 指定した座標を中心に拡大する
 		/// </summary>
-		public void ZoomByCenterPinchPosition(float positionX, float positionY, float magnification, int time)
+		public void ZoomByCenterPinchPosition(float positionX, float positionY = 0, float magnification = 1.0f, int time = 0)
 		{
 			float beforeMagnification	= f_stageBG.GetMagnification();
 			Vector3 centerPosition		= f_stageBG.GetPosition();
@@ -1625,7 +1625,7 @@ namespace Evlelia
 		private void UpdateScroll()
 		{
 			// ニアBGカメラ
-			Camera pCamera = Work.cameras[0].GetCameraOfUnityEngine();
+			UnityEngine.Camera pCamera = Work.cameras[0].GetCameraOfUnityEngine();
 
 			// ニアBGカメラからヒットするかどうかで処理を分ける
 			Ray ray = pCamera.ScreenPointToRay(pCamera.WorldToScreenPoint(input.touchPanel.GetTouchPosition(0)));

@@ -834,7 +834,7 @@ namespace Evlelia{
 							fallHeight = SPLASH_EFFECT_HEIGHT + Work.game.GetStage().GetStageConstruct().GetPosition().y;
 							fallHeight -= f_halfCollideSize.y + 1f;
 						} else {
-							Camera camera = Work.game.GetStage().GetStageCamera().GetCameraOfUnityEngine();
+							UnityEngine.Camera camera = Work.game.GetStage().GetStageCamera().GetCameraOfUnityEngine();
 							
 							fallHeight = camera.ViewportToWorldPoint(Vector2.zero).y - f_info.colliderHeight -  1f;
 						}

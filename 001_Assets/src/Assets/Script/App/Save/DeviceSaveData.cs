@@ -1,7 +1,7 @@
 using UnityEngine;
 using static Evlelia.Network;
-using TeamEdit;
-using Define;
+using static Evlelia.TeamEdit;
+using static Evlelia.Define;
 
 namespace Evlelia
 {

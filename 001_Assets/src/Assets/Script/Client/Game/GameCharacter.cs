@@ -675,7 +675,7 @@ namespace Evlelia
 			
 			if( !screenOut )
 			{
-				Camera				menuCamera						= stage.GetStageCamera().GetCameraOfUnityEngine();
+				UnityEngine.Camera				menuCamera						= stage.GetStageCamera().GetCameraOfUnityEngine();
 				Vector3				result							= menuCamera.WorldToViewportPoint( GetPosition() );
 
 				// スクリーン外に出ているので、存在を消去

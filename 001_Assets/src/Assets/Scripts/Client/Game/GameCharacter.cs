@@ -157,14 +157,14 @@ namespace Evlelia
 															  baseCharacter.GetCriticalProbability(),
 															  baseCharacter.GetSkillPower(),
 															  baseCharacter.GetAttackPointMagnification(),
-															  out critical,
+															  ref critical,
 															  baseCharacter.GetPassiveSkillTargetTypeInfos()),
 												   collideObject,
 												   f_rigidbody.gameObject.transform.position,
 												   collideObject.transform.position,
 												   critical,
 												   baseCharacter.IsSkill(),
-												   out animationSpritePoint,
+												   ref animationSpritePoint,
 												   baseCharacter.GetDamageSoundName(critical),
 												   num * DELAY_TIME_DAMAGE_POINT,
 												   (loop == 1 ? -1 : num));
@@ -233,7 +233,7 @@ namespace Evlelia
 											   collideObject.transform.position,
 											   false,
 											   false,
-											   out animationSpritePoint,
+											   ref animationSpritePoint,
 											   Constant.SE_DAMAGE2);
 										if (animationSpritePoint.x != Mathf.Infinity)
 										{
@@ -852,7 +852,7 @@ namespace Evlelia
 			}
 		}
 		
-		public override string GetDamageSoundName(bool critical)
+		public override string GetDamageSoundName(bool critical = false)
 		{
 			if (GetPhase() == PHASE_FLY || GetPhase() == PHASE_BOUND || GetPhase() == PHASE_COMBINATION_SKILL_DO)
 			{

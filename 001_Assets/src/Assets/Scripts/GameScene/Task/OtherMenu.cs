@@ -3,6 +3,7 @@ namespace Evlelia
     public class OtherMenu : Task
     {
         public const int EXIT_CODE_BACK     = 0; //!< 終了コード：戻る
+        public const int EXIT_CODE_HOME = EXIT_CODE_BACK;
         public const int EXIT_CODE_TITLE    = 1; //!< 終了コード：タイトル
 
         private const int PHASE_LOAD                = 0;    //!< フェーズ:ロード

@@ -1,4 +1,3 @@
-using Commons;
  using UnityEngine;
 using System.Collections.Generic;
 //----------------------------------------------------------------------

@@ -240,18 +240,18 @@ namespace Evlelia
 
 			switch (f_getMailInfo.type)
 			{
-				case Mail.Type.MAIL_TYPE_GOLD:
-					changeSpriteName = Data.GetRewardIconInfo((int)Database.RewardIconInfo.Icon.Gold).mailPath;
+				case Mail.ATTACH_TYPE_GOLD:
+					changeSpriteName = Data.GetRewardIconInfo((int)Define.RewardType.Gold).mailPath;
 					break;
 
-				case Mail.Type.MAIL_TYPE_CARD:
-				changeSpriteName = Data.GetRewardIconInfo((int)Database.RewardIconInfo.Icon.Card).mailPath;
+				case Mail.ATTACH_TYPE_CHARA:
+				changeSpriteName = Data.GetRewardIconInfo((int)Define.RewardType.Character).mailPath;
 						break;
 
-				case Mail.Type.MAIL_TYPE_UNION_POINT:
-				changeSpriteName = Data.GetRewardIconInfo((int)Database.RewardIconInfo.Icon.UnionPoint).mailPath;
+				case Mail.ATTACH_TYPE_COIN:
+				changeSpriteName = Data.GetRewardIconInfo((int)Define.RewardType.Coin).mailPath;
 					break;
-				case Mail.Type.MAIL_TYPE_ITEM:
+				case Mail.ATTACH_TYPE_ITEM:
 					//アイテムintが呼ばれた時
 					ItemInfo _itemInfo = Data.GetItemInfo (f_getMailInfo.iconID);
 					if(_itemInfo != null)
@@ -260,8 +260,8 @@ namespace Evlelia
 					}
 					break;
 
-				case Mail.Type.MAIL_TYPE_OWER_NARI:
-				changeSpriteName = Data.GetRewardIconInfo((int)Database.RewardIconInfo.Icon.OverNari).mailPath;
+				case Mail.ATTACH_TYPE_STAMINA:
+				changeSpriteName = Data.GetRewardIconInfo((int)Define.RewardType.Stamina).mailPath;
 					break;
 			}
 

@@ -9,7 +9,9 @@ namespace Evlelia
 	{
 		// 終了コード
 		public const int EXIT_CODE_FRIEND_DELETE = 0; // フレンド削除
+		public const int EXIT_CODE_FRIEND_DELETE_OK = EXIT_CODE_FRIEND_DELETE;
 		public const int EXIT_CODE_FRIEND_DETAIL = 1; // フレンド詳細
+		public const int EXIT_CODE_FRIEND_DELETE_BACK = EXIT_CODE_FRIEND_DETAIL;
 
 		// メニュー
 		private const int MENU_POPUP = 0; // ポップアップ

@@ -9,7 +9,9 @@ namespace Evlelia
 	{
 		// 終了コード
 		public const int EXIT_CODE_FRIEND_LIST = 0; // フレンドリスト
+		public const int EXIT_CODE_FRIEND_DETAIL_BACK = EXIT_CODE_FRIEND_LIST;
 		public const int EXIT_CODE_FRIEND_DELETE = 1; // フレンド削除
+		public const int EXIT_CODE_FRIEND_DETAIL_DELETE = EXIT_CODE_FRIEND_DELETE;
 
 		// メニュー
 		private const int MENU_POPUP = 0; // ポップアップ

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Evlelia.Shop;
 
 namespace Evlelia
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Asset;
 using System.Xml.Serialization;
 using System.Collections.Generic;
 
@@ -151,7 +150,7 @@ namespace Evlelia
                         else
                         // (7)画面下から高さを求める
                         {
-                            Camera camera = Work.game.GetStage().GetStageCamera().GetCameraOfUnityEngine();
+                            UnityEngine.Camera camera = Work.game.GetStage().GetStageCamera().GetCameraOfUnityEngine();
                             loop_height = camera.ViewportToWorldPoint(Vector2.zero).y - f_info.colliderHeight + 0;
                         }
                         f_tempActiveSkillTime = (int)(Mathf.Abs(loop_height - f_rigidbody.transform.position.y) / 60);
@@ -421,7 +420,7 @@ namespace Evlelia
 
                             // 炎用意
                             f_skillWeaponSprites = new GameWeaponSprite[10];
-                            Camera camera = Work.game.GetStage().GetStageCamera().GetCameraOfUnityEngine();
+                            UnityEngine.Camera camera = Work.game.GetStage().GetStageCamera().GetCameraOfUnityEngine();
                             Vector3 top = camera.ViewportToWorldPoint(Vector2.up);
                             float width = camera.rect.width / 10f;
                             for (int k = 0; k < f_skillWeaponSprites.Length; k++)
@@ -499,7 +498,7 @@ namespace Evlelia
                 }
                 else
                 {
-                    Camera camera = Work.game.GetStage().GetStageCamera().GetCameraOfUnityEngine();
+                    UnityEngine.Camera camera = Work.game.GetStage().GetStageCamera().GetCameraOfUnityEngine();
                     for (int k = 0; k < f_skillWeaponSprites.Length; k++)
                     {
                         // 範囲内にある炎数確認

@@ -93,7 +93,7 @@ namespace Evlelia
 					}
 					else
 					{
-						Camera unityCamera		= Work.game.GetStage().GetStageCamera().GetCameraOfUnityEngine();
+						UnityEngine.Camera unityCamera		= Work.game.GetStage().GetStageCamera().GetCameraOfUnityEngine();
 						Vector3 screenPoint		= unityCamera.WorldToViewportPoint(f_objects[OBJECT_ROCK].transform.position);
 						if( screenPoint.x <= -0.1f
 						||	screenPoint.x >= 1.1f

@@ -98,6 +98,7 @@ namespace Evlelia
 			Cooperation1,															// 協力攻撃モーション1（ワンショットモーション）
 			Cooperation2,															// 協力攻撃モーション2（ワンショットモーション）
 			Cooperation3,															// 協力攻撃モーション3（ワンショットモーション）
+			UNKNOWN			= None,
 		}
 
 		// 進行方向
@@ -106,6 +107,7 @@ namespace Evlelia
 			None		= -1,														// なし
 			Right,																	// 右
 			Left,																	// 左
+			LEFT		= Left,
 		}
 
 		// 数字表示用
@@ -322,7 +324,7 @@ namespace Evlelia
 				}
 			}
 			// 開始
-			public void Open(CloseOption closeOption)
+			public void Open(CloseOption closeOption = CloseOption.None)
 			{
 				if (f_played == false)
 				{
@@ -1504,7 +1506,7 @@ namespace Evlelia
 		}
 
 		// 物理演算を一時停止する
-		public override void PausePhysics(bool forced)
+		public override void PausePhysics(bool forced = true)
 		{
 			base.PausePhysics(forced);
 			PauseMotion();

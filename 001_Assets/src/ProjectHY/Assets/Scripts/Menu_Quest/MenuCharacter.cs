@@ -269,7 +269,7 @@ namespace Evlelia
 		{
 			SetPosition(position.x,position.y,position.z,partsInfo);
 		}
-		public void SetPosition(float x, float y, float z)
+		public void SetPosition(float x, float y, float z = 0.0f)
 		{
 			f_menuSprite.SetPosition(x,y,z);
 		}

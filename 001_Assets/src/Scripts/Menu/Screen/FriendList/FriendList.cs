@@ -18,9 +18,13 @@ namespace Evlelia
 		}
 
 		public const int EXIT_CODE_FRIEND_MENU = 0;
+		public const int EXIT_CODE_BACK = EXIT_CODE_FRIEND_MENU;
 		public const int EXIT_CODE_FRIEND_LIST = 1;
+		public const int EXIT_CODE_MOVE = EXIT_CODE_FRIEND_LIST;
 		public const int EXIT_CODE_FRIEND_LIST_JOIN = 2;
+		public const int EXIT_CODE_MOVE_FRIEND_JOIN = EXIT_CODE_FRIEND_LIST_JOIN;
 		public const int EXIT_CODE_FRIEND_LIST_REQUEST = 3;
+		public const int EXIT_CODE_MOVE_FRIEND_REQUEST = EXIT_CODE_FRIEND_LIST_REQUEST;
 		public const int SCROLL_ENABLE_FRIEND_NUM = 5;
 
 		private enum ButtonType

@@ -10,6 +10,7 @@ namespace Evlelia
 		#region プロフィールで使用
 			//出撃準備へ戻る
 			public const int EXIT_CODE_CLASS_ROOM = 0;
+			public const int EXIT_CODE_CLASSROOM = EXIT_CODE_CLASS_ROOM;
 			//プロフィールを抜ける
 			public const int EXIT_CODE_HOME = 1;
 		#endregion

@@ -899,7 +899,7 @@ namespace Evlelia
 				Work.serverSaveData.stamina = Work.serverSaveData.maxStamina;
 				sound.effect.PlayOneShot(Constant.SE_HEAL);
 				Work.fullRecoveryTime = 0;
-				global::Notification.Cancel();
+				Notification.Cancel();
 				
 				Work.serverSaveData.gold += f_addGold;
 				Work.serverSaveData.coin += f_addCoin;

@@ -41,7 +41,7 @@ namespace Evlelia
 		GameObject GetUnderScreenPoint( Vector2 screenPoint )
 		{
 			//mainCameraから画面を見ている
-			Camera mainCamera	= Work.cameras[0].GetCameraOfUnityEngine();
+			UnityEngine.Camera mainCamera	= Work.cameras[0].GetCameraOfUnityEngine();
 			Ray ray				= mainCamera.ScreenPointToRay( screenPoint );
 			RaycastHit hit;
 			

@@ -8,7 +8,9 @@ namespace Evlelia
 	public class FriendPresentDialog : Dialog
 	{
 		public const int EXIT_CODE_PRESENT = 0;
+		public const int EXIT_CODE_FRIEND_PRESENT_YES = EXIT_CODE_PRESENT;
 		public const int EXIT_CODE_FRIEND_LIST = 1;
+		public const int EXIT_CODE_FRIEND_PRESENT_NO = EXIT_CODE_FRIEND_LIST;
 
 		private const int MENU_POPUP = 0;
 

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using BackKeyOption = Evlelia.Dialog.DecideOption;
 
 namespace Evlelia
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Evlelia.Api;
-using Evlelia.Voice;
+using static Evlelia.Voice;
 
 namespace Evlelia
 {

@@ -1345,7 +1345,7 @@ namespace Evlelia
 		/// <returns></returns>
 		private GameObject GetCharaUnderScreenPoint(Vector2 screenPoint)
 		{
-			Camera uiCamera = Work.cameras[0].GetCameraOfUnityEngine();
+			UnityEngine.Camera uiCamera = Work.cameras[0].GetCameraOfUnityEngine();
 
 			//カメラの位置からタッチしている位置にレイを飛ばす
 			Ray ray = uiCamera.ScreenPointToRay(screenPoint);

@@ -576,7 +576,7 @@ namespace Evlelia {
 							}
 							else {
 								// 水に浸かったか調べる コロシアム
-								if (Dungeon.decidedAreaID == AreaCId.Coliseum) {
+								if (Work.decidedAreaID == AreaCId.Coliseum) {
 									float height = GameCharacter.SPLASH_EFFECT_HEIGHT + Work.game.GetStage().GetStageConstruct().GetPosition().y;
 									if (f_rigidbodies[i].transform.position.y <= height + 100.0f) {
 										f_rigidbodies[i].isKinematic = true;
@@ -643,7 +643,7 @@ namespace Evlelia {
 								}
 								if (f_rigidbodies[i].isKinematic == false) {
 									// 画面外確認
-									Camera camera = Work.game.GetStage().GetStageCamera().GetCameraOfUnityEngine();
+									UnityEngine.Camera camera = Work.game.GetStage().GetStageCamera().GetCameraOfUnityEngine();
 									Vector3 screenPosition = camera.WorldToViewportPoint(f_rigidbodies[i].transform.position);
 									if (screenPosition.x <= -0.1f || screenPosition.x >= 1.1f || screenPosition.y <= -0.2f || screenPosition.y >= 1.1f) {
 										f_rigidbodies[i].isKinematic = true;

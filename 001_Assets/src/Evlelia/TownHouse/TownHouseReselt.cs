@@ -1,0 +1,129 @@
+using System.Collections.Generic;
+
+namespace Evlelia
+{
+	///<summary>
+	///(ja)里庵のガチャの結果：手に入れたキャラクターを並べ、戻る・もう一度・複数回・コインショップ・ゴールドショップを選ばせる.
+	///(ja)選んだものが終了コード（EXIT_CODE_～）
+	///</summary>
+	public class TownHouseReselt : MenuEx
+	{
+		public const int EXIT_CODE_BACK = 0;			// (ja)戻る
+		public const int EXIT_CODE_AGAIN = 1;			// (ja)もう一度引く
+		public const int EXIT_CODE_PLURAL = 2;			// (ja)複数回引く（回数は GetNumOfPlay）
+		public const int EXIT_CODE_SHOP_COIN = 3;		// (ja)コインショップへ
+		public const int EXIT_CODE_SHOP_GOLD = 4;		// (ja)ゴールドショップへ
+
+		private const int MENU_UI_CENTER = 0;
+		private const int MENU_BUTTON_BACK = 1;
+		private static readonly string[] MenuNames =
+		{
+			"MenuPrefabs/townhouse/ui_townhouse_result_list",
+			"MenuPrefabs/common/button_back",
+		};
+		private const string BUTTON_NAME_BACK = "button_back";
+		private const string BUTTON_NAME_AGAIN = "button_again";
+		private const string BUTTON_NAME_PLURAL = "button_plural";
+		private const string BUTTON_NAME_SHOP_COIN = "button_shop_coin";
+		private const string BUTTON_NAME_SHOP_GOLD = "button_shop_gold";
+		private const string PARTS_NAME_CHARACTER = "character_";		// (ja)キャラクターの枠（後ろに番号）
+
+		private List<TownHouse.GetCharacterInfo> f_characterInfos = new List<TownHouse.GetCharacterInfo>();
+		private bool f_tutorial;
+		private int f_numPlays = 1;			// (ja)複数回のときの回数
+		private int f_cost;					// (ja)1 回の値段
+		private int f_numPossessions;		// (ja)払うものの持ち数
+		private Define.GachaMoneyType f_moneyType;
+
+		protected override void OnReady()
+		{
+			SetName("TownHouseReselt");
+			SetData(MenuNames);
+		}
+
+		///<summary>
+		///(ja)結果を出す：手に入れたキャラクター、チュートリアルか、持っているコイン・ゴールド・チケット、
+		///(ja)引いたガチャ、一度に引ける最大の回数、払うもの、演出を飛ばしたか
+		///</summary>
+		public void InitParam(List<TownHouse.GetCharacterInfo> characterInfos, bool tutorial, int numCoins, int numGolds, int numTickets,
+			int gachaID, int max, Define.GachaMoneyType moneyType, bool directResult)
+		{
+			f_characterInfos.Clear();
+			if (characterInfos != null)
+			{
+				f_characterInfos.AddRange(characterInfos);
+			}
+			f_tutorial = tutorial;
+			f_moneyType = moneyType;
+			f_numPossessions = (moneyType == Define.GachaMoneyType.Coin) ? numCoins : (moneyType == Define.GachaMoneyType.Gold) ? numGolds : numTickets;
+			GachaInfo gachaInfo = Data.GetGachaInfo(gachaID);
+			f_cost = (gachaInfo != null) ? gachaInfo.onePlace : 0;
+			f_numPlays = (f_cost > 0) ? System.Math.Min(max, f_numPossessions / f_cost) : max;
+
+			for (int i = 0; i < f_characterInfos.Count; i++)
+			{
+				CharacterInfo characterInfo = Data.GetCharacterInfo(f_characterInfos[i].ID);
+				SetText((characterInfo != null) ? characterInfo.name : string.Empty, MENU_UI_CENTER, "text_name", PARTS_NAME_CHARACTER + i);
+			}
+			bool affordable = f_numPossessions >= f_cost;
+			if (f_tutorial || !affordable)
+			{
+				Hide(MENU_UI_CENTER, BUTTON_NAME_AGAIN);
+			}
+			if (f_tutorial || !affordable || f_numPlays <= 1)
+			{
+				Hide(MENU_UI_CENTER, BUTTON_NAME_PLURAL);
+			}
+			if (f_tutorial || affordable || f_moneyType != Define.GachaMoneyType.Coin)
+			{
+				Hide(MENU_UI_CENTER, BUTTON_NAME_SHOP_COIN);
+			}
+			if (f_tutorial || affordable || f_moneyType != Define.GachaMoneyType.Gold)
+			{
+				Hide(MENU_UI_CENTER, BUTTON_NAME_SHOP_GOLD);
+			}
+			Open();
+		}
+
+		///<summary>
+		///(ja)複数回引くときの回数
+		///</summary>
+		public int GetNumOfPlay()
+		{
+			return f_numPlays;
+		}
+
+		protected override void OnButtonDecided(string buttonName, int spriteIndex)
+		{
+			int exitCode;
+			switch (buttonName)
+			{
+			case BUTTON_NAME_BACK:
+				exitCode = EXIT_CODE_BACK;
+				break;
+			case BUTTON_NAME_AGAIN:
+				exitCode = EXIT_CODE_AGAIN;
+				break;
+			case BUTTON_NAME_PLURAL:
+				exitCode = EXIT_CODE_PLURAL;
+				break;
+			case BUTTON_NAME_SHOP_COIN:
+				exitCode = EXIT_CODE_SHOP_COIN;
+				break;
+			case BUTTON_NAME_SHOP_GOLD:
+				exitCode = EXIT_CODE_SHOP_GOLD;
+				break;
+			default:
+				return;
+			}
+			DisableButton();
+			Close();
+			Exit(exitCode);
+		}
+
+		protected override void OnBackKey()
+		{
+			OnButtonDecided(BUTTON_NAME_BACK, MENU_BUTTON_BACK);
+		}
+	}
+}
