@@ -329,7 +329,12 @@ namespace Evlelia
 		///</summary>
 		private void UpdateBackKey()
 		{
-			if (f_backKeyFrame == Time.frameCount || !UnityEngine.Input.GetKeyDown(KeyCode.Escape))
+			if (f_backKeyFrame > Time.frameCount)
+			{
+				// (ja)フレーム数が戻った（時間をやり直した）
+				f_backKeyFrame = -1;
+			}
+			if (f_backKeyFrame == Time.frameCount || !Input.GetKeyDown(KeyCode.Escape))
 			{
 				return;
 			}
