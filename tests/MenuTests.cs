@@ -14,6 +14,9 @@ namespace Tests
 	{
 		public List<string> ended = new List<string>();
 		public MoneyFinalizeDialog moneyFinalizeDialog;
+		public OKDialog okDialog;
+		public YesNoDialog yesNoDialog;
+		public List<string> begun = new List<string>();
 		public bool loaded;
 
 		protected override void OnReady()
@@ -38,10 +41,33 @@ namespace Tests
 			moneyFinalizeDialog.InitParam(dialogType, text, money);
 		}
 
+		public void OpenOKDialog(string text)
+		{
+			okDialog = CreateEvent(typeof(OKDialog)) as OKDialog;
+			okDialog.InitParam(text, null, 1024, OKDialog.WindowSize.Auto);
+		}
+
+		public void OpenYesNoDialog(string text)
+		{
+			yesNoDialog = (YesNoDialog)CreateEvent(typeof(YesNoDialog));
+			yesNoDialog.InitParam(text, null, 1024, YesNoDialog.WindowSize.Auto);
+		}
+
+		protected override void OnEventBegin(string taskName)
+		{
+			begun.Add(taskName);
+		}
+
 		protected override void OnEventEnded(string taskName)
 		{
 			switch (taskName)
 			{
+			case "OKDialog":
+				ended.Add(taskName + ":" + okDialog.GetExitCode());
+				break;
+			case "YesNoDialog":
+				ended.Add(taskName + ":" + yesNoDialog.GetExitCode());
+				break;
 			case "MoneyFinalizeDialog":
 				ended.Add(taskName + ":" + moneyFinalizeDialog.GetExitCode());
 				break;
@@ -245,6 +271,85 @@ namespace Tests
 
 			Assert.Equal(new[] { "MoneyFinalizeDialog:" + MoneyFinalizeDialog.EXIT_CODE_NO }, parent.ended);
 			Assert.False(first.IsExited());
+		}
+
+		[Fact]
+		public void OKDialogShowsItsTextAndItsOKButtonEndsItWithExitCodeOK()
+		{
+			DialogParentScreen parent = OpenParent();
+			parent.OpenOKDialog("The mail was received.");
+
+			GameObject okButton = WaitForButton("button_ok");
+			Assert.Equal(new[] { "OKDialog" }, parent.begun);
+			Assert.Contains("The mail was received.", GameObject.Find("text_dialog").GetComponent<UILabel>().text);
+			// (ja)閉じるボタンはダイアログが隠す
+			Assert.Null(GameObject.Find("button_close"));
+
+			Assert.True(UICamera.Tap(okButton));
+			RunFrames(3);
+
+			Assert.Equal(new[] { "OKDialog:" + OKDialog.EXIT_CODE_OK }, parent.ended);
+			Assert.True(parent.okDialog.IsExited());
+			Assert.Null(GameObject.Find("button_ok"));
+			Assert.False(parent.IsExited());
+		}
+
+		[Fact]
+		public void YesNoDialogGivesYesAndNoAsTwoExitCodes()
+		{
+			DialogParentScreen parent = OpenParent();
+
+			parent.OpenYesNoDialog("Return to the title?");
+			Assert.True(UICamera.Tap(WaitForButton("button_yes")));
+			RunFrames(3);
+			Assert.Equal(new[] { "YesNoDialog:" + YesNoDialog.EXIT_CODE_YES }, parent.ended);
+
+			parent.OpenYesNoDialog("Return to the title?");
+			Assert.True(UICamera.Tap(WaitForButton("button_no")));
+			RunFrames(3);
+			Assert.Equal(new[] { "YesNoDialog:" + YesNoDialog.EXIT_CODE_YES, "YesNoDialog:" + YesNoDialog.EXIT_CODE_NO }, parent.ended);
+			Assert.NotEqual(YesNoDialog.EXIT_CODE_YES, YesNoDialog.EXIT_CODE_NO);
+		}
+
+		[Fact]
+		public void BackKeyClosesTheOKDialogAndGivesTheScreenItsBackKeyGroupBack()
+		{
+			DialogParentScreen parent = OpenParent();
+			parent.OpenOKDialog("Back key");
+			WaitForButton("button_ok");
+			// (ja)ダイアログの間は画面のグループ（A）は止まり、ダイアログのグループ（C）だけが効く
+			Assert.False(Task.CheckBackKeyEnabled(Task.BackKeyGroup.A));
+			Assert.True(Task.CheckBackKeyEnabled(Task.BackKeyGroup.C));
+
+			UnityEngine.Input.PressKey(KeyCode.Escape);
+			RunFrames(3);
+
+			Assert.Equal(new[] { "OKDialog:" + OKDialog.EXIT_CODE_CLOSE }, parent.ended);
+			Assert.True(parent.okDialog.IsExited());
+			// (ja)閉じたら、開く前に有効だったグループは元に戻る
+			Assert.True(Task.CheckBackKeyEnabled(Task.BackKeyGroup.A));
+		}
+
+		[Fact]
+		public void BackKeyDoesNotCloseTheOKDialogWhileItsGroupIsDisabled()
+		{
+			DialogParentScreen parent = OpenParent();
+			parent.OpenOKDialog("Back key");
+			WaitForButton("button_ok");
+			Task.DisableBackKey(Task.BackKeyGroup.C);
+
+			UnityEngine.Input.PressKey(KeyCode.Escape);
+			RunFrames(3);
+
+			Assert.Empty(parent.ended);
+			Assert.False(parent.okDialog.IsExited());
+			Assert.NotNull(GameObject.Find("button_ok"));
+
+			Task.EnableBackKey(Task.BackKeyGroup.C);
+			UnityEngine.Input.PressKey(KeyCode.Escape);
+			RunFrames(3);
+
+			Assert.Equal(new[] { "OKDialog:" + OKDialog.EXIT_CODE_CLOSE }, parent.ended);
 		}
 	}
 }

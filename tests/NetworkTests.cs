@@ -125,6 +125,7 @@ namespace Tests
 		{
 			WriteResponse("GachaDraw", "{\"header\":{\"status\":-1,\"status_param\":\"\",\"error_code\":900200}}");
 			GachaDraw api = new GachaDraw();
+			api.errorDialogOpen = false;	// as a screen that shows its own error
 
 			Network.RequestToServer(api);
 			RunFramesWhileConnecting();
@@ -140,6 +141,7 @@ namespace Tests
 		{
 			WriteResponse("Login", "{\"header\":{\"status\":-3,\"status_param\":\"\",\"error_code\":0}}");
 			Login api = new Login();
+			api.errorDialogOpen = false;
 
 			Network.RequestToServer(api, -1, true, true);
 			RunFramesWhileConnecting();
@@ -159,6 +161,7 @@ namespace Tests
 				f_config.networkTimeOut = 1;
 				Network.serverURL = "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/";
 				PlayerDataGet api = new PlayerDataGet();
+				api.errorDialogOpen = false;
 
 				Network.RequestToServer(api);
 				int frames = RunFramesWhileConnecting();
@@ -241,11 +244,44 @@ namespace Tests
 		{
 			Network.serverURL = string.Empty;
 			Login api = new Login();
+			api.errorDialogOpen = false;
 
 			Network.RequestToServer(api);
 			RunFramesWhileConnecting();
 
 			Assert.Equal(Network.ErrorCode.Failed, Network.GetErrorCode(api));
+		}
+
+		[Fact]
+		public void ErrorDialogHoldsTheRequestUntilItsOKButtonEndsItAsFailed()
+		{
+			WriteResponse("GachaDraw", "{\"header\":{\"status\":-1,\"status_param\":\"\",\"error_code\":900200}}");
+			GachaDraw api = new GachaDraw();
+
+			Network.RequestToServer(api);
+			GameObject okButton = null;
+			for (int i = 0; i < 600 && okButton == null; i++)
+			{
+				EngineLoop.RunFrame();
+				okButton = GameObject.Find("button_ok");
+				if (okButton != null && UICamera.FindTouchTarget(okButton) == null)
+				{
+					okButton = null;
+				}
+			}
+			Assert.NotNull(okButton);
+			// the request waits for the dialog
+			EngineLoop.RunFrame();
+			Assert.True(Network.IsConnecting());
+			Assert.Equal(new List<string> { "begin GachaDraw" }, f_events);
+
+			Assert.True(UICamera.Tap(okButton));
+			RunFramesWhileConnecting();
+
+			Assert.False(Network.IsSuccess(api));
+			Assert.Equal(Network.ErrorCode.GoldUseShort, Network.GetErrorCode(api));
+			Assert.Equal(new List<string> { "begin GachaDraw", "errored GachaDraw" }, f_events);
+			Assert.Null(GameObject.Find("button_ok"));
 		}
 	}
 }

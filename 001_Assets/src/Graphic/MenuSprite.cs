@@ -7,6 +7,29 @@ namespace Evlelia
 {
 	public class MenuSprite : Sprite
 	{
+		// (ja)プレハブの部品の名前
+		public const string BUTTON_CLOSE = "button_close";
+		public const string CONTENTS_FRIENDS = "contents_friends";
+		public const string PAGE_1 = "page_1";
+		public const string PAGE_2 = "page_2";
+		public const string TEXT_1 = "text_1";
+		public const string TEXT_ABILITY = "text_ability";
+		public const string TEXT_ABILITY_NAME = "text_ability_name";
+		public const string TEXT_COMBINATION = "text_combination";
+		public const string TEXT_COUNT = "text_count";
+		public const string TEXT_FRIEND_LEVEL = "text_friend_level";
+		public const string TEXT_FRIEND_NAME = "text_friend_name";
+		public const string TEXT_HITPOINT = "text_hitpoint";
+		public const string TEXT_LAST_PLAY = "text_last_play";
+		public const string TEXT_LEVEL = "text_level";
+		public const string TEXT_LIMIT = "text_limit";
+		public const string TEXT_NAME = "text_name";
+		public const string TEXT_NAME_RUBY = "text_name_ruby";
+		public const string TEXT_POWER = "text_power";
+		public const string TEXT_REWARD = "text_reward";
+		public const string TEXT_TECHNIQUE = "text_technique";
+		public const string TEXT_TECHNIQUE_NAME = "text_technique_name";
+
 
 		public enum ButtonStatus
 		{

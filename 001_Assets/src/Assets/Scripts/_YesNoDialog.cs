@@ -37,6 +37,11 @@ namespace Evlelia {
 		public const int EXIT_CODE_YES = 0;
 		public const int EXIT_CODE_NO = 1;
 		public const int EXIT_CODE_CLOSE = 2;
+		public const int EXIT_CODE_YESNO_YES = EXIT_CODE_YES;		// (ja)別名：はい
+		public const int EXIT_CODE_YESNO_NO = EXIT_CODE_NO;		// (ja)別名：いいえ
+		public const int EXIT_CODE_YESNO_CANCEL = EXIT_CODE_CLOSE;	// (ja)別名：閉じた（キャンセル）
+		public const int EXIT_CODE_OK = EXIT_CODE_CLOSE;			// (ja)別名：閉じるボタン
+		public const int EXIT_CODE_ERROR = -1;					// (ja)選ばずに終わった（Dialog の終了コードの初期値）
 		private const string BUTTON_NAME_YES = "button_yes";
 		private const string BUTTON_NAME_NO = "button_no";
 		private const string BUTTON_NAME_CLOSE = "button_close";

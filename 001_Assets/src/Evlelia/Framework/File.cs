@@ -12,6 +12,22 @@ namespace Evlelia
 		public const string CACHE_DIRECTORY_NAME = "Caches/";
 		public const string ASSET_BUNDLE_INSTALL_DIRECTORY_NAME = "AssetBundles/";
 
+		///<summary>
+		///(ja)保存データの置き場所（Application.persistentDataPath、最後に /）
+		///</summary>
+		public static string GetCurrentDirectory()
+		{
+			return Application.persistentDataPath + "/";
+		}
+
+		///<summary>
+		///(ja)アセットバンドルを入れるフォルダがあるか
+		///</summary>
+		public static bool ExistsAssetInstallDirectory()
+		{
+			return Directory.Exists(GetCurrentDirectory() + CACHE_DIRECTORY_NAME + ASSET_BUNDLE_INSTALL_DIRECTORY_NAME);
+		}
+
 		private static string GetPath(string fileName, string directoryName)
 		{
 			return Path.Combine(Application.persistentDataPath, directoryName, fileName);

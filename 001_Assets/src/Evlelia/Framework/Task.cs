@@ -270,6 +270,8 @@ namespace Evlelia
 		///(ja)ポーズ状態が変わった時に呼ばれる
 		///</summary>
 		public virtual void OnPause(bool paused) { }
+		///<summary>(ja)バックキーが押された時に呼ばれる（メニューは開いている一番新しいものに届く）</summary>
+		protected virtual void OnBackKey() { }
 
 		///<summary>
 		///(ja)グループのタスクをポーズ/再開する
@@ -313,6 +315,14 @@ namespace Evlelia
 		public static bool CheckBackKeyEnabled(BackKeyGroup backKeyGroup)
 		{
 			return f_backKeyEnabled[(int)backKeyGroup];
+		}
+
+		///<summary>
+		///(ja)全てのシェーダーを前もって準備する
+		///</summary>
+		public static void WarmupAllShaders()
+		{
+			Shader.WarmupAllShaders();
 		}
 
 		///<summary>

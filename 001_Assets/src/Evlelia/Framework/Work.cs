@@ -67,6 +67,17 @@ namespace Evlelia
 		public static Sound.Stream.Channel soundChannel = Sound.Stream.Channel.Error;	// (ja)BGMを鳴らしているチャンネル
 		public static Voice voice;								// (ja)ボイス
 		public static BannedWord bannedWord;					// (ja)禁止ワード（名前に使えない言葉）
+		public static Main main;								// (ja)ルートのタスク
+		public static Download download;						// (ja)アセットのダウンロード（している間だけ）
+		public static Game game;								// (ja)バトル（遊んでいる間だけ）
+		public static Home home;								// (ja)ホーム（ホームにいる間だけ）
+		public static Tutorial tutorial;						// (ja)チュートリアル
+		public static ServerSaveData serverSaveData;			// (ja)サーバーのセーブデータ
+		public static DeviceSaveData deviceSaveData;			// (ja)端末のセーブデータ
+		public static List<Api.HelperList.Friend> helperList;	// (ja)助っ人の一覧（最後に取ったもの）
+		public static List<Api.LoginBonus.Bonus> loginBonusList;	// (ja)ログインボーナスの一覧
+		public static TownHouse.GetGachaInfo townHouseGachaInfo;	// (ja)里庵：引いているガチャ
+		public static List<TownHouse.GetCharacterInfo> townHouseCharacterInfoList;	// (ja)里庵：ガチャで手に入れたキャラクター
 
 		///<summary>
 		///(ja)端末のメモリが少ないか（この環境では少なくない）

@@ -16,6 +16,26 @@ namespace Evlelia
 
 		protected const string ANIMATION_OPEN = "Open";		// (ja)開く時のアニメーション
 		protected const string ANIMATION_CLOSE = "Close";	// (ja)閉じる時のアニメーション
+		public static readonly int ANIMATION_OPEN_HASH = Animator.StringToHash(ANIMATION_OPEN);	// (ja)開く時のアニメーションのステート
+		public static readonly int ANIMATION_CLOSE_HASH = Animator.StringToHash(ANIMATION_CLOSE);	// (ja)閉じる時のアニメーションのステート
+		public static readonly int ANIMATION_IDLE_HASH = Animator.StringToHash("Idle");			// (ja)待機のアニメーションのステート
+		public static readonly int ANIMATION_WAIT_HASH = Animator.StringToHash("Wait");			// (ja)待ちのアニメーションのステート
+		public const int LAYER_SPACE = 10;			// (ja)描画深度の層ひとつの幅（層の中の部品は +1 … +9）
+		protected const int RP_SHOP = 512;			// (ja)ショップから開くダイアログの描画深度
+		protected const int RP_DAILY_MISSION = 512;	// (ja)デイリーミッションの描画深度
+
+		///<summary>(ja)開き方</summary>
+		public enum Openness
+		{
+			Default,	// (ja)全てのグループ（既定のグループ）を開く
+		}
+
+		///<summary>(ja)位置の補正（GraphicObject.CorrectionMode と同じ値）</summary>
+		public enum CorrectionMode
+		{
+			Top = (int)GraphicObject.CorrectionMode.Top,
+			Bottom = (int)GraphicObject.CorrectionMode.Bottom,
+		}
 
 		protected static MenuSprite f_baseSprite = null;		// (ja)ベース（ダイアログの後ろの暗幕）：全メニューで共有
 		private static string f_baseFileName = null;			// (ja)ベースのプレハブ
@@ -38,6 +58,8 @@ namespace Evlelia
 		private List<int> f_openedGroups = new List<int>();		// (ja)開いたグループ
 		private List<int> f_closingGroups = new List<int>();		// (ja)閉じている途中のグループ
 		private int f_openOrder = 0;								// (ja)最後に開いた順番
+		private int f_tutorialID = -1;								// (ja)出しているチュートリアル（-1：無し）
+		private int f_tutorialPhaseNo = -1;							// (ja)出しているチュートリアルのフェーズ
 
 		public override void OnAwake()
 		{
@@ -66,9 +88,13 @@ namespace Evlelia
 			UpdateLoad();
 			UpdateButton();
 			UpdateBackKey();
+			UpdateTutorial();
 		}
 
 		//----- (ja)派生クラスで実装する通知 -----
+
+		///<summary>(ja)SetTutorialID で出したチュートリアルの説明を全て見終わった時に呼ばれる</summary>
+		protected virtual void OnTutorialPageEnded(int tutorialID, int phaseNo) { }
 
 		///<summary>(ja)準備：作られた時に呼ばれる</summary>
 		protected virtual void OnReady() { }
@@ -95,7 +121,7 @@ namespace Evlelia
 		protected virtual void OnLastClosed() { }
 
 		///<summary>(ja)バックキーが押された時に呼ばれる</summary>
-		protected virtual void OnBackKey() { }
+		protected override void OnBackKey() { }
 
 		///<summary>(ja)メニュースプライトのボタンが決定された時に呼ばれる</summary>
 		protected virtual void OnButtonDecided(string buttonName, int spriteIndex) { }
@@ -184,6 +210,14 @@ namespace Evlelia
 				}
 			}
 			OnOpen(groupNo);
+		}
+
+		///<summary>
+		///(ja)開き方を指定して開く（Default：既定のグループ）
+		///</summary>
+		public void Open(Openness openness)
+		{
+			Open(GROUP_DEFAULT);
 		}
 
 		///<summary>
@@ -413,6 +447,43 @@ namespace Evlelia
 		public void ResetMenuItem()
 		{
 			f_decidedMenuItem = -1;
+		}
+
+		//----- (ja)チュートリアル -----
+
+		///<summary>
+		///(ja)チュートリアル（Work.tutorial）に tutorialID のフェーズ phaseNo の説明を numPages ページ出させる.
+		///(ja)見終わったら OnTutorialPageEnded が呼ばれる. baseShown なら後ろを暗くし、touchClosed ならタッチでページを進める
+		///</summary>
+		public void SetTutorialID(int tutorialID, int phaseNo, int numPages = 1, bool baseShown = false, bool touchClosed = false)
+		{
+			if (Work.tutorial == null)
+			{
+				return;
+			}
+			f_tutorialID = tutorialID;
+			f_tutorialPhaseNo = phaseNo;
+			Work.tutorial.SetTutorialID(tutorialID, phaseNo, numPages, baseShown, touchClosed);
+		}
+
+		private void UpdateTutorial()
+		{
+			if (f_tutorialID < 0)
+			{
+				return;
+			}
+			if (Work.tutorial == null)
+			{
+				f_tutorialID = -1;
+				return;
+			}
+			if (Work.tutorial.IsEndPage())
+			{
+				int tutorialID = f_tutorialID;
+				int phaseNo = f_tutorialPhaseNo;
+				f_tutorialID = -1;
+				OnTutorialPageEnded(tutorialID, phaseNo);
+			}
 		}
 
 		//----- (ja)メニュースプライト -----
@@ -745,6 +816,34 @@ namespace Evlelia
 			}
 		}
 
+		///<summary>
+		///(ja)部品の拡大率を time フレームかけて変える
+		///</summary>
+		public void MoveScale(float x, float y, float z, int time, Mathf.InterpolationMode mode, Mathf.InterpolationLoopType loopType, int delay, int spriteIndex, string partsName = null, string parentName = null)
+		{
+			List<int> indexes = GetTargetIndexes(spriteIndex);
+			for (int i = 0; i < indexes.Count; i++)
+			{
+				f_menuSprites[indexes[i]].MoveScale(x, y, z, time, mode, loopType, delay, partsName, parentName);
+			}
+		}
+
+		///<summary>
+		///(ja)部品の拡大率が変わっている途中か
+		///</summary>
+		public bool IsScaleMoving(int spriteIndex, string partsName = null, string parentName = null)
+		{
+			List<int> indexes = GetTargetIndexes(spriteIndex);
+			for (int i = 0; i < indexes.Count; i++)
+			{
+				if (f_menuSprites[indexes[i]].IsScaleMoving(partsName, parentName))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
 		public void SetRotation(float x, float y, float z, int spriteIndex, string partsName = null, string parentName = null)
 		{
 			List<int> indexes = GetTargetIndexes(spriteIndex);
@@ -796,6 +895,11 @@ namespace Evlelia
 			{
 				f_menuSprites[indexes[i]].SetPositionOffset(x, y, z, partsName, parentName);
 			}
+		}
+
+		public void SetCorrectionMode(CorrectionMode correctionMode, int spriteIndex = TARGET_ALL_SPRITE)
+		{
+			SetCorrectionMode((GraphicObject.CorrectionMode)correctionMode, spriteIndex);
 		}
 
 		public void SetCorrectionMode(GraphicObject.CorrectionMode correctionMode, int spriteIndex = TARGET_ALL_SPRITE)

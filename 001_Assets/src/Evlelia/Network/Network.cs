@@ -781,26 +781,44 @@ namespace Evlelia
 			}
 		}
 
-		//----- (ja)エラーダイアログ（OKDialog / YesNoDialog はメニュー基盤（issue 7）とともに入る. それまでは文章 ID をログに出すだけで、すぐ閉じたものとする） -----
+		//----- (ja)エラーダイアログ -----
+
+		private Dialog f_errorDialog = null;	// (ja)開いているエラーダイアログ
 
 		///<summary>
-		///(ja)エラーダイアログを開く（retry なら「再試行」を選べる YesNoDialog、でなければ OKDialog）
+		///(ja)エラーダイアログを開く（retry なら「再試行」を選べる YesNoDialog、でなければ OKDialog）.
+		///(ja)画面のポーズに止められないよう、どの画面の子でもないタスクとして System のポーズグループで動かす
 		///</summary>
 		private void OpenErrorDialog(string textID, bool retry)
 		{
 			Debug.LogWarning("Network: error dialog, text " + textID);
+			string text = Data.GetSystemText(textID);
+			if (retry)
+			{
+				YesNoDialog yesNoDialog = new GameObject("YesNoDialog").AddComponent(typeof(YesNoDialog)) as YesNoDialog;
+				yesNoDialog.InitParam(text);
+				f_errorDialog = yesNoDialog;
+			}
+			else
+			{
+				OKDialog okDialog = new GameObject("OKDialog").AddComponent(typeof(OKDialog)) as OKDialog;
+				okDialog.InitParam(text);
+				f_errorDialog = okDialog;
+			}
+			f_errorDialog.SetPauseGroup(Task.PauseGroup.System);
 		}
 
 		///<summary>(ja)エラーダイアログが開いているか</summary>
 		private bool IsErrorDialogOpen()
 		{
-			return false;
+			return f_errorDialog != null && !f_errorDialog.IsExited();
 		}
 
-		///<summary>(ja)エラーダイアログで「再試行」が選ばれたか</summary>
+		///<summary>(ja)エラーダイアログで「再試行」（YesNoDialog の「はい」）が選ばれたか</summary>
 		private bool IsRetrySelected()
 		{
-			return false;
+			YesNoDialog yesNoDialog = f_errorDialog as YesNoDialog;
+			return (object)yesNoDialog != null && yesNoDialog.GetExitCode() == YesNoDialog.EXIT_CODE_YES;
 		}
 	}
 }

@@ -15,6 +15,17 @@ namespace Evlelia
 		public const int ERROR_LENGTH_OVER = 15;		// (ja)文字数超過
 		private const int SHIFT_JIS_CODE_PAGE = 932;	// (ja)JIS の順を調べる文字コード（Shift_JIS）
 
+		///<summary>(ja)エラーの種類（GetErrorType の値）の名前</summary>
+		public static class FilteringError
+		{
+			public const int None = ERROR_NONE;
+			public const int BannedString = ERROR_BANNED_STRING;
+			public const int BannedWord = ERROR_BANNED_WORD;
+			public const int LoneNumber = ERROR_NUMBER_ONLY;
+			public const int NullString = ERROR_NULL_STRING;
+			public const int LengthOver = ERROR_LENGTH_OVER;
+		}
+
 		///<summary>(ja)数字（半角と全角）</summary>
 		protected static readonly string[] SearchNumber = new string[]
 		{

@@ -283,7 +283,7 @@ namespace Evlelia
 			{
 				resourceLoader.LoadRsPrefab(Constant._MENU_PREFABS_PATH_+"ci/ci_bushimo", null);
 
-				Work.bushimo = AddTask(typeof(Bushimo)) as Bushimo;
+				Work.bushimo = AddTask(typeof(BushimoData)) as BushimoData;
 				Work.bushimo.Connect();
 				BushimoSDK.RequestBushimoId();
 
@@ -578,7 +578,7 @@ namespace Evlelia
 						{
 							f_nextPhase = PHASE_HOME;	// playStageIDが書き換わるので、HOMEへ移行するかの判別はフェーズ側で行う
 							SetPhase(PHASE_STORY);
-							break;
+							return;
 						}
 						SetPhase(PHASE_HOME);
 					}

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Evlelia.Api;
+using RegulationWord = Evlelia.BannedWord;
 
 namespace Evlelia
 {

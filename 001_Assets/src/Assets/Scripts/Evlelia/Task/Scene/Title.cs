@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using LitJson;
-using MiniJSON;
 using Evlelia.Api;
 
 namespace Evlelia

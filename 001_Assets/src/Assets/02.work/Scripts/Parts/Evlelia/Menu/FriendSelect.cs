@@ -983,7 +983,7 @@ namespace Evlelia
 			f_effectMenuSprite = graphic.AddMenuSprite(typeof(MenuSprite), this);
 			f_effectMenuSprite.SetData(EFFECT_GUIDE_HELPER);
 
-			SetData(buttonNames, 0, isSelect: true, isTouch: true, isChangeLayer: true);
+			SetData(buttonNames, 0, true, true, true);
 			SetCorrectionMode(CorrectionMode.Bottom, MENU_UI_BOTTOM);
 			SetCorrectionMode(CorrectionMode.Top, MENU_UI_TOP);
 			SetCorrectionMode(CorrectionMode.Top, MENU_BUTTON_HOME);
