@@ -151,6 +151,15 @@ namespace Evlelia.Player
 			return objects;
 		}
 
+		///<summary>
+		///The object's name after its parent's, as a script names it.
+		///</summary>
+		private static string GetShortPath(GameObject target)
+		{
+			Transform parent = target.transform.parent;
+			return (parent != null) ? parent.name + "/" + target.name : target.name;
+		}
+
 		private static bool IsButton(GameObject target)
 		{
 			return target.GetComponent<Collider>() != null && (target.GetComponent<UIButton>() != null || target.GetComponent<UIButtonMessage>() != null || target.GetComponent<UIEventTrigger>() != null || target.GetComponent("UIButtonListener") != null);
@@ -163,7 +172,7 @@ namespace Evlelia.Player
 		{
 			foreach (GameObject target in GetActiveObjects())
 			{
-				if (target.name == name && IsButton(target) && UICamera.Tap(target))
+				if ((target.name == name || GetShortPath(target) == name) && IsButton(target) && UICamera.Tap(target))
 				{
 					f_out.WriteLine("tap " + name);
 					return;
@@ -192,7 +201,7 @@ namespace Evlelia.Player
 				bool button = IsButton(target);
 				if (label != null || button)
 				{
-					f_out.WriteLine("  " + (button ? "[button] " : string.Empty) + target.name + ((label != null) ? " \"" + label.text + "\"" : string.Empty));
+					f_out.WriteLine("  " + (button ? "[button] " : string.Empty) + GetShortPath(target) + ((label != null) ? " \"" + label.text + "\"" : string.Empty));
 					count++;
 				}
 			}
