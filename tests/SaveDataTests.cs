@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// The save file through SaveData as the game writes and reads it: checksum kept, a damaged file refused.
+	/// The device's save file through SaveData as the game writes and reads it: checksum kept, a damaged file refused.
 	[Collection("engine")]
 	public class SaveDataTests : System.IDisposable
 	{
@@ -23,25 +23,26 @@ namespace Tests
 		}
 
 		[Fact]
-		public void SavedLogLoadsBackAndADamagedFileIsRefused()
+		public void DeviceSaveDataLoadsBackAndADamagedFileIsRefused()
 		{
-			AssetBundleDownloadLogSaveData saveData = AssetBundleDownloadLogSaveData.CreateInstance();
+			DeviceSaveData saveData = DeviceSaveData.CreateInstance();
 			saveData.Init();
-			saveData.AddFileInfo("stage_01", "a1b2");
-			saveData.AddFileInfo("chara_07", "c3d4");
+			saveData.userCode = 1234;
+			saveData.BGMVolume = 40;
+			saveData.deviceID = "device-7";
 			Assert.True(saveData.Save());
 
-			saveData.DeleteFileInfoAll();
+			saveData.userCode = -1;
+			saveData.BGMVolume = 100;
 			Assert.True(saveData.Load());
-			Assert.Equal(2, saveData.GetFileInfos().Count);
-			Assert.Equal("chara_07", saveData.GetFileInfos()[1].name);
-			Assert.Equal("c3d4", saveData.GetFileInfos()[1].hashCode);
+			Assert.Equal(1234, saveData.userCode);
+			Assert.Equal(40, saveData.BGMVolume);
+			Assert.Equal("device-7", saveData.deviceID);
 
-			string path = Path.Combine(f_folder, Evlelia.File.DOCUMENT_DIRECTORY_NAME, "GoldAolnWod.bin");
+			string path = Path.Combine(f_folder, Evlelia.File.DOCUMENT_DIRECTORY_NAME, Constant.SAVE_DATA_FILE_NAME);
 			byte[] bytes = System.IO.File.ReadAllBytes(path);
-			bytes[9] ^= 0x20;
+			bytes[14] ^= 0x20;
 			System.IO.File.WriteAllBytes(path, bytes);
-			saveData.DeleteFileInfoAll();
 			Assert.False(saveData.Load());
 		}
 	}
