@@ -37,6 +37,7 @@ namespace Tests
 			string text = log.ToString();
 			Assert.Contains("start Title", text);
 			Assert.Contains("start TermsOfService", text);
+			Assert.NotNull(f_server.GetLastRequest("ServerSetting"));
 			Assert.Contains("[button] button_yes/button", text);
 
 			player.RunCommand("tap button_yes/button");
