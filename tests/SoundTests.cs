@@ -232,7 +232,7 @@ namespace Tests
 			Work.voice.startUp.Stop(0);
 			Work.voice.startUp.Exit();
 			Work.voice.startUp = null;
-			RunFrames(1);
+			RunFrames(2);	// an exited task stays a frame for its parent to see IsExited, then goes
 			Assert.Null(Resource.GetInstance().GetRsSound("Sounds/voice/startup/voice_startup_1"));
 		}
 

@@ -50,12 +50,14 @@ namespace Evlelia
 
 		private static bool[] f_pausedGroups = new bool[(int)PauseGroup.System + 1];	// (ja)ポーズ中のグループ
 		private static List<Task> f_tasks = new List<Task>();							// (ja)生きているタスク
+		private static List<Task> f_exitedTasks = new List<Task>();						// (ja)終了して消すのを待つタスク
 
 		private int f_phase;					// (ja)フェーズ
 		private int f_lastPhase;				// (ja)前のフェーズ
 		private int f_phaseTime;				// (ja)フェーズ内時間（フレーム）
 		private bool f_phaseChanged;			// (ja)このフレームでフェーズ(時間)を設定したか
 		private bool f_exited;					// (ja)終了したか
+		private int f_destroyFrame = -1;		// (ja)終了したタスクを消すフレーム（親が次のフレームで IsExited を見られるように）
 		private PauseGroup f_pauseGroup = PauseGroup.A;	// (ja)ポーズグループ
 
 		protected int f_exitCode;				// (ja)終了コード
@@ -81,6 +83,7 @@ namespace Evlelia
 		protected override void Update()
 		{
 			f_phaseChanged = false;
+			DestroyExitedTasks();
 			if (f_exited || IsPaused())
 			{
 				return;
@@ -208,7 +211,8 @@ namespace Evlelia
 			{
 				child.f_exited = true;
 			}
-			Destroy(gameObject);
+			f_destroyFrame = Time.frameCount + 1;
+			f_exitedTasks.Add(this);
 			if (f_onEventEnded != null)
 			{
 				EventCallback onEventEnded = f_onEventEnded;
@@ -224,6 +228,26 @@ namespace Evlelia
 		{
 			f_onEventBegin = onEventBegin;
 			f_onEventEnded = onEventEnded;
+		}
+
+		///<summary>
+		///(ja)終了したタスクを、終了した次のフレームに消す（どのタスクの更新からでも）
+		///</summary>
+		private static void DestroyExitedTasks()
+		{
+			for (int i = f_exitedTasks.Count - 1; i >= 0; i--)
+			{
+				Task task = f_exitedTasks[i];
+				if (task == null)
+				{
+					f_exitedTasks.RemoveAt(i);
+				}
+				else if (Time.frameCount >= task.f_destroyFrame)
+				{
+					f_exitedTasks.RemoveAt(i);
+					Destroy(task.gameObject);
+				}
+			}
 		}
 
 		public bool IsExited()

@@ -15,6 +15,8 @@ namespace Evlelia
 		private const string FILE_NAME_SWIPE = "AnimPrefabs/tutorial/tutorial_swipe";		// (ja)スワイプの案内
 		private const string FILE_NAME_ARROW = "MenuPrefabs/game/game_arrow";				// (ja)矢印
 		private const int MENU_WINDOW = 0;
+		private const string TEXT_NAME = "text_1";			// (ja)説明の文（_PictureDialog と同じウィンドウの部品）
+		private const string BUTTON_NAME_NEXT = "button_1";	// (ja)次のページへ進むボタン（タッチで進めない時）
 		private const int GACHA_ID_TUTORIAL = 21000101;		// (ja)チュートリアルのガチャ
 		private const int SWIPE_TIME = 30;					// (ja)スワイプの案内が動く時間（フレーム）
 		private const float DEPTH_TO_Z = 0.01f;				// (ja)描画深度 1 あたりの手前への距離
@@ -38,6 +40,7 @@ namespace Evlelia
 		{
 			base.OnAwake();
 			SetName("Tutorial");
+			resource.LoadRsPrefab(FILE_NAME_WINDOW, this);
 			SetData(FILE_NAME_WINDOW, MENU_WINDOW, false);
 			f_pageIndex = 0;
 			f_numPages = 0;
@@ -143,12 +146,33 @@ namespace Evlelia
 				return;
 			}
 			TutorialInfo pageInfo = (f_pageIndex < f_pageInfos.Count) ? f_pageInfos[f_pageIndex] : null;
-			SetText((pageInfo != null) ? pageInfo.text : string.Empty, MENU_WINDOW, "text");
+			SetText((pageInfo != null) ? pageInfo.text : string.Empty, MENU_WINDOW, TEXT_NAME);
 			Show(MENU_WINDOW);
+			if (f_touchClosed)
+			{
+				DisableButton(MENU_WINDOW, BUTTON_NAME_NEXT);
+			}
+			else
+			{
+				EnableButton(MENU_WINDOW, BUTTON_NAME_NEXT);
+			}
 			if (f_baseShown)
 			{
 				ShowBase();
 			}
+		}
+
+		///<summary>
+		///(ja)次へのボタンでページを進める（タッチで進めない説明）
+		///</summary>
+		protected override void OnButtonDecided(string buttonName, int spriteIndex)
+		{
+			if (spriteIndex != MENU_WINDOW || buttonName != BUTTON_NAME_NEXT || IsEndPage() || f_touchClosed)
+			{
+				return;
+			}
+			f_pageIndex++;
+			ShowPage();
 		}
 
 		//----- (ja)案内 -----
