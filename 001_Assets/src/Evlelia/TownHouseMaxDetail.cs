@@ -13,7 +13,7 @@ namespace Evlelia {
 			SetBackKeyGroup(BACK_KEY_GROUP);
 			Task.DisableBackKey(BACK_KEY_GROUP);
 			SetName("TownHouseMaxDetail");
-			Load(GROUP_DEFAULT);
+			Init();
 		}
 
 		/**

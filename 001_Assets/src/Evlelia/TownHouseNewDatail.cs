@@ -8,12 +8,6 @@ namespace Evlelia {
 		/** メニュー名. */
 		public static readonly string[] MenuNames = new string[MENU_NUM]{"MenuPrefabs/townhouse/ui_townhouse_result_center", "MenuPrefabs/townhouse/ui_townhouse_result_new_center"};
 		
-		private const int MENU_BG = MENU_RESULT_CHARACTER;
-		private const int MENU_DETAIL = MENU_RESULT_CENTER;
-		private const int MENU_DEPTH = 360;
-		private const int MENU_ANIMATION_BASE = ANIMATION_BACK;
-		private const int MENU_ANIMATION_SP = ANIMATION_RARE;
-		
 		public TownHouseNewDatail() {}
 		
 		protected override void OnReady() {

@@ -14,7 +14,7 @@ namespace Evlelia {
 		private const int MENU_NUM = 1;
 
 		private TownHouseNewDatail f_townHouseNewDetail;
-		private TownHouseTrainingDetail f_townHouseTrainingDetail;
+		private TownHouseMaxDetail f_townHouseTrainingDetail;
 		private MenuSprite[] f_menuSprites = new MenuSprite[MENU_NUM];
 		private List<CharaInfo> f_charaInfos = new List<CharaInfo>();
 
@@ -64,7 +64,7 @@ namespace Evlelia {
 				}
 
 				resourceLoader.LoadRsPrefab(TownHouseNewDatail.MenuNames);
-				resourceLoader.LoadRsPrefab(TownHouseTrainingDetail.MenuNames);
+				resourceLoader.LoadRsPrefab(TownHouseMaxDetail.MenuNames);
 				resourceLoader.LoadRsPrefab(TownHouseDeatil.AnimationMenuNames);
 			}	else if (GetPhaseTime() > 50 && !resourceLoader.IsLoading()) {
 				Work.wipe.Blank();
@@ -79,7 +79,7 @@ namespace Evlelia {
 					f_townHouseNewDetail = AddTask(typeof(TownHouseNewDatail)) as TownHouseNewDatail;
 				}
 				if (f_townHouseTrainingDetail == null) {
-					f_townHouseTrainingDetail = AddTask(typeof(TownHouseTrainingDetail)) as TownHouseTrainingDetail;
+					f_townHouseTrainingDetail = AddTask(typeof(TownHouseMaxDetail)) as TownHouseMaxDetail;
 				}
 
 				f_townHouseNewDetail.SetPauseGroup(PauseGroup.J, false);

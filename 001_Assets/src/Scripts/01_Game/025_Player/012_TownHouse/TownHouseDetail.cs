@@ -70,6 +70,13 @@ namespace Evlelia
 		protected const int ANIMATION_RARE = 1;
 		protected const int ANIMATION_NUM = 2;
 
+		// 詳細画面の別名（TownHouseNewDatail, TownHouseMaxDetail が使う名前）
+		protected const int MENU_BG = MENU_RESULT_CHARACTER;
+		protected const int MENU_DETAIL = MENU_RESULT_CENTER;
+		protected const int MENU_DEPTH = 360;
+		protected const int MENU_ANIMATION_BASE = ANIMATION_BACK;
+		protected const int MENU_ANIMATION_SP = ANIMATION_RARE;
+
 		// 再生中のジングルのチャンネル
 		protected Sound.Effect.Channel f_soundChannel;
 		// 表示しているキャラの固有ID
