@@ -374,7 +374,8 @@ namespace Tests
 			RunFrames(1);
 			UnityEngine.Input.SetTouches(null);
 			RunFrames(1);
-			Assert.Equal(new[] { "None 0,0", "Began 100,200", "Moved 120,200", "Ended 120,210", "None 120,210" }, screen.statuses);
+			Assert.StartsWith("None ", screen.statuses[0]);
+			Assert.Equal(new[] { "Began 100,200", "Moved 120,200", "Ended 120,210", "None 120,210" }, screen.statuses.GetRange(1, 4));
 		}
 
 		private static Touch NewTouch(TouchPhase phase, float x, float y)

@@ -72,7 +72,7 @@ namespace Tests
 			Assert.NotNull(f_server.GetLastRequest("Login"));
 
 			// (ja)タイトル画面をタッチしてホームへ：プロローグのチュートリアルを次へ進める
-			TouchScreen();
+			player.RunCommand("touch 320 568");
 			player.RunFrames(200);
 			Assert.Contains("end Title", log.ToString());
 			Assert.Contains("start Home", log.ToString());
@@ -95,22 +95,6 @@ namespace Tests
 				count++;
 			}
 			return count;
-		}
-
-		///<summary>
-		///(ja)画面を一度タッチする（指を置いて、次のフレームで離す）
-		///</summary>
-		private static void TouchScreen()
-		{
-			Touch touch = new Touch();
-			touch.position = Vector2.zero;
-			touch.phase = TouchPhase.Began;
-			UnityEngine.Input.SetTouches(new Touch[] { touch });
-			EngineLoop.RunFrame();
-			touch.phase = TouchPhase.Ended;
-			UnityEngine.Input.SetTouches(new Touch[] { touch });
-			EngineLoop.RunFrame();
-			UnityEngine.Input.SetTouches(null);
 		}
 	}
 }

@@ -105,7 +105,7 @@ namespace Evlelia.Player
 		}
 
 		///<summary>
-		///One script line: wait N, tap NAME, type TEXT, dump.
+		///One script line: wait N, tap NAME, type TEXT, dump, touch X Y, drag X1 Y1 X2 Y2 N, key escape.
 		///</summary>
 		public void RunCommand(string line)
 		{
@@ -128,6 +128,15 @@ namespace Evlelia.Player
 				break;
 			case "dump":
 				Dump();
+				break;
+			case "touch":
+				Touch(argument.Split(' '));
+				break;
+			case "drag":
+				Drag(argument.Split(' '));
+				break;
+			case "key":
+				Key(argument);
 				break;
 			default:
 				f_out.WriteLine("unknown command: " + line);
@@ -179,6 +188,63 @@ namespace Evlelia.Player
 				}
 			}
 			f_out.WriteLine("tap: nothing on screen matches " + name);
+		}
+
+		///<summary>
+		///A finger down at screen point (X, Y) (pixels of the 640x1136 screen) for one frame, then up.
+		///</summary>
+		private void Touch(string[] values)
+		{
+			Vector2 point = new Vector2(float.Parse(values[0]), float.Parse(values[1]));
+			SetFinger(point, TouchPhase.Began);
+			SetFinger(point, TouchPhase.Ended);
+			UnityEngine.Input.SetTouches(null);
+			f_out.WriteLine("touch " + values[0] + " " + values[1]);
+		}
+
+		///<summary>
+		///A finger down at the first point, moved to the second over N frames, then up.
+		///</summary>
+		private void Drag(string[] values)
+		{
+			Vector2 from = new Vector2(float.Parse(values[0]), float.Parse(values[1]));
+			Vector2 to = new Vector2(float.Parse(values[2]), float.Parse(values[3]));
+			int frames = Math.Max(1, int.Parse(values[4]));
+			SetFinger(from, TouchPhase.Began);
+			for (int i = 1; i <= frames; i++)
+			{
+				SetFinger(from + (to - from) * ((float)i / frames), TouchPhase.Moved);
+			}
+			SetFinger(to, TouchPhase.Ended);
+			UnityEngine.Input.SetTouches(null);
+			f_out.WriteLine("drag " + string.Join(" ", values));
+		}
+
+		///<summary>
+		///One finger at the point in this phase, for one frame.
+		///</summary>
+		private void SetFinger(Vector2 point, TouchPhase phase)
+		{
+			UnityEngine.Touch touch = new UnityEngine.Touch();
+			touch.position = point;
+			touch.phase = phase;
+			UnityEngine.Input.SetTouches(new UnityEngine.Touch[] { touch });
+			RunFrames(1);
+		}
+
+		///<summary>
+		///A key: escape is Android's back key.
+		///</summary>
+		private void Key(string name)
+		{
+			if (name != "escape")
+			{
+				f_out.WriteLine("key: unknown key " + name);
+				return;
+			}
+			UnityEngine.Input.PressKey(KeyCode.Escape);
+			RunFrames(1);
+			f_out.WriteLine("key " + name);
 		}
 
 		///<summary>

@@ -1,0 +1,76 @@
+using System.IO;
+using Evlelia;
+using Evlelia.Stubs;
+using UnityEngine;
+
+namespace Tests
+{
+	///<summary>
+	///One run of the game from Main in the Player, with its own data folder, its own server replies and its log.
+	///Dispose it at the end of the test.
+	///</summary>
+	public class GameRun : System.IDisposable
+	{
+		///<summary>The reply header of a success.</summary>
+		public const string SUCCESS_HEADER = "{\"status\":1,\"status_param\":\"\",\"error_code\":0}";
+
+		///<summary>A player whose tutorials are done, with two characters in team 1.</summary>
+		public const string PLAYER_DATA = "{\"userInfo\":{\"user\":{\"name\":\"Hanako\",\"exp\":120,\"lifeCnt\":20,\"coinCnt\":3000,\"goldCnt\":50}},"
+			+ "\"teamInfo\":{\"currentTeamNo\":1,\"team\":[{\"teamNo\":1,\"charaId1\":1,\"charaId2\":2,\"charaId3\":0,\"charaId4\":0,\"charaId5\":0,\"charaId6\":0,\"leader\":1}]},"
+			+ "\"charaInfo\":{\"status\":{\"totalCharaCount\":2},\"chara\":[{\"charaId\":1,\"mstCharaId\":10001101,\"levelcap\":20,\"exp\":0,\"status\":\"N\"},{\"charaId\":2,\"mstCharaId\":10002104,\"levelcap\":20,\"exp\":0,\"status\":\"N\"}]},"
+			+ "\"stageInfo\":{\"clearMissionCnt\":0,\"stage\":[],\"area\":[],\"closedStageIds\":[]},\"itemInfo\":{\"item\":[]},\"tutorialId\":[100,301]}";
+
+		private readonly string f_responsesDir = Path.Combine(Path.GetTempPath(), "evlelia-replies-" + System.Guid.NewGuid().ToString("N"));
+		private readonly StringWriter f_log = new StringWriter();
+		public readonly GameServer server;
+		public readonly Evlelia.Player.Player player;
+
+		public GameRun()
+		{
+			EngineLoop.Reset();
+			EngineLoop.SetPersistentDataPath(Path.Combine(Path.GetTempPath(), "evlelia-run-" + System.Guid.NewGuid().ToString("N")));
+			Directory.CreateDirectory(f_responsesDir);
+			server = GameServer.Start(f_responsesDir);
+			Network.serverURL = server.url;
+			player = new Evlelia.Player.Player(f_log);
+		}
+
+		public string log { get { return f_log.ToString(); } }
+
+		///<summary>
+		///The server's reply to the API from now on: the header and the data (a JSON object).
+		///</summary>
+		public void SetReply(string apiName, string data, string header = SUCCESS_HEADER)
+		{
+			System.IO.File.WriteAllText(Path.Combine(f_responsesDir, apiName + ".json"), "{\"header\":" + header + ",\"data\":" + data + "}");
+		}
+
+		///<summary>
+		///Script lines, as the Player reads them from a script file.
+		///</summary>
+		public void Run(params string[] lines)
+		{
+			foreach (string line in lines)
+			{
+				player.RunCommand(line);
+			}
+		}
+
+		///<summary>
+		///From Main through the terms, the name entry and the title's touch to Home's menu, as a player whose tutorials are done.
+		///</summary>
+		public void StartToHome()
+		{
+			SetReply("PlayerDataGet", PLAYER_DATA);
+			player.Start("Evlelia.Main");
+			Run("wait 260", "tap button_yes/button", "wait 60", "tap button_name/button", "wait 5", "type Hanako", "wait 10",
+				"tap button_decided/button", "wait 30", "tap button_yes/button", "wait 100", "touch 320 568", "wait 200");
+		}
+
+		public void Dispose()
+		{
+			EngineLoop.Reset();
+			server.Stop();
+		}
+	}
+}
