@@ -1690,6 +1690,7 @@ namespace Evlelia
 			Vector2 position = input.touchPanel.GetTouchPoint(0);
 			GameObject charaObj = GetCharaUnderScreenPoint(position);
 			f_touchPosition = position;
+			f_selectEnable = true;
 			f_selectingFriendNumber = -1;
 			f_touchType = TouchType.None;
 
