@@ -1,0 +1,118 @@
+using Evlelia;
+using Xunit;
+
+namespace Tests
+{
+	///<summary>
+	///The stage choice: from Home's play button through the area map, a stage map, the stage's detail, the helper
+	///and the items to the battle's start, as the player chooses them.
+	///</summary>
+	[Collection("engine")]
+	public class StageChoiceTests
+	{
+		///<summary>Two areas on the map, both open; stage 1 of the first area is cleared.</summary>
+		private const string AREA_LIST = "{\"mainScenarioAreas\":[{\"areaId\":13101011,\"firstPlayDt\":1,\"clearMissionCnt\":1},{\"areaId\":13102011,\"firstPlayDt\":0,\"clearMissionCnt\":0}],"
+			+ "\"subScenarioAreas\":[],\"eventAreas\":[],\"trainingPlaceAreas\":[],\"openAreaId\":[13101011,13102011],\"openStage\":[{\"areaId\":13101011,\"stageId\":13101101}]}";
+
+		///<summary>The missions of a stage: mission 1 cleared, each rewarding coins.</summary>
+		private const string MISSIONS = "\"missions\":[{\"id\":1,\"cleared\":true,\"rewardType\":3,\"numRewards\":100,\"rewardId\":0},"
+			+ "{\"id\":2,\"cleared\":false,\"rewardType\":3,\"numRewards\":100,\"rewardId\":0},{\"id\":3,\"cleared\":false,\"rewardType\":3,\"numRewards\":100,\"rewardId\":0}],\"waves\":[]";
+
+		private const string HELPER_LIST = "{\"friends\":[{\"code\":200001,\"name\":\"Tarou\",\"playerExp\":300,\"mstCharaId\":10003101,\"levelcap\":1,\"exp\":0,\"lastLoginDt\":0,\"isFriend\":1},"
+			+ "{\"code\":200002,\"name\":\"Jirou\",\"playerExp\":100,\"mstCharaId\":10020101,\"levelcap\":1,\"exp\":0,\"lastLoginDt\":0,\"isFriend\":0}]}";
+
+		private static string GetStageList(params int[] stageIDs)
+		{
+			string stages = string.Empty;
+			foreach (int stageID in stageIDs)
+			{
+				stages += (stages.Length > 0 ? "," : string.Empty) + "{\"id\":" + stageID + ",\"highScore\":0,\"firstClearDt\":0,\"rewardType\":3,\"numRewards\":50,\"rewardId\":0,\"waveId\":1," + MISSIONS + "}";
+			}
+			return "{\"stages\":[" + stages + "]}";
+		}
+
+		///<summary>
+		///From the start to the area map, as GameRun.StartToHome goes, with this player's data: the startup notice
+		///(shown once a day, so once a process) is closed by the back key.
+		///</summary>
+		private static GameRun StartToAreaSelect(string playerData, string areaList = AREA_LIST)
+		{
+			Work.lastStartupInfoViewTime = 0;
+			GameRun run = new GameRun();
+			run.SetReply("PlayerDataGet", playerData);
+			run.SetReply("AreaList", areaList);
+			run.SetReply("HelperList", HELPER_LIST);
+			run.player.Start("Evlelia.Main");
+			run.Run("wait 260", "tap button_yes/button", "wait 60", "tap button_name/button", "wait 5", "type Hanako", "wait 10",
+				"tap button_decided/button", "wait 30", "tap button_yes/button", "wait 100", "touch 320 568", "wait 200",
+				"key escape", "wait 60", "tap button_play/button", "wait 100");
+			return run;
+		}
+
+		///<summary>
+		///From the area map through stage 1 of the first area and its first helper to the item choice.
+		///</summary>
+		private static void GoToItemSelect(GameRun run)
+		{
+			run.SetReply("StageList", GetStageList(13101101, 13101102, 13101103));
+			run.Run("tap MenuPrefabs/area/button_area_01/button", "wait 100", "tap button_stage_01/button", "wait 60",
+				"tap MenuPrefabs/common/button_play_guts/button", "wait 120", "touch 320 1000", "tap button_friend_0/button", "wait 10",
+				"tap MenuPrefabs/common/button_next/button", "wait 120");
+		}
+
+		[Fact]
+		public void TheChosenStageHelperAndItemsReachTheBattlesStart()
+		{
+			using (GameRun run = StartToAreaSelect(GameRun.PLAYER_DATA))
+			{
+				run.SetReply("StageList", GetStageList(13102101, 13102102));
+				// (ja)2つ目のエリア：ステージ2はまだ開いていないので選べない
+				run.Run("tap MenuPrefabs/area/button_area_02/button", "wait 100", "tap button_stage_02/button", "wait 60");
+				Assert.Contains("tap: nothing on screen matches button_stage_02/button", run.log);
+				Assert.DoesNotContain("start StageDetailDialog", run.log);
+				run.Run("tap button_stage_01/button", "wait 60", "dump");
+				Assert.Contains("13102011", run.server.GetLastRequest("StageList"));
+				Assert.Contains("text_guts \"[FFFFFF]スタミナ 20 → 11[-]\"", run.log);
+
+				run.Run("tap MenuPrefabs/common/button_play_guts/button", "wait 120", "touch 320 1000", "tap button_friend_1/button", "wait 10",
+					"tap MenuPrefabs/common/button_next/button", "wait 120",
+					"tap button_card_item_0/button", "wait 10", "tap button_card_item_2/button", "wait 10", "tap MenuPrefabs/common/button_play/button", "wait 300");
+				Assert.Contains("\"itemId\":[1,3]", run.server.GetLastRequest("ItemBuy"));
+				Assert.Contains("start Game\n", run.log);
+				Assert.Equal(13102011, Work.decidedAreaID);
+				Assert.Equal(13102101, Work.playStageID);
+				Assert.Equal(1, Work.selectedTeamNo);
+				Assert.Equal(200002, Work.selectedHelperUserCode);
+				Assert.Equal(10020101, Work.selectedHelperCharacterID);
+				Assert.Equal(new int[] { 1, 3, -1 }, Work.selectedItemIDs);
+			}
+		}
+
+		[Fact]
+		public void TooLittleStaminaShowsTheStageDetailsAndTheLevelDialog()
+		{
+			string areaList = AREA_LIST.Replace("\"openStage\":[", "\"openStage\":[{\"areaId\":13102011,\"stageId\":13102101},");
+			using (GameRun run = StartToAreaSelect(GameRun.PLAYER_DATA.Replace("\"lifeCnt\":20", "\"lifeCnt\":5"), areaList))
+			{
+				run.SetReply("StageList", GetStageList(13102101, 13102102));
+				run.Run("tap MenuPrefabs/area/button_area_02/button", "wait 100", "tap button_stage_01/button", "wait 60", "dump");
+				Assert.Contains("text_guts \"[FFFFFF]スタミナが足りません[-]\"", run.log);
+				run.Run("tap MenuPrefabs/common/button_close/button", "wait 60", "tap button_stage_02/button", "wait 60", "dump");
+				Assert.Contains("text_dialog \"[FFFFFF]スタミナが足りません。プレイヤーレベル10になると遊べます[-]\"", run.log);
+			}
+		}
+
+		[Fact]
+		public void TooFewCoinsForTheChosenItemsGiveTheDialog()
+		{
+			using (GameRun run = StartToAreaSelect(GameRun.PLAYER_DATA.Replace("\"coinCnt\":3000", "\"coinCnt\":50")))
+			{
+				GoToItemSelect(run);
+				run.Run("tap button_card_item_0/button", "wait 10", "tap MenuPrefabs/common/button_play/button", "wait 60", "dump");
+				Assert.Contains("text_dialog \"[FFFFFF]コインが足りません[-]\"", run.log);
+				Assert.Null(run.server.GetLastRequest("ItemBuy"));
+				Assert.DoesNotContain("start Game\n", run.log);
+			}
+		}
+	}
+}
