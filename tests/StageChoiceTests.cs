@@ -8,7 +8,7 @@ namespace Tests
 	///and the items to the battle's start, as the player chooses them.
 	///</summary>
 	[Collection("engine")]
-	public class StageChoiceTests
+	public class StageChoiceTests : System.IDisposable
 	{
 		///<summary>Two areas on the map, both open; stage 1 of the first area is cleared.</summary>
 		private const string AREA_LIST = "{\"mainScenarioAreas\":[{\"areaId\":13101011,\"firstPlayDt\":1,\"clearMissionCnt\":1},{\"areaId\":13102011,\"firstPlayDt\":0,\"clearMissionCnt\":0}],"
@@ -58,6 +58,15 @@ namespace Tests
 			run.Run("tap MenuPrefabs/area/button_area_01/button", "wait 100", "tap button_stage_01/button", "wait 60",
 				"tap MenuPrefabs/common/button_play_guts/button", "wait 120", "touch 320 1000", "tap button_friend_0/button", "wait 10",
 				"tap MenuPrefabs/common/button_next/button", "wait 120");
+		}
+
+		///<summary>
+		///The resources Main loaded for good (no owner) go with the run, as with the end of the game's process, so that
+		///the tests after these start without them.
+		///</summary>
+		public void Dispose()
+		{
+			typeof(Resource).GetField("f_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		}
 
 		[Fact]
