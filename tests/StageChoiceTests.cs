@@ -83,7 +83,17 @@ namespace Tests
 				Assert.Contains("13102011", run.server.GetLastRequest("StageList"));
 				Assert.Contains("text_guts \"[FFFFFF]スタミナ 20 → 11[-]\"", run.log);
 
-				run.Run("tap MenuPrefabs/common/button_play_guts/button", "wait 120", "touch 320 1000", "tap button_friend_1/button", "wait 10",
+				run.Run("tap MenuPrefabs/common/button_play_guts/button", "wait 120", "touch 320 1000");
+				// (ja)カードの長押しで助っ人の詳細、バックキーで戻る（Player のスクリプトには長押しが無い）
+				UnityEngine.GameObject card = UnityEngine.GameObject.Find("button_friend_0").transform.Find("button").gameObject;
+				UICamera.Notify(card, "OnPress", true);
+				run.Run("wait 40", "dump");
+				UICamera.Notify(card, "OnPress", false);
+				Assert.Contains("text_name_helper \"[FFFFFF]Tarou[-]\"", run.log);
+				Assert.DoesNotContain("[button] button_friend_1/button", run.log.Substring(run.log.LastIndexOf("start FriendCharacterDetail")));
+				run.Run("key escape", "wait 60");
+				Assert.Contains("end FriendCharacterDetail", run.log);
+				run.Run("tap button_friend_1/button", "wait 10",
 					"tap MenuPrefabs/common/button_next/button", "wait 120",
 					"tap button_card_item_0/button", "wait 10", "tap button_card_item_2/button", "wait 10", "tap MenuPrefabs/common/button_play/button", "wait 300");
 				Assert.Contains("\"itemId\":[1,3]", run.server.GetLastRequest("ItemBuy"));

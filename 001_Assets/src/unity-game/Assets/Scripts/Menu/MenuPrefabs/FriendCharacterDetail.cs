@@ -147,6 +147,10 @@ namespace Evlelia
 
 		protected override void OnOpened(int groupNo)
 		{
+			if (f_onEventBegin != null)
+			{
+				f_onEventBegin(GetName());
+			}
 			// タッチを有効化
 			f_touchEnable = true;
 			if(Work.serverSaveData.IsPlayableTutorialID(1) 
