@@ -74,7 +74,7 @@ namespace Tests
 		{
 			using (GameRun run = StartToAreaSelect(GameRun.PLAYER_DATA))
 			{
-				run.SetReply("StageList", GetStageList(13102101, 13102102));
+				run.SetReply("StageList", GetStageList(13102101, 13102102, 13102103));
 				// (ja)2つ目のエリア：ステージ2はまだ開いていないので選べない
 				run.Run("tap MenuPrefabs/area/button_area_02/button", "wait 100", "tap button_stage_02/button", "wait 60");
 				Assert.Contains("tap: nothing on screen matches button_stage_02/button", run.log);
@@ -113,7 +113,7 @@ namespace Tests
 			string areaList = AREA_LIST.Replace("\"openStage\":[", "\"openStage\":[{\"areaId\":13102011,\"stageId\":13102101},");
 			using (GameRun run = StartToAreaSelect(GameRun.PLAYER_DATA.Replace("\"lifeCnt\":20", "\"lifeCnt\":5"), areaList))
 			{
-				run.SetReply("StageList", GetStageList(13102101, 13102102));
+				run.SetReply("StageList", GetStageList(13102101, 13102102, 13102103));
 				run.Run("tap MenuPrefabs/area/button_area_02/button", "wait 100", "tap button_stage_01/button", "wait 60", "dump");
 				Assert.Contains("text_guts \"[FFFFFF]スタミナが足りません[-]\"", run.log);
 				run.Run("tap MenuPrefabs/common/button_close/button", "wait 60", "tap button_stage_02/button", "wait 60", "dump");
