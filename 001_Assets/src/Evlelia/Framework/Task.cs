@@ -51,6 +51,7 @@ namespace Evlelia
 		private static bool[] f_pausedGroups = new bool[(int)PauseGroup.System + 1];	// (ja)ポーズ中のグループ
 		private static List<Task> f_tasks = new List<Task>();							// (ja)生きているタスク
 		private static List<Task> f_exitedTasks = new List<Task>();						// (ja)終了して消すのを待つタスク
+		private static Task f_runningTask;												// (ja)更新中のタスク（親なしで作ったグラフィックの持ち主）
 
 		private int f_phase;					// (ja)フェーズ
 		private int f_lastPhase;				// (ja)前のフェーズ
@@ -80,6 +81,20 @@ namespace Evlelia
 			base.Awake();
 		}
 
+		protected override void Start()
+		{
+			Task running = f_runningTask;
+			f_runningTask = this;
+			try
+			{
+				base.Start();
+			}
+			finally
+			{
+				f_runningTask = running;
+			}
+		}
+
 		protected override void Update()
 		{
 			f_phaseChanged = false;
@@ -88,7 +103,16 @@ namespace Evlelia
 			{
 				return;
 			}
-			base.Update();
+			Task running = f_runningTask;
+			f_runningTask = this;
+			try
+			{
+				base.Update();
+			}
+			finally
+			{
+				f_runningTask = running;
+			}
 		}
 
 		protected override void LateUpdate()
@@ -97,7 +121,16 @@ namespace Evlelia
 			{
 				return;
 			}
-			base.LateUpdate();
+			Task running = f_runningTask;
+			f_runningTask = this;
+			try
+			{
+				base.LateUpdate();
+			}
+			finally
+			{
+				f_runningTask = running;
+			}
 			if (!f_phaseChanged)
 			{
 				f_phaseTime++;
@@ -111,6 +144,14 @@ namespace Evlelia
 				return;
 			}
 			base.FixedUpdate();
+		}
+
+		///<summary>
+		///(ja)更新中（Start, Update, LateUpdate の中）のタスク. 無ければ null
+		///</summary>
+		public static Task GetRunningTask()
+		{
+			return f_runningTask;
 		}
 
 		///<summary>
@@ -213,6 +254,16 @@ namespace Evlelia
 			}
 			f_destroyFrame = Time.frameCount + 1;
 			f_exitedTasks.Add(this);
+			// (ja)このタスクが持ち主のグラフィック（親なしで作ったもの）も終了する
+			f_tasks.RemoveAll(task => task == null);
+			foreach (Task task in f_tasks.ToArray())
+			{
+				GraphicObject graphicObject = task as GraphicObject;
+				if (graphicObject != null && !graphicObject.f_exited && graphicObject.GetOwner() == this)
+				{
+					graphicObject.Exit();
+				}
+			}
 			if (f_onEventEnded != null)
 			{
 				EventCallback onEventEnded = f_onEventEnded;

@@ -24,7 +24,7 @@ namespace Evlelia
 		}
 
 		///<summary>
-		///(ja)スプライトを作る（type は Sprite の派生、parent はスプライトの親で持ち主になるタスク）
+		///(ja)スプライトを作る（type は Sprite の派生、parent はスプライトの親で持ち主になるタスク. 無ければ作ったタスクが持ち主）
 		///</summary>
 		public Sprite AddSprite(Type type, Task parent = null)
 		{
@@ -115,7 +115,8 @@ namespace Evlelia
 				UnityEngine.Object.Destroy(graphicGameObject);
 				return null;
 			}
-			graphicObject.SetOwner(parent);
+			// (ja)親なしで作ったものは、作ったタスク（更新中のタスク）が持ち主で、その終了と共に終わる
+			graphicObject.SetOwner((parent != null) ? parent : Task.GetRunningTask());
 			return graphicObject;
 		}
 

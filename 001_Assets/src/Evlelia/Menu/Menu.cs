@@ -677,6 +677,7 @@ namespace Evlelia
 			if (f_baseSprite == null)
 			{
 				f_baseSprite = graphic.AddMenuSprite(typeof(MenuSprite));
+				f_baseSprite.SetOwner(null);	// (ja)全メニューで共有：作ったタスクと共には終わらない
 				f_baseSprite.SetName("MenuBase");
 				f_baseSprite.SetData(f_baseFileName);
 				f_baseSprite.Hide();
