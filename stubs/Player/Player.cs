@@ -65,6 +65,10 @@ namespace Evlelia.Player
 				{
 					foreach (string line in System.IO.File.ReadAllLines(script))
 					{
+						if (EngineLoop.isQuitRequested)
+						{
+							break;
+						}
 						player.RunCommand(line.Trim());
 					}
 				}
@@ -101,6 +105,10 @@ namespace Evlelia.Player
 			{
 				EngineLoop.RunFrame();
 				LogTasks();
+				if (EngineLoop.isQuitRequested)
+				{
+					f_out.WriteLine("[frame " + Time.frameCount + "] quit (Application.Quit)");
+				}
 			}
 		}
 

@@ -51,6 +51,8 @@ namespace Evlelia
 		private static bool[] f_pausedGroups = new bool[(int)PauseGroup.System + 1];	// (ja)ポーズ中のグループ
 		private static List<Task> f_tasks = new List<Task>();							// (ja)生きているタスク
 		private static List<Task> f_exitedTasks = new List<Task>();						// (ja)終了して消すのを待つタスク
+		private static int f_backKeyFrame = -1;											// (ja)バックキーを処理したフレーム
+		private static int f_backKeyCounter = 0;										// (ja)バックキーを受ける順番の通し番号
 		private static Task f_runningTask;												// (ja)更新中のタスク（親なしで作ったグラフィックの持ち主）
 
 		private int f_phase;					// (ja)フェーズ
@@ -60,6 +62,8 @@ namespace Evlelia
 		private bool f_exited;					// (ja)終了したか
 		private int f_destroyFrame = -1;		// (ja)終了したタスクを消すフレーム（親が次のフレームで IsExited を見られるように）
 		private PauseGroup f_pauseGroup = PauseGroup.A;	// (ja)ポーズグループ
+		private int f_backKeyOrder;				// (ja)バックキーを受ける順番（新しいほど大きい）
+		protected BackKeyGroup f_backKeyGroup = BackKeyGroup.A;	// (ja)バックキーグループ
 
 		protected int f_exitCode;				// (ja)終了コード
 		protected object[] f_args = new object[0];	// (ja)AddTask で渡された引数
@@ -78,6 +82,7 @@ namespace Evlelia
 				f_pauseGroup = parent.f_pauseGroup;
 			}
 			f_tasks.Add(this);
+			SetBackKeyOrder();
 			base.Awake();
 		}
 
@@ -99,6 +104,7 @@ namespace Evlelia
 		{
 			f_phaseChanged = false;
 			DestroyExitedTasks();
+			UpdateBackKey();
 			if (f_exited || IsPaused())
 			{
 				return;
@@ -345,8 +351,75 @@ namespace Evlelia
 		///(ja)ポーズ状態が変わった時に呼ばれる
 		///</summary>
 		public virtual void OnPause(bool paused) { }
-		///<summary>(ja)バックキーが押された時に呼ばれる（メニューは開いている一番新しいものに届く）</summary>
+		///<summary>(ja)バックキーが押された時に呼ばれる（バックキーグループが有効な、一番新しいタスクに届く. メニューは開いているもの）</summary>
 		protected virtual void OnBackKey() { }
+
+		///<summary>(ja)バックキーを受けられるか（OnBackKey を持つタスク. メニューは開いている時）</summary>
+		protected virtual bool IsBackKeyReceivable()
+		{
+			return GetType().GetMethod("OnBackKey", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).DeclaringType != typeof(Task);
+		}
+
+		///<summary>
+		///(ja)バックキーを受ける順番を一番新しくする（作った時、メニューは開いた時）
+		///</summary>
+		protected void SetBackKeyOrder()
+		{
+			f_backKeyCounter++;
+			f_backKeyOrder = f_backKeyCounter;
+		}
+
+		///<summary>
+		///(ja)バックキーグループを設定する
+		///</summary>
+		public void SetBackKeyGroup(BackKeyGroup backKeyGroup)
+		{
+			f_backKeyGroup = backKeyGroup;
+		}
+
+		///<summary>
+		///(ja)バックキー（Escape）が押されたフレームに、バックキーグループが有効な、一番新しいタスクの OnBackKey を呼ぶ（1フレームに1回）
+		///</summary>
+		private static void UpdateBackKey()
+		{
+			if (f_backKeyFrame > Time.frameCount)
+			{
+				// (ja)フレーム数が戻った（時間をやり直した）
+				f_backKeyFrame = -1;
+			}
+			if (f_backKeyFrame == Time.frameCount || !Input.GetKeyDown(KeyCode.Escape))
+			{
+				return;
+			}
+			f_backKeyFrame = Time.frameCount;
+
+			Task target = null;
+			f_tasks.RemoveAll(task => task == null);
+			foreach (Task task in f_tasks)
+			{
+				if (task.f_exited || task.IsPaused() || !CheckBackKeyEnabled(task.f_backKeyGroup) || !task.IsBackKeyReceivable())
+				{
+					continue;
+				}
+				if (target == null || task.f_backKeyOrder > target.f_backKeyOrder)
+				{
+					target = task;
+				}
+			}
+			if (target != null)
+			{
+				Task running = f_runningTask;
+				f_runningTask = target;
+				try
+				{
+					target.OnBackKey();
+				}
+				finally
+				{
+					f_runningTask = running;
+				}
+			}
+		}
 
 		///<summary>
 		///(ja)グループのタスクをポーズ/再開する

@@ -40,13 +40,10 @@ namespace Evlelia
 		protected static MenuSprite f_baseSprite = null;		// (ja)ベース（ダイアログの後ろの暗幕）：全メニューで共有
 		private static string f_baseFileName = null;			// (ja)ベースのプレハブ
 		private static List<Menu> f_menus = new List<Menu>();	// (ja)生きているメニュー
-		private static int f_openCounter = 0;					// (ja)開いた順番の通し番号
-		private static int f_backKeyFrame = -1;					// (ja)バックキーを処理したフレーム
 
 		protected List<MenuSprite> f_menuSprites = new List<MenuSprite>();	// (ja)メニュースプライト
 		protected int f_menuDepth = 0;										// (ja)メニューの基準の描画深度
 		protected int f_decidedMenuItem = -1;								// (ja)決定されたメニュー項目（-1：未決定）
-		protected BackKeyGroup f_backKeyGroup = BackKeyGroup.A;			// (ja)バックキーグループ
 
 		private List<int> f_menuGroups = new List<int>();			// (ja)メニュースプライトのグループ
 		private List<bool> f_visibleMenus = new List<bool>();		// (ja)開いた時に表示するか
@@ -57,7 +54,6 @@ namespace Evlelia
 		private List<int> f_openingGroups = new List<int>();		// (ja)開いている途中のグループ
 		private List<int> f_openedGroups = new List<int>();		// (ja)開いたグループ
 		private List<int> f_closingGroups = new List<int>();		// (ja)閉じている途中のグループ
-		private int f_openOrder = 0;								// (ja)最後に開いた順番
 		private int f_tutorialID = -1;								// (ja)出しているチュートリアル（-1：無し）
 		private int f_tutorialPhaseNo = -1;							// (ja)出しているチュートリアルのフェーズ
 
@@ -87,7 +83,6 @@ namespace Evlelia
 			UpdateOpen();
 			UpdateLoad();
 			UpdateButton();
-			UpdateBackKey();
 			UpdateTutorial();
 		}
 
@@ -189,8 +184,7 @@ namespace Evlelia
 			}
 			f_closingGroups.Remove(groupNo);
 			f_openingGroups.Add(groupNo);
-			f_openCounter++;
-			f_openOrder = f_openCounter;
+			SetBackKeyOrder();
 
 			for (int i = 0; i < f_menuSprites.Count; i++)
 			{
@@ -358,51 +352,10 @@ namespace Evlelia
 			}
 		}
 
-		///<summary>
-		///(ja)バックキー（Escape）が押されたフレームに、バックキーグループが有効な、最後に開いたメニューの OnBackKey を呼ぶ（1フレームに1回）
-		///</summary>
-		private void UpdateBackKey()
+		///<summary>(ja)開いているメニューがバックキーを受ける（Task.UpdateBackKey）</summary>
+		protected override bool IsBackKeyReceivable()
 		{
-			if (f_backKeyFrame > Time.frameCount)
-			{
-				// (ja)フレーム数が戻った（時間をやり直した）
-				f_backKeyFrame = -1;
-			}
-			if (f_backKeyFrame == Time.frameCount || !Input.GetKeyDown(KeyCode.Escape))
-			{
-				return;
-			}
-			f_backKeyFrame = Time.frameCount;
-
-			Menu target = null;
-			for (int i = 0; i < f_menus.Count; i++)
-			{
-				Menu menu = f_menus[i];
-				if (menu == null || menu.IsExited() || menu.IsPaused() || menu.f_openedGroups.Count == 0)
-				{
-					continue;
-				}
-				if (!CheckBackKeyEnabled(menu.f_backKeyGroup))
-				{
-					continue;
-				}
-				if (target == null || menu.f_openOrder > target.f_openOrder)
-				{
-					target = menu;
-				}
-			}
-			if (target != null)
-			{
-				target.OnBackKey();
-			}
-		}
-
-		///<summary>
-		///(ja)バックキーグループを設定する
-		///</summary>
-		public void SetBackKeyGroup(BackKeyGroup backKeyGroup)
-		{
-			f_backKeyGroup = backKeyGroup;
+			return f_openedGroups.Count > 0;
 		}
 
 		//----- (ja)イベント -----
