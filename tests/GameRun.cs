@@ -24,11 +24,14 @@ namespace Tests
 		private readonly StringWriter f_log = new StringWriter();
 		public readonly GameServer server;
 		public readonly Evlelia.Player.Player player;
+		///<summary>The persistent data folder (a new one, or the one a run before used).</summary>
+		public readonly string dataPath;
 
-		public GameRun()
+		public GameRun(string dataPath = null)
 		{
 			EngineLoop.Reset();
-			EngineLoop.SetPersistentDataPath(Path.Combine(Path.GetTempPath(), "evlelia-run-" + System.Guid.NewGuid().ToString("N")));
+			this.dataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "evlelia-run-" + System.Guid.NewGuid().ToString("N"));
+			EngineLoop.SetPersistentDataPath(this.dataPath);
 			Directory.CreateDirectory(f_responsesDir);
 			server = GameServer.Start(f_responsesDir);
 			Network.serverURL = server.url;
@@ -57,13 +60,13 @@ namespace Tests
 		}
 
 		///<summary>
-		///From Main through the terms, the name entry and the title's touch to Home's menu, as a player whose tutorials are done.
+		///From Main through the terms (the web page, closed, then agreed), the name entry and the title's touch to Home's menu, as a player whose tutorials are done.
 		///</summary>
 		public void StartToHome()
 		{
 			SetReply("PlayerDataGet", PLAYER_DATA);
 			player.Start("Evlelia.Main");
-			Run("wait 260", "tap button_yes/button", "wait 60", "tap button_name/button", "wait 5", "type Hanako", "wait 10",
+			Run("wait 260", "tap button_close/button", "wait 30", "tap button_yes/button", "wait 60", "tap button_name/button", "wait 5", "type Hanako", "wait 10",
 				"tap button_decided/button", "wait 30", "tap button_yes/button", "wait 100", "touch 320 568", "wait 200");
 		}
 

@@ -1,90 +1,77 @@
-using System.IO;
 using Evlelia;
-using Evlelia.Stubs;
 using UnityEngine;
 using Xunit;
 
 namespace Tests
 {
-	/// The start: the Player builds Main and the game runs on to the title screen.
+	/// The start: from Main through the terms, the name entry and the title to Home, on script lines alone.
 	[Collection("engine")]
-	public class PlayerTests : System.IDisposable
+	public class PlayerTests
 	{
-		private readonly GameServer f_server = GameServer.Start(null);
-
-		public PlayerTests()
+		[Fact]
+		public void MainRunsThroughTheTermsTheNameEntryAndTheTitleToHomeThenASecondRunSkipsThem()
 		{
-			EngineLoop.Reset();
-			EngineLoop.SetPersistentDataPath(Path.Combine(Path.GetTempPath(), "evlelia-start-" + System.Guid.NewGuid().ToString("N")));
-			Network.serverURL = f_server.url;
-		}
+			string dataPath;
+			using (GameRun run = new GameRun())
+			{
+				run.StartToHome();
+				run.Run("dump");
+				string text = run.log;
+				Assert.Contains("web view: " + Network.GetWebviewURL(Network.WebviewType.Policy), text);
+				Assert.Contains("end TermsOfService (exit 0)", text);
+				Assert.Contains("Hanako", run.server.GetLastRequest("PlayerNameRegistry"));
+				Assert.NotNull(run.server.GetLastRequest("Login"));
+				Assert.Contains("end Title", text);
+				Assert.Contains("start HomeMenu", text);
+				// (ja)ホームの dump：ホームのボタンがあり、タイトルのメニューは残っていない
+				string home = text.Substring(text.LastIndexOf("touch 320 568"));
+				Assert.Contains("[button] button_play/button", home);
+				Assert.DoesNotContain("MenuPrefabs/title/", home);
+				Assert.DoesNotContain("button_redownload", home);
+				Assert.Equal(0, EngineLoop.exceptionCount);
+				dataPath = run.dataPath;
+			}
 
-		public void Dispose()
-		{
-			EngineLoop.Reset();
-			f_server.Stop();
+			// (ja)同じデータで二度目：規約と名前入力は出ない. タイトルでバックキー → 終了確認 →「はい」で終了
+			using (GameRun run = new GameRun(dataPath))
+			{
+				run.SetReply("PlayerDataGet", GameRun.PLAYER_DATA);
+				run.player.Start("Evlelia.Main");
+				run.Run("wait 300", "key escape", "wait 30", "dump");
+				Assert.DoesNotContain("start TermsOfService", run.log);
+				Assert.DoesNotContain("start InputName", run.log);
+				Assert.Contains("text_dialog \"[FFFFFF]" + Data.GetSystemText("230080") + "[-]\"", run.log);
+				Assert.False(EngineLoop.isQuitRequested);
+				run.Run("tap button_yes/button", "wait 30");
+				Assert.True(EngineLoop.isQuitRequested);
+				Assert.DoesNotContain("start Home", run.log);
+			}
 		}
 
 		[Fact]
-		public void MainRunsOnToTheTitleAndItsTermsOfService()
+		public void DecliningTheTermsAsksAgainAndTheNameEntryRefusesAnEmptyNameAndABannedWord()
 		{
-			StringWriter log = new StringWriter();
-			Evlelia.Player.Player player = new Evlelia.Player.Player(log);
-			Assert.True(player.Start("Evlelia.Main"));
-			player.RunFrames(260);
-			player.RunCommand("dump");
+			using (GameRun run = new GameRun())
+			{
+				run.player.Start("Evlelia.Main");
+				run.Run("wait 260", "tap button_close/button", "wait 30", "tap button_no/button", "wait 60", "dump");
+				Assert.Contains("end TermsOfService (exit 1)", run.log);
+				Assert.Contains("text_dialog \"[FFFFFF]" + Data.GetSystemText("230060") + "[-]\"", run.log);
+				run.Run("tap button_ok/button", "wait 30");
+				Assert.Equal(2, CountOccurrences(run.log, "web view: "));
 
-			string text = log.ToString();
-			Assert.Contains("start Title", text);
-			Assert.Contains("start TermsOfService", text);
-			Assert.NotNull(f_server.GetLastRequest("ServerSetting"));
-			Assert.Contains("[button] button_yes/button", text);
+				run.Run("tap button_close/button", "wait 30", "tap button_yes/button", "wait 60");
+				run.Run("tap button_name/button", "wait 5", "type ", "wait 10", "tap button_decided/button", "wait 30", "dump", "tap button_ok/button", "wait 30");
+				Assert.Contains("text_dialog \"[FFFFFF]" + Data.GetSystemText("900904") + "[-]\"", run.log);
+				run.Run("tap button_name/button", "wait 5", "type ばか", "wait 10", "tap button_decided/button", "wait 30", "dump", "tap button_ok/button", "wait 30");
+				Assert.Contains("text_dialog \"[FFFFFF]" + Data.GetSystemText("900901") + "[-]\"", run.log);
+				Assert.Null(run.server.GetLastRequest("PlayerNameRegistry"));
 
-			player.RunCommand("tap button_yes/button");
-			player.RunFrames(5);
-			Assert.Contains("end TermsOfService", log.ToString());
-			Assert.Equal(0, EngineLoop.exceptionCount);
-		}
-			[Fact]
-		public void MainRunsThroughTheNameEntryAndTheTitleToHome()
-		{
-			StringWriter log = new StringWriter();
-			Evlelia.Player.Player player = new Evlelia.Player.Player(log);
-			Assert.True(player.Start("Evlelia.Main"));
-			player.RunFrames(260);
-			player.RunCommand("tap button_yes/button");
-			player.RunFrames(60);
-			Assert.Contains("start InputName", log.ToString());
-
-			// (ja)名前入力：キーボードで名前を入れて決定し、確認に「はい」
-			player.RunCommand("tap button_name/button");
-			player.RunFrames(5);
-			player.RunCommand("type Hanako");
-			player.RunFrames(10);
-			player.RunCommand("dump");
-			Assert.Contains("text_name \"[FFFFFF]Hanako[-]\"", log.ToString());
-			player.RunCommand("tap button_decided/button");
-			player.RunFrames(30);
-			player.RunCommand("tap button_yes/button");
-			player.RunFrames(100);
-			Assert.Contains("end InputName", log.ToString());
-			Assert.Contains("Hanako", f_server.GetLastRequest("PlayerNameRegistry"));
-			Assert.NotNull(f_server.GetLastRequest("Login"));
-
-			// (ja)タイトル画面をタッチしてホームへ：プロローグのチュートリアルを次へ進める
-			player.RunCommand("touch 320 568");
-			player.RunFrames(200);
-			Assert.Contains("end Title", log.ToString());
-			Assert.Contains("start Home", log.ToString());
-			player.RunCommand("tap button_1/button");
-			player.RunFrames(200);
-			player.RunCommand("dump");
-
-			string text = log.ToString();
-			Assert.Contains("start HomeMenu", text);
-			Assert.Contains("[button] button_play/button", text);
-			Assert.Equal(1, CountOccurrences(text, "start Title"));
-			Assert.Equal(0, EngineLoop.exceptionCount);
+				run.Run("tap button_name/button", "wait 5", "type Hanako", "wait 10", "tap button_decided/button", "wait 30", "tap button_yes/button", "wait 100");
+				Assert.Contains("end InputName", run.log);
+				Assert.Contains("Hanako", run.server.GetLastRequest("PlayerNameRegistry"));
+				Assert.Equal(0, EngineLoop.exceptionCount);
+			}
 		}
 
 		private static int CountOccurrences(string text, string word)

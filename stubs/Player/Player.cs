@@ -18,6 +18,7 @@ namespace Evlelia.Player
 		public Player(TextWriter output)
 		{
 			f_out = output;
+			WebViewPlugin.output = output;
 		}
 
 		public static int Main(string[] args)

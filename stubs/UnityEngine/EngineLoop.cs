@@ -106,7 +106,7 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Destroys every object at once (OnDisable and OnDestroy run), empties the scene, stops every
-		/// coroutine and resets Time, Application.targetFrameRate, the quit flag, Random's seed, Screen and exceptionCount.
+		/// coroutine and resets Time, Application.targetFrameRate, the quit flag, Random's seed, Screen, Input's keys and fingers and exceptionCount.
 		/// The persistent data path and PlayerPrefs stay.
 		/// </summary>
 		public static void Reset()
@@ -134,6 +134,7 @@ namespace UnityEngine
 			Application.targetFrameRate = 60;
 			Random.InitState(Random.DEFAULT_SEED);
 			Screen.SetResolution(Screen.DEFAULT_WIDTH, Screen.DEFAULT_HEIGHT, true);
+			Input.ResetInput();
 		}
 
 		/// <summary>

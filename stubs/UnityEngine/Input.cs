@@ -23,5 +23,14 @@ namespace UnityEngine
 		{
 			f_keyDownFrames[key] = Time.frameCount;
 		}
+
+		/// <summary>
+		/// No key pressed and no finger on the screen (EngineLoop.Reset: the frame count starts again).
+		/// </summary>
+		internal static void ResetInput()
+		{
+			f_keyDownFrames.Clear();
+			SetTouches(null);
+		}
 	}
 }
