@@ -12,7 +12,9 @@ namespace UnityEngine
 	/// type's name (or full name, if several types share it), looked up among the loaded assemblies. The last component of
 	/// a line may be followed by "=text": the rest of the line sets the component's text ("\n" in it is a line break),
 	/// e.g. "ui_dialog/button_ok/label UILabel=OK". An object has one component of a type (one added by RequireComponent
-	/// is used as it is). Empty lines and lines starting with '#' are skipped.
+	/// is used as it is). A word "@x,y" sets the object's local position, "@x,y,w,h" also its BoxCollider's size
+	/// (or a UIGrid's cells: the fields cellWidth and cellHeight).
+	/// Empty lines and lines starting with '#' are skipped.
 	/// </summary>
 	internal static class PrefabLayout
 	{
@@ -88,6 +90,12 @@ namespace UnityEngine
 				}
 				int end = FindWhiteSpace(line, position);
 				string word = line.Substring(position, end - position);
+				if (word[0] == '@')
+				{
+					position = end;
+					SetPlace(target, word.Substring(1).Split(','));
+					continue;
+				}
 				string text = null;
 				int equals = word.IndexOf('=');
 				if (equals >= 0)
@@ -111,6 +119,33 @@ namespace UnityEngine
 				if (text != null && component != null)
 				{
 					SetText(component, Unescape(text), where);
+				}
+			}
+		}
+
+		private static void SetPlace(GameObject target, string[] values)
+		{
+			System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.InvariantCulture;
+			target.transform.localPosition = new Vector3(float.Parse(values[0], culture), float.Parse(values[1], culture), 0.0f);
+			if (values.Length < 4)
+			{
+				return;
+			}
+			float width = float.Parse(values[2], culture);
+			float height = float.Parse(values[3], culture);
+			BoxCollider box = target.GetComponent<BoxCollider>();
+			if (box != null)
+			{
+				box.size = new Vector3(width, height, 1.0f);
+			}
+			foreach (Component component in target.GetComponents<Component>())
+			{
+				FieldInfo cellWidth = component.GetType().GetField("cellWidth");
+				FieldInfo cellHeight = component.GetType().GetField("cellHeight");
+				if (cellWidth != null && cellHeight != null)
+				{
+					cellWidth.SetValue(component, width);
+					cellHeight.SetValue(component, height);
 				}
 			}
 		}

@@ -409,7 +409,7 @@ namespace Evlelia
 			UpdatePanelShown(-1, true);
 
 			//ワイプが終了しバトル終了の音楽が流れ終わった時チュートリアル表示
-			if (Work.wipe.GetPlayMode () == Wipe.PlayMode.Out)
+			if (Work.wipe.GetPlayMode () == Wipe.PlayMode.Normal)
             {
 				Work.voice.menu.Play (Voice.Menu.MakeGroup);
 
@@ -474,7 +474,7 @@ namespace Evlelia
         // ワイプを待つコルーチン
         private IEnumerator WaitWipe(int groupNo)
         {
-            while (Work.wipe.GetPlayMode() != Wipe.PlayMode.Out || Work.wipe.IsPlaying())
+            while (Work.wipe.GetPlayMode() != Wipe.PlayMode.Normal || Work.wipe.IsPlaying())
             {
                 yield return null;
             }

@@ -8,7 +8,7 @@ namespace Evlelia
 	///</summary>
 	public class Graphic
 	{
-		public const int MENU_RENDER_TARGET = 20;		// (ja)メニューの描画先（メニューのカメラが描画するレイヤー）
+		public const int MENU_RENDER_TARGET = 15;		// (ja)メニューの描画先（メニューのカメラが描画するレイヤー：ゲームが 32768 で触れたものを探すレイヤー）
 
 		private static Graphic f_instance;				// (ja)インスタンス
 
