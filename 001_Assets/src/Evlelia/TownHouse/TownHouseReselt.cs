@@ -3,7 +3,8 @@ using System.Collections.Generic;
 namespace Evlelia
 {
 	///<summary>
-	///(ja)里庵のガチャの結果：手に入れたキャラクターを並べ、戻る・もう一度・複数回・コインショップ・ゴールドショップを選ばせる.
+	///(ja)里庵のガチャの結果：手に入れたキャラクターを一人ずつ詳細（新しいキャラは TownHouseNewDatail、持っているキャラは
+	///(ja)レベル上限が上がった TownHouseMaxDetail）で見せ、全員の一覧を並べ、戻る・もう一度・複数回・コインショップ・ゴールドショップを選ばせる.
 	///(ja)選んだものが終了コード（EXIT_CODE_～）
 	///</summary>
 	public class TownHouseReselt : MenuEx
@@ -16,12 +17,12 @@ namespace Evlelia
 
 		private const int MENU_UI_CENTER = 0;
 		private const int MENU_BUTTON_BACK = 1;
+		private const int NUM_OF_CHARACTERS = 10;		// (ja)一覧に並べられる数（10 回引き）
 		private static readonly string[] MenuNames =
 		{
 			"MenuPrefabs/townhouse/ui_townhouse_result_list",
 			"MenuPrefabs/common/button_back",
 		};
-		private const string BUTTON_NAME_BACK = "button_back";
 		private const string BUTTON_NAME_AGAIN = "button_again";
 		private const string BUTTON_NAME_PLURAL = "button_plural";
 		private const string BUTTON_NAME_SHOP_COIN = "button_shop_coin";
@@ -30,15 +31,18 @@ namespace Evlelia
 
 		private List<TownHouse.GetCharacterInfo> f_characterInfos = new List<TownHouse.GetCharacterInfo>();
 		private bool f_tutorial;
+		private bool f_directResult;		// (ja)演出を飛ばした（補填）：詳細を見せずに一覧へ
 		private int f_numPlays = 1;			// (ja)複数回のときの回数
 		private int f_cost;					// (ja)1 回の値段
 		private int f_numPossessions;		// (ja)払うものの持ち数
 		private Define.GachaMoneyType f_moneyType;
+		private int f_detailIndex = 0;		// (ja)次に詳細を見せるキャラクター
+		private TownHouseNewDatail f_newDetail = null;
+		private TownHouseMaxDetail f_maxDetail = null;
 
 		protected override void OnReady()
 		{
 			SetName("TownHouseReselt");
-			SetData(MenuNames);
 		}
 
 		///<summary>
@@ -54,16 +58,62 @@ namespace Evlelia
 				f_characterInfos.AddRange(characterInfos);
 			}
 			f_tutorial = tutorial;
+			f_directResult = directResult;
 			f_moneyType = moneyType;
 			f_numPossessions = (moneyType == Define.GachaMoneyType.Coin) ? numCoins : (moneyType == Define.GachaMoneyType.Gold) ? numGolds : numTickets;
 			GachaInfo gachaInfo = Data.GetGachaInfo(gachaID);
 			f_cost = (gachaInfo != null) ? gachaInfo.onePlace : 0;
 			f_numPlays = (f_cost > 0) ? System.Math.Min(max, f_numPossessions / f_cost) : max;
+			Load(GROUP_DEFAULT);
+		}
 
-			for (int i = 0; i < f_characterInfos.Count; i++)
+		protected override void OnLoad(int groupNo)
+		{
+			resourceLoader.LoadRsPrefab(MenuNames);
+			resourceLoader.LoadRsPrefab(TownHouseNewDatail.MenuNames);
+			resourceLoader.LoadRsPrefab(TownHouseMaxDetail.MenuNames);
+			resourceLoader.LoadRsPrefab(TownHouseDeatil.AnimationMenuNames);
+		}
+
+		protected override void OnLoaded(int groupNo)
+		{
+			SetData(MenuNames, GROUP_DEFAULT, true, false);
+			SetList();
+			if (f_directResult || f_characterInfos.Count == 0)
 			{
+				Open(GROUP_DEFAULT);
+				return;
+			}
+			OpenDetail();
+		}
+
+		protected override void OnOpened(int groupNo)
+		{
+			EnableButton();
+		}
+
+		///<summary>
+		///(ja)一覧：名前と、新しいキャラか（NEW）持っていたキャラか（レベル上限が上がった：MAX）、払えるものによるボタン
+		///</summary>
+		private void SetList()
+		{
+			for (int i = 0; i < NUM_OF_CHARACTERS; i++)
+			{
+				if (i >= f_characterInfos.Count)
+				{
+					Hide(MENU_UI_CENTER, PARTS_NAME_CHARACTER + i);
+					continue;
+				}
 				CharacterInfo characterInfo = Data.GetCharacterInfo(f_characterInfos[i].ID);
 				SetText((characterInfo != null) ? characterInfo.name : string.Empty, MENU_UI_CENTER, "text_name", PARTS_NAME_CHARACTER + i);
+				if (f_characterInfos[i].posses)
+				{
+					Hide(MENU_UI_CENTER, "new", PARTS_NAME_CHARACTER + i);
+				}
+				else
+				{
+					Hide(MENU_UI_CENTER, "max", PARTS_NAME_CHARACTER + i);
+				}
 			}
 			bool affordable = f_numPossessions >= f_cost;
 			if (f_tutorial || !affordable)
@@ -82,7 +132,55 @@ namespace Evlelia
 			{
 				Hide(MENU_UI_CENTER, BUTTON_NAME_SHOP_GOLD);
 			}
-			Open();
+		}
+
+		///<summary>
+		///(ja)次のキャラクターの詳細を開く（最初のキャラクターでガチャの BGM を止めて画面を戻す）
+		///</summary>
+		private void OpenDetail()
+		{
+			TownHouse.GetCharacterInfo info = f_characterInfos[f_detailIndex];
+			bool bgmEnd = (f_detailIndex == 0);
+			bool backKey = (f_detailIndex == f_characterInfos.Count - 1);
+			if (info.posses)
+			{
+				if (f_maxDetail == null)
+				{
+					f_maxDetail = AddTask(typeof(TownHouseMaxDetail)) as TownHouseMaxDetail;
+				}
+				f_maxDetail.SetEvent(null, OnDetailEnded);
+				ServerSaveData.CharaStatus charaStatus = Work.serverSaveData.GetCharaStatus(info.ID);
+				int currentLevelCap = (charaStatus != null) ? charaStatus.maxlevel : info.levelCap;
+				f_maxDetail.SetParam(info.ID, info.levelCap, currentLevelCap, true, false, bgmEnd, backKey);
+			}
+			else
+			{
+				if (f_newDetail == null)
+				{
+					f_newDetail = AddTask(typeof(TownHouseNewDatail)) as TownHouseNewDatail;
+				}
+				f_newDetail.SetEvent(null, OnDetailEnded);
+				f_newDetail.SetParam(info.ID, true, false, bgmEnd, backKey);
+			}
+			f_detailIndex++;
+		}
+
+		private void OnDetailEnded(string taskName)
+		{
+			if (f_detailIndex < f_characterInfos.Count)
+			{
+				OpenDetail();
+				return;
+			}
+			if (f_newDetail != null)
+			{
+				f_newDetail.Exit();
+			}
+			if (f_maxDetail != null)
+			{
+				f_maxDetail.Exit();
+			}
+			Open(GROUP_DEFAULT);
 		}
 
 		///<summary>
@@ -98,9 +196,6 @@ namespace Evlelia
 			int exitCode;
 			switch (buttonName)
 			{
-			case BUTTON_NAME_BACK:
-				exitCode = EXIT_CODE_BACK;
-				break;
 			case BUTTON_NAME_AGAIN:
 				exitCode = EXIT_CODE_AGAIN;
 				break;
@@ -114,7 +209,12 @@ namespace Evlelia
 				exitCode = EXIT_CODE_SHOP_GOLD;
 				break;
 			default:
-				return;
+				if (spriteIndex != MENU_BUTTON_BACK)
+				{
+					return;
+				}
+				exitCode = EXIT_CODE_BACK;
+				break;
 			}
 			DisableButton();
 			Close();
@@ -123,7 +223,7 @@ namespace Evlelia
 
 		protected override void OnBackKey()
 		{
-			OnButtonDecided(BUTTON_NAME_BACK, MENU_BUTTON_BACK);
+			OnButtonDecided(MenuNames[MENU_BUTTON_BACK], MENU_BUTTON_BACK);
 		}
 	}
 }
