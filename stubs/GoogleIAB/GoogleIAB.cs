@@ -1,4 +1,5 @@
 // Stand-in for Prime31's GoogleIAB (Google Play billing): no store here, so every purchase answers unpaid; only a test's own call (SucceedNextPurchase) makes one succeed.
+// The store lists no product and no price unless a test's own call (ListProduct) lists one.
 using System.Collections.Generic;
 
 public class GoogleIAB
@@ -9,6 +10,24 @@ public class GoogleIAB
 	public static void SucceedNextPurchase()
 	{
 		f_succeedNextPurchase = true;
+	}
+
+	private static readonly List<GoogleSkuInfo> f_products = new List<GoogleSkuInfo>();
+
+	/// Stand-in's own: the store lists this product at this price (as the store formats it), until Reset. Only tests call it.
+	public static void ListProduct(string sku, string price)
+	{
+		GoogleSkuInfo product = new GoogleSkuInfo();
+		product.productId = sku;
+		product.price = price;
+		f_products.Add(product);
+	}
+
+	/// Stand-in's own: no product listed, no purchase let through.
+	public static void Reset()
+	{
+		f_products.Clear();
+		f_succeedNextPurchase = false;
 	}
 
 	public static void init(string publicKey)
@@ -26,7 +45,15 @@ public class GoogleIAB
 
 	public static void queryInventory(string[] skus)
 	{
-		GoogleIABManager.RaiseQueryInventorySucceeded(new List<GooglePurchase>(), new List<GoogleSkuInfo>());
+		List<GoogleSkuInfo> listed = new List<GoogleSkuInfo>();
+		foreach (GoogleSkuInfo product in f_products)
+		{
+			if (skus != null && System.Array.IndexOf(skus, product.productId) >= 0)
+			{
+				listed.Add(product);
+			}
+		}
+		GoogleIABManager.RaiseQueryInventorySucceeded(new List<GooglePurchase>(), listed);
 	}
 
 	public static void purchaseProduct(string sku)

@@ -141,7 +141,8 @@ namespace Evlelia
 			{
 				f_lastTouchPoints[i] = f_touchPoints[i];
 				TouchStatus lastStatus = f_touchStatuses[i];
-				f_touchStatuses[i] = (lastStatus == TouchStatus.Ended || lastStatus == TouchStatus.Canceled || lastStatus == TouchStatus.Out) ? TouchStatus.None : lastStatus;
+				// (ja)指が離れていれば（このフレームに触れていない）なし：前に見た状態を残さない
+				f_touchStatuses[i] = (i >= UnityEngine.Input.touchCount || lastStatus == TouchStatus.Ended || lastStatus == TouchStatus.Canceled || lastStatus == TouchStatus.Out) ? TouchStatus.None : lastStatus;
 			}
 
 			for (int i = 0; i < UnityEngine.Input.touchCount && i < TOUCH_MAX; i++)

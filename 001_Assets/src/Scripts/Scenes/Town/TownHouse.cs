@@ -2610,6 +2610,7 @@ namespace Evlelia
 
             gachaGain.request.gachaId = gacha.ID;
             gachaGain.request.count = f_numPlays;
+            gachaGain.request.passCode = passCode;
             
             ConnectEvent(gachaGain);
         }
