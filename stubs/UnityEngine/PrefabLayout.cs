@@ -11,7 +11,8 @@ namespace UnityEngine
 	/// (the same first name on every line; objects of a path not listed are created empty). A component is named by its
 	/// type's name (or full name, if several types share it), looked up among the loaded assemblies. The last component of
 	/// a line may be followed by "=text": the rest of the line sets the component's text ("\n" in it is a line break),
-	/// e.g. "ui_dialog/button_ok/label UILabel=OK". An object has one component of a type (one added by RequireComponent
+	/// e.g. "ui_dialog/button_ok/label UILabel=OK"; on a component without a text it is "field:value …" (numbers, bools),
+	/// e.g. "list/grid UIGrid=maxPerLine:4". An object has one component of a type (one added by RequireComponent
 	/// is used as it is). Empty lines and lines starting with '#' are skipped.
 	/// </summary>
 	internal static class PrefabLayout
@@ -157,7 +158,30 @@ namespace UnityEngine
 				field.SetValue(component, text);
 				return;
 			}
+			if (SetFields(component, text, FLAGS))
+			{
+				return;
+			}
 			Debug.LogError(where + ": " + component.GetType().Name + " has no text to set");
+		}
+
+		/// <summary>
+		/// A component without a text takes "field:value field:value" (numbers and bools), as a prefab keeps its settings.
+		/// </summary>
+		private static bool SetFields(Component component, string text, BindingFlags flags)
+		{
+			string[] pairs = text.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			foreach (string pair in pairs)
+			{
+				string[] parts = pair.Split(':');
+				FieldInfo field = (parts.Length == 2) ? component.GetType().GetField(parts[0], flags) : null;
+				if (field == null || !(field.FieldType == typeof(int) || field.FieldType == typeof(float) || field.FieldType == typeof(bool)))
+				{
+					return false;
+				}
+				field.SetValue(component, Convert.ChangeType(parts[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+			}
+			return pairs.Length > 0;
 		}
 
 		/// <summary>
