@@ -121,6 +121,7 @@ public class Home : Task {
 			if (b != MenuHeader.Button.None){
 				switch (b){
 				case MenuHeader.Button.ShopCoin:	f_nextPhase = PHASE_COIN_SHOP;	break;
+				case MenuHeader.Button.ShopGold:	f_nextPhase = PHASE_GOLD_SHOP;	break;
 				}
 				f_menuHeader.ResetDecidedButton();
 
