@@ -62,9 +62,9 @@ namespace Tests
 		///<summary>
 		///From Main through the terms (the web page, closed, then agreed), the name entry and the title's touch to Home's menu, as a player whose tutorials are done.
 		///</summary>
-		public void StartToHome()
+		public void StartToHome(string playerData = PLAYER_DATA)
 		{
-			SetReply("PlayerDataGet", PLAYER_DATA);
+			SetReply("PlayerDataGet", playerData);
 			player.Start("Evlelia.Main");
 			Run("wait 260", "tap button_close/button", "wait 30", "tap button_yes/button", "wait 60", "tap button_name/button", "wait 5", "type Hanako", "wait 10",
 				"tap button_decided/button", "wait 30", "tap button_yes/button", "wait 100", "touch 320 568", "wait 200");
@@ -74,6 +74,8 @@ namespace Tests
 		{
 			EngineLoop.Reset();
 			server.Stop();
+			// (ja)読み込んだリソースは次のテストに残さない
+			typeof(Resource).GetField("f_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		}
 	}
 }

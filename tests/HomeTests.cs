@@ -50,18 +50,7 @@ namespace Tests
 			Evlelia.Network.SetBackToTitle(false);
 			run.SetReply("LoginBonus", LOGIN_BONUS);
 			run.SetReply("AdvertisementMovieData", "{\"showMovie\":true,\"movieType\":0,\"movieId\":\"m1\",\"playableCnt\":3}");
-			if (playerData == null)
-			{
-				run.StartToHome();
-			}
-			else
-			{
-				// (ja)GameRun.StartToHome と同じ道を、自分の PlayerDataGet で
-				run.SetReply("PlayerDataGet", playerData);
-				run.player.Start("Evlelia.Main");
-				run.Run("wait 260", "tap button_yes/button", "wait 60", "tap button_name/button", "wait 5", "type Hanako", "wait 10",
-					"tap button_decided/button", "wait 30", "tap button_yes/button", "wait 100", "touch 320 568", "wait 200");
-			}
+			run.StartToHome(playerData ?? GameRun.PLAYER_DATA);
 			run.Run("wait 100", "dump", "tap button_ok/button", "wait 60", "dump", "tap button_close/button", "wait 60", "key escape", "wait 60");
 		}
 

@@ -39,13 +39,10 @@ namespace Tests
 		{
 			Work.lastStartupInfoViewTime = 0;
 			GameRun run = new GameRun();
-			run.SetReply("PlayerDataGet", playerData);
 			run.SetReply("AreaList", areaList);
 			run.SetReply("HelperList", HELPER_LIST);
-			run.player.Start("Evlelia.Main");
-			run.Run("wait 260", "tap button_yes/button", "wait 60", "tap button_name/button", "wait 5", "type Hanako", "wait 10",
-				"tap button_decided/button", "wait 30", "tap button_yes/button", "wait 100", "touch 320 568", "wait 200",
-				"key escape", "wait 60", "tap button_play/button", "wait 100");
+			run.StartToHome(playerData);
+			run.Run("key escape", "wait 60", "tap button_play/button", "wait 100");
 			return run;
 		}
 
