@@ -1,9 +1,10 @@
-// Stand-in for Prime31's GoogleIAB (Google Play billing): no store here, so every purchase answers unpaid; only a test's own call (SucceedNextPurchase) makes one succeed.
+// Stand-in for Prime31's GoogleIAB (Google Play billing): no store here, so every purchase answers unpaid; only a test's own call (SucceedNextPurchase) makes one succeed, and the product is then owned until it is consumed.
 using System.Collections.Generic;
 
 public class GoogleIAB
 {
 	private static bool f_succeedNextPurchase;
+	private static Dictionary<string, GooglePurchase> f_ownedPurchases = new Dictionary<string, GooglePurchase>();
 
 	/// Stand-in's own: the next purchaseProduct succeeds. Only tests call it.
 	public static void SucceedNextPurchase()
@@ -26,7 +27,7 @@ public class GoogleIAB
 
 	public static void queryInventory(string[] skus)
 	{
-		GoogleIABManager.RaiseQueryInventorySucceeded(new List<GooglePurchase>(), new List<GoogleSkuInfo>());
+		GoogleIABManager.RaiseQueryInventorySucceeded(new List<GooglePurchase>(f_ownedPurchases.Values), new List<GoogleSkuInfo>());
 	}
 
 	public static void purchaseProduct(string sku)
@@ -40,12 +41,22 @@ public class GoogleIAB
 		GooglePurchase purchase = new GooglePurchase();
 		purchase.productId = sku;
 		purchase.purchaseState = GooglePurchase.GooglePurchaseState.Purchased;
+		purchase.purchaseToken = System.Guid.NewGuid().ToString("N");
+		purchase.originalJson = "{\"productId\":\"" + sku + "\",\"purchaseState\":0,\"purchaseToken\":\"" + purchase.purchaseToken + "\"}";
+		f_ownedPurchases[sku] = purchase;
 		GoogleIABManager.RaisePurchaseSucceeded(purchase);
 	}
 
 	public static void consumeProduct(string sku)
 	{
-		GoogleIABManager.RaiseConsumePurchaseFailed("not owned: " + sku);
+		GooglePurchase purchase;
+		if (sku == null || !f_ownedPurchases.TryGetValue(sku, out purchase))
+		{
+			GoogleIABManager.RaiseConsumePurchaseFailed("not owned: " + sku);
+			return;
+		}
+		f_ownedPurchases.Remove(sku);
+		GoogleIABManager.RaiseConsumePurchaseSucceeded(purchase);
 	}
 
 	public static void consumeProducts(string[] skus)

@@ -651,6 +651,8 @@ namespace Evlelia
 			{
 				if (string.IsNullOrEmpty(partsName))
 				{
+					// (ja)開く時にまた表示される（閉じている間に隠したメニュー）
+					f_hiddenSprites[indexes[i]] = true;
 					f_menuSprites[indexes[i]].Hide();
 				}
 				else

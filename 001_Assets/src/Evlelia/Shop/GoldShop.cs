@@ -21,13 +21,20 @@ namespace Evlelia
 		private const int MENU_UI_CENTER = 0;
 		private const int MENU_UI_TOP = 1;
 		private const int MENU_BUTTON_BACK = 2;
+		private const int MENU_UI_BOTTOM = 3;
+		private const int MENU_NUM = 4;
 		private static readonly string[] MenuNames =
 		{
 			"MenuPrefabs/shop/ui_shop_center",
 			"MenuPrefabs/shop/ui_shop_gold_top",
 			"MenuPrefabs/common/button_back",
+			"MenuPrefabs/shop/ui_shop_bottom",
 		};
-		private const string BUTTON_NAME_BACK = "button_back";		// (ja)戻るボタン
+		private const string CARD_NAME = "MenuPrefabs/shop/button_card_gold";	// (ja)商品のカード（商品の数だけ並べる）
+		private const float GRID_WIDTH_SIZE = 180f;					// (ja)カードの間隔
+		private const string SYSTEM_TEXT_ID_SERIF = "220000";		// (ja)店の人のセリフ（コインショップの 221000 にならう）
+		private const string SYSTEM_TEXT_ID_PURCHASE_ERROR = "220160";	// (ja)購入できなかった
+		private const Task.BackKeyGroup BACK_KEY_GROUP = Task.BackKeyGroup.B;
 		private const string BUTTON_NAME_COIN = "button_coin";		// (ja)コインショップへのボタン
 		private const string BUTTON_NAME_GOLD = "button_gold_";		// (ja)商品のボタン（後ろに番号）
 
@@ -36,10 +43,12 @@ namespace Evlelia
 		private GoldPriceInfo f_buyingInfo;				// (ja)買っている商品
 		private Store.ItemInfo f_boughtItem;			// (ja)ストアで買えた商品（レシート）
 		private Store f_store;
+		private OKDialog f_okDialog;
 
 		protected override void OnReady()
 		{
 			SetName("GoldShop");
+			SetBackKeyGroup(BACK_KEY_GROUP);
 			List<GoldPriceInfo> goldPriceInfos = Data.GetGoldInfoList();
 			for (int i = 0; i < goldPriceInfos.Count; i++)
 			{
@@ -48,16 +57,44 @@ namespace Evlelia
 					f_goldPriceInfos.Add(goldPriceInfos[i]);
 				}
 			}
-			SetData(MenuNames);
-			for (int i = 0; i < f_goldPriceInfos.Count; i++)
-			{
-				SetText(f_goldPriceInfos[i].gold.ToString(), MENU_UI_CENTER, "text_gold", BUTTON_NAME_GOLD + i);
-				SetText(f_goldPriceInfos[i].realMoney.ToString(), MENU_UI_CENTER, "text_price", BUTTON_NAME_GOLD + i);
-			}
-			SetNumberVolume(Work.serverSaveData.gold, MENU_UI_TOP, "number_gold");
 			f_store = AddTask(typeof(Store)) as Store;
 			f_store.SetEvent(null, OnStoreEnded, OnStoreErrored);
 			f_store.Connect();
+			Load();
+		}
+
+		protected override void OnLoad(int groupNo)
+		{
+			resourceLoader.LoadRsPrefab(MenuNames, this);
+			resourceLoader.LoadRsPrefab(CARD_NAME, this);
+		}
+
+		///<summary>
+		///(ja)コインショップと同じく、商品ごとにカードを下のグリッドに並べて開く
+		///</summary>
+		protected override void OnLoaded(int groupNo)
+		{
+			string[] names = new string[MENU_NUM + f_goldPriceInfos.Count];
+			for (int i = 0; i < names.Length; i++)
+			{
+				names[i] = (i < MENU_NUM) ? MenuNames[i] : CARD_NAME;
+			}
+			SetData(names);
+			for (int i = 0; i < f_goldPriceInfos.Count; i++)
+			{
+				int index = MENU_NUM + i;
+				SetName(BUTTON_NAME_GOLD + i, index, CARD_NAME);
+				SetParent(GetGameObject(MENU_UI_BOTTOM, "grid"), index);
+				SetPosition(GRID_WIDTH_SIZE * i, GetPosition(index).y, GetPosition(index).z, index);
+				SetText(f_goldPriceInfos[i].gold.ToString(), index, "text_gold");
+				SetText(f_goldPriceInfos[i].realMoney.ToString(), index, "text_price");
+			}
+			SetNumberVolume(Work.serverSaveData.gold, MENU_UI_TOP, "number_gold");
+			SetText(Data.GetSystemText(SYSTEM_TEXT_ID_SERIF), MENU_UI_CENTER, "text_comment");
+			if (f_type == Type.Continue)
+			{
+				Hide(MENU_UI_TOP, BUTTON_NAME_COIN);
+			}
 			Open();
 		}
 
@@ -67,10 +104,6 @@ namespace Evlelia
 		public void InitParam(Type type)
 		{
 			f_type = type;
-			if (f_type == Type.Continue)
-			{
-				Hide(MENU_UI_TOP, BUTTON_NAME_COIN);
-			}
 		}
 
 		protected override void OnButtonDecided(string buttonName, int spriteIndex)
@@ -79,7 +112,7 @@ namespace Evlelia
 			{
 				return;
 			}
-			if (buttonName == BUTTON_NAME_BACK)
+			if (spriteIndex == MENU_BUTTON_BACK)
 			{
 				Close();
 				Exit(EXIT_CODE_BACK);
@@ -96,8 +129,23 @@ namespace Evlelia
 				{
 					f_buyingInfo = f_goldPriceInfos[index];
 					DisableButton();
-					f_store.Request_Buy(f_buyingInfo.productID);
+					f_store.Request_Buy(f_buyingInfo.productID, false);
 				}
+			}
+		}
+
+		protected override void OnOpened(int groupNo)
+		{
+			Task.EnableBackKey(BACK_KEY_GROUP);
+			EnableButton();
+		}
+
+		protected override void OnBackKey()
+		{
+			if (f_buyingInfo == null)
+			{
+				Close();
+				Exit(EXIT_CODE_BACK);
 			}
 		}
 
@@ -121,9 +169,28 @@ namespace Evlelia
 			}
 		}
 
+		///<summary>
+		///(ja)ストアで買えなかった（支払われなかった）：そう知らせる
+		///</summary>
 		private void OnStoreErrored(Store.RequestType requestType, Store.ErrorCode errorCode)
 		{
-			EndBuying();
+			if (requestType == Store.RequestType.Buy)
+			{
+				f_okDialog = CreateEvent(typeof(OKDialog)) as OKDialog;
+				f_okDialog.InitParam(Data.GetSystemText(SYSTEM_TEXT_ID_PURCHASE_ERROR), null, 1024, OKDialog.WindowSize.Auto);
+			}
+			else
+			{
+				EndBuying();
+			}
+		}
+
+		protected override void OnEventEnded(string taskName)
+		{
+			if (taskName == "OKDialog")
+			{
+				EndBuying();
+			}
 		}
 
 		///<summary>
