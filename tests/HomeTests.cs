@@ -59,7 +59,7 @@ namespace Tests
 				// (ja)GameRun.StartToHome と同じ道を、自分の PlayerDataGet で
 				run.SetReply("PlayerDataGet", playerData);
 				run.player.Start("Evlelia.Main");
-				run.Run("wait 260", "tap button_yes/button", "wait 60", "tap button_name/button", "wait 5", "type Hanako", "wait 10",
+				run.Run("wait 260", "tap button_close/button", "wait 30", "tap button_yes/button", "wait 60", "tap button_name/button", "wait 5", "type Hanako", "wait 10",
 					"tap button_decided/button", "wait 30", "tap button_yes/button", "wait 100", "touch 320 568", "wait 200");
 			}
 			run.Run("wait 100", "dump", "tap button_ok/button", "wait 60", "dump", "tap button_close/button", "wait 60", "key escape", "wait 60");

@@ -32,8 +32,7 @@ namespace Evlelia
 		};
 		private const string CARD_NAME = "MenuPrefabs/shop/button_card_gold";	// (ja)商品のカード（商品の数だけ並べる）
 		private const float GRID_WIDTH_SIZE = 180f;					// (ja)カードの間隔
-		private const string SYSTEM_TEXT_ID_SERIF = "220000";		// (ja)店の人のセリフ（コインショップの 221000 にならう）
-		private const string SYSTEM_TEXT_ID_PURCHASE_ERROR = "220160";	// (ja)購入できなかった
+		private const string SYSTEM_TEXT_ID_PURCHASE_ERROR = "220160";	// (ja)送金処理に失敗した、もう一度試すか（魔法の匠と同じ）
 		private const Task.BackKeyGroup BACK_KEY_GROUP = Task.BackKeyGroup.B;
 		private const string BUTTON_NAME_COIN = "button_coin";		// (ja)コインショップへのボタン
 		private const string BUTTON_NAME_GOLD = "button_gold_";		// (ja)商品のボタン（後ろに番号）
@@ -43,7 +42,7 @@ namespace Evlelia
 		private GoldPriceInfo f_buyingInfo;				// (ja)買っている商品
 		private Store.ItemInfo f_boughtItem;			// (ja)ストアで買えた商品（レシート）
 		private Store f_store;
-		private OKDialog f_okDialog;
+		private YesNoDialog f_yesNoDialog;
 
 		protected override void OnReady()
 		{
@@ -90,7 +89,7 @@ namespace Evlelia
 				SetText(f_goldPriceInfos[i].realMoney.ToString(), index, "text_price");
 			}
 			SetNumberVolume(Work.serverSaveData.gold, MENU_UI_TOP, "number_gold");
-			SetText(Data.GetSystemText(SYSTEM_TEXT_ID_SERIF), MENU_UI_CENTER, "text_comment");
+			Hide(MENU_UI_CENTER, "text_comment");
 			if (f_type == Type.Continue)
 			{
 				Hide(MENU_UI_TOP, BUTTON_NAME_COIN);
@@ -170,14 +169,14 @@ namespace Evlelia
 		}
 
 		///<summary>
-		///(ja)ストアで買えなかった（支払われなかった）：そう知らせる
+		///(ja)ストアで買えなかった（支払われなかった）：そう知らせて、もう一度試すか聞く
 		///</summary>
 		private void OnStoreErrored(Store.RequestType requestType, Store.ErrorCode errorCode)
 		{
 			if (requestType == Store.RequestType.Buy)
 			{
-				f_okDialog = CreateEvent(typeof(OKDialog)) as OKDialog;
-				f_okDialog.InitParam(Data.GetSystemText(SYSTEM_TEXT_ID_PURCHASE_ERROR), null, 1024, OKDialog.WindowSize.Auto);
+				f_yesNoDialog = CreateEvent(typeof(YesNoDialog)) as YesNoDialog;
+				f_yesNoDialog.InitParam(Data.GetSystemText(SYSTEM_TEXT_ID_PURCHASE_ERROR), null, 1024, YesNoDialog.WindowSize.Auto);
 			}
 			else
 			{
@@ -187,9 +186,16 @@ namespace Evlelia
 
 		protected override void OnEventEnded(string taskName)
 		{
-			if (taskName == "OKDialog")
+			if (taskName == "YesNoDialog")
 			{
-				EndBuying();
+				if (f_yesNoDialog.GetExitCode() == YesNoDialog.EXIT_CODE_YES)
+				{
+					f_store.Request_Buy(f_buyingInfo.productID, false);
+				}
+				else
+				{
+					EndBuying();
+				}
 			}
 		}
 
