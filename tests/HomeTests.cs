@@ -119,11 +119,13 @@ namespace Tests
 		[InlineData("button_team/button", "Classroom")]
 		[InlineData("button_submenu_a/button", "OtherMenu")]
 		[InlineData("button_shop_coin_a/button", "CoinShop")]
+		[InlineData("button_gacha/button", "TownHouse")]
 		public void EachHomeButtonReachesItsScreenAndBack(string button, string task)
 		{
 			using (GameRun run = new GameRun())
 			{
 				run.SetReply("AreaList", "{\"openAreaId\":[],\"openStage\":[]}");
+				run.SetReply("GachaList", "{\"gachas\":[{\"gachaId\":21100102,\"max\":10,\"bannerPath\":\"Gacha/banner_normal\"}]}");
 				StartToHomeMenu(run);
 				int homeMenus = CountOf(run.log, "start HomeMenu");
 				run.Run("tap " + button, "wait 150");
