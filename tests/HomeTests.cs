@@ -42,7 +42,7 @@ namespace Tests
 		///<summary>
 		///To Home's menu with the login bonus's replies, through its dialog, its screen and the day's news (the web view).
 		///</summary>
-		private static void StartToHomeMenu(GameRun run, string playerData = null)
+		public static void StartToHomeMenu(GameRun run, string playerData = null)
 		{
 			// (ja)新しいプロセスと同じく：今日のログインボーナスと起動時のお知らせはまだ、タイトルへ戻る指示もない（ほかのテストが残した値）
 			Evlelia.Work.loginBonusList = null;
