@@ -35,6 +35,10 @@ namespace Tests
 			Directory.CreateDirectory(f_responsesDir);
 			server = GameServer.Start(f_responsesDir);
 			Network.serverURL = server.url;
+			// (ja)新しいプロセスと同じく：今日のログインボーナスと起動時のお知らせはまだ、タイトルへ戻る指示もない（ほかのテストが残した値）
+			Work.loginBonusList = null;
+			Work.lastStartupInfoViewTime = 0;
+			Network.SetBackToTitle(false);
 			player = new Evlelia.Player.Player(f_log);
 		}
 
