@@ -8,7 +8,7 @@ namespace Tests
 	///and the items to the battle's start, as the player chooses them.
 	///</summary>
 	[Collection("engine")]
-	public class StageChoiceTests : System.IDisposable
+	public class StageChoiceTests
 	{
 		///<summary>Two areas on the map, both open; stage 1 of the first area is cleared.</summary>
 		private const string AREA_LIST = "{\"mainScenarioAreas\":[{\"areaId\":13101011,\"firstPlayDt\":1,\"clearMissionCnt\":1},{\"areaId\":13102011,\"firstPlayDt\":0,\"clearMissionCnt\":0}],"
@@ -32,20 +32,15 @@ namespace Tests
 		}
 
 		///<summary>
-		///From the start to the area map, as GameRun.StartToHome goes, with this player's data: the startup notice
-		///(shown once a day, so once a process) is closed by the back key.
+		///From the start to the area map with this player's data: the startup notice is closed by the back key.
 		///</summary>
 		private static GameRun StartToAreaSelect(string playerData, string areaList = AREA_LIST)
 		{
-			Work.lastStartupInfoViewTime = 0;
 			GameRun run = new GameRun();
-			run.SetReply("PlayerDataGet", playerData);
 			run.SetReply("AreaList", areaList);
 			run.SetReply("HelperList", HELPER_LIST);
-			run.player.Start("Evlelia.Main");
-			run.Run("wait 260", "tap button_close/button", "wait 30", "tap button_yes/button", "wait 60", "tap button_name/button", "wait 5", "type Hanako", "wait 10",
-				"tap button_decided/button", "wait 30", "tap button_yes/button", "wait 100", "touch 320 568", "wait 200",
-				"key escape", "wait 60", "tap button_play/button", "wait 100");
+			run.StartToHome(playerData);
+			run.Run("key escape", "wait 60", "tap button_play/button", "wait 100");
 			return run;
 		}
 
@@ -58,15 +53,6 @@ namespace Tests
 			run.Run("tap MenuPrefabs/area/button_area_01/button", "wait 100", "tap button_stage_01/button", "wait 60",
 				"tap MenuPrefabs/common/button_play_guts/button", "wait 120", "touch 320 1000", "tap button_friend_0/button", "wait 10",
 				"tap MenuPrefabs/common/button_next/button", "wait 120");
-		}
-
-		///<summary>
-		///The resources Main loaded for good (no owner) go with the run, as with the end of the game's process, so that
-		///the tests after these start without them.
-		///</summary>
-		public void Dispose()
-		{
-			typeof(Resource).GetField("f_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		}
 
 		[Fact]
