@@ -26,6 +26,8 @@ namespace Tests
 		public readonly Evlelia.Player.Player player;
 		///<summary>The persistent data folder (a new one, or the one a run before used).</summary>
 		public readonly string dataPath;
+		///<summary>The folder whose files the server gives to GET requests (the Player's --assets): the downloads.</summary>
+		public readonly string assetsDir = Path.Combine(Path.GetTempPath(), "evlelia-assets-" + System.Guid.NewGuid().ToString("N"));
 
 		public GameRun(string dataPath = null)
 		{
@@ -33,7 +35,7 @@ namespace Tests
 			this.dataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "evlelia-run-" + System.Guid.NewGuid().ToString("N"));
 			EngineLoop.SetPersistentDataPath(this.dataPath);
 			Directory.CreateDirectory(f_responsesDir);
-			server = GameServer.Start(f_responsesDir);
+			server = GameServer.Start(f_responsesDir, assetsDir);
 			Network.serverURL = server.url;
 			player = new Evlelia.Player.Player(f_log);
 		}

@@ -1,3 +1,5 @@
+using System.IO;
+using System.Text;
 using Evlelia;
 using UnityEngine;
 using Xunit;
@@ -70,6 +72,42 @@ namespace Tests
 				run.Run("tap button_name/button", "wait 5", "type Hanako", "wait 10", "tap button_decided/button", "wait 30", "tap button_yes/button", "wait 100");
 				Assert.Contains("end InputName", run.log);
 				Assert.Contains("Hanako", run.server.GetLastRequest("PlayerNameRegistry"));
+				Assert.Equal(0, EngineLoop.exceptionCount);
+			}
+		}
+
+		[Fact]
+		public void ANewerAssetVersionAtTheTitleDownloadsASheetThatTheGameReadsFromThenOn()
+		{
+			using (GameRun run = new GameRun())
+			{
+				// (ja)サーバーの版 2：システムテキストの表を一枚. 落とした表では版の表示が変わる
+				string sheet = Path.Combine(run.assetsDir, "assets", "2", "Excels", "text", "text_system");
+				Directory.CreateDirectory(Path.GetDirectoryName(sheet));
+				byte[] bytes = System.IO.File.ReadAllBytes(Path.Combine(Resources.rootPath, "Excels/text/text_system.bytes"));
+				byte[] text = new byte[bytes.Length - 4];
+				for (int i = 0; i < text.Length; i++)
+				{
+					int code = bytes[4 + i] ^ 0xAA;
+					text[i] = (byte)((code >> 3) | (code << 5));
+				}
+				text = Encoding.UTF8.GetBytes(Encoding.UTF8.GetString(text).Replace("101110,Ver.{version}", "101110,Ver.{version} (downloaded)"));
+				byte[] downloaded = new byte[4 + text.Length];
+				System.Array.Copy(bytes, downloaded, 4);
+				for (int i = 0; i < text.Length; i++)
+				{
+					downloaded[4 + i] = (byte)((((text[i] << 3) | (text[i] >> 5)) & 0xFF) ^ 0xAA);
+				}
+				System.IO.File.WriteAllBytes(sheet, downloaded);
+				run.SetReply("AssetsDownload", "{\"serverVersion\":2,\"assetUrl\":\"\",\"deleteFiles\":[],\"addFiles\":[{\"url\":\"Excels/text/text_system\",\"size\":" + downloaded.Length + ",\"hash\":\"\"}]}");
+
+				run.StartToHome();
+				run.Run("wait 100");
+				Assert.Contains("\"assetsVersion\":0", run.server.GetLastRequest("AssetsDownload"));
+				Assert.Contains("end Download", run.log);
+				Assert.Contains("start HomeMenu", run.log);
+				Assert.Equal(downloaded, System.IO.File.ReadAllBytes(Path.Combine(run.dataPath, "Caches/AssetBundles/Excels/text/text_system")));
+				Assert.Equal("Ver.{version} (downloaded)", Data.GetSystemText("101110"));
 				Assert.Equal(0, EngineLoop.exceptionCount);
 			}
 		}

@@ -1,4 +1,4 @@
-// Stand-in for the game server: answers POST /<ApiType name> with <responses dir>/<name>.json, else with that API class's offline response.
+// Stand-in for the game server: answers POST /<ApiType name> with <responses dir>/<name>.json, else with that API class's offline response; GET /<path> with the file <assets dir>/<path> (the downloads).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,6 +23,7 @@ namespace Evlelia.Stubs
 		private Thread f_thread;
 		private volatile bool f_running;
 		private string f_responsesDir;
+		private string f_assetsDir;
 		private int f_port;
 		private string f_url;
 		private readonly Dictionary<string, string> f_lastRequests = new Dictionary<string, string>();
@@ -30,17 +31,18 @@ namespace Evlelia.Stubs
 		public int port { get { return f_port; } }
 		public string url { get { return f_url; } }
 
-		private GameServer(string responsesDir)
+		private GameServer(string responsesDir, string assetsDir)
 		{
 			f_responsesDir = responsesDir;
+			f_assetsDir = (assetsDir != null) ? Path.GetFullPath(assetsDir) : null;
 		}
 
 		/// <summary>
-		/// 空いているポートで待ち受けを始める. responsesDir は null でもよい.
+		/// 空いているポートで待ち受けを始める. responsesDir, assetsDir (GET で渡すファイルのフォルダ) は null でもよい.
 		/// </summary>
-		public static GameServer Start(string responsesDir)
+		public static GameServer Start(string responsesDir, string assetsDir = null)
 		{
-			GameServer server = new GameServer(responsesDir);
+			GameServer server = new GameServer(responsesDir, assetsDir);
 			HttpListenerException last = null;
 			for(int i = 0; i < START_TRIES; i++)
 			{
@@ -140,6 +142,11 @@ namespace Evlelia.Stubs
 		private void Answer(HttpListenerContext context)
 		{
 			HttpListenerRequest request = context.Request;
+			if(request.HttpMethod == "GET")
+			{
+				AnswerFile(context);
+				return;
+			}
 			string name = GetApiName(request.Url.AbsolutePath);
 			if(name == null)
 			{
@@ -174,6 +181,29 @@ namespace Evlelia.Stubs
 			}
 			SetLastRequest(name, body);
 			Reply(context.Response, 200, "application/json", GetOfflineReply(apiType));
+		}
+
+		/// <summary>
+		/// GET: assetsDir の下の、パスと同じ名前のファイル (なければ 404).
+		/// </summary>
+		private void AnswerFile(HttpListenerContext context)
+		{
+			string file = null;
+			if(f_assetsDir != null)
+			{
+				file = Path.GetFullPath(Path.Combine(f_assetsDir, Uri.UnescapeDataString(context.Request.Url.AbsolutePath).TrimStart('/')));
+			}
+			if(file == null || !file.StartsWith(f_assetsDir + Path.DirectorySeparatorChar) || !System.IO.File.Exists(file))
+			{
+				Reply(context.Response, 404, "text/plain", "no such file");
+				return;
+			}
+			byte[] bytes = System.IO.File.ReadAllBytes(file);
+			context.Response.StatusCode = 200;
+			context.Response.ContentType = "application/octet-stream";
+			context.Response.ContentLength64 = bytes.Length;
+			context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+			context.Response.Close();
 		}
 
 		/// <summary>

@@ -26,6 +26,7 @@ namespace Evlelia.Player
 			string script = null;
 			string responses = null;
 			string data = null;
+			string assets = null;
 			string rootName = "Evlelia.Main";
 			int frames = -1;
 			for (int i = 0; i + 1 < args.Length; i += 2)
@@ -37,8 +38,9 @@ namespace Evlelia.Player
 				case "--frames": frames = int.Parse(args[i + 1]); break;
 				case "--root": rootName = args[i + 1]; break;
 				case "--data": data = args[i + 1]; break;
+				case "--assets": assets = args[i + 1]; break;
 				default:
-					Console.Error.WriteLine("usage: Player [--script FILE] [--responses DIR] [--frames N] [--root TYPE] [--data DIR]");
+					Console.Error.WriteLine("usage: Player [--script FILE] [--responses DIR] [--assets DIR] [--frames N] [--root TYPE] [--data DIR]");
 					return 2;
 				}
 			}
@@ -52,7 +54,7 @@ namespace Evlelia.Player
 			}
 
 			EngineLoop.SetPersistentDataPath(data);
-			GameServer server = GameServer.Start(responses);
+			GameServer server = GameServer.Start(responses, assets);
 			Network.serverURL = server.url;
 			Console.WriteLine("game server stand-in at " + server.url);
 			try

@@ -247,8 +247,8 @@ namespace Evlelia
 		private const int FPS_DEFAULT = 30;					// (ja)SystemConfig が無いときの FPS
 		private const string CONTENT_TYPE = "application/json";
 
-		// (ja)アセットバンドルをダウンロードするか（この版にはダウンローダーが無いので、リソースはアプリ内の Resources から読む）
-		private const bool RESOURCE_DOWNLOAD_ENABLED = false;
+		// (ja)アセットバンドルをダウンロードするか（タイトルが AssetsDownload の版を見て Download で落とす. 落としたファイルはアプリ内の Resources より先に読む）
+		private const bool RESOURCE_DOWNLOAD_ENABLED = true;
 
 		public static string serverURL = string.Empty;						// (ja)サーバーのアドレス（例 http://127.0.0.1:8080/）. 起動側（プレイヤー）が設定する
 		public static ServerType connectServerType = ServerType.None;		// (ja)接続するサーバー（DeviceSaveData がビルドに入るまでの置き場. 入ったら Work.deviceSaveData.connectServerType を読む）
