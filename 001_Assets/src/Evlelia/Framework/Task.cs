@@ -88,16 +88,7 @@ namespace Evlelia
 
 		protected override void Start()
 		{
-			Task running = f_runningTask;
-			f_runningTask = this;
-			try
-			{
-				base.Start();
-			}
-			finally
-			{
-				f_runningTask = running;
-			}
+			RunAsRunningTask(base.Start);
 		}
 
 		protected override void Update()
@@ -109,16 +100,7 @@ namespace Evlelia
 			{
 				return;
 			}
-			Task running = f_runningTask;
-			f_runningTask = this;
-			try
-			{
-				base.Update();
-			}
-			finally
-			{
-				f_runningTask = running;
-			}
+			RunAsRunningTask(base.Update);
 		}
 
 		protected override void LateUpdate()
@@ -127,16 +109,7 @@ namespace Evlelia
 			{
 				return;
 			}
-			Task running = f_runningTask;
-			f_runningTask = this;
-			try
-			{
-				base.LateUpdate();
-			}
-			finally
-			{
-				f_runningTask = running;
-			}
+			RunAsRunningTask(base.LateUpdate);
 			if (!f_phaseChanged)
 			{
 				f_phaseTime++;
@@ -153,11 +126,28 @@ namespace Evlelia
 		}
 
 		///<summary>
-		///(ja)更新中（Start, Update, LateUpdate の中）のタスク. 無ければ null
+		///(ja)更新中（Start, Update, LateUpdate の中. 通知を受けている時も）のタスク. 無ければ null
 		///</summary>
 		public static Task GetRunningTask()
 		{
 			return f_runningTask;
+		}
+
+		///<summary>
+		///(ja)このタスクを更新中として処理を行う（通信やイベントの通知を受ける時も、作ったグラフィックの持ち主になる）
+		///</summary>
+		protected void RunAsRunningTask(Action action)
+		{
+			Task running = f_runningTask;
+			f_runningTask = this;
+			try
+			{
+				action();
+			}
+			finally
+			{
+				f_runningTask = running;
+			}
 		}
 
 		///<summary>
@@ -254,18 +244,19 @@ namespace Evlelia
 		{
 			f_exitCode = exitCode;
 			f_exited = true;
-			foreach (Task child in GetComponentsInChildren<Task>(true))
+			List<Task> exitedTasks = new List<Task>(GetComponentsInChildren<Task>(true));
+			foreach (Task child in exitedTasks)
 			{
 				child.f_exited = true;
 			}
 			f_destroyFrame = Time.frameCount + 1;
 			f_exitedTasks.Add(this);
-			// (ja)このタスクが持ち主のグラフィック（親なしで作ったもの）も終了する
+			// (ja)このタスクと子が持ち主のグラフィック（親なしで作ったもの）も終了する
 			f_tasks.RemoveAll(task => task == null);
 			foreach (Task task in f_tasks.ToArray())
 			{
 				GraphicObject graphicObject = task as GraphicObject;
-				if (graphicObject != null && !graphicObject.f_exited && graphicObject.GetOwner() == this)
+				if (graphicObject != null && !graphicObject.f_exited && exitedTasks.Contains(graphicObject.GetOwner()))
 				{
 					graphicObject.Exit();
 				}
@@ -274,7 +265,16 @@ namespace Evlelia
 			{
 				EventCallback onEventEnded = f_onEventEnded;
 				f_onEventEnded = null;
-				onEventEnded(GetName());
+				Task receiver = onEventEnded.Target as Task;
+				string name = GetName();
+				if (receiver != null)
+				{
+					receiver.RunAsRunningTask(() => onEventEnded(name));
+				}
+				else
+				{
+					onEventEnded(name);
+				}
 			}
 		}
 
@@ -408,16 +408,7 @@ namespace Evlelia
 			}
 			if (target != null)
 			{
-				Task running = f_runningTask;
-				f_runningTask = target;
-				try
-				{
-					target.OnBackKey();
-				}
-				finally
-				{
-					f_runningTask = running;
-				}
+				target.RunAsRunningTask(target.OnBackKey);
 			}
 		}
 

@@ -56,7 +56,7 @@ namespace Evlelia
 		{
 			if (this != null && !IsExited())
 			{
-				OnConnectEventBegin(apiType, apiBase);
+				RunAsRunningTask(() => OnConnectEventBegin(apiType, apiBase));
 			}
 		}
 
@@ -64,7 +64,7 @@ namespace Evlelia
 		{
 			if (this != null && !IsExited())
 			{
-				OnConnectEventEnded(apiType, apiBase);
+				RunAsRunningTask(() => OnConnectEventEnded(apiType, apiBase));
 			}
 		}
 
@@ -72,7 +72,7 @@ namespace Evlelia
 		{
 			if (this != null && !IsExited())
 			{
-				OnConnectEventErrored(apiType, apiBase);
+				RunAsRunningTask(() => OnConnectEventErrored(apiType, apiBase));
 			}
 		}
 
