@@ -62,13 +62,13 @@ namespace Tests
 		}
 
 		///<summary>
-		///From Main through the terms (the web page, closed, then agreed), the name entry and the title's touch to Home's menu, as a player whose tutorials are done.
+		///From Main through the terms (the web page and its question, agreed), the name entry and the title's touch to Home's menu, as a player whose tutorials are done.
 		///</summary>
 		public void StartToHome()
 		{
 			SetReply("PlayerDataGet", PLAYER_DATA);
 			player.Start("Evlelia.Main");
-			Run("wait 260", "tap button_close/button", "wait 30", "tap button_yes/button", "wait 60", "tap button_name/button", "wait 5", "type Hanako", "wait 10",
+			Run("wait 260", "tap button_yes/button", "wait 60", "tap button_name/button", "wait 5", "type Hanako", "wait 10",
 				"tap button_decided/button", "wait 30", "tap button_yes/button", "wait 100", "touch 320 568", "wait 200");
 		}
 

@@ -56,13 +56,13 @@ namespace Tests
 			using (GameRun run = new GameRun())
 			{
 				run.player.Start("Evlelia.Main");
-				run.Run("wait 260", "tap button_close/button", "wait 30", "tap button_no/button", "wait 60", "dump");
+				run.Run("wait 260", "tap button_no/button", "wait 60", "dump");
 				Assert.Contains("end TermsOfService (exit 1)", run.log);
 				Assert.Contains("text_dialog \"[FFFFFF]" + Data.GetSystemText("230060") + "[-]\"", run.log);
 				run.Run("tap button_ok/button", "wait 30");
 				Assert.Equal(2, CountOccurrences(run.log, "web view: "));
 
-				run.Run("tap button_close/button", "wait 30", "tap button_yes/button", "wait 60");
+				run.Run("wait 60", "tap button_yes/button", "wait 60");
 				run.Run("tap button_name/button", "wait 5", "type ", "wait 10", "tap button_decided/button", "wait 30", "dump", "tap button_ok/button", "wait 30");
 				Assert.Contains("text_dialog \"[FFFFFF]" + Data.GetSystemText("900904") + "[-]\"", run.log);
 				run.Run("tap button_name/button", "wait 5", "type ばか", "wait 10", "tap button_decided/button", "wait 30", "dump", "tap button_ok/button", "wait 30");
