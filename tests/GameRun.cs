@@ -26,6 +26,8 @@ namespace Tests
 		public readonly Evlelia.Player.Player player;
 		///<summary>The persistent data folder (a new one, or the one a run before used).</summary>
 		public readonly string dataPath;
+		///<summary>The folder whose files the server gives to GET requests (the Player's --assets): the downloads.</summary>
+		public readonly string assetsDir = Path.Combine(Path.GetTempPath(), "evlelia-assets-" + System.Guid.NewGuid().ToString("N"));
 
 		public GameRun(string dataPath = null)
 		{
@@ -33,7 +35,7 @@ namespace Tests
 			this.dataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "evlelia-run-" + System.Guid.NewGuid().ToString("N"));
 			EngineLoop.SetPersistentDataPath(this.dataPath);
 			Directory.CreateDirectory(f_responsesDir);
-			server = GameServer.Start(f_responsesDir);
+			server = GameServer.Start(f_responsesDir, assetsDir);
 			Network.serverURL = server.url;
 			// (ja)新しいプロセスと同じく：今日のログインボーナスと起動時のお知らせはまだ、タイトルへ戻る指示もない（ほかのテストが残した値）
 			Work.loginBonusList = null;
@@ -64,13 +66,13 @@ namespace Tests
 		}
 
 		///<summary>
-		///From Main through the terms (the web page, closed, then agreed), the name entry and the title's touch to Home's menu, as a player whose tutorials are done.
+		///From Main through the terms (the web page and its question, agreed), the name entry and the title's touch to Home's menu, as a player whose tutorials are done.
 		///</summary>
 		public void StartToHome(string playerData = PLAYER_DATA)
 		{
 			SetReply("PlayerDataGet", playerData);
 			player.Start("Evlelia.Main");
-			Run("wait 260", "tap button_close/button", "wait 30", "tap button_yes/button", "wait 60", "tap button_name/button", "wait 5", "type Hanako", "wait 10",
+			Run("wait 260", "tap button_yes/button", "wait 60", "tap button_name/button", "wait 5", "type Hanako", "wait 10",
 				"tap button_decided/button", "wait 30", "tap button_yes/button", "wait 100", "touch 320 568", "wait 200");
 		}
 
