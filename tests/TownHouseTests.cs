@@ -8,8 +8,17 @@ namespace Tests
 {
 	/// The town house (gacha), from Home's town house button: the list, a draw and its result screens, the age check before a paid draw.
 	[Collection("engine")]
-	public class TownHouseTests
+	public class TownHouseTests : System.IDisposable
 	{
+		///<summary>
+		///The store's product list, and the resources the run loaded (the Resource singleton outlives EngineLoop.Reset), go with the test.
+		///</summary>
+		public void Dispose()
+		{
+			GoogleIAB.Reset();
+			typeof(Resource).GetField("f_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		}
+
 		/// The normal gacha (coins), the premium gacha (gold) and the once-a-day paid gacha.
 		private const string GACHA_LIST = "{\"gachas\":[{\"gachaId\":21100102,\"max\":10,\"bannerPath\":\"Gacha/banner_normal\"},"
 			+ "{\"gachaId\":21200218,\"max\":10,\"bannerPath\":\"Gacha/banner_premium\"},{\"gachaId\":21100101,\"max\":1,\"bannerPath\":\"\"}]}";
@@ -70,43 +79,36 @@ namespace Tests
 		[Fact]
 		public void PaidDrawAsksTheBirthOnceRefusesAMinorAndChecksTheSumAndTheDay()
 		{
-			try
+			GoogleIAB.ListProduct("jp.evlelia.gacha.daily", "¥120");
+			using (GameRun run = ToTownHouse())
 			{
-				GoogleIAB.ListProduct("jp.evlelia.gacha.daily", "¥120");
-				using (GameRun run = ToTownHouse())
-				{
-					// (ja)未成年の生年月：保護者の同意を尋ね、「いいえ」でガチャを開かない
-					run.Run("tap button_gacha_2/button", "wait 60", "tap button_input_year/button", "wait 5", "type 2012", "wait 5",
-						"tap button_input_month/button", "wait 5", "type 4", "wait 5", "tap button_decided/button", "wait 30", "tap button_yes/button", "wait 60", "dump");
-					Assert.Contains("\"year\":2012", run.server.GetLastRequest("PlayerBirth"));
-					Assert.Contains("保護者の同意を得ていますか", run.log);
-					run.Run("tap button_no/button", "wait 30");
-					Assert.DoesNotContain("start TownHouseDialog", run.log);
+				// (ja)未成年の生年月：保護者の同意を尋ね、「いいえ」でガチャを開かない
+				run.Run("tap button_gacha_2/button", "wait 60", "tap button_input_year/button", "wait 5", "type 2012", "wait 5",
+					"tap button_input_month/button", "wait 5", "type 4", "wait 5", "tap button_decided/button", "wait 30", "tap button_yes/button", "wait 60", "dump");
+				Assert.Contains("\"year\":2012", run.server.GetLastRequest("PlayerBirth"));
+				Assert.Contains("保護者の同意を得ていますか", run.log);
+				run.Run("tap button_no/button", "wait 30");
+				Assert.DoesNotContain("start TownHouseDialog", run.log);
 
-					// (ja)二度目は生年月を尋ねない。同意して引くと計算問題：間違えると間違いのダイアログ、正しければ CalcSave から購入（払われない）
-					run.SetReply("GachaDailyPassCode", "{\"passCode\":\"d4e5f6\"}");
-					run.Run("tap button_gacha_2/button", "wait 60", "tap button_yes/button", "wait 60", "tap button_townhouse_once/button", "wait 60",
-						"tap button_box_answer/button", "wait 5", "type 1", "wait 5", "tap button_ok/button", "wait 30", "tap button_ok/button", "wait 30", "dump");
-					Assert.Single(Regex.Matches(run.log, "start InputAgeDialog"));
-					Assert.Contains("\"gachaId\":21100101", run.server.GetLastRequest("GachaCheckDaily"));
-					Assert.Contains("start MathProblemMissDialog", run.log);
-					Match sum = Regex.Match(run.log.Substring(run.log.LastIndexOf("text_question")), "(\\d+) × (\\d+) - (\\d+)");
-					int answer = int.Parse(sum.Groups[1].Value) * int.Parse(sum.Groups[2].Value) - int.Parse(sum.Groups[3].Value);
-					run.Run("tap button_box_answer/button", "wait 5", "type " + answer, "wait 5", "tap button_ok/button", "wait 60", "dump");
-					Assert.NotNull(run.server.GetLastRequest("CalcSave"));
-					Assert.True(Work.serverSaveData.haveAnsweredQuestion);
-					Assert.Contains("送金処理に失敗しました", run.log);
+				// (ja)二度目は生年月を尋ねない。同意して引くと計算問題：間違えると間違いのダイアログ、正しければ CalcSave から購入（払われない）
+				run.SetReply("GachaDailyPassCode", "{\"passCode\":\"d4e5f6\"}");
+				run.Run("tap button_gacha_2/button", "wait 60", "tap button_yes/button", "wait 60", "tap button_townhouse_once/button", "wait 60",
+					"tap button_box_answer/button", "wait 5", "type 1", "wait 5", "tap button_ok/button", "wait 30", "tap button_ok/button", "wait 30", "dump");
+				Assert.Single(Regex.Matches(run.log, "start InputAgeDialog"));
+				Assert.Contains("\"gachaId\":21100101", run.server.GetLastRequest("GachaCheckDaily"));
+				Assert.Contains("start MathProblemMissDialog", run.log);
+				Match sum = Regex.Match(run.log.Substring(run.log.LastIndexOf("text_question")), "(\\d+) × (\\d+) - (\\d+)");
+				int answer = int.Parse(sum.Groups[1].Value) * int.Parse(sum.Groups[2].Value) - int.Parse(sum.Groups[3].Value);
+				run.Run("tap button_box_answer/button", "wait 5", "type " + answer, "wait 5", "tap button_ok/button", "wait 60", "dump");
+				Assert.NotNull(run.server.GetLastRequest("CalcSave"));
+				Assert.True(Work.serverSaveData.haveAnsweredQuestion);
+				Assert.Contains("送金処理に失敗しました", run.log);
 
-					// (ja)今日はもう引いた：サーバーのエラーを出す
-					run.SetReply("GachaCheckDaily", "{\"result\":false}", "{\"status\":-1,\"status_param\":\"\",\"error_code\":901603}");
-					run.Run("tap button_no/button", "wait 30", "tap button_gacha_2/button", "wait 60", "tap button_yes/button", "wait 60", "tap button_townhouse_once/button", "wait 60", "dump");
-					Assert.Contains("本日はもう引けません", run.log);
-					Assert.Equal(0, EngineLoop.exceptionCount);
-				}
-			}
-			finally
-			{
-				GoogleIAB.Reset();
+				// (ja)今日はもう引いた：サーバーのエラーを出す
+				run.SetReply("GachaCheckDaily", "{\"result\":false}", "{\"status\":-1,\"status_param\":\"\",\"error_code\":901603}");
+				run.Run("tap button_no/button", "wait 30", "tap button_gacha_2/button", "wait 60", "tap button_yes/button", "wait 60", "tap button_townhouse_once/button", "wait 60", "dump");
+				Assert.Contains("本日はもう引けません", run.log);
+				Assert.Equal(0, EngineLoop.exceptionCount);
 			}
 		}
 	}
