@@ -842,10 +842,10 @@ namespace Evlelia
 			{
 				return;
 			}
+			resource.LoadRsPrefab(f_windowInfo.prefabNames[0], this);
+			resource.LoadRsPrefab(f_windowInfo.prefabNames[1], this);
 			if (f_window == null)
 			{
-				resource.LoadRsPrefab(f_windowInfo.prefabNames[0], this);
-				resource.LoadRsPrefab(f_windowInfo.prefabNames[1], this);
 				f_window = graphic.AddMenuSprite(typeof(MenuSprite), this);
 				f_windowTail = graphic.AddSprite(typeof(Sprite), this);
 			}
