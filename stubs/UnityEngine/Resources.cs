@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources: the assets shipped with the game, read from the folder Resources.rootPath: <path>.bytes or <path>.txt is a TextAsset, <path>.prefab.txt a prefab built from its layout (PrefabLayout); the game's art is not shipped, so a prefab, texture, atlas or other engine asset of a path without a file is a blank placeholder, while a missing TextAsset is null.
+// Stand-in for UnityEngine.Resources: the assets shipped with the game, read from the folder Resources.rootPath: <path>.bytes, <path>.txt or <path>.xml is a TextAsset, <path>.prefab.txt a prefab built from its layout (PrefabLayout); the game's art is not shipped, so a prefab, texture, atlas or other engine asset of a path without a file is a blank placeholder, while a missing TextAsset is null.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -121,6 +121,10 @@ namespace UnityEngine
 				if (fileName == null)
 				{
 					fileName = FindFile(path, ".txt");
+				}
+				if (fileName == null)
+				{
+					fileName = FindFile(path, ".xml");
 				}
 				if (fileName != null)
 				{

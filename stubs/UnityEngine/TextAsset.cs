@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.TextAsset: a .bytes or .txt file of the Resources folder (or a downloaded asset bundle): its bytes and its text (UTF-8).
+// Stand-in for UnityEngine.TextAsset: a .bytes, .txt or .xml file of the Resources folder (or a downloaded asset bundle): its bytes and its text (UTF-8).
 using System.Text;
 
 namespace UnityEngine

@@ -35,6 +35,7 @@ namespace Evlelia
 		private Vector3 f_swipeFrom;
 		private Vector3 f_swipeTo;
 		private Api.TutorialSave f_apiTutorialSave;
+		private StoryPlayer f_storyPlayer;			// (ja)スクリプトのあるページのストーリー
 
 		public override void OnAwake()
 		{
@@ -123,6 +124,17 @@ namespace Evlelia
 
 		private void UpdatePage()
 		{
+			if (f_storyPlayer != null)
+			{
+				// (ja)ストーリーが終わったら次のページへ
+				if (f_storyPlayer.IsExited())
+				{
+					f_storyPlayer = null;
+					f_pageIndex++;
+					ShowPage();
+				}
+				return;
+			}
 			if (IsEndPage() || !f_touchClosed)
 			{
 				return;
@@ -146,6 +158,14 @@ namespace Evlelia
 				return;
 			}
 			TutorialInfo pageInfo = (f_pageIndex < f_pageInfos.Count) ? f_pageInfos[f_pageIndex] : null;
+			if (pageInfo != null && !string.IsNullOrEmpty(pageInfo.scriptFileName))
+			{
+				// (ja)スクリプトのあるページはストーリーを再生する
+				Hide(MENU_WINDOW);
+				f_storyPlayer = AddTask(typeof(StoryPlayer)) as StoryPlayer;
+				f_storyPlayer.InitParam(pageInfo.scriptFileName, pageInfo.scriptTextFileName);
+				return;
+			}
 			SetText((pageInfo != null) ? pageInfo.text : string.Empty, MENU_WINDOW, TEXT_NAME);
 			Show(MENU_WINDOW);
 			if (f_touchClosed)
@@ -167,7 +187,7 @@ namespace Evlelia
 		///</summary>
 		protected override void OnButtonDecided(string buttonName, int spriteIndex)
 		{
-			if (spriteIndex != MENU_WINDOW || buttonName != BUTTON_NAME_NEXT || IsEndPage() || f_touchClosed)
+			if (spriteIndex != MENU_WINDOW || buttonName != BUTTON_NAME_NEXT || IsEndPage() || f_touchClosed || f_storyPlayer != null)
 			{
 				return;
 			}
