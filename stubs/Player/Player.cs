@@ -18,6 +18,7 @@ namespace Evlelia.Player
 		public Player(TextWriter output)
 		{
 			f_out = output;
+			WebViewPlugin.output = output;
 		}
 
 		public static int Main(string[] args)
@@ -65,6 +66,10 @@ namespace Evlelia.Player
 				{
 					foreach (string line in System.IO.File.ReadAllLines(script))
 					{
+						if (EngineLoop.isQuitRequested)
+						{
+							break;
+						}
 						player.RunCommand(line.Trim());
 					}
 				}
@@ -101,6 +106,10 @@ namespace Evlelia.Player
 			{
 				EngineLoop.RunFrame();
 				LogTasks();
+				if (EngineLoop.isQuitRequested)
+				{
+					f_out.WriteLine("[frame " + Time.frameCount + "] quit (Application.Quit)");
+				}
 			}
 		}
 
