@@ -21,7 +21,7 @@ namespace Tests
 		{
 			run.SetReply("PlayerDataGet", NEW_PLAYER_DATA);
 			run.player.Start("Evlelia.Main");
-			run.Run("wait 260", "tap button_yes/button", "wait 60", "tap button_name/button", "wait 5", "type Hanako", "wait 10",
+			run.Run("wait 260", "tap button_close/button", "wait 30", "tap button_yes/button", "wait 60", "tap button_name/button", "wait 5", "type Hanako", "wait 10",
 				"tap button_decided/button", "wait 30", "tap button_yes/button", "wait 100", "touch 320 568");
 		}
 
