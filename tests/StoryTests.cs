@@ -1,105 +1,115 @@
-using System.Collections.Generic;
 using Evlelia;
 using UnityEngine;
 using Xunit;
 
 namespace Tests
 {
-	/// The story (StoryPlayer from the stage detail's story button) and a new player's tutorial.
+	/// The story: StoryPlayer plays a shipped script through Home (the prologue of a new player's tutorial).
 	[Collection("engine")]
 	public class StoryTests
 	{
-		private const string AREA_LIST = "{\"mainScenarioAreas\":[{\"areaId\":13101011,\"firstPlayDt\":1,\"clearMissionCnt\":1}],\"subScenarioAreas\":[],\"eventAreas\":[],"
-			+ "\"trainingPlaceAreas\":[],\"openAreaId\":[13101011],\"openStage\":[{\"areaId\":13101011,\"stageId\":13101101},{\"areaId\":13101011,\"stageId\":13101102}]}";
+		///<summary>A new player: no tutorial done yet.</summary>
+		public const string NEW_PLAYER_DATA = "{\"userInfo\":{\"user\":{\"name\":\"Hanako\",\"exp\":0,\"lifeCnt\":20,\"coinCnt\":3000,\"goldCnt\":50}},"
+			+ "\"teamInfo\":{\"currentTeamNo\":1,\"team\":[{\"teamNo\":1,\"charaId1\":1,\"charaId2\":0,\"charaId3\":0,\"charaId4\":0,\"charaId5\":0,\"charaId6\":0,\"leader\":1}]},"
+			+ "\"charaInfo\":{\"status\":{\"totalCharaCount\":1},\"chara\":[{\"charaId\":1,\"mstCharaId\":10001101,\"levelcap\":20,\"exp\":0,\"status\":\"N\"}]},"
+			+ "\"stageInfo\":{\"clearMissionCnt\":0,\"stage\":[],\"area\":[],\"closedStageIds\":[]},\"itemInfo\":{\"item\":[]},\"tutorialId\":[]}";
 
-		///<summary>The first area's three stages: 1 and 2 cleared once, so that stage 2's detail has its story button.</summary>
-		private static readonly string STAGE_LIST = "{\"stages\":[" + GetStage(13101101, 1) + "," + GetStage(13101102, 1) + "," + GetStage(13101103, 0) + "]}";
-
-		private static string GetStage(int stageID, int firstClearDt)
+		///<summary>
+		///From Main through the name entry and the title's touch to Home, as a new player.
+		///</summary>
+		public static void StartAsNewPlayer(GameRun run)
 		{
-			return "{\"id\":" + stageID + ",\"highScore\":0,\"firstClearDt\":" + firstClearDt + ",\"rewardType\":3,\"numRewards\":50,\"rewardId\":0,\"waveId\":1,"
-				+ "\"missions\":[" + GetMission(1) + "," + GetMission(2) + "," + GetMission(3) + "],\"waves\":[]}";
+			run.SetReply("PlayerDataGet", NEW_PLAYER_DATA);
+			run.player.Start("Evlelia.Main");
+			run.Run("wait 260", "tap button_close/button", "wait 30", "tap button_yes/button", "wait 60", "tap button_name/button", "wait 5", "type Hanako", "wait 10",
+				"tap button_decided/button", "wait 30", "tap button_yes/button", "wait 100", "touch 320 568");
 		}
 
-		private static string GetMission(int id)
+		[Fact]
+		public void ThePrologueStoryShowsItsTextsInOrderAndEndsAtHome()
 		{
-			return "{\"id\":" + id + ",\"cleared\":false,\"rewardType\":3,\"numRewards\":100,\"rewardId\":0}";
-		}
-
-		private static string GetPlayingClips()
-		{
-			List<string> names = new List<string>();
-			foreach (GameObject root in UnityEngine.EngineLoop.GetRootObjects())
+			using (GameRun run = new GameRun())
 			{
-				foreach (AudioSource source in root.GetComponentsInChildren<AudioSource>())
-				{
-					if (source.isPlaying && source.clip != null)
-					{
-						names.Add(source.clip.name);
-					}
-				}
+				StartAsNewPlayer(run);
+				run.Run("wait 250", "dump");
+				Assert.Contains("start StoryPlayer", run.log);
+				Assert.True(IsBgmPlaying("bgm_story"));
+				Assert.False(IsShown("AnimPrefabs/story/chara_10001"));
+				// (ja)タッチを待つ間は次へ進まない
+				run.Run("wait 60");
+				Assert.DoesNotContain("ぼく、乱太郎", run.log);
+
+				run.Run("touch 320 568", "wait 100", "dump");
+				Assert.True(IsShown("AnimPrefabs/story/chara_10001"));
+				Assert.DoesNotContain("end StoryPlayer", run.log);
+				run.Run("touch 320 568", "wait 60");
+
+				string log = run.log;
+				int first = log.IndexOf("text_message \"[FFFFFF]ここは忍術学園。一年は組のよい子たちが忍者を目指して学んでいる。[-]\"");
+				int second = log.IndexOf("text_message \"[FFFFFF]ぼく、乱太郎！いっしょに修行しよう！[-]\"");
+				Assert.True(first >= 0 && second > first);
+				// (ja)二つ目は乱太郎の台詞：名前が出る
+				Assert.Contains("text_name \"[FFFFFF]乱太郎[-]\"", log);
+				Assert.True(log.IndexOf("end StoryPlayer") > second);
+				Assert.True(log.IndexOf("start HomeMenu") > log.IndexOf("end StoryPlayer"));
+				Assert.False(IsBgmPlaying("bgm_story"));
+				Assert.True(IsBgmPlaying("bgm_theme"));
+				Assert.Equal(0, EngineLoop.exceptionCount);
 			}
-			return string.Join(",", names);
 		}
 
-		private static bool ExistsObject(string name)
+		[Fact]
+		public void ATouchWhileTheTextIsTypedShowsItAllAndDoesNotSkipTheTouchWait()
 		{
-			foreach (GameObject root in UnityEngine.EngineLoop.GetRootObjects())
+			using (GameRun run = new GameRun())
 			{
-				foreach (Transform child in root.GetComponentsInChildren<Transform>())
+				StartAsNewPlayer(run);
+				// (ja)文字送りの途中でタッチ：文が全て出て、タッチ待ちはそのまま
+				UILabel label = null;
+				for (int i = 0; i < 400 && (label == null || label.text.Length == 0); i++)
 				{
-					if (child.name == name)
-					{
-						return true;
-					}
+					run.Run("wait 1");
+					GameObject message = GameObject.Find("text_message");
+					label = (message != null) ? message.GetComponent<UILabel>() : null;
+				}
+				Assert.True(label.text.Length < 30);
+				run.Run("touch 320 568", "wait 30", "dump");
+				string log = run.log;
+				Assert.Contains("text_message \"[FFFFFF]ここは忍術学園。一年は組のよい子たちが忍者を目指して学んでいる。[-]\"", log);
+				Assert.DoesNotContain("ぼく、乱太郎", log);
+				Assert.Equal(0, EngineLoop.exceptionCount);
+			}
+		}
+
+		///<summary>Whether an active object of that name is under the story.</summary>
+		public static bool IsShown(string name)
+		{
+			GameObject story = GameObject.Find("StoryPlayer");
+			if (story == null)
+			{
+				return false;
+			}
+			foreach (Transform transform in story.GetComponentsInChildren<Transform>())
+			{
+				if (transform.name == name)
+				{
+					return true;
 				}
 			}
 			return false;
 		}
 
-		[Fact]
-		public void TheStageStoryShowsItsTextsInOrderAndEndsBackAtTheStageMap()
+		///<summary>Whether the stream plays that BGM.</summary>
+		public static bool IsBgmPlaying(string name)
 		{
-			using (GameRun run = new GameRun())
+			foreach (AudioSource source in GameObject.Find("Sound").GetComponents<AudioSource>())
 			{
-				// (ja)起動時のお知らせ（1日1回、つまりプロセスに1回）を出させて、戻るキーで閉じる
-				Work.lastStartupInfoViewTime = 0;
-				run.SetReply("AreaList", AREA_LIST);
-				run.SetReply("StageList", STAGE_LIST);
-				run.StartToHome();
-				run.Run("key escape", "wait 60", "tap button_play/button", "wait 100", "tap MenuPrefabs/area/button_area_01/button", "wait 200",
-					"tap button_stage_02/button", "wait 60", "tap MenuPrefabs/area/button_story_small/button", "wait 90");
-				Assert.Contains("start StoryPlayer", run.log);
-				Assert.Contains("bgm_story", GetPlayingClips());
-				// (ja)乱太郎が出ていて、きり丸は2つ目の会話で出てくる
-				Assert.True(ExistsObject("StoryPrefabs/chara/c10001"));
-				Assert.False(ExistsObject("StoryPrefabs/chara/c10002"));
-				run.Run("dump", "touch 320 568", "wait 90");
-				Assert.True(ExistsObject("StoryPrefabs/chara/c10002"));
-
-				// (ja)タッチで会話を進める：開始のストーリーの4つと、終わりのストーリーの3つ
-				for (int i = 0; i < 8; i++)
+				if (source.isPlaying && source.clip != null && source.clip.name.EndsWith(name))
 				{
-					run.Run("dump", "touch 320 568", "wait 90");
+					return true;
 				}
-				string[] texts =
-				{
-					"きり丸、こっちの道で合ってるの？", "乱太郎[-]", "まかせとけって！", "きり丸[-]", "ええっ、それが目当てだったの！？", "さあ行くぞ、乱太郎！",
-					"end StoryPlayer", "小銭、どこにもなかった……", "しんべヱが先に拾っちゃったのかもね。", "こうして二人は、学園へ帰っていった。",
-				};
-				string log = run.log;
-				int position = log.IndexOf("start StoryPlayer");
-				foreach (string text in texts)
-				{
-					int next = log.IndexOf(text, position);
-					Assert.True(next >= position, text);
-					position = next;
-				}
-				run.Run("wait 60");
-				Assert.Contains("start StageSelect", run.log.Substring(position));
-				Assert.DoesNotContain("bgm_story", GetPlayingClips());
-				Assert.Equal(0, UnityEngine.EngineLoop.exceptionCount);
 			}
+			return false;
 		}
 	}
 }
