@@ -90,7 +90,7 @@ namespace Tests
 					"tap MenuPrefabs/common/button_back/button", "wait 60", "dump");
 
 				Assert.Contains("start OKDialog", run.log);
-				Assert.Contains("\"[FFFFFF]Team member none[-]\"", run.log);
+				Assert.Contains("\"[FFFFFF]チームにメンバーがいません[-]\"", run.log);
 				Assert.Null(run.server.GetLastRequest("PartyRegistry"));
 				Assert.DoesNotContain("end TeamEdit", run.log);
 			}
