@@ -104,9 +104,17 @@ namespace Tests
 				Assert.True(Work.serverSaveData.haveAnsweredQuestion);
 				Assert.Contains("送金処理に失敗しました", run.log);
 
+				// (ja)もう一度（テストが支払わせる）：レシートがサーバーに届き、消費してから結果
+				GoogleIAB.SucceedNextPurchase();
+				run.SetReply("GachaDailyAndroid", "{\"result\":true,\"charaIds\":[" + Chara(21, 10015401, 1) + "]}");
+				run.Run("tap button_yes/button", "wait 60", "touch 320 568", "wait 60", "touch 320 568", "wait 60", "dump");
+				Assert.Contains("\"receipt\":", run.server.GetLastRequest("GachaDailyAndroid"));
+				Assert.Equal(120, Work.serverSaveData.chargedPrice);
+				Assert.Contains("character_0/new \"NEW\"", run.log);
+
 				// (ja)今日はもう引いた：サーバーのエラーを出す
 				run.SetReply("GachaCheckDaily", "{\"result\":false}", "{\"status\":-1,\"status_param\":\"\",\"error_code\":901603}");
-				run.Run("tap button_no/button", "wait 30", "tap button_gacha_2/button", "wait 60", "tap button_yes/button", "wait 60", "tap button_townhouse_once/button", "wait 60", "dump");
+				run.Run("tap MenuPrefabs/common/button_back/button", "wait 60", "tap button_gacha_2/button", "wait 60", "tap button_yes/button", "wait 60", "tap button_townhouse_once/button", "wait 60", "dump");
 				Assert.Contains("本日はもう引けません", run.log);
 				Assert.Equal(0, EngineLoop.exceptionCount);
 			}

@@ -3049,7 +3049,7 @@ namespace Evlelia
 
             if(null != gachaProductStatus)
             {
-                f_store.Request_Buy(gachaProductStatus.productID);
+                f_store.Request_Buy(gachaProductStatus.productID, false);
             }
             else
             {
