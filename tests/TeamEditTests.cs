@@ -29,12 +29,20 @@ namespace Tests
 		///</summary>
 		public static GameRun StartToTeamEdit()
 		{
+			return StartToClassroom(PLAYER_DATA, "tap button_formation/button");
+		}
+
+		///<summary>
+		///From Main through Home's team button to the classroom, as that player, then to the classroom's screen of that button.
+		///</summary>
+		public static GameRun StartToClassroom(string playerData, string tapButton)
+		{
 			GameRun run = new GameRun();
-			run.SetReply("PlayerDataGet", PLAYER_DATA);
+			run.SetReply("PlayerDataGet", playerData);
 			run.player.Start("Evlelia.Main");
 			// (ja)GameRun.StartToHome の道のり、ホームの最初のお知らせを閉じてから、教室、パーティ編成へ
 			run.Run("wait 260", "tap button_yes/button", "wait 60", "tap button_name/button", "wait 5", "type Hanako", "wait 10",
-				"tap button_decided/button", "wait 30", "tap button_yes/button", "wait 100", "touch 320 568", "wait 200", "key escape", "wait 60", "tap button_team/button", "wait 100", "tap button_formation/button", "wait 150");
+				"tap button_decided/button", "wait 30", "tap button_yes/button", "wait 100", "touch 320 568", "wait 200", "key escape", "wait 60", "tap button_team/button", "wait 100", tapButton, "wait 150");
 			return run;
 		}
 
@@ -96,12 +104,59 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void CollectionPagesThroughTheCharactersAndOpensAnOwnedOnesPicture()
+		{
+			// (ja)4人目（図鑑 No.13、上限解放4）を持つ
+			string playerData = PLAYER_DATA.Replace("\"totalCharaCount\":3", "\"totalCharaCount\":4")
+				.Replace("\"exp\":100,\"status\":\"N\"}]}", "\"exp\":100,\"status\":\"N\"},{\"charaId\":4,\"mstCharaId\":10010201,\"levelcap\":4,\"exp\":0,\"status\":\"N\"}]}");
+			using (GameRun run = StartToClassroom(playerData, "tap button_collection/button"))
+			{
+				run.Run("dump");
+				Assert.Contains("ui_collection_bottom/text_1 \"[FFFFFF]1/3ページ[-]\"", run.log);
+				Assert.Contains("ui_collection_bottom/text_2 \"[FFFFFF]所持 4/24[-]\"", run.log);
+
+				run.Run("tap MenuPrefabs/common/button_cursor_r/button", "wait 10", "dump");
+				Assert.Contains("ui_collection_bottom/text_1 \"[FFFFFF]2/3ページ[-]\"", run.log);
+				Assert.Contains("button_3/text_1 \"[FFFFFF]No.0013[-]\"", run.log);
+
+				// (ja)持っていないキャラ（No.0014）は開かない、持っているキャラ（No.0013）は詳細とその絵を開く
+				run.Run("tap button_4/button", "wait 30");
+				Assert.DoesNotContain("start CollectionCharacterDetail", run.log);
+				run.Run("tap button_3/button", "wait 60", "dump");
+				Assert.Contains("start CollectionCharacterDetail", run.log);
+				Assert.Contains("profile_status/text_name \"[FFFFFF]0010 三治郎[-]\"", run.log);
+				run.Run("tap button_scale/button", "wait 60");
+				Assert.Contains("start CollectionCharacterPicture", run.log);
+				Assert.Equal(new List<string> { "c10010201" }, GetShownTextures("ui_collection_chara_gallery"));
+			}
+		}
+
 		///<summary>
 		///The resources the run loaded stay in Resource's instance after EngineLoop.Reset: drop it, so that the next test starts without them.
 		///</summary>
 		public void Dispose()
 		{
 			typeof(Resource).GetField("f_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		}
+
+		///<summary>
+		///The names of the textures shown in the menu of that prefab.
+		///</summary>
+		private static List<string> GetShownTextures(string menuName)
+		{
+			List<string> names = new List<string>();
+			foreach (GameObject root in EngineLoop.GetRootObjects())
+			{
+				foreach (UITexture texture in root.GetComponentsInChildren<UITexture>(false))
+				{
+					if (texture.transform.parent.name.EndsWith(menuName) && texture.mainTexture != null)
+					{
+						names.Add(texture.mainTexture.name);
+					}
+				}
+			}
+			return names;
 		}
 
 		///<summary>
