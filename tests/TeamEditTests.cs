@@ -65,6 +65,11 @@ namespace Tests
 				ServerSaveData.TeamStatus team = Work.serverSaveData.GetTeamStatus(1);
 				Assert.Equal(new int[] { 2, 3, 0, 0, 0, 0 }, new int[] { team.characterIDs[0], team.characterIDs[1], team.characterIDs[2], team.characterIDs[3], team.characterIDs[4], team.characterIDs[5] });
 				Assert.Equal(3, team.leader);
+				// (ja)ホームのチームの絵：新しい2人、外れた1人目はいない
+				List<string> shown = GetShownTextures("chara_");
+				Assert.Contains("c10002104", shown);
+				Assert.Contains("c10003101", shown);
+				Assert.DoesNotContain("c10001101", shown);
 				Assert.Equal(0, EngineLoop.exceptionCount);
 			}
 		}
@@ -105,6 +110,24 @@ namespace Tests
 		}
 
 		[Fact]
+		public void NamesListGoesThroughTheCategoriesToAnOwnedCharactersProfile()
+		{
+			using (GameRun run = StartToClassroom(PLAYER_DATA, "tap button_list/button"))
+			{
+				// (ja)カテゴリ1、カテゴリ4、その1人目（乱太郎）。持っていない2人目（庄左ヱ門）は開かない
+				run.Run("tap categoryOnePosition_0/button", "wait 30", "tap categoryTowPosition_0/button", "wait 60", "dump");
+				Assert.Contains("ui_charalist_top/text_3 \"[FFFFFF]カテゴリ4[-]\"", run.log);
+				run.Run("tap categoryCharaPosition_1/button", "wait 30");
+				Assert.DoesNotContain("start ProfileDetail", run.log);
+				run.Run("tap categoryCharaPosition_0/button", "wait 60", "dump");
+				Assert.Contains("start ProfileDetail", run.log);
+				Assert.Contains("ui_charalist_detail_center/text_name \"[FFFFFF]0001 乱太郎[-]\"", run.log);
+				Assert.Contains("profile/text_profile_age \"[FFFFFF]10歳[-]\"", run.log);
+				Assert.Contains("profile/text_profile_country \"[FFFFFF]在学中[-]\"", run.log);
+			}
+		}
+
+		[Fact]
 		public void CollectionPagesThroughTheCharactersAndOpensAnOwnedOnesPicture()
 		{
 			// (ja)4人目（図鑑 No.13、上限解放4）を持つ
@@ -141,7 +164,7 @@ namespace Tests
 		}
 
 		///<summary>
-		///The names of the textures shown in the menu of that prefab.
+		///The names of the textures shown under parts whose name holds that name.
 		///</summary>
 		private static List<string> GetShownTextures(string menuName)
 		{
@@ -150,7 +173,7 @@ namespace Tests
 			{
 				foreach (UITexture texture in root.GetComponentsInChildren<UITexture>(false))
 				{
-					if (texture.transform.parent.name.EndsWith(menuName) && texture.mainTexture != null)
+					if (texture.transform.parent.name.Contains(menuName) && texture.mainTexture != null)
 					{
 						names.Add(texture.mainTexture.name);
 					}

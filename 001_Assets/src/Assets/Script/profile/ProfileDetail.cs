@@ -185,7 +185,7 @@ namespace Evlelia
 				SetText( string.Empty, MENU_UI_DETAIL, "text_profile_bloodtype" );
 				SetText( string.Empty, MENU_UI_DETAIL, "text_profile_class" );
 				SetText( string.Empty, MENU_UI_DETAIL, "text_profile_affiliation" );
-				SetText( string.Empty, MENU_UI_DETAIL, "text_profile_country " );
+				SetText( string.Empty, MENU_UI_DETAIL, "text_profile_country" );
 				SetText( string.Empty, MENU_UI_DETAIL, "text_name_ruby" );
 			}
 			else
@@ -197,7 +197,7 @@ namespace Evlelia
 				SetText( profileInfo.bloodType,	MENU_UI_DETAIL, "text_profile_bloodtype" );
 				SetText( profileInfo.classType, MENU_UI_DETAIL, "text_profile_class" );
 				SetText( profileInfo.affiliation , MENU_UI_DETAIL, "text_profile_affiliation" );
-				SetText( profileInfo.graduate, MENU_UI_DETAIL, "text_profile_country " );
+				SetText( profileInfo.graduate, MENU_UI_DETAIL, "text_profile_country" );
 				SetText( characterInfo.phoneticName,	MENU_UI_DETAIL, "text_name_ruby" );
 			}
 
