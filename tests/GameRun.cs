@@ -24,14 +24,23 @@ namespace Tests
 		private readonly StringWriter f_log = new StringWriter();
 		public readonly GameServer server;
 		public readonly Evlelia.Player.Player player;
+		///<summary>The persistent data folder (a new one, or the one a run before used).</summary>
+		public readonly string dataPath;
+		///<summary>The folder whose files the server gives to GET requests (the Player's --assets): the downloads.</summary>
+		public readonly string assetsDir = Path.Combine(Path.GetTempPath(), "evlelia-assets-" + System.Guid.NewGuid().ToString("N"));
 
-		public GameRun()
+		public GameRun(string dataPath = null)
 		{
 			EngineLoop.Reset();
-			EngineLoop.SetPersistentDataPath(Path.Combine(Path.GetTempPath(), "evlelia-run-" + System.Guid.NewGuid().ToString("N")));
+			this.dataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "evlelia-run-" + System.Guid.NewGuid().ToString("N"));
+			EngineLoop.SetPersistentDataPath(this.dataPath);
 			Directory.CreateDirectory(f_responsesDir);
-			server = GameServer.Start(f_responsesDir);
+			server = GameServer.Start(f_responsesDir, assetsDir);
 			Network.serverURL = server.url;
+			// (ja)新しいプロセスと同じく：今日のログインボーナスと起動時のお知らせはまだ、タイトルへ戻る指示もない（ほかのテストが残した値）
+			Work.loginBonusList = null;
+			Work.lastStartupInfoViewTime = 0;
+			Network.SetBackToTitle(false);
 			player = new Evlelia.Player.Player(f_log);
 		}
 
@@ -57,11 +66,11 @@ namespace Tests
 		}
 
 		///<summary>
-		///From Main through the terms, the name entry and the title's touch to Home's menu, as a player whose tutorials are done.
+		///From Main through the terms (the web page and its question, agreed), the name entry and the title's touch to Home's menu, as a player whose tutorials are done.
 		///</summary>
-		public void StartToHome()
+		public void StartToHome(string playerData = PLAYER_DATA)
 		{
-			SetReply("PlayerDataGet", PLAYER_DATA);
+			SetReply("PlayerDataGet", playerData);
 			player.Start("Evlelia.Main");
 			Run("wait 260", "tap button_yes/button", "wait 60", "tap button_name/button", "wait 5", "type Hanako", "wait 10",
 				"tap button_decided/button", "wait 30", "tap button_yes/button", "wait 100", "touch 320 568", "wait 200");
@@ -71,6 +80,8 @@ namespace Tests
 		{
 			EngineLoop.Reset();
 			server.Stop();
+			// (ja)読み込んだリソースは次のテストに残さない
+			typeof(Resource).GetField("f_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		}
 	}
 }
