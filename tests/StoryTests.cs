@@ -101,5 +101,62 @@ namespace Tests
 				Assert.Equal(0, UnityEngine.EngineLoop.exceptionCount);
 			}
 		}
+
+		///<summary>From the start to Home as GameRun.StartToHome goes, as a player whose PlayerDataGet lists these tutorial ids.</summary>
+		private static void StartToHome(GameRun run, string tutorialIDs)
+		{
+			run.SetReply("PlayerDataGet", GameRun.PLAYER_DATA.Replace("\"tutorialId\":[100,301]", "\"tutorialId\":[" + tutorialIDs + "]"));
+			run.player.Start("Evlelia.Main");
+			run.Run("wait 260", "tap button_close/button", "wait 30", "tap button_yes/button", "wait 60", "tap button_name/button", "wait 5", "type Hanako", "wait 10",
+				"tap button_decided/button", "wait 30", "tap button_yes/button", "wait 100", "touch 320 568", "wait 200");
+		}
+
+		[Fact]
+		public void ANewPlayersPrologueIsAStoryThenTheTutorialPagesMoveOnByTouchOrTheirButton()
+		{
+			using (GameRun run = new GameRun())
+			{
+				run.SetReply("AreaList", AREA_LIST.Replace(",{\"areaId\":13101011,\"stageId\":13101102}", string.Empty));
+				run.SetReply("StageList", STAGE_LIST.Replace("\"firstClearDt\":1", "\"firstClearDt\":0"));
+				StartToHome(run, string.Empty);
+				// (ja)プロローグ：チュートリアル 1 のフェーズ 0 はスクリプトのページで、ストーリーとして再生される
+				for (int i = 0; i < 4; i++)
+				{
+					run.Run("dump", "touch 320 568", "wait 90");
+				}
+				run.Run("wait 60", "dump");
+				string log = run.log;
+				int prologue = log.IndexOf("ここは忍術学園。");
+				Assert.True(prologue > log.IndexOf("start StoryPlayer"));
+				Assert.True(log.IndexOf("よろしくな！", prologue) > prologue);
+				int home = log.IndexOf("start HomeMenu");
+				Assert.True(home > log.IndexOf("end StoryPlayer"));
+				Assert.Contains("text_1 \"[FFFFFF]忍術学園へようこそ！", log.Substring(home));
+
+				// (ja)ボタンで進むページ、タッチで進むページ
+				run.Run("tap button_1/button", "wait 30", "tap button_play/button", "wait 120", "tap MenuPrefabs/area/button_area_01/button", "wait 100", "dump");
+				Assert.Contains("光っているステージを押してね", run.log.Substring(home));
+				run.Run("touch 320 568", "wait 30", "tap button_stage_01/button", "wait 60", "dump", "touch 320 568", "wait 30", "dump");
+				log = run.log.Substring(home);
+				Assert.True(log.IndexOf("「出撃」を押すと") > log.IndexOf("そのステージの課題が見られるよ"));
+				Assert.Equal(0, UnityEngine.EngineLoop.exceptionCount);
+			}
+		}
+
+		[Fact]
+		public void TheLastTutorialStepIsSavedOnTheServerAndHomeGoesOn()
+		{
+			using (GameRun run = new GameRun())
+			{
+				StartToHome(run, "51");
+				run.Run("dump");
+				Assert.Contains("これでチュートリアルはおしまい。", run.log);
+				Assert.Null(run.server.GetLastRequest("TutorialSave"));
+				run.Run("tap button_1/button", "wait 30");
+				Assert.Contains("\"tutorialId\":61", run.server.GetLastRequest("TutorialSave"));
+				Assert.True(Work.serverSaveData.ExistsTutorialID(61));
+				Assert.True(Work.deviceSaveData.titleCallRandomized);
+			}
+		}
 	}
 }

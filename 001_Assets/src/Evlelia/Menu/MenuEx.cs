@@ -39,8 +39,17 @@ namespace Evlelia
 		///<summary>(ja)通信がエラーで終わった時に呼ばれる（エラーダイアログが閉じた後）</summary>
 		protected virtual void OnConnectEventErrored(Network.ApiType apiType, Api.Base apiBase) { }
 
-		///<summary>(ja)チュートリアルの保存の通信が終わった時に呼ばれる（Tutorial.Save は頼んだメニューを覚えないので、まだ呼ばれない）</summary>
+		///<summary>(ja)チュートリアルの保存（このメニューが出させた説明の Tutorial.Save）の通信が成功して終わった時に呼ばれる</summary>
 		protected virtual void OnTutorialSaveConnectEnded(int tutorialID) { }
+
+		///<summary>(ja)チュートリアル（Work.tutorial）から：保存の通信が終わった（終了したメニューには知らせない）</summary>
+		internal void NotifyTutorialSaveConnectEnded(int tutorialID)
+		{
+			if (this != null && !IsExited())
+			{
+				OnTutorialSaveConnectEnded(tutorialID);
+			}
+		}
 
 		///<summary>
 		///(ja)API をサーバーへ送る（通信はひとつずつ順番に）. 結果はこのメニューに通知される（終わる前に終了したメニューには通知しない）

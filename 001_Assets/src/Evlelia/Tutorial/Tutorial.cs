@@ -35,6 +35,8 @@ namespace Evlelia
 		private Vector3 f_swipeFrom;
 		private Vector3 f_swipeTo;
 		private Api.TutorialSave f_apiTutorialSave;
+		private MenuEx f_menu;						// (ja)説明を出させたメニュー（保存の終わりを知らせる）
+		private StoryPlayer f_storyPlayer;			// (ja)スクリプトのページを再生しているストーリー
 
 		public override void OnAwake()
 		{
@@ -70,6 +72,15 @@ namespace Evlelia
 		///</summary>
 		public void SetTutorialID(int tutorialID, int phaseNo, int numPages, bool baseShown = false, bool touchClosed = false)
 		{
+			SetTutorialID(tutorialID, phaseNo, numPages, baseShown, touchClosed, null);
+		}
+
+		///<summary>
+		///(ja)メニュー menu が出させる説明（保存が終わると menu の OnTutorialSaveConnectEnded が呼ばれる）
+		///</summary>
+		public void SetTutorialID(int tutorialID, int phaseNo, int numPages, bool baseShown, bool touchClosed, MenuEx menu)
+		{
+			f_menu = menu;
 			f_tutorialID = tutorialID;
 			f_phaseNo = phaseNo;
 			f_numPages = numPages;
@@ -93,7 +104,7 @@ namespace Evlelia
 		///</summary>
 		public void NextPhase()
 		{
-			SetTutorialID(f_tutorialID, f_phaseNo + 1, f_numPages, f_baseShown, f_touchClosed);
+			SetTutorialID(f_tutorialID, f_phaseNo + 1, f_numPages, f_baseShown, f_touchClosed, f_menu);
 		}
 
 		///<summary>
@@ -123,6 +134,18 @@ namespace Evlelia
 
 		private void UpdatePage()
 		{
+			UpdateSave();
+			// (ja)スクリプトのページ：ストーリーが終わったら次のページへ
+			if (f_storyPlayer != null)
+			{
+				if (f_storyPlayer.IsExited())
+				{
+					f_storyPlayer = null;
+					f_pageIndex++;
+					ShowPage();
+				}
+				return;
+			}
 			if (IsEndPage() || !f_touchClosed)
 			{
 				return;
@@ -146,6 +169,13 @@ namespace Evlelia
 				return;
 			}
 			TutorialInfo pageInfo = (f_pageIndex < f_pageInfos.Count) ? f_pageInfos[f_pageIndex] : null;
+			if (pageInfo != null && pageInfo.type == Define.TutorialType.Script)
+			{
+				Hide(MENU_WINDOW);
+				f_storyPlayer = AddTask(typeof(StoryPlayer)) as StoryPlayer;
+				f_storyPlayer.InitParam(pageInfo.scriptFileName, pageInfo.scriptTextFileName);
+				return;
+			}
 			SetText((pageInfo != null) ? pageInfo.text : string.Empty, MENU_WINDOW, TEXT_NAME);
 			Show(MENU_WINDOW);
 			if (f_touchClosed)
@@ -300,6 +330,23 @@ namespace Evlelia
 		public bool IsConnecting()
 		{
 			return f_apiTutorialSave != null && Network.IsConnecting();
+		}
+
+		///<summary>
+		///(ja)保存が成功して終わったら、説明を出させたメニューに知らせる
+		///</summary>
+		private void UpdateSave()
+		{
+			if (f_apiTutorialSave == null || Network.IsConnecting())
+			{
+				return;
+			}
+			Api.TutorialSave api = f_apiTutorialSave;
+			f_apiTutorialSave = null;
+			if (Network.IsSuccess(api) && f_menu != null)
+			{
+				f_menu.NotifyTutorialSaveConnectEnded(api.request.tutorialId);
+			}
 		}
 
 		//----- (ja)里庵（ガチャ）のチュートリアル -----
