@@ -65,7 +65,7 @@ namespace Evlelia
 		{
 			if (this != null && !IsExited())
 			{
-				OnConnectEventBegin(apiType, apiBase);
+				RunAsRunningTask(() => OnConnectEventBegin(apiType, apiBase));
 			}
 		}
 
@@ -73,7 +73,7 @@ namespace Evlelia
 		{
 			if (this != null && !IsExited())
 			{
-				OnConnectEventEnded(apiType, apiBase);
+				RunAsRunningTask(() => OnConnectEventEnded(apiType, apiBase));
 			}
 		}
 
@@ -81,7 +81,7 @@ namespace Evlelia
 		{
 			if (this != null && !IsExited())
 			{
-				OnConnectEventErrored(apiType, apiBase);
+				RunAsRunningTask(() => OnConnectEventErrored(apiType, apiBase));
 			}
 		}
 

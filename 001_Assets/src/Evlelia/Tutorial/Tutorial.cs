@@ -36,7 +36,7 @@ namespace Evlelia
 		private Vector3 f_swipeTo;
 		private Api.TutorialSave f_apiTutorialSave;
 		private MenuEx f_menu;						// (ja)説明を出させたメニュー（保存の終わりを知らせる）
-		private StoryPlayer f_storyPlayer;			// (ja)スクリプトのページを再生しているストーリー
+		private StoryPlayer f_storyPlayer;			// (ja)スクリプトのあるページのストーリー
 
 		public override void OnAwake()
 		{
@@ -135,9 +135,9 @@ namespace Evlelia
 		private void UpdatePage()
 		{
 			UpdateSave();
-			// (ja)スクリプトのページ：ストーリーが終わったら次のページへ
 			if (f_storyPlayer != null)
 			{
+				// (ja)ストーリーが終わったら次のページへ
 				if (f_storyPlayer.IsExited())
 				{
 					f_storyPlayer = null;
@@ -169,8 +169,9 @@ namespace Evlelia
 				return;
 			}
 			TutorialInfo pageInfo = (f_pageIndex < f_pageInfos.Count) ? f_pageInfos[f_pageIndex] : null;
-			if (pageInfo != null && pageInfo.type == Define.TutorialType.Script)
+			if (pageInfo != null && !string.IsNullOrEmpty(pageInfo.scriptFileName))
 			{
+				// (ja)スクリプトのあるページはストーリーを再生する
 				Hide(MENU_WINDOW);
 				f_storyPlayer = AddTask(typeof(StoryPlayer)) as StoryPlayer;
 				f_storyPlayer.InitParam(pageInfo.scriptFileName, pageInfo.scriptTextFileName);
@@ -197,7 +198,7 @@ namespace Evlelia
 		///</summary>
 		protected override void OnButtonDecided(string buttonName, int spriteIndex)
 		{
-			if (spriteIndex != MENU_WINDOW || buttonName != BUTTON_NAME_NEXT || IsEndPage() || f_touchClosed)
+			if (spriteIndex != MENU_WINDOW || buttonName != BUTTON_NAME_NEXT || IsEndPage() || f_touchClosed || f_storyPlayer != null)
 			{
 				return;
 			}
