@@ -35,6 +35,7 @@ namespace Evlelia
 		private Vector3 f_swipeFrom;
 		private Vector3 f_swipeTo;
 		private Api.TutorialSave f_apiTutorialSave;
+		private MenuEx f_menu;						// (ja)説明を出させたメニュー（保存の終わりを知らせる）
 		private StoryPlayer f_storyPlayer;			// (ja)スクリプトのあるページのストーリー
 
 		public override void OnAwake()
@@ -71,6 +72,15 @@ namespace Evlelia
 		///</summary>
 		public void SetTutorialID(int tutorialID, int phaseNo, int numPages, bool baseShown = false, bool touchClosed = false)
 		{
+			SetTutorialID(tutorialID, phaseNo, numPages, baseShown, touchClosed, null);
+		}
+
+		///<summary>
+		///(ja)メニュー menu が出させる説明（保存が終わると menu の OnTutorialSaveConnectEnded が呼ばれる）
+		///</summary>
+		public void SetTutorialID(int tutorialID, int phaseNo, int numPages, bool baseShown, bool touchClosed, MenuEx menu)
+		{
+			f_menu = menu;
 			f_tutorialID = tutorialID;
 			f_phaseNo = phaseNo;
 			f_numPages = numPages;
@@ -94,7 +104,7 @@ namespace Evlelia
 		///</summary>
 		public void NextPhase()
 		{
-			SetTutorialID(f_tutorialID, f_phaseNo + 1, f_numPages, f_baseShown, f_touchClosed);
+			SetTutorialID(f_tutorialID, f_phaseNo + 1, f_numPages, f_baseShown, f_touchClosed, f_menu);
 		}
 
 		///<summary>
@@ -124,6 +134,7 @@ namespace Evlelia
 
 		private void UpdatePage()
 		{
+			UpdateSave();
 			if (f_storyPlayer != null)
 			{
 				// (ja)ストーリーが終わったら次のページへ
@@ -320,6 +331,23 @@ namespace Evlelia
 		public bool IsConnecting()
 		{
 			return f_apiTutorialSave != null && Network.IsConnecting();
+		}
+
+		///<summary>
+		///(ja)保存が成功して終わったら、説明を出させたメニューに知らせる
+		///</summary>
+		private void UpdateSave()
+		{
+			if (f_apiTutorialSave == null || Network.IsConnecting())
+			{
+				return;
+			}
+			Api.TutorialSave api = f_apiTutorialSave;
+			f_apiTutorialSave = null;
+			if (Network.IsSuccess(api) && f_menu != null)
+			{
+				f_menu.NotifyTutorialSaveConnectEnded(api.request.tutorialId);
+			}
 		}
 
 		//----- (ja)里庵（ガチャ）のチュートリアル -----
