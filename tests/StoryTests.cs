@@ -15,11 +15,11 @@ namespace Tests
 			+ "\"stageInfo\":{\"clearMissionCnt\":0,\"stage\":[],\"area\":[],\"closedStageIds\":[]},\"itemInfo\":{\"item\":[]},\"tutorialId\":[]}";
 
 		///<summary>
-		///From Main through the name entry and the title's touch to Home, as a new player.
+		///From Main through the terms, the name entry and the title's touch to Home, as a new player (or with this player data).
 		///</summary>
-		public static void StartAsNewPlayer(GameRun run)
+		public static void StartAsNewPlayer(GameRun run, string playerData = NEW_PLAYER_DATA)
 		{
-			run.SetReply("PlayerDataGet", NEW_PLAYER_DATA);
+			run.SetReply("PlayerDataGet", playerData);
 			run.player.Start("Evlelia.Main");
 			run.Run("wait 260", "tap button_close/button", "wait 30", "tap button_yes/button", "wait 60", "tap button_name/button", "wait 5", "type Hanako", "wait 10",
 				"tap button_decided/button", "wait 30", "tap button_yes/button", "wait 100", "touch 320 568");

@@ -39,7 +39,7 @@ namespace Evlelia
 
 		protected static MenuSprite f_baseSprite = null;		// (ja)ベース（ダイアログの後ろの暗幕）：全メニューで共有
 		private static string f_baseFileName = null;			// (ja)ベースのプレハブ
-		private static List<Menu> f_menus = new List<Menu>();	// (ja)生きているメニュー
+		protected static List<Menu> f_menus = new List<Menu>();	// (ja)生きているメニュー
 
 		protected List<MenuSprite> f_menuSprites = new List<MenuSprite>();	// (ja)メニュースプライト
 		protected int f_menuDepth = 0;										// (ja)メニューの基準の描画深度

@@ -39,8 +39,24 @@ namespace Evlelia
 		///<summary>(ja)通信がエラーで終わった時に呼ばれる（エラーダイアログが閉じた後）</summary>
 		protected virtual void OnConnectEventErrored(Network.ApiType apiType, Api.Base apiBase) { }
 
-		///<summary>(ja)チュートリアルの保存の通信が終わった時に呼ばれる（Tutorial.Save は頼んだメニューを覚えないので、まだ呼ばれない）</summary>
+		///<summary>(ja)チュートリアルの保存の通信が終わった時に呼ばれる（Tutorial.Save が成功した時、生きているメニュー全てに）</summary>
 		protected virtual void OnTutorialSaveConnectEnded(int tutorialID) { }
+
+		///<summary>
+		///(ja)チュートリアルの保存が終わったことを、生きているメニューに知らせる（Tutorial から）
+		///</summary>
+		internal static void NotifyTutorialSaveConnectEnded(int tutorialID)
+		{
+			Menu[] menus = f_menus.ToArray();
+			for (int i = 0; i < menus.Length; i++)
+			{
+				MenuEx menuEx = menus[i] as MenuEx;
+				if (menuEx != null && !menuEx.IsExited())
+				{
+					menuEx.OnTutorialSaveConnectEnded(tutorialID);
+				}
+			}
+		}
 
 		///<summary>
 		///(ja)API をサーバーへ送る（通信はひとつずつ順番に）. 結果はこのメニューに通知される（終わる前に終了したメニューには通知しない）

@@ -52,6 +52,7 @@ namespace Evlelia
 			base.OnUpdate();
 			UpdatePage();
 			UpdateSwipe();
+			UpdateSave();
 		}
 
 		public override void OnDestroy()
@@ -158,7 +159,7 @@ namespace Evlelia
 				return;
 			}
 			TutorialInfo pageInfo = (f_pageIndex < f_pageInfos.Count) ? f_pageInfos[f_pageIndex] : null;
-			if (pageInfo != null && !string.IsNullOrEmpty(pageInfo.scriptFileName))
+			if (pageInfo != null && pageInfo.type == Define.TutorialType.Script)
 			{
 				// (ja)スクリプトのあるページはストーリーを再生する
 				Hide(MENU_WINDOW);
@@ -312,6 +313,23 @@ namespace Evlelia
 			f_apiTutorialSave = new Api.TutorialSave();
 			f_apiTutorialSave.request.tutorialId = f_tutorialID;
 			Network.RequestToServer(f_apiTutorialSave);
+		}
+
+		///<summary>
+		///(ja)保存が成功したら、メニューに知らせる
+		///</summary>
+		private void UpdateSave()
+		{
+			if (f_apiTutorialSave == null || Network.IsConnecting())
+			{
+				return;
+			}
+			Api.TutorialSave api = f_apiTutorialSave;
+			f_apiTutorialSave = null;
+			if (Network.IsSuccess(api))
+			{
+				MenuEx.NotifyTutorialSaveConnectEnded(api.request.tutorialId);
+			}
 		}
 
 		///<summary>

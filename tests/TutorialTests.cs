@@ -1,0 +1,76 @@
+using Evlelia;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// The tutorial: a new player's first pages after the prologue, and the last page whose end saves the progress on the server.
+	[Collection("engine")]
+	public class TutorialTests
+	{
+		[Fact]
+		public void ANewPlayersFirstPageShowsItsTextAndItsButtonLeadsToTheAdventure()
+		{
+			using (GameRun run = new GameRun())
+			{
+				run.SetReply("AreaList", "{\"mainScenarioAreas\":[{\"areaId\":13101011,\"firstPlayDt\":0,\"clearMissionCnt\":0}],\"subScenarioAreas\":[],\"eventAreas\":[],"
+					+ "\"trainingPlaceAreas\":[],\"openAreaId\":[13101011],\"openStage\":[{\"areaId\":13101011,\"stageId\":13101101}]}");
+				StoryTests.StartAsNewPlayer(run);
+				run.Run("wait 250", "touch 320 568", "wait 100", "touch 320 568", "wait 100", "dump");
+				Assert.Contains("end StoryPlayer", run.log);
+				Assert.Contains("text_1 \"[FFFFFF]ホームだよ。まずは「冒険」から修行に出かけよう！[-]\"", run.log);
+				// (ja)ページを読むまで冒険には出られない
+				run.Run("tap button_play/button", "wait 30");
+				Assert.DoesNotContain("start AreaSelect", run.log);
+				run.Run("tap button_1/button", "wait 30");
+				Assert.Null(GameObject.Find("text_1"));
+				run.Run("tap button_play/button", "wait 60");
+				Assert.Contains("start AreaSelect", run.log);
+				Assert.Null(run.server.GetLastRequest("TutorialSave"));
+				Assert.Equal(0, EngineLoop.exceptionCount);
+			}
+		}
+
+		[Fact]
+		public void TheLastPageSavesTheTutorialOnTheServer()
+		{
+			using (GameRun run = StartAtTheLastPage())
+			{
+				run.Run("dump");
+				Assert.Contains("text_1 \"[FFFFFF]これでチュートリアルはおしまい。たくさん修行してね！[-]\"", run.log);
+				run.Run("tap button_1/button", "wait 60");
+				Assert.Contains("\"tutorialId\":61", run.server.GetLastRequest("TutorialSave"));
+				Assert.True(Work.serverSaveData.ExistsTutorialID(61));
+				// (ja)保存が終わるとホームが使えるようになり、ログインの案内が出る
+				Assert.Contains("/web/information", run.log);
+				Assert.Equal(0, EngineLoop.exceptionCount);
+			}
+		}
+
+		[Fact]
+		public void AFailedSaveKeepsTheTutorialUndone()
+		{
+			using (GameRun run = StartAtTheLastPage())
+			{
+				run.SetReply("TutorialSave", "{\"tutorialId\":0}", "{\"status\":0,\"status_param\":\"\",\"error_code\":900100}");
+				run.Run("tap button_1/button", "wait 60", "dump", "tap button_ok/button", "wait 60");
+				Assert.Contains("text_dialog", run.log);
+				Assert.NotNull(run.server.GetLastRequest("TutorialSave"));
+				Assert.False(Work.serverSaveData.ExistsTutorialID(61));
+				Assert.DoesNotContain("/web/information", run.log);
+			}
+		}
+
+		///<summary>
+		///From the start to Home as a player who has done every tutorial but the last page (61).
+		///</summary>
+		private static GameRun StartAtTheLastPage()
+		{
+			Work.lastStartupInfoViewTime = 0;
+			GameRun run = new GameRun();
+			StoryTests.StartAsNewPlayer(run, StoryTests.NEW_PLAYER_DATA.Replace("\"tutorialId\":[]", "\"tutorialId\":[51]"));
+			run.Run("wait 200");
+			return run;
+		}
+	}
+}
