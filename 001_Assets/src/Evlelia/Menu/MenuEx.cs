@@ -72,7 +72,7 @@ namespace Evlelia
 		{
 			if (this != null && !IsExited())
 			{
-				OnConnectEventBegin(apiType, apiBase);
+				RunAsRunningTask(() => OnConnectEventBegin(apiType, apiBase));
 			}
 		}
 
@@ -80,7 +80,7 @@ namespace Evlelia
 		{
 			if (this != null && !IsExited())
 			{
-				OnConnectEventEnded(apiType, apiBase);
+				RunAsRunningTask(() => OnConnectEventEnded(apiType, apiBase));
 			}
 		}
 
@@ -88,7 +88,7 @@ namespace Evlelia
 		{
 			if (this != null && !IsExited())
 			{
-				OnConnectEventErrored(apiType, apiBase);
+				RunAsRunningTask(() => OnConnectEventErrored(apiType, apiBase));
 			}
 		}
 
