@@ -15,8 +15,8 @@ namespace Tests
 			{
 				run.SetReply("AreaList", "{\"mainScenarioAreas\":[{\"areaId\":13101011,\"firstPlayDt\":0,\"clearMissionCnt\":0}],\"subScenarioAreas\":[],\"eventAreas\":[],"
 					+ "\"trainingPlaceAreas\":[],\"openAreaId\":[13101011],\"openStage\":[{\"areaId\":13101011,\"stageId\":13101101}]}");
-				StoryTests.StartAsNewPlayer(run);
-				run.Run("wait 250", "touch 320 568", "wait 100", "touch 320 568", "wait 100", "dump");
+				run.StartToHome(StoryTests.NEW_PLAYER_DATA);
+				run.Run("wait 50", "touch 320 568", "wait 100", "touch 320 568", "wait 100", "dump");
 				Assert.Contains("end StoryPlayer", run.log);
 				Assert.Contains("text_1 \"[FFFFFF]ホームだよ。まずは「冒険」から修行に出かけよう！[-]\"", run.log);
 				// (ja)ページを読むまで冒険には出られない
@@ -66,10 +66,8 @@ namespace Tests
 		///</summary>
 		private static GameRun StartAtTheLastPage()
 		{
-			Work.lastStartupInfoViewTime = 0;
 			GameRun run = new GameRun();
-			StoryTests.StartAsNewPlayer(run, StoryTests.NEW_PLAYER_DATA.Replace("\"tutorialId\":[]", "\"tutorialId\":[51]"));
-			run.Run("wait 200");
+			run.StartToHome(StoryTests.NEW_PLAYER_DATA.Replace("\"tutorialId\":[]", "\"tutorialId\":[51]"));
 			return run;
 		}
 	}
