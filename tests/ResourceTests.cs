@@ -207,7 +207,7 @@ namespace Tests
 			Assert.Equal(0.0f, characters.GetFloat(3, 0));
 			Assert.Equal(string.Empty, characters.GetString(30, 0));
 			Assert.Equal(-1, characters.GetInteger(30, 0));
-			Assert.Equal(0.6f, characters.GetFloat(52, 0));
+			Assert.Equal(60.0f, characters.GetFloat(52, 0));
 		}
 
 		[Fact]

@@ -32,5 +32,15 @@ namespace UnityEngine
 			get { return f_extents; }
 			set { f_extents = value; }
 		}
+
+		public Vector3 min
+		{
+			get { return f_center - f_extents; }
+		}
+
+		public Vector3 max
+		{
+			get { return f_center + f_extents; }
+		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Physics: only what the game's battle needs: gravity, rays against the colliders' boxes, and a step each frame that moves the Rigidbodies and reports overlaps (OnTriggerEnter/Stay/Exit, OnCollisionEnter/Stay/Exit via SendMessage to both objects). No collision response.
+// Stand-in for UnityEngine.Physics: only what the game's battle needs: gravity, rays against the colliders' boxes, and a step each frame that moves the Rigidbodies and reports overlaps (OnTriggerEnter/Stay/Exit, OnCollisionEnter/Stay/Exit via SendMessage to both objects). The only collision response: a moving body does not sink into a still solid collider (pushed out, speed into it lost, friction on top).
 using System;
 using System.Collections.Generic;
 
@@ -18,7 +18,9 @@ namespace UnityEngine
 		public const int DefaultRaycastLayers = ~(1 << 2);
 		public const int AllLayers = -1;
 
-		private static Vector3 f_gravity = new Vector3(0.0f, -9.81f, 0.0f);
+		// (ja)このプロジェクトの重力設定（座標はピクセル：1 m = 100 px で 9.8 m/s²）
+		private const float FRICTION = 0.6f;	// (ja)接地面の摩擦（Unity の既定の素材）
+		private static Vector3 f_gravity = new Vector3(0.0f, -980.0f, 0.0f);
 		private static List<Collider> f_colliders = new List<Collider>();
 		private static List<Rigidbody> f_rigidbodies = new List<Rigidbody>();
 		private static List<Contact> f_contacts = new List<Contact>();
@@ -292,8 +294,63 @@ namespace UnityEngine
 				else
 				{
 					Report(contact, isNew ? "OnCollisionEnter" : "OnCollisionStay");
+					Resolve(contact.a, contact.b);
 				}
 			}
+		}
+
+		/// <summary>
+		/// The solid contact of a moving body with a still collider (after the reports): the body is pushed out along the
+		/// axis of least overlap and loses the speed into it; resting on top, friction slows it along the surface.
+		/// </summary>
+		private static void Resolve(Collider a, Collider b)
+		{
+			if (!a.IsLive() || !b.IsLive())
+			{
+				return;
+			}
+			Rigidbody ra = a.attachedRigidbody;
+			Rigidbody rb = b.attachedRigidbody;
+			bool aMoves = ra != null && !ra.isKinematic;
+			bool bMoves = rb != null && !rb.isKinematic;
+			if (aMoves == bMoves)
+			{
+				return;
+			}
+			Rigidbody body = aMoves ? ra : rb;
+			Bounds box = (aMoves ? a : b).bounds;
+			Bounds still = (aMoves ? b : a).bounds;
+			float overlapX = Math.Min(box.max.x - still.min.x, still.max.x - box.min.x);
+			float overlapY = Math.Min(box.max.y - still.min.y, still.max.y - box.min.y);
+			if (overlapX <= 0.0f || overlapY <= 0.0f)
+			{
+				return;
+			}
+			Vector3 velocity = body.velocity;
+			if (overlapY <= overlapX)
+			{
+				float side = (box.center.y >= still.center.y) ? 1.0f : -1.0f;
+				body.transform.position = body.transform.position + new Vector3(0.0f, side * overlapY, 0.0f);
+				if (velocity.y * side < 0.0f)
+				{
+					velocity.y = 0.0f;
+				}
+				if (side > 0.0f)
+				{
+					float slow = FRICTION * Math.Abs(f_gravity.y) * Time.deltaTime;
+					velocity.x = (Math.Abs(velocity.x) <= slow) ? 0.0f : velocity.x - Math.Sign(velocity.x) * slow;
+				}
+			}
+			else
+			{
+				float side = (box.center.x >= still.center.x) ? 1.0f : -1.0f;
+				body.transform.position = body.transform.position + new Vector3(side * overlapX, 0.0f, 0.0f);
+				if (velocity.x * side < 0.0f)
+				{
+					velocity.x = 0.0f;
+				}
+			}
+			body.velocity = velocity;
 		}
 
 		private static bool Overlaps(Bounds a, Bounds b)

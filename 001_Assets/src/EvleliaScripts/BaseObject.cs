@@ -55,7 +55,7 @@ namespace Evlelia
 		{
 			this.SetName( "BaseObject" );
 
-			this.f_sprite = this.graphic.AddSprite( typeof( StillSprite ), null ) as StillSprite;
+			this.f_sprite = this.graphic.AddSprite( typeof( StillSprite ), this ) as StillSprite;
 		}
 
 		/// <summary>

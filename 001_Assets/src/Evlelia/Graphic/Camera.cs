@@ -45,7 +45,7 @@ namespace Evlelia
 		{
 			f_camera.orthographic = (targetMode == TargetMode.Target2D);
 			f_camera.orthographicSize = DEFAULT_ORTHOGRAPHIC_SIZE;
-			f_camera.nearClipPlane = 0.0f;
+			f_camera.nearClipPlane = -DEFAULT_FAR_CLIP_PLANE * 0.5f;	// (ja)正射影は位置より手前も写す：ステージのカメラは z 0 に置かれ、キャラクターは z < 0
 			f_camera.farClipPlane = DEFAULT_FAR_CLIP_PLANE;
 			f_camera.clearFlags = CameraClearFlags.Depth;
 			f_camera.cullingMask = ~0;
