@@ -60,26 +60,33 @@ namespace Tests
 		{
 			using (GameRun run = StartToAreaSelect(GameRun.PLAYER_DATA))
 			{
-				run.SetReply("StageList", GetStageList(13102101, 13102102));
-				// (ja)2つ目のエリア：ステージ2はまだ開いていないので選べない
-				run.Run("tap MenuPrefabs/area/button_area_02/button", "wait 100", "tap button_stage_02/button", "wait 60");
-				Assert.Contains("tap: nothing on screen matches button_stage_02/button", run.log);
+				// (ja)ステージ3はまだ開いていないので選べない
+				run.SetReply("StageList", GetStageList(13101101, 13101102, 13101103));
+				run.Run("tap MenuPrefabs/area/button_area_01/button", "wait 100", "tap button_stage_03/button", "wait 60");
+				Assert.Contains("tap: nothing on screen matches button_stage_03/button", run.log);
 				Assert.DoesNotContain("start StageDetailDialog", run.log);
 				run.Run("tap button_stage_01/button", "wait 60", "dump");
-				Assert.Contains("13102011", run.server.GetLastRequest("StageList"));
-				Assert.Contains("text_guts \"[FFFFFF]スタミナ 20 → 11[-]\"", run.log);
+				Assert.Contains("{\"areaId\":13101011}", run.server.GetLastRequest("StageList"));
+				Assert.Contains("text_guts \"[FFFFFF]スタミナ 20 → 14[-]\"", run.log);
 
-				run.Run("tap MenuPrefabs/common/button_play_guts/button", "wait 120", "touch 320 1000", "tap button_friend_1/button", "wait 10",
-					"tap MenuPrefabs/common/button_next/button", "wait 120",
-					"tap button_card_item_0/button", "wait 10", "tap button_card_item_2/button", "wait 10", "tap MenuPrefabs/common/button_play/button", "wait 300");
+				// (ja)カードの長押しで助っ人の詳細、バックキーで戻る（Player のスクリプトには長押しが無い）
+				run.Run("tap MenuPrefabs/common/button_play_guts/button", "wait 120", "touch 320 1000");
+				UnityEngine.GameObject card = UnityEngine.GameObject.Find("button_friend_0").transform.Find("button").gameObject;
+				UICamera.Notify(card, "OnPress", true);
+				run.Run("wait 40", "dump");
+				UICamera.Notify(card, "OnPress", false);
+				Assert.Contains("text_name_helper \"[FFFFFF]Tarou[-]\"", run.log);
+				Assert.DoesNotContain("[button] button_friend_1/button", run.log.Substring(run.log.LastIndexOf("start FriendCharacterDetail")));
+				run.Run("key escape", "wait 60");
+				Assert.Contains("end FriendCharacterDetail", run.log);
+
+				run.Run("tap button_friend_1/button", "wait 10", "tap MenuPrefabs/common/button_next/button", "wait 120",
+					"tap button_card_item_0/button", "wait 10", "tap button_card_item_2/button", "wait 10", "tap MenuPrefabs/common/button_play/button", "wait 400");
 				Assert.Contains("\"itemId\":[1,3]", run.server.GetLastRequest("ItemBuy"));
 				Assert.Contains("start Game\n", run.log);
-				Assert.Equal(13102011, Work.decidedAreaID);
-				Assert.Equal(13102101, Work.playStageID);
-				Assert.Equal(1, Work.selectedTeamNo);
-				Assert.Equal(200002, Work.selectedHelperUserCode);
-				Assert.Equal(10020101, Work.selectedHelperCharacterID);
-				Assert.Equal(new int[] { 1, 3, -1 }, Work.selectedItemIDs);
+				string gameStart = run.server.GetLastRequest("GameStart");
+				Assert.StartsWith("{\"areaId\":13101011,\"stageId\":13101101,\"teamNo\":1,", gameStart);
+				Assert.Contains("\"items\":[1,3],\"helper\":{\"friendCode\":0,\"mstCharaId\":10020101}", gameStart);
 			}
 		}
 
@@ -89,7 +96,7 @@ namespace Tests
 			string areaList = AREA_LIST.Replace("\"openStage\":[", "\"openStage\":[{\"areaId\":13102011,\"stageId\":13102101},");
 			using (GameRun run = StartToAreaSelect(GameRun.PLAYER_DATA.Replace("\"lifeCnt\":20", "\"lifeCnt\":5"), areaList))
 			{
-				run.SetReply("StageList", GetStageList(13102101, 13102102));
+				run.SetReply("StageList", GetStageList(13102101, 13102102, 13102103));
 				run.Run("tap MenuPrefabs/area/button_area_02/button", "wait 100", "tap button_stage_01/button", "wait 60", "dump");
 				Assert.Contains("text_guts \"[FFFFFF]スタミナが足りません[-]\"", run.log);
 				run.Run("tap MenuPrefabs/common/button_close/button", "wait 60", "tap button_stage_02/button", "wait 60", "dump");
