@@ -36,7 +36,6 @@ namespace Tests
 
 				// (ja)ボタンで進むページ（ホーム、ステージの詳細）、タッチで進むページ（ステージの地図）
 				run.Run("tap button_1/button", "wait 30", "tap button_play/button", "wait 120", "tap MenuPrefabs/area/button_area_01/button", "wait 100", "dump");
-				System.Console.WriteLine(run.log.Substring(home));
 				Assert.Contains("光っているステージを押してね", run.log.Substring(home));
 				run.Run("touch 320 568", "wait 30", "tap button_stage_01/button", "wait 60", "dump", "touch 320 568", "wait 30", "dump");
 				log = run.log.Substring(home);
