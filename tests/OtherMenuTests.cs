@@ -38,8 +38,9 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheBgmVolumeIsSavedAndFollowedAfterARestartAndTheVoiceListPlaysEachCharacter()
+		public void SettingsVoicesAndWebPagesFromTheOtherMenuThenTheSavedBgmVolumeFollowsAfterARestart()
 		{
+			string dataPath;
 			using (GameRun run = new GameRun())
 			{
 				OpenMenuList(run);
@@ -56,20 +57,26 @@ namespace Tests
 				Assert.True(UICamera.Tap(GameObject.Find("panel_2").transform.GetChild(0).Find("button").gameObject));
 				run.Run("wait 3");
 				Assert.Contains("v_title_02", string.Join(",", GetPlayingClips()));
-				run.Run("wait 60", "tap MenuPrefabs/common/button_decided/button", "wait 60", "tap button_decided/button", "wait 40",
+				run.Run("wait 60", "tap MenuPrefabs/common/button_decided/button", "wait 60", "tap button_decided/button", "wait 40");
+
+				// (ja)ヘルプとクレジットのページ（Web ビューが開く URL）を開いて閉じ、ホームへ戻る
+				run.Run("tap button_menu_help/button", "wait 40", "tap button_close/button", "wait 40",
+					"tap MenuPrefabs/menu/button_credit/button", "wait 40", "tap button_close/button", "wait 40",
 					"tap MenuPrefabs/common/button_back/button", "wait 80");
+				Assert.Contains("web view: " + Network.GetWebviewURL(Network.WebviewType.Help), run.log);
+				Assert.Contains("web view: " + Network.GetWebviewURL(Network.WebviewType.Credit), run.log);
 				Assert.Contains("end OtherMenu", run.log);
 				Assert.Equal(30, Work.deviceSaveData.BGMVolume);
 				Assert.Equal(2, Work.deviceSaveData.menuVoiceNo);
 				Assert.Equal(0, EngineLoop.exceptionCount);
+				dataPath = run.dataPath;
+			}
 
-				// (ja)同じデータフォルダで起動し直すと、Main が保存した音量をBGMに掛ける
-				string dataPath = Application.persistentDataPath;
-				EngineLoop.Reset();
-				EngineLoop.SetPersistentDataPath(dataPath);
-				Evlelia.Player.Player player = new Evlelia.Player.Player(new System.IO.StringWriter());
-				player.Start("Evlelia.Main");
-				player.RunFrames(260);
+			// (ja)同じデータフォルダで起動し直すと、Main が保存した音量をBGMに掛ける
+			using (GameRun run = new GameRun(dataPath))
+			{
+				run.player.Start("Evlelia.Main");
+				run.Run("wait 260");
 				Assert.Contains(" 0.3", string.Join(",", GetPlayingClips()));
 			}
 		}
