@@ -186,13 +186,22 @@ namespace Evlelia.Player
 		}
 
 		///<summary>
-		///NGUI's press and click on the active button of that name.
+		///NGUI's press and click on the active button of that name (NAME#N: the N-th of that name that a touch can hit).
 		///</summary>
 		private void Tap(string name)
 		{
+			// (ja)NAME#N：その名前の N 番目のボタン（同じ名前のパネルが並ぶ時）
+			int number = 1;
+			string buttonName = name;
+			int mark = name.LastIndexOf('#');
+			if (mark > 0)
+			{
+				number = int.Parse(name.Substring(mark + 1));
+				buttonName = name.Substring(0, mark);
+			}
 			foreach (GameObject target in GetActiveObjects())
 			{
-				if ((target.name == name || GetShortPath(target) == name) && IsButton(target) && UICamera.Tap(target))
+				if ((target.name == buttonName || GetShortPath(target) == buttonName) && IsButton(target) && UICamera.FindTouchTarget(target) != null && --number == 0 && UICamera.Tap(target))
 				{
 					f_out.WriteLine("tap " + name);
 					return;
