@@ -10,7 +10,7 @@ namespace Tests
 	///Places and cards in screen pixels (the menus' camera shows 1136 x 757 menu units in a band of the 640 x 1136 screen).
 	///</summary>
 	[Collection("engine")]
-	public class TeamEditTests : System.IDisposable
+	public class TeamEditTests
 	{
 		///<summary>A player whose tutorials are done, with three characters (level caps 1 to 3), the first two in team 1 (its leader the first).</summary>
 		public const string PLAYER_DATA = "{\"userInfo\":{\"user\":{\"name\":\"Hanako\",\"exp\":120,\"lifeCnt\":20,\"coinCnt\":3000,\"goldCnt\":50}},"
@@ -38,11 +38,9 @@ namespace Tests
 		public static GameRun StartToClassroom(string playerData, string tapButton)
 		{
 			GameRun run = new GameRun();
-			run.SetReply("PlayerDataGet", playerData);
-			run.player.Start("Evlelia.Main");
-			// (ja)GameRun.StartToHome の道のり、ホームの最初のお知らせを閉じてから、教室、パーティ編成へ
-			run.Run("wait 260", "tap button_yes/button", "wait 60", "tap button_name/button", "wait 5", "type Hanako", "wait 10",
-				"tap button_decided/button", "wait 30", "tap button_yes/button", "wait 100", "touch 320 568", "wait 200", "key escape", "wait 60", "tap button_team/button", "wait 100", tapButton, "wait 150");
+			run.StartToHome(playerData);
+			// (ja)ホームの最初のお知らせを閉じてから、教室、その画面へ
+			run.Run("key escape", "wait 60", "tap button_team/button", "wait 100", tapButton, "wait 150");
 			return run;
 		}
 
@@ -153,14 +151,6 @@ namespace Tests
 				Assert.Contains("start CollectionCharacterPicture", run.log);
 				Assert.Equal(new List<string> { "c10010201" }, GetShownTextures("ui_collection_chara_gallery"));
 			}
-		}
-
-		///<summary>
-		///The resources the run loaded stay in Resource's instance after EngineLoop.Reset: drop it, so that the next test starts without them.
-		///</summary>
-		public void Dispose()
-		{
-			typeof(Resource).GetField("f_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		}
 
 		///<summary>
