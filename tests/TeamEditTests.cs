@@ -73,10 +73,19 @@ namespace Tests
 		}
 
 		[Fact]
-		public void SortShowsLevelsAndCapsAndFiltersHideCards()
+		public void DetailAndSortShowLevelsAndCapsAndFiltersHideCards()
 		{
 			using (GameRun run = StartToTeamEdit())
 			{
+				// (ja)カードに触れて離すと詳細：レベルとその上限、上限解放の段階
+				run.Run("touch " + CARD_3, "wait 40", "dump");
+				Assert.Contains("start TeamEditCharacterDetail", run.log);
+				Assert.Contains("profile_status/text_level \"[FFFFFF]Lv.3/30[-]\"", run.log);
+				Assert.Contains("profile_status/text_level_limit \"[FFFFFF]上限Lv.2[-]\"", run.log);
+				// (ja)戻る（端末の戻るキーは一番新しい画面へ）
+				run.Run("key escape", "wait 40");
+				Assert.Contains("end TeamEditCharacterDetail", run.log);
+
 				// (ja)並び替え：レベル、降順
 				run.Run("tap button_sort_5/button", "wait 40", "tap button_3/button", "wait 3", "tap button_desc/button", "wait 3", "tap button_decided/button", "wait 40");
 				Assert.Equal(new string[] { "Lv.3/30", "Lv.2/25", "Lv.1/20" }, GetCardTexts());
