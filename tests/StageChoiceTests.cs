@@ -32,12 +32,10 @@ namespace Tests
 		}
 
 		///<summary>
-		///From the start to the area map, as GameRun.StartToHome goes, with this player's data: the startup notice
-		///(shown once a day, so once a process) is closed by the back key.
+		///From the start to the area map with this player's data: the startup notice is closed by the back key.
 		///</summary>
 		private static GameRun StartToAreaSelect(string playerData, string areaList = AREA_LIST)
 		{
-			Work.lastStartupInfoViewTime = 0;
 			GameRun run = new GameRun();
 			run.SetReply("AreaList", areaList);
 			run.SetReply("HelperList", HELPER_LIST);
