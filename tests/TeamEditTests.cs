@@ -97,7 +97,7 @@ namespace Tests
 				// (ja)所属：グループ2（誰もいない）
 				run.Run("tap button_sort_4/button", "wait 40", "tap button_3/button", "wait 3", "tap button_decided/button", "wait 40", "dump");
 				Assert.Empty(GetCardTexts());
-				Assert.Contains("ui_formation_bottom/text_1 \"[FFFFFF]Set none[-]\"", run.log);
+				Assert.Contains("ui_formation_bottom/text_1 \"[FFFFFF]表示できるキャラクターがいません[-]\"", run.log);
 			}
 		}
 
