@@ -10,7 +10,7 @@ namespace Tests
 	///Places and cards in screen pixels (the menus' camera shows 1136 x 757 menu units in a band of the 640 x 1136 screen).
 	///</summary>
 	[Collection("engine")]
-	public class TeamEditTests : System.IDisposable
+	public class TeamEditTests
 	{
 		///<summary>A player whose tutorials are done, with three characters (level caps 1 to 3), the first two in team 1 (its leader the first).</summary>
 		public const string PLAYER_DATA = "{\"userInfo\":{\"user\":{\"name\":\"Hanako\",\"exp\":120,\"lifeCnt\":20,\"coinCnt\":3000,\"goldCnt\":50}},"
@@ -38,11 +38,9 @@ namespace Tests
 		public static GameRun StartToClassroom(string playerData, string tapButton)
 		{
 			GameRun run = new GameRun();
-			run.SetReply("PlayerDataGet", playerData);
-			run.player.Start("Evlelia.Main");
-			// (ja)GameRun.StartToHome の道のり、ホームの最初のお知らせを閉じてから、教室、パーティ編成へ
-			run.Run("wait 260", "tap button_yes/button", "wait 60", "tap button_name/button", "wait 5", "type Hanako", "wait 10",
-				"tap button_decided/button", "wait 30", "tap button_yes/button", "wait 100", "touch 320 568", "wait 200", "key escape", "wait 60", "tap button_team/button", "wait 100", tapButton, "wait 150");
+			run.StartToHome(playerData);
+			// (ja)ホームの最初のお知らせを閉じてから、教室、その画面へ
+			run.Run("key escape", "wait 60", "tap button_team/button", "wait 100", tapButton, "wait 150");
 			return run;
 		}
 
@@ -75,10 +73,19 @@ namespace Tests
 		}
 
 		[Fact]
-		public void SortShowsLevelsAndCapsAndFiltersHideCards()
+		public void DetailAndSortShowLevelsAndCapsAndFiltersHideCards()
 		{
 			using (GameRun run = StartToTeamEdit())
 			{
+				// (ja)カードに触れて離すと詳細：レベルとその上限、上限解放の段階
+				run.Run("touch " + CARD_3, "wait 40", "dump");
+				Assert.Contains("start TeamEditCharacterDetail", run.log);
+				Assert.Contains("profile_status/text_level \"[FFFFFF]Lv.3/30[-]\"", run.log);
+				Assert.Contains("profile_status/text_level_limit \"[FFFFFF]上限Lv.2[-]\"", run.log);
+				// (ja)戻る（端末の戻るキーは一番新しい画面へ）
+				run.Run("key escape", "wait 40");
+				Assert.Contains("end TeamEditCharacterDetail", run.log);
+
 				// (ja)並び替え：レベル、降順
 				run.Run("tap button_sort_5/button", "wait 40", "tap button_3/button", "wait 3", "tap button_desc/button", "wait 3", "tap button_decided/button", "wait 40");
 				Assert.Equal(new string[] { "Lv.3/30", "Lv.2/25", "Lv.1/20" }, GetCardTexts());
@@ -90,7 +97,7 @@ namespace Tests
 				// (ja)所属：グループ2（誰もいない）
 				run.Run("tap button_sort_4/button", "wait 40", "tap button_3/button", "wait 3", "tap button_decided/button", "wait 40", "dump");
 				Assert.Empty(GetCardTexts());
-				Assert.Contains("ui_formation_bottom/text_1 \"[FFFFFF]Set none[-]\"", run.log);
+				Assert.Contains("ui_formation_bottom/text_1 \"[FFFFFF]表示できるキャラクターがいません[-]\"", run.log);
 			}
 		}
 
@@ -153,14 +160,6 @@ namespace Tests
 				Assert.Contains("start CollectionCharacterPicture", run.log);
 				Assert.Equal(new List<string> { "c10010201" }, GetShownTextures("ui_collection_chara_gallery"));
 			}
-		}
-
-		///<summary>
-		///The resources the run loaded stay in Resource's instance after EngineLoop.Reset: drop it, so that the next test starts without them.
-		///</summary>
-		public void Dispose()
-		{
-			typeof(Resource).GetField("f_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		}
 
 		///<summary>
