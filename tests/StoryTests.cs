@@ -15,14 +15,11 @@ namespace Tests
 			+ "\"stageInfo\":{\"clearMissionCnt\":0,\"stage\":[],\"area\":[],\"closedStageIds\":[]},\"itemInfo\":{\"item\":[]},\"tutorialId\":[]}";
 
 		///<summary>
-		///From Main through the terms, the name entry and the title's touch to Home, as a new player (or with this player data).
+		///From Main to Home as GameRun goes, as a new player (or with this player data).
 		///</summary>
 		public static void StartAsNewPlayer(GameRun run, string playerData = NEW_PLAYER_DATA)
 		{
-			run.SetReply("PlayerDataGet", playerData);
-			run.player.Start("Evlelia.Main");
-			run.Run("wait 260", "tap button_close/button", "wait 30", "tap button_yes/button", "wait 60", "tap button_name/button", "wait 5", "type Hanako", "wait 10",
-				"tap button_decided/button", "wait 30", "tap button_yes/button", "wait 100", "touch 320 568");
+			run.StartToHome(playerData);
 		}
 
 		[Fact]
@@ -31,7 +28,7 @@ namespace Tests
 			using (GameRun run = new GameRun())
 			{
 				StartAsNewPlayer(run);
-				run.Run("wait 250", "dump");
+				run.Run("wait 50", "dump");
 				Assert.Contains("start StoryPlayer", run.log);
 				Assert.True(IsBgmPlaying("bgm_story"));
 				Assert.False(IsShown("AnimPrefabs/story/chara_10001"));
@@ -64,19 +61,19 @@ namespace Tests
 			using (GameRun run = new GameRun())
 			{
 				StartAsNewPlayer(run);
+				run.Run("wait 50", "touch 320 568");
 				// (ja)文字送りの途中でタッチ：文が全て出て、タッチ待ちはそのまま
 				UILabel label = null;
-				for (int i = 0; i < 400 && (label == null || label.text.Length == 0); i++)
+				for (int i = 0; i < 400 && (label == null || !label.text.Contains("ぼく")); i++)
 				{
 					run.Run("wait 1");
 					GameObject message = GameObject.Find("text_message");
 					label = (message != null) ? message.GetComponent<UILabel>() : null;
 				}
-				Assert.True(label.text.Length < 30);
+				Assert.DoesNotContain("しよう", label.text);
 				run.Run("touch 320 568", "wait 30", "dump");
-				string log = run.log;
-				Assert.Contains("text_message \"[FFFFFF]ここは忍術学園。一年は組のよい子たちが忍者を目指して学んでいる。[-]\"", log);
-				Assert.DoesNotContain("ぼく、乱太郎", log);
+				Assert.Contains("text_message \"[FFFFFF]ぼく、乱太郎！いっしょに修行しよう！[-]\"", run.log);
+				Assert.DoesNotContain("end StoryPlayer", run.log);
 				Assert.Equal(0, EngineLoop.exceptionCount);
 			}
 		}

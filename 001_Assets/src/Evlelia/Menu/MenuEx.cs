@@ -39,22 +39,15 @@ namespace Evlelia
 		///<summary>(ja)通信がエラーで終わった時に呼ばれる（エラーダイアログが閉じた後）</summary>
 		protected virtual void OnConnectEventErrored(Network.ApiType apiType, Api.Base apiBase) { }
 
-		///<summary>(ja)チュートリアルの保存の通信が終わった時に呼ばれる（Tutorial.Save が成功した時、生きているメニュー全てに）</summary>
+		///<summary>(ja)チュートリアルの保存（このメニューが出させた説明の Tutorial.Save）の通信が成功して終わった時に呼ばれる</summary>
 		protected virtual void OnTutorialSaveConnectEnded(int tutorialID) { }
 
-		///<summary>
-		///(ja)チュートリアルの保存が終わったことを、生きているメニューに知らせる（Tutorial から）
-		///</summary>
-		internal static void NotifyTutorialSaveConnectEnded(int tutorialID)
+		///<summary>(ja)チュートリアル（Work.tutorial）から：保存の通信が終わった（終了したメニューには知らせない）</summary>
+		internal void NotifyTutorialSaveConnectEnded(int tutorialID)
 		{
-			Menu[] menus = f_menus.ToArray();
-			for (int i = 0; i < menus.Length; i++)
+			if (this != null && !IsExited())
 			{
-				MenuEx menuEx = menus[i] as MenuEx;
-				if (menuEx != null && !menuEx.IsExited())
-				{
-					menuEx.OnTutorialSaveConnectEnded(tutorialID);
-				}
+				OnTutorialSaveConnectEnded(tutorialID);
 			}
 		}
 

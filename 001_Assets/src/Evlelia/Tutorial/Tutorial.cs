@@ -35,6 +35,7 @@ namespace Evlelia
 		private Vector3 f_swipeFrom;
 		private Vector3 f_swipeTo;
 		private Api.TutorialSave f_apiTutorialSave;
+		private MenuEx f_menu;						// (ja)説明を出させたメニュー（保存の終わりを知らせる）
 		private StoryPlayer f_storyPlayer;			// (ja)スクリプトのあるページのストーリー
 
 		public override void OnAwake()
@@ -52,7 +53,6 @@ namespace Evlelia
 			base.OnUpdate();
 			UpdatePage();
 			UpdateSwipe();
-			UpdateSave();
 		}
 
 		public override void OnDestroy()
@@ -72,6 +72,15 @@ namespace Evlelia
 		///</summary>
 		public void SetTutorialID(int tutorialID, int phaseNo, int numPages, bool baseShown = false, bool touchClosed = false)
 		{
+			SetTutorialID(tutorialID, phaseNo, numPages, baseShown, touchClosed, null);
+		}
+
+		///<summary>
+		///(ja)メニュー menu が出させる説明（保存が終わると menu の OnTutorialSaveConnectEnded が呼ばれる）
+		///</summary>
+		public void SetTutorialID(int tutorialID, int phaseNo, int numPages, bool baseShown, bool touchClosed, MenuEx menu)
+		{
+			f_menu = menu;
 			f_tutorialID = tutorialID;
 			f_phaseNo = phaseNo;
 			f_numPages = numPages;
@@ -95,7 +104,7 @@ namespace Evlelia
 		///</summary>
 		public void NextPhase()
 		{
-			SetTutorialID(f_tutorialID, f_phaseNo + 1, f_numPages, f_baseShown, f_touchClosed);
+			SetTutorialID(f_tutorialID, f_phaseNo + 1, f_numPages, f_baseShown, f_touchClosed, f_menu);
 		}
 
 		///<summary>
@@ -125,6 +134,7 @@ namespace Evlelia
 
 		private void UpdatePage()
 		{
+			UpdateSave();
 			if (f_storyPlayer != null)
 			{
 				// (ja)ストーリーが終わったら次のページへ
@@ -316,7 +326,15 @@ namespace Evlelia
 		}
 
 		///<summary>
-		///(ja)保存が成功したら、メニューに知らせる
+		///(ja)保存の通信中か
+		///</summary>
+		public bool IsConnecting()
+		{
+			return f_apiTutorialSave != null && Network.IsConnecting();
+		}
+
+		///<summary>
+		///(ja)保存が成功して終わったら、説明を出させたメニューに知らせる
 		///</summary>
 		private void UpdateSave()
 		{
@@ -326,18 +344,10 @@ namespace Evlelia
 			}
 			Api.TutorialSave api = f_apiTutorialSave;
 			f_apiTutorialSave = null;
-			if (Network.IsSuccess(api))
+			if (Network.IsSuccess(api) && f_menu != null)
 			{
-				MenuEx.NotifyTutorialSaveConnectEnded(api.request.tutorialId);
+				f_menu.NotifyTutorialSaveConnectEnded(api.request.tutorialId);
 			}
-		}
-
-		///<summary>
-		///(ja)保存の通信中か
-		///</summary>
-		public bool IsConnecting()
-		{
-			return f_apiTutorialSave != null && Network.IsConnecting();
 		}
 
 		//----- (ja)里庵（ガチャ）のチュートリアル -----
