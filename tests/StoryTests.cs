@@ -81,6 +81,41 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void AClearedEventStagesStoryButtonPlaysItsTwoStoriesAndReturnsToTheStageMap()
+		{
+			using (GameRun run = new GameRun())
+			{
+				string missions = "{\"id\":1,\"cleared\":true,\"rewardType\":3,\"numRewards\":100,\"rewardId\":0}";
+				missions += "," + missions.Replace("\"id\":1", "\"id\":2") + "," + missions.Replace("\"id\":1", "\"id\":3");
+				run.SetReply("AreaList", "{\"mainScenarioAreas\":[],\"subScenarioAreas\":[],\"eventAreas\":[{\"areaId\":13901011,\"firstPlayDt\":1,\"clearMissionCnt\":3}],"
+					+ "\"trainingPlaceAreas\":[],\"openAreaId\":[13901011],\"openStage\":[{\"areaId\":13901011,\"stageId\":13901101}]}");
+				run.SetReply("StageList", "{\"stages\":[{\"id\":13901101,\"highScore\":0,\"firstClearDt\":1,\"rewardType\":3,\"numRewards\":50,\"rewardId\":0,\"waveId\":1,\"missions\":[" + missions + "],\"waves\":[]}]}");
+				run.StartToHome(GameRun.PLAYER_DATA.Replace("\"stage\":[]", "\"stage\":[{\"areaId\":13901011,\"stageId\":13901101,\"firstClearDt\":1}]")
+					.Replace("\"tutorialId\":[100,301]", "\"tutorialId\":[61,100,301]"));
+				run.Run("key escape", "wait 60", "tap button_play/button", "wait 100", "tap MenuPrefabs/area/button_area_91/button", "wait 100",
+					"tap button_stage_01/button", "wait 60", "tap MenuPrefabs/area/button_story_small/button", "wait 120", "dump");
+				Assert.True(IsBgmPlaying("bgm_story"));
+				run.Run("touch 320 568", "wait 100", "dump", "touch 320 568", "wait 60", "dump", "touch 320 568", "wait 120", "dump");
+				Assert.True(IsBgmPlaying("bgm_funny"));
+				run.Run("touch 320 568", "wait 60", "dump", "touch 320 568", "wait 100");
+
+				string log = run.log;
+				string[] texts = { "裏山に何かいるみたいだよ。", "乱太郎、待ってくれよ～！", "きり丸、あそこを見て！", "なんだ、ただのタヌキだったのか。", "学園に帰ろう！" };
+				int last = log.IndexOf("end StageSelect (exit 3)");
+				foreach (string text in texts)
+				{
+					int next = log.IndexOf("text_message \"[FFFFFF]" + text + "[-]\"");
+					Assert.True(next > last, text);
+					last = next;
+				}
+				Assert.Contains("text_name \"[FFFFFF]きり丸[-]\"", log);
+				Assert.Equal(2, log.Split("end StoryPlayer").Length - 1);
+				Assert.True(log.LastIndexOf("start StageSelect") > log.LastIndexOf("end StoryPlayer"));
+				Assert.Equal(0, EngineLoop.exceptionCount);
+			}
+		}
+
 		///<summary>Whether an active object of that name is under the story.</summary>
 		public static bool IsShown(string name)
 		{
