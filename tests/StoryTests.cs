@@ -86,15 +86,8 @@ namespace Tests
 		{
 			using (GameRun run = new GameRun())
 			{
-				string missions = "{\"id\":1,\"cleared\":true,\"rewardType\":3,\"numRewards\":100,\"rewardId\":0}";
-				missions += "," + missions.Replace("\"id\":1", "\"id\":2") + "," + missions.Replace("\"id\":1", "\"id\":3");
-				run.SetReply("AreaList", "{\"mainScenarioAreas\":[],\"subScenarioAreas\":[],\"eventAreas\":[{\"areaId\":13901011,\"firstPlayDt\":1,\"clearMissionCnt\":3}],"
-					+ "\"trainingPlaceAreas\":[],\"openAreaId\":[13901011],\"openStage\":[{\"areaId\":13901011,\"stageId\":13901101}]}");
-				run.SetReply("StageList", "{\"stages\":[{\"id\":13901101,\"highScore\":0,\"firstClearDt\":1,\"rewardType\":3,\"numRewards\":50,\"rewardId\":0,\"waveId\":1,\"missions\":[" + missions + "],\"waves\":[]}]}");
-				run.StartToHome(GameRun.PLAYER_DATA.Replace("\"stage\":[]", "\"stage\":[{\"areaId\":13901011,\"stageId\":13901101,\"firstClearDt\":1}]")
-					.Replace("\"tutorialId\":[100,301]", "\"tutorialId\":[61,100,301]"));
-				run.Run("key escape", "wait 60", "tap button_play/button", "wait 100", "tap MenuPrefabs/area/button_area_91/button", "wait 100",
-					"tap button_stage_01/button", "wait 60", "tap MenuPrefabs/area/button_story_small/button", "wait 120", "dump");
+				StartToTheEventStage(run, 1);
+				run.Run("tap MenuPrefabs/area/button_story_small/button", "wait 120", "dump");
 				Assert.True(IsBgmPlaying("bgm_story"));
 				run.Run("touch 320 568", "wait 100", "dump", "touch 320 568", "wait 60", "dump", "touch 320 568", "wait 120", "dump");
 				Assert.True(IsBgmPlaying("bgm_funny"));
@@ -114,6 +107,39 @@ namespace Tests
 				Assert.True(log.LastIndexOf("start StageSelect") > log.LastIndexOf("end StoryPlayer"));
 				Assert.Equal(0, EngineLoop.exceptionCount);
 			}
+		}
+
+		[Fact]
+		public void AnEventStageNotYetClearedPlaysItsStartStoryBeforeTheBattle()
+		{
+			using (GameRun run = new GameRun())
+			{
+				run.SetReply("HelperList", "{\"friends\":[{\"code\":200001,\"name\":\"Tarou\",\"playerExp\":300,\"mstCharaId\":10003101,\"levelcap\":1,\"exp\":0,\"lastLoginDt\":0,\"isFriend\":1}]}");
+				StartToTheEventStage(run, 0);
+				run.Run("tap MenuPrefabs/common/button_play_guts/button", "wait 120", "touch 320 1000", "tap button_friend_0/button", "wait 10",
+					"tap MenuPrefabs/common/button_next/button", "wait 120", "tap MenuPrefabs/common/button_play/button", "wait 300", "dump");
+				Assert.Contains("text_message \"[FFFFFF]裏山に何かいるみたいだよ。[-]\"", run.log);
+				Assert.DoesNotContain("] start Game\n", run.log);
+				run.Run("touch 320 568", "wait 100", "touch 320 568", "wait 60", "touch 320 568", "wait 200");
+				Assert.True(run.log.IndexOf("] start Game\n") > run.log.IndexOf("end StoryPlayer"));
+				Assert.DoesNotContain("なんだ、ただのタヌキだったのか。", run.log);
+			}
+		}
+
+		///<summary>
+		///From the start to the event area's stage detail: the stage cleared at firstClearDt (0: not yet), tutorial 21 (the battle's) and 61 (the areas') done.
+		///</summary>
+		private static void StartToTheEventStage(GameRun run, int firstClearDt)
+		{
+			string missions = "{\"id\":1,\"cleared\":true,\"rewardType\":3,\"numRewards\":100,\"rewardId\":0}";
+			missions += "," + missions.Replace("\"id\":1", "\"id\":2") + "," + missions.Replace("\"id\":1", "\"id\":3");
+			run.SetReply("AreaList", "{\"mainScenarioAreas\":[],\"subScenarioAreas\":[],\"eventAreas\":[{\"areaId\":13901011,\"firstPlayDt\":1,\"clearMissionCnt\":3}],"
+				+ "\"trainingPlaceAreas\":[],\"openAreaId\":[13901011],\"openStage\":[{\"areaId\":13901011,\"stageId\":13901101}]}");
+			run.SetReply("StageList", "{\"stages\":[{\"id\":13901101,\"highScore\":0,\"firstClearDt\":" + firstClearDt + ",\"rewardType\":3,\"numRewards\":50,\"rewardId\":0,\"waveId\":1,\"missions\":[" + missions + "],\"waves\":[]}]}");
+			run.StartToHome(GameRun.PLAYER_DATA.Replace("\"stage\":[]", "\"stage\":[{\"areaId\":13901011,\"stageId\":13901101,\"firstClearDt\":" + firstClearDt + "}]")
+				.Replace("\"area\":[]", "\"area\":[{\"areaId\":13901011,\"firstClearDt\":0}]").Replace("\"tutorialId\":[100,301]", "\"tutorialId\":[21,61,100,301]"));
+			run.Run("key escape", "wait 60", "tap button_play/button", "wait 100", "tap MenuPrefabs/area/button_area_91/button", "wait 100",
+				"tap button_stage_01/button", "wait 60");
 		}
 
 		///<summary>Whether an active object of that name is under the story.</summary>
