@@ -9,10 +9,15 @@ namespace Tests
 	public class TutorialTests
 	{
 		[Fact]
-		public void ANewPlayersFirstPageShowsItsTextAndItsButtonLeadsToTheAdventure()
+		public void ANewPlayersPagesShowTheirTextsAndLeadThroughTheStageChoiceToTheTutorialBattle()
 		{
 			using (GameRun run = new GameRun())
 			{
+				string stage = "{\"id\":13101101,\"highScore\":0,\"firstClearDt\":0,\"rewardType\":3,\"numRewards\":50,\"rewardId\":0,\"waveId\":1,\"missions\":["
+					+ "{\"id\":1,\"cleared\":false,\"rewardType\":3,\"numRewards\":100,\"rewardId\":0},{\"id\":2,\"cleared\":false,\"rewardType\":3,\"numRewards\":100,\"rewardId\":0},"
+					+ "{\"id\":3,\"cleared\":false,\"rewardType\":3,\"numRewards\":100,\"rewardId\":0}],\"waves\":[]}";
+				run.SetReply("StageList", "{\"stages\":[" + stage + "," + stage.Replace("13101101", "13101102") + "," + stage.Replace("13101101", "13101103") + "]}");
+				run.SetReply("HelperList", "{\"friends\":[{\"code\":200001,\"name\":\"Tarou\",\"playerExp\":300,\"mstCharaId\":10003101,\"levelcap\":1,\"exp\":0,\"lastLoginDt\":0,\"isFriend\":1}]}");
 				run.SetReply("AreaList", "{\"mainScenarioAreas\":[{\"areaId\":13101011,\"firstPlayDt\":0,\"clearMissionCnt\":0}],\"subScenarioAreas\":[],\"eventAreas\":[],"
 					+ "\"trainingPlaceAreas\":[],\"openAreaId\":[13101011],\"openStage\":[{\"areaId\":13101011,\"stageId\":13101101}]}");
 				run.StartToHome(StoryTests.NEW_PLAYER_DATA);
@@ -24,9 +29,25 @@ namespace Tests
 				Assert.DoesNotContain("start AreaSelect", run.log);
 				run.Run("tap button_1/button", "wait 30");
 				Assert.Null(GameObject.Find("text_1"));
-				run.Run("tap button_play/button", "wait 60");
+				run.Run("tap button_play/button", "wait 120");
 				Assert.Contains("start AreaSelect", run.log);
 				Assert.Null(run.server.GetLastRequest("TutorialSave"));
+
+				// (ja)ステージの地図、ステージ、助っ人の説明を経て、チュートリアルの戦いへ
+				run.Run("tap MenuPrefabs/area/button_area_01/button", "wait 100", "dump", "touch 320 568", "wait 30", "tap button_stage_01/button", "wait 60", "touch 320 568", "wait 30",
+					"dump", "tap button_1/button", "wait 30", "tap MenuPrefabs/common/button_play_guts/button", "wait 120", "dump", "tap button_1/button", "wait 30",
+					"tap MenuPrefabs/common/button_next/button", "wait 120", "tap MenuPrefabs/common/button_play/button", "wait 300", "dump");
+				string log = run.log;
+				string[] pages = { "修行するステージを選んでね。", "「スタート」で修行を始めよう！", "いっしょに戦う助っ人を選んでね。", "キャラクターを引っぱって、離すと飛んでいくよ。" };
+				int last = 0;
+				foreach (string page in pages)
+				{
+					int next = log.IndexOf("text_1 \"[FFFFFF]" + page + "[-]\"");
+					Assert.True(next > last, page);
+					last = next;
+				}
+				Assert.Contains("13101101", run.server.GetLastRequest("GameTutorialStart"));
+				Assert.Null(run.server.GetLastRequest("GameStart"));
 				Assert.Equal(0, EngineLoop.exceptionCount);
 			}
 		}
