@@ -26,6 +26,8 @@ namespace Tests
 			stageList.stages = new List<Evlelia.Api.StageList.Stage>();
 			stageList.stages.Add(new Evlelia.Api.StageList.Stage());
 			stageList.stages[0].id = 13101101;
+			stageList.stages[0].rewardType = 4;
+			stageList.stages[0].numRewards = 100;
 			Work.serverSaveData.SyncStageMissionData(13101011, stageList);
 			Work.decidedAreaID = 13101011;
 			Work.playStageID = 13101101;
@@ -64,6 +66,25 @@ namespace Tests
 				Assert.NotNull(gameEnd);
 				Assert.Contains("\"result\":1", gameEnd);
 				Assert.Contains("\"characters\":[{\"charaId\":1,\"addExp\":20},{\"charaId\":2,\"addExp\":22}]", gameEnd);
+			}
+		}
+		[Fact]
+		public void PauseResumesAndItsGiveUpRetiresWithGameRetire()
+		{
+			using (GameRun run = new GameRun())
+			{
+				StartBattle(run);
+				run.Run("tap MenuPrefabs/game/button_game_pause/button", "wait 60", "dump", "tap button_restart/button", "wait 60");
+				Assert.Contains("ゴールド100枚", run.log);
+				Assert.Contains("end PauseMenu", run.log);
+				Assert.Contains("start GameMenu", run.log);
+				run.Run(THROW_WAVE_1, "wait 300");
+				run.Run("key escape", "wait 60", "tap button_cancel/button", "wait 30", "dump");
+				Assert.Contains("ミッションをあきらめますか？", run.log);
+				run.Run("tap button_yes/button", "wait 100");
+				Assert.Equal("{\"gameId\":15,\"dailymission\":{\"missionId\":0,\"score\":0}}", run.server.GetLastRequest("GameRetire"));
+				Assert.Null(run.server.GetLastRequest("GameEnd"));
+				Assert.Contains("end Game (exit 1)", run.log);
 			}
 		}
 	}

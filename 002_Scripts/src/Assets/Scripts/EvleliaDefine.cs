@@ -631,7 +631,6 @@ namespace Evlelia{
 		{
 			WaveClear = 0,
 			SURVIVAL = 1,
-			Clear = WaveClear,
 			Endless = SURVIVAL,
 			Score1 = 2,
 			Special = 3,
@@ -639,6 +638,7 @@ namespace Evlelia{
 			QualityScore = 5,
 			Score = 6,
 			TURN_LIMIT = 7,
+			Clear = TURN_LIMIT,
 			DefeatEnemy = TURN_LIMIT,
 			DefeatNumber = TURN_LIMIT,
 			ATTACK_COUNT_DOWN = 8,
