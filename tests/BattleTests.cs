@@ -21,13 +21,25 @@ namespace Tests
 		public static void StartBattle(GameRun run)
 		{
 			Network.SetBackToTitle(false);	// (ja)前のテストの通信エラーが残らないように
-			run.StartToHome();
+			// (ja)GameRun.StartToHome と同じ道のり：キャラクターのレベル上限は character_levelcap_info の番号
+			run.SetReply("PlayerDataGet", GameRun.PLAYER_DATA.Replace("\"levelcap\":20", "\"levelcap\":1"));
+			run.player.Start("Evlelia.Main");
+			run.Run("wait 260", "tap button_yes/button", "wait 60", "tap button_name/button", "wait 5", "type Hanako", "wait 10",
+				"tap button_decided/button", "wait 30", "tap button_yes/button", "wait 100", "touch 320 568", "wait 200");
 			Evlelia.Api.StageList.Response stageList = new Evlelia.Api.StageList.Response();
 			stageList.stages = new List<Evlelia.Api.StageList.Stage>();
 			stageList.stages.Add(new Evlelia.Api.StageList.Stage());
 			stageList.stages[0].id = 13101101;
 			stageList.stages[0].rewardType = 4;
 			stageList.stages[0].numRewards = 100;
+			for (int i = 1; i <= 3; i++)
+			{
+				Evlelia.Api.StageList.Mission mission = new Evlelia.Api.StageList.Mission();
+				mission.id = i;
+				mission.rewardType = 3;
+				mission.numRewards = 10 * i;
+				stageList.stages[0].missions.Add(mission);
+			}
 			Work.serverSaveData.SyncStageMissionData(13101011, stageList);
 			Work.decidedAreaID = 13101011;
 			Work.playStageID = 13101101;
