@@ -1,0 +1,136 @@
+using System.Reflection;
+using Evlelia;
+using Xunit;
+
+namespace Tests
+{
+	///<summary>
+	///The result after a battle: from the stage choice into the battle, its clear (GameEnd's reply), the result's screens and back to Home.
+	///</summary>
+	[Collection("engine")]
+	public class GameResultTests
+	{
+		private const string AREA_LIST = "{\"mainScenarioAreas\":[{\"areaId\":13101011,\"firstPlayDt\":1,\"clearMissionCnt\":0}],"
+			+ "\"subScenarioAreas\":[],\"eventAreas\":[],\"trainingPlaceAreas\":[],\"openAreaId\":[13101011],\"openStage\":[{\"areaId\":13101011,\"stageId\":13101101}]}";
+
+		///<summary>Stage 1 of the first area: mission 1 cleared before, each mission rewarding coins.</summary>
+		private const string STAGE_LIST = "{\"stages\":[{\"id\":13101101,\"highScore\":0,\"firstClearDt\":0,\"rewardType\":3,\"numRewards\":50,\"rewardId\":0,\"waveId\":1,"
+			+ "\"missions\":[{\"id\":1,\"cleared\":true,\"rewardType\":3,\"numRewards\":100,\"rewardId\":0},{\"id\":2,\"cleared\":false,\"rewardType\":3,\"numRewards\":100,\"rewardId\":0},"
+			+ "{\"id\":3,\"cleared\":false,\"rewardType\":3,\"numRewards\":100,\"rewardId\":0}],\"waves\":[]}]}";
+
+		private const string HELPER_LIST = "{\"friends\":[{\"code\":200002,\"name\":\"Jirou\",\"playerExp\":100,\"mstCharaId\":10020101,\"levelcap\":1,\"exp\":0,\"lastLoginDt\":0,\"isFriend\":0}]}";
+
+		///<summary>The server's answer to the clear: experience, the clear coins, mission 2 cleared and a new character among the drops.</summary>
+		private const string GAME_END = "{\"userExp\":400,\"clearReward\":300,\"clearMissionIds\":[1,2],\"dailyMissionId\":0,\"clearMissionCnt\":2,"
+			+ "\"characters\":[{\"charaId\":1,\"addExp\":150},{\"charaId\":2,\"addExp\":40}],"
+			+ "\"treasureRewards\":[{\"charaId\":3,\"mstCharaId\":10003101,\"levelcap\":1,\"exp\":0,\"lastGetDt\":1}],\"showAdvertising\":true}";
+
+		private static void SetField(object target, string name, object value)
+		{
+			target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+		}
+
+		///<summary>
+		///From the start through the stage choice (stage 1, the helper, no items) into the battle.
+		///</summary>
+		private static GameRun StartToBattle()
+		{
+			GameRun run = new GameRun();
+			run.SetReply("AreaList", AREA_LIST);
+			run.SetReply("HelperList", HELPER_LIST);
+			run.SetReply("StageList", STAGE_LIST);
+			run.StartToHome(GameRun.PLAYER_DATA.Replace("\"levelcap\":20", "\"levelcap\":1").Replace("\"tutorialId\":[", "\"tutorialId\":[61,"));
+			run.Run("key escape", "wait 60", "tap button_play/button", "wait 100", "tap MenuPrefabs/area/button_area_01/button", "wait 100",
+				"tap button_stage_01/button", "wait 60", "tap MenuPrefabs/common/button_play_guts/button", "wait 120", "touch 320 1000",
+				"tap button_friend_0/button", "wait 10", "tap MenuPrefabs/common/button_next/button", "wait 120", "tap MenuPrefabs/common/button_play/button");
+			for (int i = 0; i < 300 && Work.game == null; i++)
+			{
+				run.Run("wait 1");
+			}
+			return run;
+		}
+
+		///<summary>
+		///The battle's clear, as the battle hands it to the result: won, with drops, then the GameEnd connection.
+		///(interim, until the battle itself plays: the battle's own phases are skipped)
+		///</summary>
+		private static void ClearTheBattle(GameRun run)
+		{
+			Game game = Work.game;
+			SetField(game, "f_resultCode", Game.ResultCode.Win);
+			SetField(game, "f_characters", new GameCharacter[0]);
+			// (ja)戦闘の読み込みが作るステージの背景とそのカメラ
+			Stage stage = game.GetStage();
+			StageBG stageBG = stage.AddTask(typeof(StageBG)) as StageBG;
+			SetField(stageBG, "f_stageCamera", Graphic.GetInstance().AddCamera(game));
+			stage.f_stageBG = stageBG;
+			game.AddDropItem(1, Define.RewardType.Item, Define.TreasureBoxType.Default, 1, 2);
+			game.AddDropItem(1, Define.RewardType.Character, Define.TreasureBoxType.Default, 10003101, 1);
+			game.SetPhase(50, false);
+			for (int i = 0; i < 300 && game.GetPhase() != 60; i++)
+			{
+				run.Run("wait 1");
+			}
+			if (game.GetPhase() == 60)
+			{
+				game.SetPhase(61, false);
+			}
+		}
+
+		[Fact]
+		public void TheResultShowsTheLevelsAndScoreFromGameEndAndGoesBackHome()
+		{
+			using (GameRun run = StartToBattle())
+			{
+				run.SetReply("GameEnd", GAME_END);
+				ClearTheBattle(run);
+				Assert.Contains("\"result\":1", run.server.GetLastRequest("GameEnd"));
+				// (ja)ミッション、経験値とドロップ（新しいアイテムはタッチで閉じる）、新しいキャラ
+				run.Run("wait 200", "tap MenuPrefabs/common/button_next/button", "wait 350", "dump", "touch 320 568", "wait 200", "dump", "touch 320 568", "wait 100");
+				Assert.Contains("popup_game_result_2/text_getcoin \"[FFFFFF]コイン300枚[-]\"", run.log);
+				Assert.Contains("popup_game_result_2/text_exp \"[FFFFFF]100/[-]\"", run.log);
+				Assert.Contains("popup_game_result_2/text_exp_max \"[FFFFFF]300[-]\"", run.log);
+				Assert.Equal(3, HomeTests.GetHeaderNumber("user_level", "number_00_4"));
+				Assert.Contains("result_get_newitem/text_name \"[FFFFFF]おにぎり[-]\"", run.log);
+				Assert.Contains("result_get_newitem/text_num \"[FFFFFF]2[-]\"", run.log);
+				Assert.Contains("ui_townhouse_result_new_center/text_name \"[FFFFFF]しんべヱ[-]\"", run.log);
+				// (ja)プレイヤーのレベルアップ、キャラの経験値
+				run.Run("tap MenuPrefabs/common/button_next/button", "wait 100", "dump", "tap button_ok/button", "wait 300", "dump");
+				Assert.Contains("popup_lvup/text_lv \"[FFFFFF]プレイヤーレベルが3になりました！[-]\"", run.log);
+				Assert.Contains("item_icon_result_1guts/text_num \"[FFFFFF]22→23[-]\"", run.log);
+				Assert.Contains("ui_game_result_exp/text_exp \"[FFFFFF]30/80[-]\"", run.log);
+				Assert.Equal(4, Work.serverSaveData.GetCharaStatusOfUniqueID(1).level);
+				Assert.Equal(2, Work.serverSaveData.GetCharaStatusOfUniqueID(2).level);
+				Assert.NotNull(Work.serverSaveData.GetCharaStatusOfUniqueID(3));
+				// (ja)助っ人へのフレンド申請、広告はなく、ホームへ
+				run.Run("tap MenuPrefabs/common/button_next/button", "wait 100", "dump", "tap button_yes/button", "wait 100", "dump", "tap button_ok/button", "wait 300");
+				Assert.Contains("text_friends_add \"[FFFFFF]Jirouさんにフレンド申請を送りますか？[-]\"", run.log);
+				Assert.Contains("200002", run.server.GetLastRequest("FriendRequest"));
+				Assert.Contains("text_dialog \"[FFFFFF]フレンド申請を送りました[-]\"", run.log);
+				Assert.Contains("end Adfurikun", run.log);
+				Assert.Contains("end Game (exit 0)", run.log);
+				Assert.Contains("start Home", run.log.Substring(run.log.IndexOf("end Game")));
+				// (ja)ヘッダー：コインは 3000 + クリア 300 + ミッション 100 + レベルアップ 100、スタミナは全回復
+				Assert.Equal(3500, HomeTests.GetHeaderNumber("coin", "number_00_2"));
+				Assert.Equal(23, HomeTests.GetHeaderNumber("stamina", "number_00_2"));
+				Assert.Equal(3, HomeTests.GetHeaderNumber("ui1", "number_00_4"));
+			}
+		}
+
+		[Fact]
+		public void AnErrorFromGameEndGoesBackHomeWithoutTheResult()
+		{
+			using (GameRun run = StartToBattle())
+			{
+				run.SetReply("GameEnd", "{}", "{\"status\":0,\"status_param\":\"\",\"error_code\":900100}");
+				ClearTheBattle(run);
+				run.Run("wait 100", "dump", "tap button_ok/button", "wait 200");
+				Assert.Contains("text_dialog \"[FFFFFF]通信エラーが発生しました[-]\"", run.log);
+				Assert.DoesNotContain("start GameResult", run.log);
+				Assert.Contains("end Game (exit 1)", run.log);
+				Assert.Contains("start Home", run.log.Substring(run.log.IndexOf("end Game")));
+				Assert.Equal(3000, Work.serverSaveData.coin);
+			}
+		}
+	}
+}
