@@ -13,10 +13,13 @@ namespace Tests
 		private const string AREA_LIST = "{\"mainScenarioAreas\":[{\"areaId\":13101011,\"firstPlayDt\":1,\"clearMissionCnt\":0}],"
 			+ "\"subScenarioAreas\":[],\"eventAreas\":[],\"trainingPlaceAreas\":[],\"openAreaId\":[13101011],\"openStage\":[{\"areaId\":13101011,\"stageId\":13101101}]}";
 
-		///<summary>Stage 1 of the first area: mission 1 cleared before, each mission rewarding coins.</summary>
-		private const string STAGE_LIST = "{\"stages\":[{\"id\":13101101,\"highScore\":0,\"firstClearDt\":0,\"rewardType\":3,\"numRewards\":50,\"rewardId\":0,\"waveId\":1,"
-			+ "\"missions\":[{\"id\":1,\"cleared\":true,\"rewardType\":3,\"numRewards\":100,\"rewardId\":0},{\"id\":2,\"cleared\":false,\"rewardType\":3,\"numRewards\":100,\"rewardId\":0},"
-			+ "{\"id\":3,\"cleared\":false,\"rewardType\":3,\"numRewards\":100,\"rewardId\":0}],\"waves\":[]}]}";
+		///<summary>A stage of the area: mission 1 cleared before, each mission rewarding coins.</summary>
+		private static string GetStageList(int stageID)
+		{
+			return "{\"stages\":[{\"id\":" + stageID + ",\"highScore\":200,\"firstClearDt\":0,\"rewardType\":3,\"numRewards\":50,\"rewardId\":0,\"waveId\":1,"
+				+ "\"missions\":[{\"id\":1,\"cleared\":true,\"rewardType\":3,\"numRewards\":100,\"rewardId\":0},{\"id\":2,\"cleared\":false,\"rewardType\":3,\"numRewards\":100,\"rewardId\":0},"
+				+ "{\"id\":3,\"cleared\":false,\"rewardType\":3,\"numRewards\":100,\"rewardId\":0}],\"waves\":[]}]}";
+		}
 
 		private const string HELPER_LIST = "{\"friends\":[{\"code\":200002,\"name\":\"Jirou\",\"playerExp\":100,\"mstCharaId\":10020101,\"levelcap\":1,\"exp\":0,\"lastLoginDt\":0,\"isFriend\":0}]}";
 
@@ -33,15 +36,16 @@ namespace Tests
 		///<summary>
 		///From the start through the stage choice (stage 1, the helper, no items) into the battle.
 		///</summary>
-		private static GameRun StartToBattle()
+		private static GameRun StartToBattle(int areaNo = 1, int stageNo = 1)
 		{
 			GameRun run = new GameRun();
-			run.SetReply("AreaList", AREA_LIST);
+			int areaID = 13100011 + areaNo * 1000;
+			run.SetReply("AreaList", AREA_LIST.Replace("13101011", areaID.ToString()).Replace("13101101", (areaID + 89 + stageNo).ToString()));
 			run.SetReply("HelperList", HELPER_LIST);
-			run.SetReply("StageList", STAGE_LIST);
+			run.SetReply("StageList", GetStageList(areaID + 89 + stageNo));
 			run.StartToHome(GameRun.PLAYER_DATA.Replace("\"levelcap\":20", "\"levelcap\":1").Replace("\"tutorialId\":[", "\"tutorialId\":[61,"));
-			run.Run("key escape", "wait 60", "tap button_play/button", "wait 100", "tap MenuPrefabs/area/button_area_01/button", "wait 100",
-				"tap button_stage_01/button", "wait 60", "tap MenuPrefabs/common/button_play_guts/button", "wait 120", "touch 320 1000",
+			run.Run("key escape", "wait 60", "tap button_play/button", "wait 100", "tap MenuPrefabs/area/button_area_0" + areaNo + "/button", "wait 100",
+				"tap button_stage_0" + stageNo + "/button", "wait 60", "tap MenuPrefabs/common/button_play_guts/button", "wait 120", "touch 320 1000",
 				"tap button_friend_0/button", "wait 10", "tap MenuPrefabs/common/button_next/button", "wait 120", "tap MenuPrefabs/common/button_play/button");
 			for (int i = 0; i < 300 && Work.game == null; i++)
 			{
@@ -54,9 +58,11 @@ namespace Tests
 		///The battle's clear, as the battle hands it to the result: won, with drops, then the GameEnd connection.
 		///(interim, until the battle itself plays: the battle's own phases are skipped)
 		///</summary>
-		private static void ClearTheBattle(GameRun run)
+		private static void ClearTheBattle(GameRun run, int numTargetKill = 0, int numBossKill = 0)
 		{
 			Game game = Work.game;
+			SetField(game, "f_numTargetKill", new CryptInt(numTargetKill));
+			SetField(game, "f_numBossKill", new CryptInt(numBossKill));
 			SetField(game, "f_resultCode", Game.ResultCode.Win);
 			SetField(game, "f_characters", new GameCharacter[0]);
 			// (ja)戦闘の読み込みが作るステージの背景とそのカメラ
@@ -118,14 +124,33 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AScoreStageShowsTheScoreAndItsParts()
+		{
+			// (ja)2つ目のエリアのステージ1はスコアのステージ（クリアタイプ3）
+			using (GameRun run = StartToBattle(2, 1))
+			{
+				run.SetReply("GameEnd", GAME_END);
+				ClearTheBattle(run, 3, 1);
+				run.Run("wait 150", "dump", "tap button_detail/button", "wait 60", "dump");
+				Assert.Contains("popup_game_result_4/text_score_1 \"[FFFFFF]550[-]\"", run.log);
+				Assert.Contains("popup_game_result_4/text_score_2 \"[FFFFFF]550[-]\"", run.log);
+				Assert.Contains("popup_game_result_5/text_score_1 \"[FFFFFF]550点[-]\"", run.log);
+				Assert.Contains("result_text_score/text_1 \"[FFFFFF]倒した敵[-]\"\n  MenuPrefabs/game_result/result_text_score/text_2 \"[FFFFFF]×3[-]\"\n  MenuPrefabs/game_result/result_text_score/text_3 \"[FFFFFF]300[-]\"", run.log);
+				Assert.Contains("result_text_score/text_1 \"[FFFFFF]倒したボス[-]\"\n  MenuPrefabs/game_result/result_text_score/text_2 \"[FFFFFF]×1[-]\"\n  MenuPrefabs/game_result/result_text_score/text_3 \"[FFFFFF]250[-]\"", run.log);
+				run.Run("tap MenuPrefabs/common/button_back2/button", "wait 60", "tap MenuPrefabs/common/button_next/button", "wait 350", "dump");
+				Assert.Contains("popup_game_result_2/text_getcoin \"[FFFFFF]コイン300枚[-]\"", run.log);
+			}
+		}
+
+		[Fact]
 		public void AnErrorFromGameEndGoesBackHomeWithoutTheResult()
 		{
 			using (GameRun run = StartToBattle())
 			{
-				run.SetReply("GameEnd", "{}", "{\"status\":0,\"status_param\":\"\",\"error_code\":900100}");
+				run.SetReply("GameEnd", "{\"clearMissionIds\":[]}", "{\"status\":-1,\"status_param\":\"\",\"error_code\":900700}");
 				ClearTheBattle(run);
 				run.Run("wait 100", "dump", "tap button_ok/button", "wait 200");
-				Assert.Contains("text_dialog \"[FFFFFF]通信エラーが発生しました[-]\"", run.log);
+				Assert.Contains("text_dialog \"[FFFFFF]このエリアの期間は終わりました[-]\"", run.log);
 				Assert.DoesNotContain("start GameResult", run.log);
 				Assert.Contains("end Game (exit 1)", run.log);
 				Assert.Contains("start Home", run.log.Substring(run.log.IndexOf("end Game")));
