@@ -35,6 +35,7 @@ namespace Evlelia
 		private Vector3 f_swipeFrom;
 		private Vector3 f_swipeTo;
 		private Api.TutorialSave f_apiTutorialSave;
+		private StoryPlayer f_storyPlayer;			// (ja)スクリプトのあるページのストーリー
 
 		public override void OnAwake()
 		{
@@ -51,6 +52,7 @@ namespace Evlelia
 			base.OnUpdate();
 			UpdatePage();
 			UpdateSwipe();
+			UpdateSave();
 		}
 
 		public override void OnDestroy()
@@ -123,6 +125,17 @@ namespace Evlelia
 
 		private void UpdatePage()
 		{
+			if (f_storyPlayer != null)
+			{
+				// (ja)ストーリーが終わったら次のページへ
+				if (f_storyPlayer.IsExited())
+				{
+					f_storyPlayer = null;
+					f_pageIndex++;
+					ShowPage();
+				}
+				return;
+			}
 			if (IsEndPage() || !f_touchClosed)
 			{
 				return;
@@ -146,6 +159,14 @@ namespace Evlelia
 				return;
 			}
 			TutorialInfo pageInfo = (f_pageIndex < f_pageInfos.Count) ? f_pageInfos[f_pageIndex] : null;
+			if (pageInfo != null && pageInfo.type == Define.TutorialType.Script)
+			{
+				// (ja)スクリプトのあるページはストーリーを再生する
+				Hide(MENU_WINDOW);
+				f_storyPlayer = AddTask(typeof(StoryPlayer)) as StoryPlayer;
+				f_storyPlayer.InitParam(pageInfo.scriptFileName, pageInfo.scriptTextFileName);
+				return;
+			}
 			SetText((pageInfo != null) ? pageInfo.text : string.Empty, MENU_WINDOW, TEXT_NAME);
 			Show(MENU_WINDOW);
 			if (f_touchClosed)
@@ -167,7 +188,7 @@ namespace Evlelia
 		///</summary>
 		protected override void OnButtonDecided(string buttonName, int spriteIndex)
 		{
-			if (spriteIndex != MENU_WINDOW || buttonName != BUTTON_NAME_NEXT || IsEndPage() || f_touchClosed)
+			if (spriteIndex != MENU_WINDOW || buttonName != BUTTON_NAME_NEXT || IsEndPage() || f_touchClosed || f_storyPlayer != null)
 			{
 				return;
 			}
@@ -292,6 +313,23 @@ namespace Evlelia
 			f_apiTutorialSave = new Api.TutorialSave();
 			f_apiTutorialSave.request.tutorialId = f_tutorialID;
 			Network.RequestToServer(f_apiTutorialSave);
+		}
+
+		///<summary>
+		///(ja)保存が成功したら、メニューに知らせる
+		///</summary>
+		private void UpdateSave()
+		{
+			if (f_apiTutorialSave == null || Network.IsConnecting())
+			{
+				return;
+			}
+			Api.TutorialSave api = f_apiTutorialSave;
+			f_apiTutorialSave = null;
+			if (Network.IsSuccess(api))
+			{
+				MenuEx.NotifyTutorialSaveConnectEnded(api.request.tutorialId);
+			}
 		}
 
 		///<summary>
