@@ -416,7 +416,7 @@ namespace Evlelia
 			}
 			f_tutorialID = tutorialID;
 			f_tutorialPhaseNo = phaseNo;
-			Work.tutorial.SetTutorialID(tutorialID, phaseNo, numPages, baseShown, touchClosed);
+			Work.tutorial.SetTutorialID(tutorialID, phaseNo, numPages, baseShown, touchClosed, this);
 		}
 
 		private void UpdateTutorial()

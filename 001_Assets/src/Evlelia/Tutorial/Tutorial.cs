@@ -36,6 +36,7 @@ namespace Evlelia
 		private Vector3 f_swipeTo;
 		private Api.TutorialSave f_apiTutorialSave;
 		private StoryPlayer f_storyPlayer;			// (ja)スクリプトのあるページのストーリー
+		private Menu f_menu;						// (ja)説明を出させたメニュー（見終わったら OnTutorialPageEnded を受ける）
 
 		public override void OnAwake()
 		{
@@ -68,10 +69,11 @@ namespace Evlelia
 
 		///<summary>
 		///(ja)チュートリアル tutorialID のフェーズ phaseNo の説明を numPages ページ出す.
-		///(ja)baseShown なら後ろを暗くし、touchClosed ならタッチでページを進める
+		///(ja)baseShown なら後ろを暗くし、touchClosed ならタッチでページを進める. menu：出させたメニュー（Menu.SetTutorialID から）
 		///</summary>
-		public void SetTutorialID(int tutorialID, int phaseNo, int numPages, bool baseShown = false, bool touchClosed = false)
+		public void SetTutorialID(int tutorialID, int phaseNo, int numPages, bool baseShown = false, bool touchClosed = false, Menu menu = null)
 		{
+			f_menu = menu;
 			f_tutorialID = tutorialID;
 			f_phaseNo = phaseNo;
 			f_numPages = numPages;
@@ -91,10 +93,15 @@ namespace Evlelia
 		}
 
 		///<summary>
-		///(ja)次のフェーズの説明を出す
+		///(ja)次のフェーズの説明を出す（出させたメニューが見終わりを受ける）
 		///</summary>
 		public void NextPhase()
 		{
+			if (f_menu != null && !f_menu.IsExited())
+			{
+				f_menu.SetTutorialID(f_tutorialID, f_phaseNo + 1, f_numPages, f_baseShown, f_touchClosed);
+				return;
+			}
 			SetTutorialID(f_tutorialID, f_phaseNo + 1, f_numPages, f_baseShown, f_touchClosed);
 		}
 
