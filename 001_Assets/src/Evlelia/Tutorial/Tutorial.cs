@@ -43,7 +43,7 @@ namespace Evlelia
 			base.OnAwake();
 			SetName("Tutorial");
 			resource.LoadRsPrefab(FILE_NAME_WINDOW, this);
-			SetData(FILE_NAME_WINDOW, MENU_WINDOW, false);
+			SetData(FILE_NAME_WINDOW, MENU_WINDOW, false, false);	// (ja)ページを出すまで隠す
 			f_pageIndex = 0;
 			f_numPages = 0;
 		}
