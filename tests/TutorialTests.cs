@@ -8,18 +8,22 @@ namespace Tests
 	[Collection("engine")]
 	public class TutorialTests
 	{
+		private static readonly string STAGE = "{\"id\":13101101,\"highScore\":0,\"firstClearDt\":0,\"rewardType\":3,\"numRewards\":50,\"rewardId\":0,\"waveId\":1,\"missions\":["
+			+ "{\"id\":1,\"cleared\":false,\"rewardType\":3,\"numRewards\":100,\"rewardId\":0},{\"id\":2,\"cleared\":false,\"rewardType\":3,\"numRewards\":100,\"rewardId\":0},"
+			+ "{\"id\":3,\"cleared\":false,\"rewardType\":3,\"numRewards\":100,\"rewardId\":0}],\"waves\":[]}";
+		/// The first area's three stages as StageList gives them.
+		private const string AREA_LIST = "{\"mainScenarioAreas\":[{\"areaId\":13101011,\"firstPlayDt\":0,\"clearMissionCnt\":0}],\"subScenarioAreas\":[],\"eventAreas\":[],"
+			+ "\"trainingPlaceAreas\":[],\"openAreaId\":[13101011],\"openStage\":[{\"areaId\":13101011,\"stageId\":13101101}]}";
+		private static readonly string STAGE_LIST = "{\"stages\":[" + STAGE + "," + STAGE.Replace("13101101", "13101102") + "," + STAGE.Replace("13101101", "13101103") + "]}";
+
 		[Fact]
 		public void ANewPlayersPagesShowTheirTextsAndLeadThroughTheStageChoiceToTheTutorialBattle()
 		{
 			using (GameRun run = new GameRun())
 			{
-				string stage = "{\"id\":13101101,\"highScore\":0,\"firstClearDt\":0,\"rewardType\":3,\"numRewards\":50,\"rewardId\":0,\"waveId\":1,\"missions\":["
-					+ "{\"id\":1,\"cleared\":false,\"rewardType\":3,\"numRewards\":100,\"rewardId\":0},{\"id\":2,\"cleared\":false,\"rewardType\":3,\"numRewards\":100,\"rewardId\":0},"
-					+ "{\"id\":3,\"cleared\":false,\"rewardType\":3,\"numRewards\":100,\"rewardId\":0}],\"waves\":[]}";
-				run.SetReply("StageList", "{\"stages\":[" + stage + "," + stage.Replace("13101101", "13101102") + "," + stage.Replace("13101101", "13101103") + "]}");
+				run.SetReply("StageList", STAGE_LIST);
 				run.SetReply("HelperList", "{\"friends\":[{\"code\":200001,\"name\":\"Tarou\",\"playerExp\":300,\"mstCharaId\":10003101,\"levelcap\":1,\"exp\":0,\"lastLoginDt\":0,\"isFriend\":1}]}");
-				run.SetReply("AreaList", "{\"mainScenarioAreas\":[{\"areaId\":13101011,\"firstPlayDt\":0,\"clearMissionCnt\":0}],\"subScenarioAreas\":[],\"eventAreas\":[],"
-					+ "\"trainingPlaceAreas\":[],\"openAreaId\":[13101011],\"openStage\":[{\"areaId\":13101011,\"stageId\":13101101}]}");
+				run.SetReply("AreaList", AREA_LIST);
 				run.StartToHome(StoryTests.NEW_PLAYER_DATA);
 				run.Run("wait 50", "touch 320 568", "wait 100", "touch 320 568", "wait 100", "dump");
 				Assert.Contains("end StoryPlayer", run.log);
@@ -80,6 +84,74 @@ namespace Tests
 				Assert.False(Work.serverSaveData.ExistsTutorialID(61));
 				Assert.DoesNotContain("/web/information", run.log);
 			}
+		}
+
+		[Fact]
+		public void BackFromTheTutorialBattleTheTeamPagesLeadToTheTeamsSaveOnTheServer()
+		{
+			using (GameRun run = new GameRun())
+			{
+				run.StartToHome(PlayerWhoHasDone("1"));
+				run.Run("wait 60", "dump", "tap button_1/button", "wait 30", "dump", "tap button_1/button", "wait 30", "tap button_team/button", "wait 200",
+					"tap button_formation/button", "wait 200", "dump", "touch 320 568", "wait 30");
+				Assert.True(Work.serverSaveData.ExistsTutorialID(11));
+				// (ja)3人目のカードを3番目の場所へ引っぱると次のページ（NextPhase）、それを見終わると戻るボタンが使える
+				run.Run("drag 274.9 422 460.8 663.8 10", "wait 30", "dump", "touch 320 568", "wait 30", "tap MenuPrefabs/common/button_back/button", "wait 200");
+				AssertPagesInOrder(run.log, "おかえりなさい！修行はどうだった？", "「教室」で仲間の編成ができるよ。", "新しい仲間をチームに入れよう。", "「戻る」で教室を出よう。");
+				Assert.Equal("{\"tutorialId\":21}", run.server.GetLastRequest("TutorialSave"));
+				Assert.True(Work.serverSaveData.ExistsTutorialID(21));
+				Assert.Equal(0, EngineLoop.exceptionCount);
+			}
+		}
+
+		[Fact]
+		public void TheTownHousePagesLeadToTheTutorialGachaAndHomesLastPage()
+		{
+			using (GameRun run = new GameRun())
+			{
+				run.SetReply("GachaList", "{\"gachas\":[{\"gachaId\":21100102,\"max\":10,\"bannerPath\":\"Gacha/banner_normal\"},{\"gachaId\":21200101,\"max\":1,\"bannerPath\":\"\"}]}");
+				run.SetReply("StageList", STAGE_LIST);
+				run.SetReply("AreaList", AREA_LIST);
+				run.StartToHome(PlayerWhoHasDone("1,11,21,31"));
+				// (ja)ステージ選択から戻るよう案内され、ホームから里庵へ
+				run.Run("wait 100", "dump", "touch 320 568", "wait 30", "tap MenuPrefabs/common/button_back/button", "wait 200", "tap MenuPrefabs/common/button_back/button", "wait 200",
+					"tap button_gacha/button", "wait 200");
+				for (int i = 0; i < 5; i++)
+				{
+					run.Run("dump", "tap button_1/button", "wait 30");
+				}
+				Assert.True(Work.serverSaveData.ExistsTutorialID(41));
+				run.Run("tap button_gacha_1/button", "wait 100", "tap button_townhouse_once/button", "wait 100", "touch 320 568", "wait 60", "touch 320 568", "wait 60", "dump",
+					"tap MenuPrefabs/common/button_back/button", "wait 100", "tap MenuPrefabs/common/button_back/button", "wait 200", "dump");
+				AssertPagesInOrder(run.log, "「里庵」で新しい仲間に会えるよ。", "引いてみよう！", "新しい仲間が来てくれたよ！", "ゴールドをプレゼント！これで仲間を呼んでみよう。",
+					"フレンドと助け合って修行しよう。", "ゴールドの里庵をタッチしよう。", "これでチュートリアルはおしまい。たくさん修行してね！");
+				// (ja)チュートリアルのガチャはサーバーに引かず、チュートリアルのラインナップから一人来る
+				Assert.Contains("character_0/text_name \"[FFFFFF]金吾[-]\"", run.log);
+				Assert.Null(run.server.GetLastRequest("GachaGain"));
+				Assert.Equal(0, EngineLoop.exceptionCount);
+			}
+		}
+
+		private static void AssertPagesInOrder(string log, params string[] pages)
+		{
+			int last = -1;
+			foreach (string page in pages)
+			{
+				int next = log.IndexOf("text_1 \"[FFFFFF]" + page + "[-]\"", last + 1);
+				Assert.True(next > last, page);
+				last = next;
+			}
+		}
+
+		///<summary>
+		///A player back from the tutorial battle with three characters (the third not yet in the team's place the team page asks for), in area 13101011,
+		///who has done these tutorials.
+		///</summary>
+		private static string PlayerWhoHasDone(string tutorialIDs)
+		{
+			return GameRun.PLAYER_DATA.Replace("[100,301]", "[" + tutorialIDs + "]").Replace("\"charaId3\":0", "\"charaId3\":3").Replace("\"totalCharaCount\":2", "\"totalCharaCount\":3")
+				.Replace("\"status\":\"N\"}]}", "\"status\":\"N\"},{\"charaId\":3,\"mstCharaId\":10004101,\"levelcap\":20,\"exp\":0,\"status\":\"N\"}]}")
+				.Replace("\"stage\":[],\"area\":[]", "\"stage\":[{\"areaId\":13101011,\"stageId\":13101101,\"firstClearDt\":1,\"clearMissionIds\":[]}],\"area\":[{\"areaId\":13101011,\"firstClearDt\":0}]");
 		}
 
 		///<summary>
