@@ -88,21 +88,6 @@ namespace Tests
 			}
 		}
 
-		[Fact]
-		public void StaminaRecoveryWithTooLittleGoldOffersTheGoldShopInstead()
-		{
-			using (GameRun run = new GameRun())
-			{
-				StartToHomeMenu(run, GameRun.PLAYER_DATA.Replace("\"goldCnt\":50", "\"goldCnt\":0"));
-				run.SetReply("AdvertisementMovieData", "{\"showMovie\":false}");
-				run.Run("tap button_shop_stamina_a/button", "wait 60", "tap button_yes/button", "wait 60", "dump");
-				Assert.Contains("ゴールドが1枚足りません。ゴールドのショップへ行きますか？", run.log);
-				run.Run("tap button_yes/button", "wait 100");
-				Assert.Null(run.server.GetLastRequest("PaymentGuts"));
-				Assert.Contains("start GoldShop", run.log);
-			}
-		}
-
 		[Theory]
 		[InlineData("button_play/button", "AreaSelect")]
 		[InlineData("button_team/button", "Classroom")]

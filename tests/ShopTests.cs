@@ -36,7 +36,7 @@ namespace Tests
 		}
 
 		///<summary>
-		///Home as a player without gold, then to the gold shop by the stamina button's shortage question.
+		///Home as a player without gold, then to the gold shop by the stamina button's shortage question (no stamina bought).
 		///</summary>
 		private static GameRun StartToGoldShop()
 		{
@@ -44,7 +44,10 @@ namespace Tests
 			GameRun run = new GameRun();
 			HomeTests.StartToHomeMenu(run, NO_GOLD_PLAYER);
 			run.SetReply("AdvertisementMovieData", "{\"showMovie\":false}");
-			run.Run("tap button_shop_stamina_a/button", "wait 60", "tap button_yes/button", "wait 60", "tap button_yes/button", "wait 150", "dump");
+			run.Run("tap button_shop_stamina_a/button", "wait 60", "tap button_yes/button", "wait 60", "dump");
+			Assert.Contains("ゴールドが1枚足りません。ゴールドのショップへ行きますか？", run.log);
+			run.Run("tap button_yes/button", "wait 150", "dump");
+			Assert.Null(run.server.GetLastRequest("PaymentGuts"));
 			Assert.Contains("button_gold_2/text_price \"[FFFFFF]5800[-]\"", run.log);
 			return run;
 		}
