@@ -92,7 +92,6 @@ namespace Tests
 		[InlineData("button_play/button", "AreaSelect")]
 		[InlineData("button_team/button", "Classroom")]
 		[InlineData("button_submenu_a/button", "OtherMenu")]
-		[InlineData("button_shop_coin_a/button", "CoinShop")]
 		public void EachHomeButtonReachesItsScreenAndBack(string button, string task)
 		{
 			using (GameRun run = new GameRun())

@@ -29,6 +29,9 @@ namespace Tests
 				// (ja)残り40枚では50枚の商品は買えない
 				run.Run("tap button_coin_2/button", "wait 60", "dump", "tap button_ok/button", "wait 30", "key escape", "wait 150");
 				Assert.Contains("text_dialog \"[FFFFFF]ゴールドが足りません[-]\"", run.log);
+				// (ja)戻るキーでホームのメニューへ
+				Assert.Contains("end CoinShop", run.log);
+				Assert.Contains("start HomeMenu", run.log.Substring(run.log.LastIndexOf("end CoinShop")));
 				Assert.Contains("\"coinShopId\":2", run.server.GetLastRequest("PaymentCoin"));
 				Assert.Equal(4500, HomeTests.GetHeaderNumber("coin", "number_00_2"));
 				Assert.Equal(40, HomeTests.GetHeaderNumber("gold", "number_00_2"));
