@@ -6,8 +6,14 @@ namespace Tests
 {
 	/// The shops from Home: coins for gold (CoinShop), gold for money through the billing stand-in (GoldShop).
 	[Collection("engine")]
-	public class ShopTests
+	public class ShopTests : System.IDisposable
 	{
+		///<summary>No purchase let through and nothing owned is left in the billing stand-in for another test.</summary>
+		public void Dispose()
+		{
+			GoogleIAB.Reset();
+		}
+
 		private static readonly string NO_GOLD_PLAYER = GameRun.PLAYER_DATA.Replace("\"goldCnt\":50", "\"goldCnt\":0");
 
 		[Fact]
@@ -43,7 +49,6 @@ namespace Tests
 		///</summary>
 		private static GameRun StartToGoldShop()
 		{
-			GoogleIAB.Reset();
 			GameRun run = new GameRun();
 			HomeTests.StartToHomeMenu(run, NO_GOLD_PLAYER);
 			run.SetReply("AdvertisementMovieData", "{\"showMovie\":false}");
