@@ -1,4 +1,3 @@
-using System.Reflection;
 using Evlelia;
 using Xunit;
 
@@ -28,68 +27,36 @@ namespace Tests
 			+ "\"characters\":[{\"charaId\":1,\"addExp\":150},{\"charaId\":2,\"addExp\":40}],"
 			+ "\"treasureRewards\":[{\"charaId\":3,\"mstCharaId\":10003101,\"levelcap\":1,\"exp\":0,\"lastGetDt\":1}],\"showAdvertising\":true}";
 
-		private static void SetField(object target, string name, object value)
-		{
-			target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
-		}
+		///<summary>
+		///The battle's start: the server lets the enemy (20101) drop item 1 once; its second drop is then the character 10003101.
+		///</summary>
+		private const string GAME_START = "{\"gameId\":1,\"eventId\":[],\"dropItemIds\":[1],\"dropItemInfos\":[{\"targetId\":20101,\"dropItems\":[{\"itemId\":1,\"dropCnt\":1}]}]}";
 
 		///<summary>
-		///From the start through the stage choice (stage 1, the helper, no items) into the battle.
+		///From the start through the stage choice (the area's stage, the helper, no items) into the battle, played by throws to its clear.
 		///</summary>
-		private static GameRun StartToBattle(int areaNo = 1, int stageNo = 1)
+		private static GameRun PlayToResult(string gameEnd, int areaNo = 1, string gameEndHeader = GameRun.SUCCESS_HEADER)
 		{
 			GameRun run = new GameRun();
 			int areaID = 13100011 + areaNo * 1000;
-			run.SetReply("AreaList", AREA_LIST.Replace("13101011", areaID.ToString()).Replace("13101101", (areaID + 89 + stageNo).ToString()));
+			run.SetReply("AreaList", AREA_LIST.Replace("13101011", areaID.ToString()).Replace("13101101", (areaID + 90).ToString()));
 			run.SetReply("HelperList", HELPER_LIST);
-			run.SetReply("StageList", GetStageList(areaID + 89 + stageNo));
+			run.SetReply("StageList", GetStageList(areaID + 90));
+			run.SetReply("GameStart", GAME_START);
+			run.SetReply("GameEnd", gameEnd, gameEndHeader);
 			run.StartToHome(GameRun.PLAYER_DATA.Replace("\"levelcap\":20", "\"levelcap\":1").Replace("\"tutorialId\":[", "\"tutorialId\":[61,"));
 			run.Run("key escape", "wait 60", "tap button_play/button", "wait 100", "tap MenuPrefabs/area/button_area_0" + areaNo + "/button", "wait 100",
-				"tap button_stage_0" + stageNo + "/button", "wait 60", "tap MenuPrefabs/common/button_play_guts/button", "wait 120", "touch 320 1000",
-				"tap button_friend_0/button", "wait 10", "tap MenuPrefabs/common/button_next/button", "wait 120", "tap MenuPrefabs/common/button_play/button");
-			for (int i = 0; i < 300 && Work.game == null; i++)
-			{
-				run.Run("wait 1");
-			}
+				"tap button_stage_01/button", "wait 60", "tap MenuPrefabs/common/button_play_guts/button", "wait 120", "touch 320 1000",
+				"tap button_friend_0/button", "wait 10", "tap MenuPrefabs/common/button_next/button", "wait 120", "tap MenuPrefabs/common/button_play/button", "wait 400");
+			BattleTests.ClearStage(run);
 			return run;
-		}
-
-		///<summary>
-		///The battle's clear, as the battle hands it to the result: won, with drops, then the GameEnd connection.
-		///(interim, until the battle itself plays: the battle's own phases are skipped)
-		///</summary>
-		private static void ClearTheBattle(GameRun run, int numTargetKill = 0, int numBossKill = 0)
-		{
-			Game game = Work.game;
-			SetField(game, "f_numTargetKill", new CryptInt(numTargetKill));
-			SetField(game, "f_numBossKill", new CryptInt(numBossKill));
-			SetField(game, "f_resultCode", Game.ResultCode.Win);
-			SetField(game, "f_characters", new GameCharacter[0]);
-			// (ja)戦闘の読み込みが作るステージの背景とそのカメラ
-			Stage stage = game.GetStage();
-			StageBG stageBG = stage.AddTask(typeof(StageBG)) as StageBG;
-			SetField(stageBG, "f_stageCamera", Graphic.GetInstance().AddCamera(game));
-			stage.f_stageBG = stageBG;
-			game.AddDropItem(1, Define.RewardType.Item, Define.TreasureBoxType.Default, 1, 2);
-			game.AddDropItem(1, Define.RewardType.Character, Define.TreasureBoxType.Default, 10003101, 1);
-			game.SetPhase(50, false);
-			for (int i = 0; i < 300 && game.GetPhase() != 60; i++)
-			{
-				run.Run("wait 1");
-			}
-			if (game.GetPhase() == 60)
-			{
-				game.SetPhase(61, false);
-			}
 		}
 
 		[Fact]
 		public void TheResultShowsTheLevelsAndScoreFromGameEndAndGoesBackHome()
 		{
-			using (GameRun run = StartToBattle())
+			using (GameRun run = PlayToResult(GAME_END))
 			{
-				run.SetReply("GameEnd", GAME_END);
-				ClearTheBattle(run);
 				Assert.Contains("\"result\":1", run.server.GetLastRequest("GameEnd"));
 				// (ja)ミッション、経験値とドロップ（新しいアイテムはタッチで閉じる）、新しいキャラ
 				run.Run("wait 200", "tap MenuPrefabs/common/button_next/button", "wait 350", "dump", "touch 320 568", "wait 200", "dump", "touch 320 568", "wait 100");
@@ -98,7 +65,7 @@ namespace Tests
 				Assert.Contains("popup_game_result_2/text_exp_max \"[FFFFFF]300[-]\"", run.log);
 				Assert.Equal(3, HomeTests.GetHeaderNumber("user_level", "number_00_4"));
 				Assert.Contains("result_get_newitem/text_name \"[FFFFFF]おにぎり[-]\"", run.log);
-				Assert.Contains("result_get_newitem/text_num \"[FFFFFF]2[-]\"", run.log);
+				Assert.Contains("result_get_newitem/text_num \"[FFFFFF]1[-]\"", run.log);
 				Assert.Contains("ui_townhouse_result_new_center/text_name \"[FFFFFF]しんべヱ[-]\"", run.log);
 				// (ja)プレイヤーのレベルアップ、キャラの経験値
 				run.Run("tap MenuPrefabs/common/button_next/button", "wait 100", "dump", "tap button_ok/button", "wait 300", "dump");
@@ -123,20 +90,28 @@ namespace Tests
 			}
 		}
 
+		///<summary>One part of the score in the dump of ScoreDetail: its name, its count and its points.</summary>
+		private static string GetScoreLine(string name, string count, string points)
+		{
+			const string PARTS = "\n  MenuPrefabs/game_result/result_text_score/";
+			return "result_text_score/text_1 \"[FFFFFF]" + name + "[-]\"" + PARTS + "text_2 \"[FFFFFF]" + count + "[-]\"" + PARTS + "text_3 \"[FFFFFF]" + points + "[-]\"";
+		}
+
 		[Fact]
 		public void AScoreStageShowsTheScoreAndItsParts()
 		{
 			// (ja)2つ目のエリアのステージ1はスコアのステージ（クリアタイプ3）
-			using (GameRun run = StartToBattle(2, 1))
+			using (GameRun run = PlayToResult(GAME_END, 2))
 			{
-				run.SetReply("GameEnd", GAME_END);
-				ClearTheBattle(run, 3, 1);
 				run.Run("wait 150", "dump", "tap button_detail/button", "wait 60", "dump");
-				Assert.Contains("popup_game_result_4/text_score_1 \"[FFFFFF]550[-]\"", run.log);
-				Assert.Contains("popup_game_result_4/text_score_2 \"[FFFFFF]550[-]\"", run.log);
-				Assert.Contains("popup_game_result_5/text_score_1 \"[FFFFFF]550点[-]\"", run.log);
-				Assert.Contains("result_text_score/text_1 \"[FFFFFF]倒した敵[-]\"\n  MenuPrefabs/game_result/result_text_score/text_2 \"[FFFFFF]×3[-]\"\n  MenuPrefabs/game_result/result_text_score/text_3 \"[FFFFFF]300[-]\"", run.log);
-				Assert.Contains("result_text_score/text_1 \"[FFFFFF]倒したボス[-]\"\n  MenuPrefabs/game_result/result_text_score/text_2 \"[FFFFFF]×1[-]\"\n  MenuPrefabs/game_result/result_text_score/text_3 \"[FFFFFF]250[-]\"", run.log);
+				// (ja)スコアはゲームが数えたもの：倒した敵 2、全滅、ノーコンティニュー、与えたダメージ
+				string score = Work.game.GetNumOfTotalScore().ToString("N0", System.Globalization.CultureInfo.InvariantCulture);
+				Assert.Contains("popup_game_result_4/text_score_1 \"[FFFFFF]" + score + "[-]\"", run.log);
+				Assert.Contains("popup_game_result_5/text_score_1 \"[FFFFFF]" + score + "点[-]\"", run.log);
+				Assert.Contains(GetScoreLine("倒した敵", "×2", "200"), run.log);
+				Assert.Contains(GetScoreLine("敵を全滅", "×1", "300"), run.log);
+				Assert.Contains(GetScoreLine("与えたダメージ", "×" + Work.game.GetNumOfScore(Define.ScoreType.DelAllDamage) / 850, Work.game.GetNumOfScore(Define.ScoreType.DelAllDamage).ToString()), run.log);
+				Assert.Equal(Work.game.GetNumOfTotalScore(), 200 + 300 + 350 + Work.game.GetNumOfScore(Define.ScoreType.DelAllDamage));
 				run.Run("tap MenuPrefabs/common/button_back2/button", "wait 60", "tap MenuPrefabs/common/button_next/button", "wait 350", "dump");
 				Assert.Contains("popup_game_result_2/text_getcoin \"[FFFFFF]コイン300枚[-]\"", run.log);
 			}
@@ -145,10 +120,8 @@ namespace Tests
 		[Fact]
 		public void AnErrorFromGameEndGoesBackHomeWithoutTheResult()
 		{
-			using (GameRun run = StartToBattle())
+			using (GameRun run = PlayToResult("{\"clearMissionIds\":[]}", 1, "{\"status\":-1,\"status_param\":\"\",\"error_code\":900700}"))
 			{
-				run.SetReply("GameEnd", "{\"clearMissionIds\":[]}", "{\"status\":-1,\"status_param\":\"\",\"error_code\":900700}");
-				ClearTheBattle(run);
 				run.Run("wait 100", "dump", "tap button_ok/button", "wait 200");
 				Assert.Contains("text_dialog \"[FFFFFF]このエリアの期間は終わりました[-]\"", run.log);
 				Assert.DoesNotContain("start GameResult", run.log);
