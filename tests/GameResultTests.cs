@@ -22,15 +22,15 @@ namespace Tests
 
 		private const string HELPER_LIST = "{\"friends\":[{\"code\":200002,\"name\":\"Jirou\",\"playerExp\":100,\"mstCharaId\":10020101,\"levelcap\":1,\"exp\":0,\"lastLoginDt\":0,\"isFriend\":0}]}";
 
-		///<summary>The server's answer to the clear: experience, the clear coins, mission 2 cleared and a new character among the drops.</summary>
-		private const string GAME_END = "{\"userExp\":400,\"clearReward\":300,\"clearMissionIds\":[1,2],\"dailyMissionId\":0,\"clearMissionCnt\":2,"
+		///<summary>The server's answer to the clear: experience, the clear coins, mission 2 and the day's mission cleared, the new character among the drops.</summary>
+		private const string GAME_END = "{\"userExp\":400,\"clearReward\":300,\"clearMissionIds\":[1,2],\"dailyMissionId\":1,\"clearMissionCnt\":2,"
 			+ "\"characters\":[{\"charaId\":1,\"addExp\":150},{\"charaId\":2,\"addExp\":40}],"
 			+ "\"treasureRewards\":[{\"charaId\":3,\"mstCharaId\":10003101,\"levelcap\":1,\"exp\":0,\"lastGetDt\":1}],\"showAdvertising\":true}";
 
 		///<summary>
-		///The battle's start: the server lets the enemy (20101) drop item 1 once; its second drop is then the character 10003101.
+		///The battle's start: the day's mission 1; the server lets the enemy (20101) drop item 1 once; its second drop is then the character 10003101.
 		///</summary>
-		private const string GAME_START = "{\"gameId\":1,\"eventId\":[],\"dropItemIds\":[1],\"dropItemInfos\":[{\"targetId\":20101,\"dropItems\":[{\"itemId\":1,\"dropCnt\":1}]}]}";
+		private const string GAME_START = "{\"gameId\":1,\"eventId\":[],\"dailyMissionInfo\":{\"dailyMissionId\":1,\"score\":0,\"regDt\":0},\"dropItemIds\":[1],\"dropItemInfos\":[{\"targetId\":20101,\"dropItems\":[{\"itemId\":1,\"dropCnt\":1}]}]}";
 
 		///<summary>
 		///From the start through the stage choice (the area's stage, the helper, no items) into the battle, played by throws to its clear.
@@ -75,8 +75,10 @@ namespace Tests
 				Assert.Equal(4, Work.serverSaveData.GetCharaStatusOfUniqueID(1).level);
 				Assert.Equal(2, Work.serverSaveData.GetCharaStatusOfUniqueID(2).level);
 				Assert.NotNull(Work.serverSaveData.GetCharaStatusOfUniqueID(3));
-				// (ja)助っ人へのフレンド申請、広告はなく、ホームへ
-				run.Run("tap MenuPrefabs/common/button_next/button", "wait 100", "dump", "tap button_yes/button", "wait 100", "dump", "tap button_ok/button", "wait 300");
+				// (ja)今日のミッション達成、助っ人へのフレンド申請、広告はなく、ホームへ
+				run.Run("tap MenuPrefabs/common/button_next/button", "wait 100", "dump", "tap MenuPrefabs/common/button_next/button", "wait 100", "dump");
+				Assert.Contains("popup_homework_result/text_homework \"[FFFFFF]敵を10体倒す[-]\"", run.log);
+				run.Run("tap button_yes/button", "wait 100", "dump", "tap button_ok/button", "wait 300");
 				Assert.Contains("text_friends_add \"[FFFFFF]Jirouさんにフレンド申請を送りますか？[-]\"", run.log);
 				Assert.Contains("200002", run.server.GetLastRequest("FriendRequest"));
 				Assert.Contains("text_dialog \"[FFFFFF]フレンド申請を送りました[-]\"", run.log);
@@ -86,6 +88,8 @@ namespace Tests
 				// (ja)ヘッダー：コインは 3000 + クリア 300 + ミッション 100 + レベルアップ 100、スタミナは全回復
 				Assert.Equal(3500, HomeTests.GetHeaderNumber("coin", "number_00_2"));
 				Assert.Equal(23, HomeTests.GetHeaderNumber("stamina", "number_00_2"));
+				// (ja)ゴールドは 50 + 今日のミッション 100 + レベルアップ 1
+				Assert.Equal(151, HomeTests.GetHeaderNumber("gold", "number_00_2"));
 				Assert.Equal(3, HomeTests.GetHeaderNumber("ui1", "number_00_4"));
 			}
 		}
