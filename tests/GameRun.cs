@@ -17,7 +17,7 @@ namespace Tests
 		///<summary>A player whose tutorials are done, with two characters in team 1.</summary>
 		public const string PLAYER_DATA = "{\"userInfo\":{\"user\":{\"name\":\"Hanako\",\"exp\":120,\"lifeCnt\":20,\"coinCnt\":3000,\"goldCnt\":50}},"
 			+ "\"teamInfo\":{\"currentTeamNo\":1,\"team\":[{\"teamNo\":1,\"charaId1\":1,\"charaId2\":2,\"charaId3\":0,\"charaId4\":0,\"charaId5\":0,\"charaId6\":0,\"leader\":1}]},"
-			+ "\"charaInfo\":{\"status\":{\"totalCharaCount\":2},\"chara\":[{\"charaId\":1,\"mstCharaId\":10001101,\"levelcap\":20,\"exp\":0,\"status\":\"N\"},{\"charaId\":2,\"mstCharaId\":10002104,\"levelcap\":20,\"exp\":0,\"status\":\"N\"}]},"
+			+ "\"charaInfo\":{\"status\":{\"totalCharaCount\":2},\"chara\":[{\"charaId\":1,\"mstCharaId\":10001101,\"levelcap\":1,\"exp\":0,\"status\":\"N\"},{\"charaId\":2,\"mstCharaId\":10002104,\"levelcap\":1,\"exp\":0,\"status\":\"N\"}]},"
 			+ "\"stageInfo\":{\"clearMissionCnt\":0,\"stage\":[],\"area\":[],\"closedStageIds\":[]},\"itemInfo\":{\"item\":[]},\"tutorialId\":[100,301]}";
 
 		private readonly string f_responsesDir = Path.Combine(Path.GetTempPath(), "evlelia-replies-" + System.Guid.NewGuid().ToString("N"));

@@ -11,7 +11,7 @@ namespace Tests
 		///<summary>A new player: no tutorial done yet.</summary>
 		public const string NEW_PLAYER_DATA = "{\"userInfo\":{\"user\":{\"name\":\"Hanako\",\"exp\":0,\"lifeCnt\":20,\"coinCnt\":3000,\"goldCnt\":50}},"
 			+ "\"teamInfo\":{\"currentTeamNo\":1,\"team\":[{\"teamNo\":1,\"charaId1\":1,\"charaId2\":0,\"charaId3\":0,\"charaId4\":0,\"charaId5\":0,\"charaId6\":0,\"leader\":1}]},"
-			+ "\"charaInfo\":{\"status\":{\"totalCharaCount\":1},\"chara\":[{\"charaId\":1,\"mstCharaId\":10001101,\"levelcap\":20,\"exp\":0,\"status\":\"N\"}]},"
+			+ "\"charaInfo\":{\"status\":{\"totalCharaCount\":1},\"chara\":[{\"charaId\":1,\"mstCharaId\":10001101,\"levelcap\":1,\"exp\":0,\"status\":\"N\"}]},"
 			+ "\"stageInfo\":{\"clearMissionCnt\":0,\"stage\":[],\"area\":[],\"closedStageIds\":[]},\"itemInfo\":{\"item\":[]},\"tutorialId\":[]}";
 
 		///<summary>
