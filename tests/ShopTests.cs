@@ -6,8 +6,14 @@ namespace Tests
 {
 	/// The shops from Home: coins for gold (CoinShop), gold for money through the billing stand-in (GoldShop).
 	[Collection("engine")]
-	public class ShopTests
+	public class ShopTests : System.IDisposable
 	{
+		///<summary>No purchase let through and nothing owned is left in the billing stand-in for another test.</summary>
+		public void Dispose()
+		{
+			GoogleIAB.Reset();
+		}
+
 		private static readonly string NO_GOLD_PLAYER = GameRun.PLAYER_DATA.Replace("\"goldCnt\":50", "\"goldCnt\":0");
 
 		[Fact]
@@ -29,6 +35,9 @@ namespace Tests
 				// (ja)残り40枚では50枚の商品は買えない
 				run.Run("tap button_coin_2/button", "wait 60", "dump", "tap button_ok/button", "wait 30", "key escape", "wait 150");
 				Assert.Contains("text_dialog \"[FFFFFF]ゴールドが足りません[-]\"", run.log);
+				// (ja)戻るキーでホームのメニューへ
+				Assert.Contains("end CoinShop", run.log);
+				Assert.Contains("start HomeMenu", run.log.Substring(run.log.LastIndexOf("end CoinShop")));
 				Assert.Contains("\"coinShopId\":2", run.server.GetLastRequest("PaymentCoin"));
 				Assert.Equal(4500, HomeTests.GetHeaderNumber("coin", "number_00_2"));
 				Assert.Equal(40, HomeTests.GetHeaderNumber("gold", "number_00_2"));
@@ -36,15 +45,17 @@ namespace Tests
 		}
 
 		///<summary>
-		///Home as a player without gold, then to the gold shop by the stamina button's shortage question.
+		///Home as a player without gold, then to the gold shop by the stamina button's shortage question (no stamina bought).
 		///</summary>
 		private static GameRun StartToGoldShop()
 		{
-			GoogleIAB.Reset();
 			GameRun run = new GameRun();
 			HomeTests.StartToHomeMenu(run, NO_GOLD_PLAYER);
 			run.SetReply("AdvertisementMovieData", "{\"showMovie\":false}");
-			run.Run("tap button_shop_stamina_a/button", "wait 60", "tap button_yes/button", "wait 60", "tap button_yes/button", "wait 150", "dump");
+			run.Run("tap button_shop_stamina_a/button", "wait 60", "tap button_yes/button", "wait 60", "dump");
+			Assert.Contains("ゴールドが1枚足りません。ゴールドのショップへ行きますか？", run.log);
+			run.Run("tap button_yes/button", "wait 150", "dump");
+			Assert.Null(run.server.GetLastRequest("PaymentGuts"));
 			Assert.Contains("button_gold_2/text_price \"[FFFFFF]5800[-]\"", run.log);
 			return run;
 		}
