@@ -216,27 +216,27 @@ namespace Tests
 			string root = Path.Combine(Path.GetTempPath(), "evlelia-resources-" + System.Guid.NewGuid().ToString("N"));
 			string oldRoot = Resources.rootPath;
 			Directory.CreateDirectory(Path.Combine(root, "MenuPrefabs", "common"));
-			System.IO.File.WriteAllLines(Path.Combine(root, "MenuPrefabs", "common", "ui_dialog_s_ok.prefab.txt"), new string[]
+			System.IO.File.WriteAllLines(Path.Combine(root, "MenuPrefabs", "common", "ui_dialog_layout.prefab.txt"), new string[]
 			{
 				"# a dialog with a message and an OK button",
-				"ui_dialog_s_ok UIPanel",
-				"ui_dialog_s_ok/window/text_1 UILabel=Hello, ninja\\nacademy",
-				"ui_dialog_s_ok/window/button_ok UIButton BoxCollider",
+				"ui_dialog_layout UIPanel",
+				"ui_dialog_layout/window/text_1 UILabel=Hello, ninja\\nacademy",
+				"ui_dialog_layout/window/button_ok UIButton BoxCollider",
 			});
 			Resources.rootPath = root;
 			try
 			{
 				LoaderTask task = new GameObject("Main").AddComponent<LoaderTask>();
-				task.prefabNames = new string[] { "MenuPrefabs/common/ui_dialog_s_ok", "MenuPrefabs/common/plane_sprite" };
+				task.prefabNames = new string[] { "MenuPrefabs/common/ui_dialog_layout", "MenuPrefabs/common/plane_sprite" };
 				for (int i = 0; i < 3; i++)
 				{
 					EngineLoop.RunFrame();
 				}
 
-				RsPrefab dialog = Resource.GetInstance().GetRsPrefab("MenuPrefabs/common/ui_dialog_s_ok");
+				RsPrefab dialog = Resource.GetInstance().GetRsPrefab("MenuPrefabs/common/ui_dialog_layout");
 				Assert.NotNull(dialog);
 				GameObject prefab = dialog.GetGameObject();
-				Assert.Equal("ui_dialog_s_ok", prefab.name);
+				Assert.Equal("ui_dialog_layout", prefab.name);
 				Assert.False(prefab.activeInHierarchy);
 				Assert.NotNull(prefab.GetComponent<UIPanel>());
 
@@ -250,9 +250,9 @@ namespace Tests
 				Assert.Equal("plane_sprite", blank.GetGameObject().name);
 				Assert.Equal(0, blank.GetGameObject().transform.childCount);
 
-				Resource.GetInstance().UnloadRsPrefab("MenuPrefabs/common/ui_dialog_s_ok", task);
+				Resource.GetInstance().UnloadRsPrefab("MenuPrefabs/common/ui_dialog_layout", task);
 				Resource.GetInstance().UnloadRsPrefab("MenuPrefabs/common/plane_sprite", task);
-				Assert.False(Resource.GetInstance().ExistsRsPrefab("MenuPrefabs/common/ui_dialog_s_ok"));
+				Assert.False(Resource.GetInstance().ExistsRsPrefab("MenuPrefabs/common/ui_dialog_layout"));
 			}
 			finally
 			{

@@ -1,0 +1,48 @@
+using Xunit;
+
+namespace Tests
+{
+	///<summary>
+	///The result after a cleared battle: GameEnd's reply (experience, level ups, coins) through GameResult's screens back to Home.
+	///</summary>
+	[Collection("engine")]
+	public class ResultTests
+	{
+		///<summary>GameEnd's reply: the player's experience (from 120 to 300: level 2 to 3), the clear's coins, the first mission cleared, the characters' experience.</summary>
+		public const string GAME_END = "{\"userExp\":300,\"clearReward\":100,\"clearMissionIds\":[1],\"dailyMissionId\":0,\"clearMissionCnt\":1,"
+			+ "\"characters\":[{\"charaId\":1,\"addExp\":200},{\"charaId\":2,\"addExp\":220}],\"treasureRewards\":[],\"showAdvertising\":false,\"advertiseType\":0,\"isExpiredArea\":false}";
+
+		[Fact]
+		public void TheClearShowsTheNewLevelsAndRewardsAndGoesBackHome()
+		{
+			using (GameRun run = new GameRun())
+			{
+				run.SetReply("GameEnd", GAME_END);
+				BattleTests.StartBattle(run);
+				BattleTests.ClearStage(run);
+				run.Run("wait 600", "tap MenuPrefabs/common/button_next/button", "wait 300", "dump", "tap MenuPrefabs/common/button_next/button", "wait 300", "dump");
+				Assert.Contains("popup_game_result_2/text_getcoin \"[FFFFFF]コイン100枚[-]\"", run.log);
+				Assert.Contains("popup_lvup/text_lv \"[FFFFFF]プレイヤーレベルが3になりました！[-]\"", run.log);
+				Assert.Contains("item_icon_result_2coin/text_num \"[FFFFFF]100[-]\"", run.log);
+				run.Run("tap button_ok/button", "wait 300", "tap MenuPrefabs/common/button_next/button", "wait 300");
+				Assert.Contains("end GameResult", run.log);
+				Assert.Contains("start Home", run.log.Substring(run.log.IndexOf("end GameResult")));
+				Assert.Equal(300, Evlelia.Work.serverSaveData.exp);
+			}
+		}
+
+		[Fact]
+		public void GameEndRefusedByTheServerEndsTheGameWithoutAResult()
+		{
+			using (GameRun run = new GameRun())
+			{
+				run.SetReply("GameEnd", "{}", "{\"status\":0,\"status_param\":\"\",\"error_code\":900100}");
+				BattleTests.StartBattle(run);
+				BattleTests.ClearStage(run);
+				run.Run("wait 300", "dump");
+				Assert.NotNull(run.server.GetLastRequest("GameEnd"));
+				Assert.DoesNotContain("start GameResult", run.log);
+			}
+		}
+	}
+}
