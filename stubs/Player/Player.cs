@@ -18,6 +18,7 @@ namespace Evlelia.Player
 		public Player(TextWriter output)
 		{
 			f_out = output;
+			WebViewPlugin.output = output;
 		}
 
 		public static int Main(string[] args)
@@ -25,6 +26,7 @@ namespace Evlelia.Player
 			string script = null;
 			string responses = null;
 			string data = null;
+			string assets = null;
 			string rootName = "Evlelia.Main";
 			int frames = -1;
 			for (int i = 0; i + 1 < args.Length; i += 2)
@@ -36,8 +38,9 @@ namespace Evlelia.Player
 				case "--frames": frames = int.Parse(args[i + 1]); break;
 				case "--root": rootName = args[i + 1]; break;
 				case "--data": data = args[i + 1]; break;
+				case "--assets": assets = args[i + 1]; break;
 				default:
-					Console.Error.WriteLine("usage: Player [--script FILE] [--responses DIR] [--frames N] [--root TYPE] [--data DIR]");
+					Console.Error.WriteLine("usage: Player [--script FILE] [--responses DIR] [--assets DIR] [--frames N] [--root TYPE] [--data DIR]");
 					return 2;
 				}
 			}
@@ -51,7 +54,7 @@ namespace Evlelia.Player
 			}
 
 			EngineLoop.SetPersistentDataPath(data);
-			GameServer server = GameServer.Start(responses);
+			GameServer server = GameServer.Start(responses, assets);
 			Network.serverURL = server.url;
 			Console.WriteLine("game server stand-in at " + server.url);
 			try
@@ -65,6 +68,10 @@ namespace Evlelia.Player
 				{
 					foreach (string line in System.IO.File.ReadAllLines(script))
 					{
+						if (EngineLoop.isQuitRequested)
+						{
+							break;
+						}
 						player.RunCommand(line.Trim());
 					}
 				}
@@ -101,6 +108,10 @@ namespace Evlelia.Player
 			{
 				EngineLoop.RunFrame();
 				LogTasks();
+				if (EngineLoop.isQuitRequested)
+				{
+					f_out.WriteLine("[frame " + Time.frameCount + "] quit (Application.Quit)");
+				}
 			}
 		}
 
@@ -175,13 +186,22 @@ namespace Evlelia.Player
 		}
 
 		///<summary>
-		///NGUI's press and click on the active button of that name.
+		///NGUI's press and click on the active button of that name (NAME#N: the N-th of that name that a touch can hit).
 		///</summary>
 		private void Tap(string name)
 		{
+			// (ja)NAME#N：その名前の N 番目のボタン（同じ名前のパネルが並ぶ時）
+			int number = 1;
+			string buttonName = name;
+			int mark = name.LastIndexOf('#');
+			if (mark > 0)
+			{
+				number = int.Parse(name.Substring(mark + 1));
+				buttonName = name.Substring(0, mark);
+			}
 			foreach (GameObject target in GetActiveObjects())
 			{
-				if ((target.name == name || GetShortPath(target) == name) && IsButton(target) && UICamera.Tap(target))
+				if ((target.name == buttonName || GetShortPath(target) == buttonName) && IsButton(target) && UICamera.FindTouchTarget(target) != null && --number == 0 && UICamera.Tap(target))
 				{
 					f_out.WriteLine("tap " + name);
 					return;

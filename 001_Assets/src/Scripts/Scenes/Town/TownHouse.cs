@@ -2610,6 +2610,7 @@ namespace Evlelia
 
             gachaGain.request.gachaId = gacha.ID;
             gachaGain.request.count = f_numPlays;
+            gachaGain.request.passCode = passCode;
             
             ConnectEvent(gachaGain);
         }
@@ -3048,7 +3049,7 @@ namespace Evlelia
 
             if(null != gachaProductStatus)
             {
-                f_store.Request_Buy(gachaProductStatus.productID);
+                f_store.Request_Buy(gachaProductStatus.productID, false);
             }
             else
             {
