@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Evlelia;
 using Xunit;
 
@@ -14,43 +13,32 @@ namespace Tests
 		public const string THROW_WAVE_1 = "drag 320 364 200 364 10";
 		public const string THROW_WAVE_2 = "drag 320 453 200 453 10";
 
+		///<summary>The area map's areas, stage 13101101 open.</summary>
+		public const string AREA_LIST = "{\"mainScenarioAreas\":[{\"areaId\":13101011,\"firstPlayDt\":1,\"clearMissionCnt\":0}],"
+			+ "\"subScenarioAreas\":[],\"eventAreas\":[],\"trainingPlaceAreas\":[],\"openAreaId\":[13101011],\"openStage\":[{\"areaId\":13101011,\"stageId\":13101101}]}";
+
+		///<summary>The area's stages: stage 13101101 not yet cleared, 100 gold for its three missions (coins each).</summary>
+		public const string STAGE_LIST = "{\"stages\":[{\"id\":13101101,\"highScore\":0,\"firstClearDt\":0,\"rewardType\":4,\"numRewards\":100,\"rewardId\":0,\"waveId\":1,"
+			+ "\"missions\":[{\"id\":1,\"cleared\":false,\"rewardType\":3,\"numRewards\":10,\"rewardId\":0},{\"id\":2,\"cleared\":false,\"rewardType\":3,\"numRewards\":20,\"rewardId\":0},"
+			+ "{\"id\":3,\"cleared\":false,\"rewardType\":3,\"numRewards\":30,\"rewardId\":0}],\"waves\":[]}]}";
+
+		public const string HELPER_LIST = "{\"friends\":[{\"code\":200001,\"name\":\"Tarou\",\"playerExp\":300,\"mstCharaId\":10003101,\"levelcap\":1,\"exp\":0,\"lastLoginDt\":0,\"isFriend\":1}]}";
+
 		///<summary>
-		///From Home's menu to the battle as the stage choice leaves it: StageSelect's StageList reply, the area and stage,
-		///FriendSelect's team and no helper, ItemSelect's no items; Home then ends to the game.
+		///From the start through Home's play button, the area, stage 1, its helper and no items to the battle
+		///(the characters' level cap is the number of its character_levelcap_info row).
 		///</summary>
 		public static void StartBattle(GameRun run)
 		{
 			Network.SetBackToTitle(false);	// (ja)前のテストの通信エラーが残らないように
-			// (ja)GameRun.StartToHome と同じ道のり：キャラクターのレベル上限は character_levelcap_info の番号
-			run.SetReply("PlayerDataGet", GameRun.PLAYER_DATA.Replace("\"levelcap\":20", "\"levelcap\":1"));
-			run.player.Start("Evlelia.Main");
-			run.Run("wait 260", "tap button_yes/button", "wait 60", "tap button_name/button", "wait 5", "type Hanako", "wait 10",
-				"tap button_decided/button", "wait 30", "tap button_yes/button", "wait 100", "touch 320 568", "wait 200");
-			Evlelia.Api.StageList.Response stageList = new Evlelia.Api.StageList.Response();
-			stageList.stages = new List<Evlelia.Api.StageList.Stage>();
-			stageList.stages.Add(new Evlelia.Api.StageList.Stage());
-			stageList.stages[0].id = 13101101;
-			stageList.stages[0].rewardType = 4;
-			stageList.stages[0].numRewards = 100;
-			for (int i = 1; i <= 3; i++)
-			{
-				Evlelia.Api.StageList.Mission mission = new Evlelia.Api.StageList.Mission();
-				mission.id = i;
-				mission.rewardType = 3;
-				mission.numRewards = 10 * i;
-				stageList.stages[0].missions.Add(mission);
-			}
-			Work.serverSaveData.SyncStageMissionData(13101011, stageList);
-			Work.decidedAreaID = 13101011;
-			Work.playStageID = 13101101;
-			Work.selectedTeamNo = 1;
-			Work.helperList = null;
-			for (int i = 0; i < 3; i++)
-			{
-				Work.selectedItemIDs[i] = -1;
-			}
-			Work.home.Exit(Home.EXIT_CODE_GAME);
-			run.Run("wait 400");
+			run.SetReply("AreaList", AREA_LIST);
+			run.SetReply("StageList", STAGE_LIST);
+			run.SetReply("HelperList", HELPER_LIST);
+			run.StartToHome(GameRun.PLAYER_DATA.Replace("\"levelcap\":20", "\"levelcap\":1"));
+			run.Run("key escape", "wait 60", "tap button_play/button", "wait 100", "tap MenuPrefabs/area/button_area_01/button", "wait 100",
+				"tap button_stage_01/button", "wait 60", "tap MenuPrefabs/common/button_play_guts/button", "wait 120", "touch 320 1000",
+				"tap button_friend_0/button", "wait 10", "tap MenuPrefabs/common/button_next/button", "wait 120",
+				"tap MenuPrefabs/common/button_play/button", "wait 500");
 		}
 
 		///<summary>Both waves cleared by throws: each enemy (150 HP) falls to the second throw.</summary>
