@@ -15,12 +15,13 @@ namespace Tests
 
 		///<summary>The area map's areas, stage 13101101 open.</summary>
 		public const string AREA_LIST = "{\"mainScenarioAreas\":[{\"areaId\":13101011,\"firstPlayDt\":1,\"clearMissionCnt\":0}],"
-			+ "\"subScenarioAreas\":[],\"eventAreas\":[],\"trainingPlaceAreas\":[],\"openAreaId\":[13101011],\"openStage\":[{\"areaId\":13101011,\"stageId\":13101101}]}";
+			+ "\"subScenarioAreas\":[],\"eventAreas\":[],\"trainingPlaceAreas\":[],\"openAreaId\":[13101011],\"openStage\":[{\"areaId\":13101011,\"stageId\":13101101},{\"areaId\":13101011,\"stageId\":13101102}]}";
 
-		///<summary>The area's stages: stage 13101101 not yet cleared, 100 gold for its three missions (coins each).</summary>
-		public const string STAGE_LIST = "{\"stages\":[{\"id\":13101101,\"highScore\":0,\"firstClearDt\":0,\"rewardType\":4,\"numRewards\":100,\"rewardId\":0,\"waveId\":1,"
+		///<summary>The area's stages: 13101101 and 13101102 not yet cleared, 100 gold for their three missions (coins each).</summary>
+		public static readonly string STAGE_LIST = "{\"stages\":[" + STAGE + "," + STAGE.Replace("13101101", "13101102") + "]}";
+		private const string STAGE = "{\"id\":13101101,\"highScore\":0,\"firstClearDt\":0,\"rewardType\":4,\"numRewards\":100,\"rewardId\":0,\"waveId\":1,"
 			+ "\"missions\":[{\"id\":1,\"cleared\":false,\"rewardType\":3,\"numRewards\":10,\"rewardId\":0},{\"id\":2,\"cleared\":false,\"rewardType\":3,\"numRewards\":20,\"rewardId\":0},"
-			+ "{\"id\":3,\"cleared\":false,\"rewardType\":3,\"numRewards\":30,\"rewardId\":0}],\"waves\":[]}]}";
+			+ "{\"id\":3,\"cleared\":false,\"rewardType\":3,\"numRewards\":30,\"rewardId\":0}],\"waves\":[]}";
 
 		public const string HELPER_LIST = "{\"friends\":[{\"code\":200001,\"name\":\"Tarou\",\"playerExp\":300,\"mstCharaId\":10003101,\"levelcap\":1,\"exp\":0,\"lastLoginDt\":0,\"isFriend\":1}]}";
 
@@ -28,15 +29,15 @@ namespace Tests
 		///From the start through Home's play button, the area, stage 1, its helper and no items to the battle
 		///(the characters' level cap is the number of its character_levelcap_info row).
 		///</summary>
-		public static void StartBattle(GameRun run)
+		public static void StartBattle(GameRun run, string stageButton = "button_stage_01", string playerData = null)
 		{
 			Network.SetBackToTitle(false);	// (ja)前のテストの通信エラーが残らないように
 			run.SetReply("AreaList", AREA_LIST);
 			run.SetReply("StageList", STAGE_LIST);
 			run.SetReply("HelperList", HELPER_LIST);
-			run.StartToHome(GameRun.PLAYER_DATA.Replace("\"levelcap\":20", "\"levelcap\":1"));
+			run.StartToHome((playerData ?? GameRun.PLAYER_DATA).Replace("\"levelcap\":20", "\"levelcap\":1"));
 			run.Run("key escape", "wait 60", "tap button_play/button", "wait 100", "tap MenuPrefabs/area/button_area_01/button", "wait 100",
-				"tap button_stage_01/button", "wait 60", "tap MenuPrefabs/common/button_play_guts/button", "wait 120", "touch 320 1000",
+				"tap " + stageButton + "/button", "wait 60", "tap MenuPrefabs/common/button_play_guts/button", "wait 120", "touch 320 1000",
 				"tap button_friend_0/button", "wait 10", "tap MenuPrefabs/common/button_next/button", "wait 120",
 				"tap MenuPrefabs/common/button_play/button", "wait 500");
 		}
@@ -85,6 +86,21 @@ namespace Tests
 				Assert.Equal("{\"gameId\":15,\"dailymission\":{\"missionId\":0,\"score\":0}}", run.server.GetLastRequest("GameRetire"));
 				Assert.Null(run.server.GetLastRequest("GameEnd"));
 				Assert.Contains("end Game (exit 1)", run.log);
+			}
+		}
+		[Fact]
+		public void AllThrownWithoutTheClearAndTooLittleGoldToContinueEndTheGameLost()
+		{
+			using (GameRun run = new GameRun())
+			{
+				StartBattle(run, "button_stage_02", GameRun.PLAYER_DATA.Replace("\"goldCnt\":50", "\"goldCnt\":0"));
+				run.Run(THROW_WAVE_1, "wait 300", THROW_WAVE_1, "wait 400", "dump");
+				Assert.Contains("popup_shop_finalize_gold/text_1 \"[FFFFFF]1ゴールドでコンティニューしますか？[-]\"", run.log);
+				run.Run("tap button_yes/button", "wait 30", "dump");
+				Assert.Contains("ui_dialog_s_ok/text_dialog \"[FFFFFF]ゴールドが足りません[-]\"", run.log);
+				Assert.Null(run.server.GetLastRequest("GameContinue"));
+				run.Run("tap button_ok/button", "wait 100");
+				Assert.Contains("\"result\":2", run.server.GetLastRequest("GameEnd"));
 			}
 		}
 	}
