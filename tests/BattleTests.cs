@@ -103,5 +103,19 @@ namespace Tests
 				Assert.Contains("\"result\":2", run.server.GetLastRequest("GameEnd"));
 			}
 		}
+		[Fact]
+		public void ATouchInFlightFiresTheActiveSkill()
+		{
+			using (GameRun run = new GameRun())
+			{
+				StartBattle(run);
+				run.Run(THROW_WAVE_1, "wait 300", THROW_WAVE_1, "wait 400");
+				GameCharacter first = Work.game.GetCharacters()[0];
+				Assert.True(first.GetHitPoint() < first.GetHitPointMax());
+				// (ja)1人目のスキルは回復：飛んでいる間のタッチでカットインのあと全員が回復する
+				run.Run(THROW_WAVE_2, "wait 44", "touch 600 300", "wait 300");
+				Assert.Equal(first.GetHitPointMax(), first.GetHitPoint());
+			}
+		}
 	}
 }

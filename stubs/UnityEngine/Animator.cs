@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Animator: plays states by name or hash with their time; no controller data exists, so a state lasts Animator.defaultStateLength seconds (or what SetStateLength gives it) and then the Animator is in no state (nameHash 0). Parameters set are kept and read back.
+// Stand-in for UnityEngine.Animator: plays states by name or hash with their time; no controller data exists, so a state lasts Animator.defaultStateLength seconds (or what SetStateLength gives it) and then the Animator is in no state (nameHash 0), or in the state that the layout's transitions (text "Open>Wait") name. Parameters set are kept and read back.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -25,6 +25,7 @@ namespace UnityEngine
 
 		private Dictionary<int, float> f_stateLengths = new Dictionary<int, float>();
 		private Dictionary<int, bool> f_stateLoops = new Dictionary<int, bool>();
+		private Dictionary<int, string> f_nextStates = new Dictionary<int, string>();
 		[NonSerialized]
 		private Dictionary<int, float> f_floats = new Dictionary<int, float>();
 		[NonSerialized]
@@ -106,6 +107,33 @@ namespace UnityEngine
 			int shortHash = StringToHash(GetShortName(stateName));
 			f_stateLengths[shortHash] = seconds;
 			f_stateLoops[shortHash] = loop;
+		}
+
+		/// <summary>
+		/// Stand-in's own: the controller's transitions at the end of a state, as a prefab's layout gives them
+		/// ("Open>Wait": the end of Open enters Wait), space-separated.
+		/// </summary>
+		public string text
+		{
+			get
+			{
+				string transitions = string.Empty;
+				foreach (KeyValuePair<int, string> pair in f_nextStates)
+				{
+					string name;
+					transitions += (transitions.Length > 0 ? " " : string.Empty) + (f_hashNames.TryGetValue(pair.Key, out name) ? name : pair.Key.ToString()) + ">" + pair.Value;
+				}
+				return transitions;
+			}
+			set
+			{
+				f_nextStates.Clear();
+				foreach (string transition in value.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+				{
+					string[] states = transition.Split('>');
+					f_nextStates[StringToHash(GetShortName(states[0]))] = states[1];
+				}
+			}
 		}
 
 		public void Play(string stateName)
@@ -256,6 +284,12 @@ namespace UnityEngine
 			f_stateTime += deltaTime * f_speed;
 			if (!IsLooping() && f_stateTime >= GetStateLength())
 			{
+				string next;
+				if (f_nextStates.TryGetValue(f_shortNameHash, out next))
+				{
+					Play(StringToHash(next), -1, 0.0f);
+					return;
+				}
 				f_fullPathHash = 0;
 				f_shortNameHash = 0;
 				f_stateTime = 0.0f;

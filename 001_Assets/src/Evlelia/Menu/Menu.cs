@@ -19,7 +19,7 @@ namespace Evlelia
 		public static readonly int ANIMATION_OPEN_HASH = Animator.StringToHash(ANIMATION_OPEN);	// (ja)開く時のアニメーションのステート
 		public static readonly int ANIMATION_CLOSE_HASH = Animator.StringToHash(ANIMATION_CLOSE);	// (ja)閉じる時のアニメーションのステート
 		public static readonly int ANIMATION_IDLE_HASH = Animator.StringToHash("Idle");			// (ja)待機のアニメーションのステート
-		public static readonly int ANIMATION_WAIT_HASH = Animator.StringToHash("Wait");			// (ja)待ちのアニメーションのステート
+		public static readonly int ANIMATION_WAIT_HASH = Animator.StringToHash("Base Layer.Wait");	// (ja)待ちのアニメーションのステート（nameHash はフルパス）
 		public const int LAYER_SPACE = 10;			// (ja)描画深度の層ひとつの幅（層の中の部品は +1 … +9）
 		protected const int RP_SHOP = 512;			// (ja)ショップから開くダイアログの描画深度
 		protected const int RP_DAILY_MISSION = 512;	// (ja)デイリーミッションの描画深度
