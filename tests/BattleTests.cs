@@ -23,13 +23,14 @@ namespace Tests
 			+ "\"missions\":[{\"id\":1,\"cleared\":false,\"rewardType\":3,\"numRewards\":10,\"rewardId\":0},{\"id\":2,\"cleared\":false,\"rewardType\":3,\"numRewards\":20,\"rewardId\":0},"
 			+ "{\"id\":3,\"cleared\":false,\"rewardType\":3,\"numRewards\":30,\"rewardId\":0}],\"waves\":[]}";
 
-		public const string HELPER_LIST = "{\"friends\":[{\"code\":200001,\"name\":\"Tarou\",\"playerExp\":300,\"mstCharaId\":10003101,\"levelcap\":1,\"exp\":0,\"lastLoginDt\":0,\"isFriend\":1}]}";
+		public const string HELPER_LIST = "{\"friends\":[{\"code\":200001,\"name\":\"Tarou\",\"playerExp\":300,\"mstCharaId\":10003101,\"levelcap\":1,\"exp\":0,\"lastLoginDt\":0,\"isFriend\":1},"
+			+ "{\"code\":200002,\"name\":\"Jirou\",\"playerExp\":100,\"mstCharaId\":10020101,\"levelcap\":1,\"exp\":0,\"lastLoginDt\":0,\"isFriend\":0}]}";
 
 		///<summary>
 		///From the start through Home's play button, the area, stage 1, its helper and no items to the battle
 		///(the characters' level cap is the number of its character_levelcap_info row).
 		///</summary>
-		public static void StartBattle(GameRun run, string stageButton = "button_stage_01", string playerData = null)
+		public static void StartBattle(GameRun run, string stageButton = "button_stage_01", string playerData = null, string helperButton = "button_friend_0")
 		{
 			Network.SetBackToTitle(false);	// (ja)前のテストの通信エラーが残らないように
 			run.SetReply("AreaList", AREA_LIST);
@@ -38,7 +39,7 @@ namespace Tests
 			run.StartToHome((playerData ?? GameRun.PLAYER_DATA).Replace("\"levelcap\":20", "\"levelcap\":1"));
 			run.Run("key escape", "wait 60", "tap button_play/button", "wait 100", "tap MenuPrefabs/area/button_area_01/button", "wait 100",
 				"tap " + stageButton + "/button", "wait 60", "tap MenuPrefabs/common/button_play_guts/button", "wait 120", "touch 320 1000",
-				"tap button_friend_0/button", "wait 10", "tap MenuPrefabs/common/button_next/button", "wait 120",
+				"tap " + helperButton + "/button", "wait 10", "tap MenuPrefabs/common/button_next/button", "wait 120",
 				"tap MenuPrefabs/common/button_play/button", "wait 500");
 		}
 

@@ -13,18 +13,22 @@ namespace Tests
 			+ "\"characters\":[{\"charaId\":1,\"addExp\":200},{\"charaId\":2,\"addExp\":220}],\"treasureRewards\":[],\"showAdvertising\":false,\"advertiseType\":0,\"isExpiredArea\":false}";
 
 		[Fact]
-		public void TheClearShowsTheNewLevelsAndRewardsAndGoesBackHome()
+		public void TheClearShowsTheNewLevelsAndRewardsAsksTheHelperForFriendshipAndGoesBackHome()
 		{
 			using (GameRun run = new GameRun())
 			{
 				run.SetReply("GameEnd", GAME_END);
-				BattleTests.StartBattle(run);
+				// (ja)フレンドでない助っ人（Jirou）と、フレンドのチュートリアル（61）を終えたプレイヤー
+				BattleTests.StartBattle(run, "button_stage_01", GameRun.PLAYER_DATA.Replace("[100,301]", "[100,301,61]"), "button_friend_1");
 				BattleTests.ClearStage(run);
 				run.Run("wait 600", "tap MenuPrefabs/common/button_next/button", "wait 300", "dump", "tap MenuPrefabs/common/button_next/button", "wait 300", "dump");
 				Assert.Contains("popup_game_result_2/text_getcoin \"[FFFFFF]コイン100枚[-]\"", run.log);
 				Assert.Contains("popup_lvup/text_lv \"[FFFFFF]プレイヤーレベルが3になりました！[-]\"", run.log);
 				Assert.Contains("item_icon_result_2coin/text_num \"[FFFFFF]100[-]\"", run.log);
-				run.Run("tap button_ok/button", "wait 300", "tap MenuPrefabs/common/button_next/button", "wait 300");
+				run.Run("tap button_ok/button", "wait 300", "tap MenuPrefabs/common/button_next/button", "wait 300", "dump");
+				Assert.Contains("text_friends_add \"[FFFFFF]Jirouさんにフレンド申請を送りますか？[-]\"", run.log);
+				run.Run("tap button_yes/button", "wait 100", "tap button_ok/button", "wait 300");
+				Assert.Equal("{\"friendCode\":200002}", run.server.GetLastRequest("FriendRequest"));
 				Assert.Contains("end GameResult", run.log);
 				Assert.Contains("start Home", run.log.Substring(run.log.IndexOf("end GameResult")));
 				Assert.Equal(300, Evlelia.Work.serverSaveData.exp);
