@@ -4,14 +4,18 @@ using Xunit;
 namespace Tests
 {
 	///<summary>
-	///The battle: stage 13101101 (two waves, one enemy each) played from Main, with the Work values that the stage choice sets, to its clear or its retire.
+	///The battle: stage 13101101 (three waves, one enemy each, the last a boss) played from Main, with the Work values that the stage choice sets, to its clear or its retire.
 	///</summary>
 	[Collection("engine")]
 	public class BattleTests
 	{
-		///<summary>A throw of the character at the start: pulled back to the left and let go.</summary>
+		///<summary>A throw of the character at the start: pulled back to the left and let go (the stages of one screen's maps).</summary>
 		public const string THROW_WAVE_1 = "drag 320 364 200 364 10";
 		public const string THROW_WAVE_2 = "drag 320 453 200 453 10";
+		///<summary>Stage 13101101's throws (its tutorial's maps): as far as the first enemy, one hit on the second wave's enemy, as far as the boss.</summary>
+		public const string THROW_1 = "drag 320 364 252 305 10";
+		public const string THROW_2 = "drag 320 364 270 320 10";
+		public const string THROW_3 = "drag 320 364 262 314 10";
 
 		///<summary>The area map's areas, stage 13101101 open.</summary>
 		public const string AREA_LIST = "{\"mainScenarioAreas\":[{\"areaId\":13101011,\"firstPlayDt\":1,\"clearMissionCnt\":0}],"
@@ -43,9 +47,20 @@ namespace Tests
 				"tap MenuPrefabs/common/button_play/button", "wait 500");
 		}
 
-		///<summary>Both waves cleared by throws: each enemy (150 HP) falls to the second throw.</summary>
+		///<summary>
+		///All waves cleared by throws. Stage 13101101: the first enemy falls to the first throw, the second (150 HP) to the second throw of its wave, the boss to one throw;
+		///other stages: each enemy (150 HP) of the two waves falls to the second throw.
+		///</summary>
 		public static void ClearStage(GameRun run)
 		{
+			if (Work.playStageID == 13101101)
+			{
+				run.Run(THROW_1, "wait 450", THROW_2, "wait 300");
+				Assert.Single(Work.game.GetEnemies());
+				Assert.InRange(Work.game.GetEnemies()[0].GetHitPoint(), 1, 149);
+				run.Run(THROW_2, "wait 450", THROW_3, "wait 400");
+				return;
+			}
 			run.Run(THROW_WAVE_1, "wait 300");
 			Assert.Single(Work.game.GetEnemies());
 			int hitPoint = Work.game.GetEnemies()[0].GetHitPoint();
@@ -67,7 +82,7 @@ namespace Tests
 				string gameEnd = run.server.GetLastRequest("GameEnd");
 				Assert.NotNull(gameEnd);
 				Assert.Contains("\"result\":1", gameEnd);
-				Assert.Contains("\"characters\":[{\"charaId\":1,\"addExp\":20},{\"charaId\":2,\"addExp\":22}]", gameEnd);
+				Assert.Contains("\"characters\":[{\"charaId\":1,\"addExp\":22},{\"charaId\":2,\"addExp\":21}]", gameEnd);
 			}
 		}
 		[Fact]
@@ -110,11 +125,11 @@ namespace Tests
 			using (GameRun run = new GameRun())
 			{
 				StartBattle(run);
-				run.Run(THROW_WAVE_1, "wait 300", THROW_WAVE_1, "wait 400");
+				run.Run(THROW_1, "wait 450", THROW_2, "wait 300", THROW_2, "wait 450");
 				GameCharacter first = Work.game.GetCharacters()[0];
 				Assert.True(first.GetHitPoint() < first.GetHitPointMax());
 				// (ja)1人目のスキルは回復：飛んでいる間のタッチでカットインのあと全員が回復する
-				run.Run(THROW_WAVE_2, "wait 44", "touch 600 300", "wait 300");
+				run.Run(THROW_3, "wait 44", "touch 600 300", "wait 300");
 				Assert.Equal(first.GetHitPointMax(), first.GetHitPoint());
 			}
 		}
