@@ -14,6 +14,8 @@ namespace Tests
 		/// The first area's three stages as StageList gives them.
 		private const string AREA_LIST = "{\"mainScenarioAreas\":[{\"areaId\":13101011,\"firstPlayDt\":0,\"clearMissionCnt\":0}],\"subScenarioAreas\":[],\"eventAreas\":[],"
 			+ "\"trainingPlaceAreas\":[],\"openAreaId\":[13101011],\"openStage\":[{\"areaId\":13101011,\"stageId\":13101101}]}";
+		///<summary>A pull past each guided step's window (the game sets it to the window's edge).</summary>
+		private const string GUIDED_THROW = "drag 320 364 240 290 10";
 		private static readonly string STAGE_LIST = "{\"stages\":[" + STAGE + "," + STAGE.Replace("13101101", "13101102") + "," + STAGE.Replace("13101101", "13101103") + "]}";
 
 		[Fact]
@@ -52,6 +54,41 @@ namespace Tests
 				}
 				Assert.Contains("13101101", run.server.GetLastRequest("GameTutorialStart"));
 				Assert.Null(run.server.GetLastRequest("GameStart"));
+				Assert.Equal(0, EngineLoop.exceptionCount);
+			}
+		}
+
+		[Fact]
+		public void TheTutorialBattlesGuidedThrowsClearItAndGameTutorialEndReachesTheServer()
+		{
+			using (GameRun run = new GameRun())
+			{
+				run.SetReply("StageList", STAGE_LIST);
+				run.SetReply("HelperList", "{\"friends\":[{\"code\":200001,\"name\":\"Tarou\",\"playerExp\":300,\"mstCharaId\":10003101,\"levelcap\":1,\"exp\":0,\"lastLoginDt\":0,\"isFriend\":1}]}");
+				run.SetReply("AreaList", AREA_LIST);
+				// (ja)チュートリアルの戦いでは敵はキャラクターを落とさない（サーバーが数 0 と返す）
+				run.SetReply("GameTutorialStart", "{\"gameId\":7,\"eventId\":[],\"dropItemIds\":[],\"dropItemInfos\":[{\"targetId\":20102,\"dropItems\":[{\"itemId\":10003101,\"dropCnt\":0}]}]}");
+				run.StartToHome(GameRun.PLAYER_DATA.Replace("[100,301]", "[]").Replace("\"exp\":120", "\"exp\":0"));
+				run.Run("wait 50", "touch 320 568", "wait 100", "touch 320 568", "wait 100", "tap button_1/button", "wait 30", "tap button_play/button", "wait 120",
+					"tap MenuPrefabs/area/button_area_01/button", "wait 100", "touch 320 568", "wait 30", "tap button_stage_01/button", "wait 60", "touch 320 568", "wait 30",
+					"tap button_1/button", "wait 30", "tap MenuPrefabs/common/button_play_guts/button", "wait 120", "tap button_1/button", "wait 30",
+					"tap MenuPrefabs/common/button_next/button", "wait 120", "tap MenuPrefabs/common/button_play/button", "wait 300");
+				// (ja)どの引っぱりもその手順の範囲より遠く：ゲームが範囲の端に合わせる。1面で1投、2面で2人目と1人目、3面のボスへ1投と必殺技
+				run.Run("dump", "touch 320 568", "wait 60", "touch 320 568", "wait 60", "touch 320 568", "wait 60", GUIDED_THROW, "wait 500", "dump",
+					"touch 320 568", "wait 30", "tap button_chara_2/button", "wait 60", "touch 320 568", "wait 60", GUIDED_THROW, "wait 500",
+					"touch 320 568", "wait 60", GUIDED_THROW, "wait 500", "dump", "touch 320 568", "wait 400", "touch 320 568", "wait 60", GUIDED_THROW, "wait 100",
+					"touch 320 568", "wait 30", "touch 320 568", "wait 400");
+				Assert.Null(run.server.GetLastRequest("GameTutorialEnd"));
+				// (ja)結果のページ（クリア、プレイヤーとキャラのレベルアップ）を経て GameTutorialEnd、ホームへ
+				run.Run("touch 320 568", "wait 60", "dump", "tap button_1/button", "wait 100", "tap MenuPrefabs/common/button_next/button", "wait 150",
+					"touch 320 568", "wait 60", "tap MenuPrefabs/common/button_next/button", "wait 150", "dump", "touch 320 568", "wait 60", "tap button_1/button", "wait 60",
+					"tap button_ok/button", "wait 150", "dump", "touch 320 568", "wait 60", "tap MenuPrefabs/common/button_next/button", "wait 300");
+				AssertPagesInOrder(run.log, "キャラクターを引っぱって、離すと飛んでいくよ。", "敵を全部倒すと、次のウェーブへ進むよ。", "ボスを倒せばステージクリアだよ。",
+					"ステージクリア！報酬がもらえたよ。", "プレイヤーのレベルが上がったよ。", "キャラクターのレベルも上がったよ。");
+				string end = run.server.GetLastRequest("GameTutorialEnd");
+				Assert.StartsWith("{\"tutorialId\":1,\"gameId\":7,\"result\":1,", end);
+				Assert.Null(run.server.GetLastRequest("GameEnd"));
+				Assert.Contains("start Home", run.log.Substring(run.log.IndexOf("end GameResult")));
 				Assert.Equal(0, EngineLoop.exceptionCount);
 			}
 		}
