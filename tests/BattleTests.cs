@@ -68,6 +68,7 @@ namespace Tests
 				Assert.NotNull(gameEnd);
 				Assert.Contains("\"result\":1", gameEnd);
 				Assert.Contains("\"characters\":[{\"charaId\":1,\"addExp\":20},{\"charaId\":2,\"addExp\":22}]", gameEnd);
+				Assert.Equal(0, UnityEngine.EngineLoop.exceptionCount);
 			}
 		}
 		[Fact]

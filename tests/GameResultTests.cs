@@ -78,13 +78,16 @@ namespace Tests
 				// (ja)今日のミッション達成、助っ人へのフレンド申請、広告はなく、ホームへ
 				run.Run("tap MenuPrefabs/common/button_next/button", "wait 100", "dump", "tap MenuPrefabs/common/button_next/button", "wait 100", "dump");
 				Assert.Contains("popup_homework_result/text_homework \"[FFFFFF]敵を10体倒す[-]\"", run.log);
-				run.Run("tap button_yes/button", "wait 100", "dump", "tap button_ok/button", "wait 300");
+				run.Run("tap button_yes/button", "wait 100", "dump", "tap button_ok/button", "wait 300", "dump");
 				Assert.Contains("text_friends_add \"[FFFFFF]Jirouさんにフレンド申請を送りますか？[-]\"", run.log);
 				Assert.Contains("200002", run.server.GetLastRequest("FriendRequest"));
 				Assert.Contains("text_dialog \"[FFFFFF]フレンド申請を送りました[-]\"", run.log);
 				Assert.Contains("end Adfurikun", run.log);
 				Assert.Contains("end Game (exit 0)", run.log);
 				Assert.Contains("start Home", run.log.Substring(run.log.IndexOf("end Game")));
+				// (ja)ホームはステージの地図へ戻る（★と吹き出しを置いて）、例外なし
+				Assert.Contains("[button] button_stage_01/button", run.log.Substring(run.log.IndexOf("start StageSelect", run.log.IndexOf("end Game"))));
+				Assert.Equal(0, UnityEngine.EngineLoop.exceptionCount);
 				// (ja)ヘッダー：コインは 3000 + クリア 300 + ミッション 100 + レベルアップ 100、スタミナは全回復
 				Assert.Equal(3500, HomeTests.GetHeaderNumber("coin", "number_00_2"));
 				Assert.Equal(23, HomeTests.GetHeaderNumber("stamina", "number_00_2"));
