@@ -121,6 +121,11 @@ namespace Tests
 				Assert.Equal(Work.game.GetNumOfTotalScore(), 200 + 300 + 350 + Work.game.GetNumOfScore(Define.ScoreType.DelAllDamage));
 				run.Run("tap MenuPrefabs/common/button_back2/button", "wait 60", "tap MenuPrefabs/common/button_next/button", "wait 350", "dump");
 				Assert.Contains("popup_game_result_2/text_getcoin \"[FFFFFF]コイン300枚[-]\"", run.log);
+				// (ja)スコアの画面の「次へ」はその画面とともに消え、結果の「次へ」でステージの地図まで戻る
+				run.Run("touch 320 568", "wait 200", "tap MenuPrefabs/common/button_next/button", "wait 100", "tap button_ok/button", "wait 300", "tap MenuPrefabs/common/button_next/button",
+					"wait 100", "tap MenuPrefabs/common/button_next/button", "wait 100", "tap button_no/button", "wait 400", "dump");
+				Assert.Contains("[button] button_stage_01/button", run.log.Substring(run.log.IndexOf("end Game")));
+				Assert.Equal(0, UnityEngine.EngineLoop.exceptionCount);
 			}
 		}
 

@@ -83,7 +83,7 @@ namespace Evlelia
 			}
 			f_tasks.Add(this);
 			SetBackKeyOrder();
-			base.Awake();
+			RunAsRunningTask(base.Awake);	// (ja)OnAwake で作ったグラフィックもこのタスクが持つ（親ではなく）
 		}
 
 		protected override void Start()
@@ -126,7 +126,7 @@ namespace Evlelia
 		}
 
 		///<summary>
-		///(ja)更新中（Start, Update, LateUpdate の中. 通知を受けている時も）のタスク. 無ければ null
+		///(ja)更新中（Awake, Start, Update, LateUpdate の中. 通知を受けている時も）のタスク. 無ければ null
 		///</summary>
 		public static Task GetRunningTask()
 		{
