@@ -83,6 +83,7 @@ namespace Tests
 				Assert.NotNull(gameEnd);
 				Assert.Contains("\"result\":1", gameEnd);
 				Assert.Contains("\"characters\":[{\"charaId\":1,\"addExp\":22},{\"charaId\":2,\"addExp\":21}]", gameEnd);
+				Assert.Equal(0, UnityEngine.EngineLoop.exceptionCount);
 			}
 		}
 		[Fact]
