@@ -45,17 +45,14 @@ namespace Tests
 			{
 				OpenMenuList(run);
 				run.Run("tap button_menu_setting/button", "wait 40");
-				// (ja)BGMのスライダーをドラッグしたのと同じ：NGUIがスライダーの値を変える
-				GameObject.Find("slider_bgm").GetComponentInChildren<UISlider>().value = 0.3f;
-				run.Run("wait 2");
+				run.Run("slide slider_bgm 0.3", "wait 2");
 				Assert.Contains("bgm_theme 0.3", string.Join(",", GetPlayingClips()));
 
-				// (ja)ボイス一覧：持っているキャラクター2人の枠を順に押す（枠はどれも同じ名前なので、2人目は枠 panel_2 の中のボタン）
+				// (ja)ボイス一覧：持っているキャラクター2人の枠を順に押す（枠はどれも同じ名前）
 				run.Run("tap button_change/button", "wait 60", "tap MenuPrefabs/setting/button_setting_icon/button", "wait 3");
 				Assert.Contains("v_title_01", string.Join(",", GetPlayingClips()));
 				run.Run("wait 60");
-				Assert.True(UICamera.Tap(GameObject.Find("panel_2").transform.GetChild(0).Find("button").gameObject));
-				run.Run("wait 3");
+				run.Run("tap MenuPrefabs/setting/button_setting_icon/button#2", "wait 3");
 				Assert.Contains("v_title_02", string.Join(",", GetPlayingClips()));
 				run.Run("wait 60", "tap MenuPrefabs/common/button_decided/button", "wait 60", "tap button_decided/button", "wait 40");
 

@@ -116,7 +116,7 @@ namespace Evlelia.Player
 		}
 
 		///<summary>
-		///One script line: wait N, tap NAME, type TEXT, dump, touch X Y, drag X1 Y1 X2 Y2 N, key escape.
+		///One script line: wait N, tap NAME, type TEXT, dump, touch X Y, drag X1 Y1 X2 Y2 N, key escape, slide NAME VALUE.
 		///</summary>
 		public void RunCommand(string line)
 		{
@@ -148,6 +148,9 @@ namespace Evlelia.Player
 				break;
 			case "key":
 				Key(argument);
+				break;
+			case "slide":
+				Slide(argument.Split(' '));
 				break;
 			default:
 				f_out.WriteLine("unknown command: " + line);
@@ -250,6 +253,25 @@ namespace Evlelia.Player
 			touch.phase = phase;
 			UnityEngine.Input.SetTouches(new UnityEngine.Touch[] { touch });
 			RunFrames(1);
+		}
+
+		///<summary>
+		///The slider under the active object of that name moved to VALUE (0 to 1), as NGUI's drag of its thumb sets it.
+		///</summary>
+		private void Slide(string[] values)
+		{
+			foreach (GameObject target in GetActiveObjects())
+			{
+				UISlider slider = (target.name == values[0] || GetShortPath(target) == values[0]) ? target.GetComponentInChildren<UISlider>() : null;
+				if (slider != null)
+				{
+					slider.value = float.Parse(values[1], System.Globalization.CultureInfo.InvariantCulture);
+					RunFrames(1);
+					f_out.WriteLine("slide " + string.Join(" ", values));
+					return;
+				}
+			}
+			f_out.WriteLine("slide: no slider on screen matches " + values[0]);
 		}
 
 		///<summary>
