@@ -36,7 +36,6 @@ namespace Tests
 		///</summary>
 		public static void StartBattle(GameRun run, string stageButton = "button_stage_01", string playerData = null, string helperButton = "button_friend_0")
 		{
-			Network.SetBackToTitle(false);	// (ja)前のテストの通信エラーが残らないように
 			run.SetReply("AreaList", AREA_LIST);
 			run.SetReply("StageList", STAGE_LIST);
 			run.SetReply("HelperList", HELPER_LIST);

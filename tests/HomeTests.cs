@@ -44,10 +44,6 @@ namespace Tests
 		///</summary>
 		public static void StartToHomeMenu(GameRun run, string playerData = null)
 		{
-			// (ja)新しいプロセスと同じく：今日のログインボーナスと起動時のお知らせはまだ、タイトルへ戻る指示もない（ほかのテストが残した値）
-			Evlelia.Work.loginBonusList = null;
-			Evlelia.Work.lastStartupInfoViewTime = 0;
-			Evlelia.Network.SetBackToTitle(false);
 			run.SetReply("LoginBonus", LOGIN_BONUS);
 			run.SetReply("AdvertisementMovieData", "{\"showMovie\":true,\"movieType\":0,\"movieId\":\"m1\",\"playableCnt\":3}");
 			run.StartToHome(playerData ?? GameRun.PLAYER_DATA);

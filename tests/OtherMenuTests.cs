@@ -13,8 +13,7 @@ namespace Tests
 		///<summary>From the title to Home, past the startup information page, into the other menu's list.</summary>
 		private static void OpenMenuList(GameRun run)
 		{
-			// (ja)起動時のお知らせ（1日1回、つまりプロセスに1回）を出させて、戻るキーで閉じる
-			Work.lastStartupInfoViewTime = 0;
+			// (ja)起動時のお知らせ（1日1回、つまりプロセスに1回）を戻るキーで閉じる
 			run.StartToHome();
 			run.Run("key escape", "wait 60", "tap button_submenu_a/button", "wait 60");
 			Assert.Contains("start MenuList", run.log);

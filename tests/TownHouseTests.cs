@@ -11,12 +11,11 @@ namespace Tests
 	public class TownHouseTests : System.IDisposable
 	{
 		///<summary>
-		///The store's product list, and the resources the run loaded (the Resource singleton outlives EngineLoop.Reset), go with the test.
+		///The store's product list goes with the test.
 		///</summary>
 		public void Dispose()
 		{
 			GoogleIAB.Reset();
-			typeof(Resource).GetField("f_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		}
 
 		/// The normal gacha (coins), the premium gacha (gold) and the once-a-day paid gacha.
