@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Text;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -12,7 +13,8 @@ namespace UnityEngine
 	/// type's name (or full name, if several types share it), looked up among the loaded assemblies. The last component of
 	/// a line may be followed by "=text": the rest of the line sets the component's text ("\n" in it is a line break),
 	/// e.g. "ui_dialog/button_ok/label UILabel=OK"; on a component without a text it is "field:value …" (numbers, bools),
-	/// e.g. "list/grid UIGrid=maxPerLine:4". An object has one component of a type (one added by RequireComponent
+	/// e.g. "list/grid UIGrid=maxPerLine:4" (a field of another type: "field:JSON", the rest of the line). An object
+	/// has one component of a type (one added by RequireComponent
 	/// is used as it is). A word "@x,y" sets the object's local position, "@x,y,w,h" also its BoxCollider's size
 	/// (or a UIGrid's cells: the fields cellWidth and cellHeight).
 	/// Empty lines and lines starting with '#' are skipped.
@@ -201,10 +203,19 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// A component without a text takes "field:value field:value" (numbers and bools), as a prefab keeps its settings.
+		/// A component without a text takes "field:value field:value" (numbers and bools), as a prefab keeps its settings;
+		/// a field of another type (an array, a serializable class) takes the rest of the line as JSON, e.g. "data:[…]".
 		/// </summary>
 		private static bool SetFields(Component component, string text, BindingFlags flags)
 		{
+			int colon = text.IndexOf(':');
+			FieldInfo serialized = (colon > 0) ? component.GetType().GetField(text.Substring(0, colon).Trim(), flags) : null;
+			if (serialized != null && !serialized.FieldType.IsPrimitive)
+			{
+				JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
+				serialized.SetValue(component, JsonSerializer.Deserialize(text.Substring(colon + 1), serialized.FieldType, options));
+				return true;
+			}
 			string[] pairs = text.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 			foreach (string pair in pairs)
 			{

@@ -411,25 +411,6 @@ namespace Evlelia
 
 		private void Update()
 		{
-			// (ja)コマの無い（絵の無い）モーション：待機のほかはすぐ終わり、次のモーションへ
-			if(!f_paused && f_playing && (f_currentAnimInfo == null || f_currentAnimInfo.frameInfos == null) &&
-			   (f_currentSkillType != CharaSkillAnimator.AnimType.Num || (f_currentAnimType != CharaAnimator.AnimType.Wait && f_currentAnimType != CharaAnimator.AnimType.ShotWait)))
-			{
-				f_frameCount = f_maxFrameCount + 1;
-				if (f_nextType == Type.Default)
-				{
-					Play((Define.BodyType)f_currentCategory, f_nextAnimType, true);
-				}
-				else if (f_nextType == Type.Skill)
-				{
-					Play(f_currentCategory, f_nextSkillType, true);
-				}
-				else
-				{
-					f_playing = false;
-				}
-				return;
-			}
 			if(f_paused || f_currentAnimInfo == null ||
 			   f_currentAnimInfo.frameInfos == null ||
 			   f_frameCount > f_maxFrameCount)

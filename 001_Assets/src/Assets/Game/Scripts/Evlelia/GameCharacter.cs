@@ -22,7 +22,7 @@ namespace Evlelia{
 				
 				DisableHitPointGauge();
 				
-				PlayMotion(f_weaponInfo.motionType);
+				PlayMotion(f_weaponInfo.motionType, false);
 				
 				f_rigidbody.velocity = Vector3.zero;
 				
