@@ -23,6 +23,8 @@ namespace Tests
 		private const string PLACE_1 = "179.2 663.8";	// (ja)チームの1番目の場所
 		private const string PLACE_2 = "320 663.8";		// (ja)2番目の場所
 		private const string OUTSIDE = "560 400";		// (ja)場所でもカードでもないところ
+		private const string LEADER_1 = "179.2 714.5";	// (ja)1番目の場所のリーダーの印の位置
+		private const string LEADER_2 = "320 714.5";	// (ja)2番目の場所のリーダーの印の位置
 
 		///<summary>
 		///From Main to team edit, as the player of PLAYER_DATA.
@@ -50,19 +52,20 @@ namespace Tests
 			using (GameRun run = StartToTeamEdit())
 			{
 				Assert.Contains("start TeamEdit", run.log);
-				// (ja)3人目をリーダーの場所へ（1人目と入れ替わる）、2番目の場所のキャラを1番目へ（リーダーは3人目のまま）
+				// (ja)3人目をリーダーの場所へ（1人目と入れ替わる）、2番目の場所のキャラを1番目へ（リーダーは3人目のまま、印は2番目の場所へ）、
+				// (ja)その印を1番目の場所へ引きずる（リーダーは2人目）
 				run.Run("drag " + CARD_3 + " " + PLACE_1 + " 10", "wait 20", "drag " + PLACE_2 + " " + PLACE_1 + " 10", "wait 20",
-					"tap MenuPrefabs/common/button_back/button", "wait 100");
+					"drag " + LEADER_2 + " " + LEADER_1 + " 10", "wait 20", "tap MenuPrefabs/common/button_back/button", "wait 100");
 
 				string request = run.server.GetLastRequest("PartyRegistry");
-				Assert.Contains("{\"teamNo\":1,\"leader\":3,\"characters\":[2,3,0,0,0,0]", request);
+				Assert.Contains("{\"teamNo\":1,\"leader\":2,\"characters\":[2,3,0,0,0,0]", request);
 				Assert.Contains("end TeamEdit (exit 0)", run.log);
 
 				run.Run("tap MenuPrefabs/common/button_back/button", "wait 100");
 				Assert.Contains("start HomeMenu", run.log.Substring(run.log.IndexOf("end TeamEdit")));
 				ServerSaveData.TeamStatus team = Work.serverSaveData.GetTeamStatus(1);
 				Assert.Equal(new int[] { 2, 3, 0, 0, 0, 0 }, new int[] { team.characterIDs[0], team.characterIDs[1], team.characterIDs[2], team.characterIDs[3], team.characterIDs[4], team.characterIDs[5] });
-				Assert.Equal(3, team.leader);
+				Assert.Equal(2, team.leader);
 				// (ja)ホームのチームの絵：新しい2人、外れた1人目はいない
 				List<string> shown = GetShownTextures("chara_");
 				Assert.Contains("c10002104", shown);

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UICamera: the event system of the menus. No screen is touched here, so the stand-in's own UICamera.Tap(GameObject) gives an object the messages NGUI sends for one touch down and up on it.
+// Stand-in for NGUI's UICamera: the event system of the menus. No screen is touched here, so the stand-in's own UICamera.Tap(GameObject) gives an object the messages NGUI sends for one touch down and up on it, and Raycast, Press, Drag and Release those of a finger that is dragged.
 using UnityEngine;
 
 /// <summary>
@@ -45,6 +45,7 @@ public class UICamera : MonoBehaviour
 	private static GameObject f_selectedObject;
 	private static GameObject f_lastClicked;
 	private static float f_lastClickTime = -1.0f;
+	private static MouseOrTouch f_finger;
 
 	public bool allowMultiTouch = true;
 	public LayerMask eventReceiverMask = -1;
@@ -115,6 +116,82 @@ public class UICamera : MonoBehaviour
 			}
 		}
 		return null;
+	}
+
+	/// <summary>
+	/// Stand-in's own: the object a finger at the screen point hits, as NGUI's ray from its camera finds it: the nearest
+	/// live collider on the mask's layers (null if none, or no camera).
+	/// </summary>
+	public static GameObject Raycast(Camera cam, Vector2 screenPoint, int mask)
+	{
+		if (cam == null)
+		{
+			return null;
+		}
+		RaycastHit[] hits = Physics.RaycastAll(cam.ScreenPointToRay(screenPoint), Mathf.Infinity, mask);
+		return (hits.Length > 0) ? hits[0].collider.gameObject : null;
+	}
+
+	/// <summary>
+	/// Stand-in's own: a finger down on go at the screen point: OnPress(true) and the selection. The finger's later
+	/// Drag and Release go to go; none is sent when go is null.
+	/// </summary>
+	public static void Press(GameObject go, Vector2 pos)
+	{
+		f_finger = null;
+		if (go == null)
+		{
+			return;
+		}
+		f_finger = new MouseOrTouch();
+		f_finger.pos = pos;
+		f_finger.current = go;
+		f_finger.pressed = go;
+		Send(go, "OnPress", true);
+		selectedObject = go;
+	}
+
+	/// <summary>
+	/// Stand-in's own: the pressed finger moved to the screen point: OnDrag(delta) to what it pressed.
+	/// </summary>
+	public static void Drag(Vector2 pos)
+	{
+		if (f_finger != null)
+		{
+			f_finger.delta = pos - f_finger.pos;
+			f_finger.totalDelta += f_finger.delta;
+			f_finger.pos = pos;
+			isDragging = true;
+			Send(f_finger.pressed, "OnDrag", f_finger.delta);
+			isDragging = false;
+		}
+	}
+
+	/// <summary>
+	/// Stand-in's own: the pressed finger lifted after a drag: OnPress(false) to what it pressed (no click).
+	/// </summary>
+	public static void Release()
+	{
+		if (f_finger != null)
+		{
+			Send(f_finger.pressed, "OnPress", false);
+			f_finger = null;
+		}
+	}
+
+	private static void Send(GameObject go, string funcName, object obj)
+	{
+		currentTouch = f_finger;
+		currentTouchID = 0;
+		try
+		{
+			Notify(go, funcName, obj);
+		}
+		finally
+		{
+			currentTouch = null;
+			currentTouchID = -1;
+		}
 	}
 
 	/// <summary>

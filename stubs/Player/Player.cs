@@ -226,18 +226,24 @@ namespace Evlelia.Player
 		}
 
 		///<summary>
-		///A finger down at the first point, moved to the second over N frames, then up.
+		///A finger down at the first point, moved to the second over N frames, then up. Started on a menu's collider, NGUI
+		///presses that object for the drag's length (OnPress(true), OnDrag each move, OnPress(false); no click).
 		///</summary>
 		private void Drag(string[] values)
 		{
 			Vector2 from = new Vector2(float.Parse(values[0]), float.Parse(values[1]));
 			Vector2 to = new Vector2(float.Parse(values[2]), float.Parse(values[3]));
 			int frames = Math.Max(1, int.Parse(values[4]));
+			// (ja)メニューのカメラからのレイで、メニューのレイヤーの当たったものを押す（ゲームが触れたものを探すのと同じ）
+			UICamera.Press(UICamera.Raycast(Graphic.GetInstance().GetMenuCamera(), from, 1 << Graphic.MENU_RENDER_TARGET), from);
 			SetFinger(from, TouchPhase.Began);
 			for (int i = 1; i <= frames; i++)
 			{
-				SetFinger(from + (to - from) * ((float)i / frames), TouchPhase.Moved);
+				Vector2 point = from + (to - from) * ((float)i / frames);
+				UICamera.Drag(point);
+				SetFinger(point, TouchPhase.Moved);
 			}
+			UICamera.Release();
 			SetFinger(to, TouchPhase.Ended);
 			UnityEngine.Input.SetTouches(null);
 			f_out.WriteLine("drag " + string.Join(" ", values));
