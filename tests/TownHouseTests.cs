@@ -22,17 +22,19 @@ namespace Tests
 		private const string GACHA_LIST = "{\"gachas\":[{\"gachaId\":21100102,\"max\":10,\"bannerPath\":\"Gacha/banner_normal\"},"
 			+ "{\"gachaId\":21200218,\"max\":10,\"bannerPath\":\"Gacha/banner_premium\"},{\"gachaId\":21100101,\"max\":1,\"bannerPath\":\"\"}]}";
 
+		private const string MAX_CENTER = "MenuPrefabs/townhouse/ui_townhouse_result_max_center";
+
 		private static string Chara(int charaId, int mstCharaId, int levelcap)
 		{
 			return "{\"charaId\":" + charaId + ",\"mstCharaId\":" + mstCharaId + ",\"levelcap\":" + levelcap + ",\"exp\":0,\"lastGetDt\":1700000000}";
 		}
 
-		private static GameRun ToTownHouse()
+		private static GameRun ToTownHouse(string playerData = GameRun.PLAYER_DATA)
 		{
 			GameRun run = new GameRun();
 			run.SetReply("GachaList", GACHA_LIST);
 			run.SetReply("GachaPassCode", "{\"passCode\":\"a1b2c3\"}");
-			run.StartToHome();
+			run.StartToHome(playerData);
 			run.Run("key escape", "wait 60", "tap button_gacha/button", "wait 200");
 			return run;
 		}
@@ -40,12 +42,13 @@ namespace Tests
 		[Fact]
 		public void TenDrawsShowEachResultThenTheListAndTooLittleGoldIsRefused()
 		{
-			using (GameRun run = ToTownHouse())
+			// (ja)伝七（レアリティ3）も育成上限3で持っている
+			using (GameRun run = ToTownHouse(GameRun.PLAYER_DATA.Replace("}]},\"stage", "}," + Chara(3, 10011301, 3) + "]},\"stage")))
 			{
-				// (ja)持っている乱太郎（レベル上限が上がる）、新しいしんべヱが二度（二度目は持っている）、ほか新しいキャラ
+				// (ja)持っている乱太郎と伝七（レベル上限が上がる）、新しいしんべヱが二度（二度目は持っている）、ほか新しいキャラ
 				string charas = Chara(1, 10001101, 2) + "," + Chara(11, 10003101, 1) + "," + Chara(12, 10020101, 1) + "," + Chara(13, 10017103, 1) + ","
 					+ Chara(14, 10022102, 1) + "," + Chara(2, 10002104, 2) + "," + Chara(16, 10004101, 1) + "," + Chara(17, 10005101, 1) + ","
-					+ Chara(11, 10003101, 2) + "," + Chara(19, 10011301, 1);
+					+ Chara(11, 10003101, 2) + "," + Chara(3, 10011301, 4);
 				run.SetReply("GachaGain", "{\"coin\":3000,\"gold\":0,\"charaIds\":[" + charas + "]}");
 				run.Run("tap button_gacha_1/button", "wait 60", "tap button_townhouse_plural/button", "wait 60", "touch 320 568", "wait 60");
 				for (int i = 0; i < 10; i++)
@@ -59,13 +62,15 @@ namespace Tests
 				Assert.Contains("\"count\":10", request);
 				Assert.Contains("\"passCode\":\"a1b2c3\"", request);
 				Assert.Equal(0, Work.serverSaveData.gold);
-				// (ja)一人ずつ詳細：持っていたキャラは三人（レベル上限が上がる）、新しいキャラは七人
-				Assert.Equal(3, Regex.Matches(run.log, "ui_townhouse_result_max_center/text_name ").Count);
-				Assert.Equal(7, Regex.Matches(run.log, "ui_townhouse_result_new_center/text_name ").Count);
+				// (ja)一人ずつ詳細：持っていたキャラは四人（それぞれのレベル上限とその段階の前後）、新しいキャラは六人
+				Assert.Equal(4, Regex.Matches(run.log, "ui_townhouse_result_max_center/text_name ").Count);
+				Assert.Equal(6, Regex.Matches(run.log, "ui_townhouse_result_new_center/text_name ").Count);
+				Assert.Contains("level1 \"[FFFFFF]Lv.1/20[-]\"\n  {0}/text_levelcap_level2 \"[FFFFFF]上限Lv.0[-]\"\n  {0}/text_levelcap_limit1 \"[FFFFFF]Lv.1/25にアップ[-]\"\n  {0}/text_levelcap_limit2 \"[FFFFFF]上限Lv.1[-]\"".Replace("{0}", MAX_CENTER), run.log);
+				Assert.Contains("level1 \"[FFFFFF]Lv.1/50[-]\"\n  {0}/text_levelcap_level2 \"[FFFFFF]上限Lv.2[-]\"\n  {0}/text_levelcap_limit1 \"[FFFFFF]Lv.1/55にアップ[-]\"\n  {0}/text_levelcap_limit2 \"[FFFFFF]上限Lv.3[-]\"".Replace("{0}", MAX_CENTER), run.log);
 				Assert.Contains("character_0/max \"MAX\"", run.log);
 				Assert.Contains("character_1/new \"NEW\"", run.log);
 				Assert.Contains("character_8/max \"MAX\"", run.log);
-				Assert.Contains("character_9/text_name \"[FFFFFF]伝七[-]\"", run.log);
+				Assert.Contains("character_9/max \"MAX\"", run.log);
 				Assert.DoesNotContain("[button] button_again/button", run.log);
 
 				// (ja)ゴールドが足りない：ガチャを引かずにゴールド不足のダイアログ

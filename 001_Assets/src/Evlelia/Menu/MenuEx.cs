@@ -111,24 +111,24 @@ namespace Evlelia
 		}
 
 		///<summary>
-		///(ja)育成上限 levelCap までに、レアリティのレベル上限が何段階あるか（最初の段階を含む）
+		///(ja)レベル上限 maxLevel までに、レアリティのレベル上限が何段階あるか（最初の段階を含む）
 		///</summary>
-		public static int GetNumOfLevelCap(Define.Rarity rarity, int levelCap)
+		public static int GetNumOfLevelCap(Define.Rarity rarity, int maxLevel)
 		{
 			int num = 0;
 			int lastMaxLevel = -1;
 			List<LevelUpCapInfo> levelCapInfos = Data.GetCharacterLevelupCapInfoList();
 			for (int i = 0; i < levelCapInfos.Count; i++)
 			{
-				if (levelCapInfos[i].levelCap > levelCap)
+				int capMaxLevel = levelCapInfos[i].maxlevels[(int)rarity];
+				if (capMaxLevel > maxLevel)
 				{
 					continue;
 				}
-				int maxLevel = levelCapInfos[i].maxlevels[(int)rarity];
-				if (maxLevel != lastMaxLevel)
+				if (capMaxLevel != lastMaxLevel)
 				{
 					num++;
-					lastMaxLevel = maxLevel;
+					lastMaxLevel = capMaxLevel;
 				}
 			}
 			return num;
