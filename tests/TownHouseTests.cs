@@ -81,6 +81,23 @@ namespace Tests
 		}
 
 		[Fact]
+		public void DailyGachaWithNoProductListedDrawsFromItsLineup()
+		{
+			// (ja)ストアに商品がない：1日1回ガチャは普通のガチャとして自分のラインナップから引き、結果へ
+			using (GameRun run = ToTownHouse())
+			{
+				run.SetReply("GachaGain", "{\"coin\":3000,\"gold\":50,\"charaIds\":[" + Chara(21, 10015401, 1) + "]}");
+				run.Run("tap button_gacha_2/button", "wait 60", "tap button_townhouse_once/button", "wait 60", "touch 320 568", "wait 60", "touch 320 568", "wait 60", "dump");
+				Match request = Regex.Match(run.server.GetLastRequest("GachaGain"), "\"chara\":\\[(\\d+)\\]");
+				Assert.True(request.Success);
+				Assert.NotNull(Data.GetCharacterInfo(int.Parse(request.Groups[1].Value)));
+				Assert.Contains("\"gachaId\":21100101", run.server.GetLastRequest("GachaGain"));
+				Assert.Null(run.server.GetLastRequest("GachaCheckDaily"));
+				Assert.Contains("character_0/new \"NEW\"", run.log);
+			}
+		}
+
+		[Fact]
 		public void PaidDrawAsksTheBirthOnceRefusesAMinorAndChecksTheSumAndTheDay()
 		{
 			GoogleIAB.ListProduct("jp.evlelia.gacha.daily", "¥120");

@@ -104,8 +104,9 @@ namespace Evlelia
         private const int EXCEL_GACHA_TUTORIAL = 85;
         private const int EXCEL_GACHA_NORMAL = 86;
         private const int EXCEL_GACHA_PREMIUM = 87;
-        private const int EXCEL_AVALIABLE_WORD_INFO = 88;
-        private const int EXCEL_BANNED_WORD_INFO = 89;
+        private const int EXCEL_GACHA_DAILY = 88;
+        private const int EXCEL_AVALIABLE_WORD_INFO = 89;
+        private const int EXCEL_BANNED_WORD_INFO = 90;
 
         private const int EXCEL_VOICE_START_UP_INFO = 0;
 
@@ -255,6 +256,7 @@ namespace Evlelia
                                                                     "Excels/data/gacha_21000101",                                    // EXCEL_GACHA_TUTORIAL
                                                                     "Excels/data/gacha_21100102",                                    // EXCEL_GACHA_NORMAL
                                                                     "Excels/data/gacha_21200218",                                    // EXCEL_GACHA_PREMIUM
+                                                                    "Excels/data/gacha_21100101",                                    // EXCEL_GACHA_DAILY
                                                                     "Excels/data/avaliable_word_info",                               // EXCEL_AVALIABLE_WORD_INFO
                                                                     "Excels/data/banned_word_info" };                                // EXCEL_BANNED_WORD_INFO
 
@@ -681,7 +683,7 @@ namespace Evlelia
 
             yield return null;
 
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < 4; i++)
             {
                 sheet.SetData(ExcelNames[EXCEL_GACHA_TUTORIAL + i]);
                 f_instance.ReadGachaLineupInfo(sheet, ExcelNames[EXCEL_GACHA_TUTORIAL + i], i == 0);
