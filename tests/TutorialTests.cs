@@ -110,7 +110,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void AFailedSaveKeepsTheTutorialUndone()
+		public void AFailedSaveKeepsTheTutorialUndoneAndShowsItsPageAgain()
 		{
 			using (GameRun run = StartAtTheLastPage())
 			{
@@ -120,6 +120,13 @@ namespace Tests
 				Assert.NotNull(run.server.GetLastRequest("TutorialSave"));
 				Assert.False(Work.serverSaveData.ExistsTutorialID(61));
 				Assert.DoesNotContain("/web/information", run.log);
+				// (ja)エラーダイアログの後、同じページがまた出て、次の保存が通ればホームが使える
+				run.Run("dump");
+				Assert.Contains("text_1 \"[FFFFFF]これでチュートリアルはおしまい。", run.log.Substring(run.log.LastIndexOf("tap button_ok")));
+				run.SetReply("TutorialSave", "{\"tutorialId\":61}");
+				run.Run("tap button_1/button", "wait 60", "key escape", "wait 30", "tap button_gacha/button", "wait 100");
+				Assert.True(Work.serverSaveData.ExistsTutorialID(61));
+				Assert.Contains("start TownHouse", run.log);
 			}
 		}
 

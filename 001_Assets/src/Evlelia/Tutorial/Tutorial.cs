@@ -323,7 +323,8 @@ namespace Evlelia
 		}
 
 		///<summary>
-		///(ja)保存が成功したら、メニューに知らせる
+		///(ja)保存が成功したら、メニューに知らせる. 失敗したら（エラーダイアログが閉じた後）保存させたページをもう一度出す：
+		///(ja)見終わるとメニューがまた保存する
 		///</summary>
 		private void UpdateSave()
 		{
@@ -336,6 +337,10 @@ namespace Evlelia
 			if (Network.IsSuccess(api))
 			{
 				MenuEx.NotifyTutorialSaveConnectEnded(api.request.tutorialId);
+			}
+			else if (f_menu != null && !f_menu.IsExited())
+			{
+				f_menu.SetTutorialID(f_tutorialID, f_phaseNo, f_numPages, f_baseShown, f_touchClosed);
 			}
 		}
 
