@@ -44,7 +44,7 @@ namespace Tests
 					"dump", "tap button_1/button", "wait 30", "tap MenuPrefabs/common/button_play_guts/button", "wait 120", "dump", "tap button_1/button", "wait 30",
 					"tap MenuPrefabs/common/button_next/button", "wait 120", "tap MenuPrefabs/common/button_play/button", "wait 300", "dump");
 				string log = run.log;
-				string[] pages = { "修行するステージを選んでね。", "「スタート」で修行を始めよう！", "いっしょに戦う助っ人を選んでね。", "キャラクターを引っぱって、離すと飛んでいくよ。" };
+				string[] pages = { "修行するステージを選んでね。", "「スタート」で修行を始めよう！", "今回は助っ人なしで出発！「次へ」をタッチしよう。", "キャラクターを引っぱって、離すと飛んでいくよ。" };
 				int last = 0;
 				foreach (string page in pages)
 				{
@@ -167,7 +167,7 @@ namespace Tests
 				Assert.True(Work.serverSaveData.ExistsTutorialID(41));
 				run.Run("tap button_gacha_1/button", "wait 100", "tap button_townhouse_once/button", "wait 100", "touch 320 568", "wait 60", "touch 320 568", "wait 60", "dump",
 					"tap MenuPrefabs/common/button_back/button", "wait 100", "tap MenuPrefabs/common/button_back/button", "wait 200", "dump");
-				AssertPagesInOrder(run.log, "「里庵」で新しい仲間に会えるよ。", "引いてみよう！", "新しい仲間が来てくれたよ！", "ゴールドをプレゼント！これで仲間を呼んでみよう。",
+				AssertPagesInOrder(run.log, "「里庵」で新しい仲間に会えるよ。", "引いてみよう！", "里庵で仲間を呼ぶにはゴールドを使うよ。", "ゴールドをプレゼント！これで仲間を呼んでみよう。",
 					"フレンドと助け合って修行しよう。", "ゴールドの里庵をタッチしよう。", "これでチュートリアルはおしまい。たくさん修行してね！");
 				// (ja)チュートリアルのガチャはサーバーに引かず、チュートリアルのラインナップから一人来る
 				Assert.Contains("character_0/text_name \"[FFFFFF]金吾[-]\"", run.log);
