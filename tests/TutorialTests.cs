@@ -156,7 +156,8 @@ namespace Tests
 				run.SetReply("GachaList", "{\"gachas\":[{\"gachaId\":21100102,\"max\":10,\"bannerPath\":\"Gacha/banner_normal\"},{\"gachaId\":21200101,\"max\":1,\"bannerPath\":\"\"}]}");
 				run.SetReply("StageList", STAGE_LIST);
 				run.SetReply("AreaList", AREA_LIST);
-				run.StartToHome(PlayerWhoHasDone("1,11,21,31"));
+				// (ja)重みの一番大きい金吾は、もう育成上限まで持っている
+				run.StartToHome(PlayerWhoHasDone("1,11,21,31").Replace("\"status\":\"N\"}]}", "\"status\":\"N\"},{\"charaId\":4,\"mstCharaId\":10006201,\"levelcap\":4,\"exp\":0,\"status\":\"N\"}]}"));
 				// (ja)ステージ選択から戻るよう案内され、ホームから里庵へ
 				run.Run("wait 100", "dump", "touch 320 568", "wait 30", "tap MenuPrefabs/common/button_back/button", "wait 200", "tap MenuPrefabs/common/button_back/button", "wait 200",
 					"tap button_gacha/button", "wait 200");
@@ -169,8 +170,11 @@ namespace Tests
 					"tap MenuPrefabs/common/button_back/button", "wait 100", "tap MenuPrefabs/common/button_back/button", "wait 200", "dump");
 				AssertPagesInOrder(run.log, "「里庵」で新しい仲間に会えるよ。", "引いてみよう！", "里庵で仲間を呼ぶにはゴールドを使うよ。", "ゴールドをプレゼント！これで仲間を呼んでみよう。",
 					"フレンドと助け合って修行しよう。", "ゴールドの里庵をタッチしよう。", "これでチュートリアルはおしまい。たくさん修行してね！");
-				// (ja)チュートリアルのガチャはサーバーに引かず、チュートリアルのラインナップから一人来る
-				Assert.Contains("character_0/text_name \"[FFFFFF]金吾[-]\"", run.log);
+				// (ja)チュートリアルのガチャはサーバーに引かず、里庵の抽選でチュートリアルのラインナップから一人来る（育成上限のキャラは来ない）
+				string log = run.log;
+				int name = log.IndexOf("character_0/text_name \"[FFFFFF]") + 31;
+				Assert.Contains(Data.GetGachaLineupInfo(21000101).probabilityInfos, info => Data.GetCharacterInfo(info.charaID).name == log.Substring(name, log.IndexOf('[', name) - name));
+				Assert.DoesNotContain("金吾", log);
 				Assert.Null(run.server.GetLastRequest("GachaGain"));
 				Assert.Equal(0, EngineLoop.exceptionCount);
 			}

@@ -355,27 +355,18 @@ namespace Evlelia
 		//----- (ja)里庵（ガチャ）のチュートリアル -----
 
 		///<summary>
-		///(ja)ガチャのチュートリアルで手に入れるキャラクター（チュートリアルのガチャで一番出やすいキャラクター）
+		///(ja)ガチャのチュートリアルで手に入れるキャラクター（チュートリアルのガチャを里庵と同じ抽選で 1 回引く）
 		///</summary>
 		public List<TownHouse.GetCharacterInfo> GetTouwnHouseCharacterInfoList()
 		{
 			List<TownHouse.GetCharacterInfo> characterInfos = new List<TownHouse.GetCharacterInfo>();
-			GachaLineupInfo lineupInfo = Data.GetGachaLineupInfo(GACHA_ID_TUTORIAL);
-			if (lineupInfo == null || lineupInfo.probabilityInfos.Count == 0)
+			List<int> charaIDs = new TownHouseAssistant().DrawGacha(GACHA_ID_TUTORIAL, 1, false);
+			for (int i = 0; i < charaIDs.Count; i++)
 			{
-				return characterInfos;
+				TownHouse.GetCharacterInfo characterInfo = new TownHouse.GetCharacterInfo();
+				characterInfo.ID = charaIDs[i];
+				characterInfos.Add(characterInfo);
 			}
-			GachaLineupInfo.ProbabilityInfo best = lineupInfo.probabilityInfos[0];
-			for (int i = 1; i < lineupInfo.probabilityInfos.Count; i++)
-			{
-				if (lineupInfo.probabilityInfos[i].weight > best.weight)
-				{
-					best = lineupInfo.probabilityInfos[i];
-				}
-			}
-			TownHouse.GetCharacterInfo characterInfo = new TownHouse.GetCharacterInfo();
-			characterInfo.ID = best.charaID;
-			characterInfos.Add(characterInfo);
 			return characterInfos;
 		}
 	}
