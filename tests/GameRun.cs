@@ -22,6 +22,8 @@ namespace Tests
 
 		private readonly string f_responsesDir = Path.Combine(Path.GetTempPath(), "evlelia-replies-" + System.Guid.NewGuid().ToString("N"));
 		private readonly StringWriter f_log = new StringWriter();
+		///<summary>The log as the Player and the server's thread write it: one writer at a time.</summary>
+		private readonly TextWriter f_logWriter;
 		public readonly GameServer server;
 		public readonly Evlelia.Player.Player player;
 		///<summary>The persistent data folder (a new one, or the one a run before used).</summary>
@@ -41,10 +43,21 @@ namespace Tests
 			Work.loginBonusList = null;
 			Work.lastStartupInfoViewTime = 0;
 			Network.SetBackToTitle(false);
-			player = new Evlelia.Player.Player(f_log);
+			f_logWriter = TextWriter.Synchronized(f_log);
+			player = new Evlelia.Player.Player(f_logWriter);
 		}
 
-		public string log { get { return f_log.ToString(); } }
+		public string log
+		{
+			get
+			{
+				// (ja)書いている途中の行を読まない（同期された書き手はそれ自身で排他する）
+				lock (f_logWriter)
+				{
+					return f_log.ToString();
+				}
+			}
+		}
 
 		///<summary>
 		///The server's reply to the API from now on: the header and the data (a JSON object).

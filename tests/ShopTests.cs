@@ -44,6 +44,23 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void ServerErrorCodeShowsItsOwnMessageAndTheLogListsTheRequest()
+		{
+			using (GameRun run = new GameRun())
+			{
+				run.SetReply("PaymentCoinList", "{\"shopIds\":[1,2,3]}");
+				run.SetReply("PaymentCoin", "{\"result\":false}", "{\"status\":-1,\"status_param\":\"\",\"error_code\":901106}");
+				HomeTests.StartToHomeMenu(run);
+				run.Run("tap button_shop_coin_a/button", "wait 150", "tap button_coin_1/button", "wait 60", "tap button_yes/button", "wait 60", "dump");
+				// (ja)コインが上限を超える（CoinSizeOver）：エラーダイアログはそのコードの文章、サーバーの代わりは受けたリクエストをログに書く
+				Assert.Contains("text_dialog \"[FFFFFF]コインが上限を超えるため受け取れません[-]\"", run.log);
+				Assert.Contains("POST /PaymentCoin {\"coinShopId\":2}", run.log);
+				run.Run("tap button_ok/button", "wait 60");
+				Assert.Equal(3300, HomeTests.GetHeaderNumber("coin", "number_00_2"));
+			}
+		}
+
 		///<summary>
 		///Home as a player without gold, then to the gold shop by the stamina button's shortage question (no stamina bought).
 		///</summary>

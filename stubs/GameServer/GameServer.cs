@@ -1,4 +1,4 @@
-// Stand-in for the game server: answers POST /<ApiType name> with <responses dir>/<name>.json, else with that API class's offline response; GET /<path> with the file <assets dir>/<path> (the downloads).
+// Stand-in for the game server: answers POST /<ApiType name> with <responses dir>/<name>.json, else with that API class's offline response; GET /<path> with the file <assets dir>/<path> (the downloads); prints each request it takes, one line, into the Player's log.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,6 +18,9 @@ namespace Evlelia.Stubs
 	{
 		private const int START_TRIES = 5;
 		private const string API_NAMESPACE = "Evlelia.Api.";
+
+		/// <summary>受けたリクエストを 1 行ずつ書く先 (Player がそのログにする). サーバーのスレッドから書く.</summary>
+		public static TextWriter output = Console.Out;
 
 		private HttpListener f_listener;
 		private Thread f_thread;
@@ -144,6 +147,7 @@ namespace Evlelia.Stubs
 			HttpListenerRequest request = context.Request;
 			if(request.HttpMethod == "GET")
 			{
+				output.WriteLine("GET " + request.Url.AbsolutePath);
 				AnswerFile(context);
 				return;
 			}
@@ -164,6 +168,7 @@ namespace Evlelia.Stubs
 			{
 				body = reader.ReadToEnd();
 			}
+			output.WriteLine("POST " + request.Url.AbsolutePath + (body.Length > 0 ? " " + body : string.Empty));
 
 			string file = f_responsesDir != null ? Path.Combine(f_responsesDir, name + ".json") : null;
 			if(file != null && System.IO.File.Exists(file))

@@ -1,6 +1,6 @@
 // Stand-in for the Unity player: sets the engine's folders, starts the game server stand-in, builds the
 // first scene's root object (SystemConfig and the root task), runs frames and a script of taps, and logs
-// each task that starts and ends.
+// each task that starts and ends (and, through the server stand-in, each request it takes).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,8 +17,10 @@ namespace Evlelia.Player
 
 		public Player(TextWriter output)
 		{
-			f_out = output;
-			WebViewPlugin.output = output;
+			// (ja)サーバーの代わりは自分のスレッドからリクエストを書くので、書くのは一度に一つ
+			f_out = TextWriter.Synchronized(output);
+			WebViewPlugin.output = f_out;
+			GameServer.output = f_out;
 		}
 
 		public static int Main(string[] args)
