@@ -14,11 +14,11 @@ namespace Tests
 		///<summary>The reply header of a success.</summary>
 		public const string SUCCESS_HEADER = "{\"status\":1,\"status_param\":\"\",\"error_code\":0}";
 
-		///<summary>A player whose tutorials are done, with two characters in team 1.</summary>
-		public const string PLAYER_DATA = "{\"userInfo\":{\"user\":{\"name\":\"Hanako\",\"exp\":120,\"lifeCnt\":20,\"coinCnt\":3000,\"goldCnt\":50}},"
+		///<summary>A player whose tutorials are done, with two characters in team 1; stamina 20 of 22, last refilled now.</summary>
+		public static string PLAYER_DATA { get { return "{\"userInfo\":{\"user\":{\"name\":\"Hanako\",\"exp\":120,\"lifeCnt\":20,\"lastLifeRefillDt\":" + Date.GetUnixTime(-1) + ",\"coinCnt\":3000,\"goldCnt\":50}},"
 			+ "\"teamInfo\":{\"currentTeamNo\":1,\"team\":[{\"teamNo\":1,\"charaId1\":1,\"charaId2\":2,\"charaId3\":0,\"charaId4\":0,\"charaId5\":0,\"charaId6\":0,\"leader\":1}]},"
 			+ "\"charaInfo\":{\"status\":{\"totalCharaCount\":2},\"chara\":[{\"charaId\":1,\"mstCharaId\":10001101,\"levelcap\":1,\"exp\":0,\"status\":\"N\"},{\"charaId\":2,\"mstCharaId\":10002104,\"levelcap\":1,\"exp\":0,\"status\":\"N\"}]},"
-			+ "\"stageInfo\":{\"clearMissionCnt\":0,\"stage\":[],\"area\":[],\"closedStageIds\":[]},\"itemInfo\":{\"item\":[]},\"tutorialId\":[100,301]}";
+			+ "\"stageInfo\":{\"clearMissionCnt\":0,\"stage\":[],\"area\":[],\"closedStageIds\":[]},\"itemInfo\":{\"item\":[]},\"tutorialId\":[100,301]}"; } }
 
 		private readonly string f_responsesDir = Path.Combine(Path.GetTempPath(), "evlelia-replies-" + System.Guid.NewGuid().ToString("N"));
 		private readonly StringWriter f_log = new StringWriter();
@@ -68,9 +68,9 @@ namespace Tests
 		///<summary>
 		///From Main through the terms (the web page and its question, agreed), the name entry and the title's touch to Home's menu, as a player whose tutorials are done.
 		///</summary>
-		public void StartToHome(string playerData = PLAYER_DATA)
+		public void StartToHome(string playerData = null)
 		{
-			SetReply("PlayerDataGet", playerData);
+			SetReply("PlayerDataGet", playerData ?? PLAYER_DATA);
 			player.Start("Evlelia.Main");
 			Run("wait 260", "tap button_yes/button", "wait 60", "tap button_name/button", "wait 5", "type Hanako", "wait 10",
 				"tap button_decided/button", "wait 30", "tap button_yes/button", "wait 100", "touch 320 568", "wait 200");

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Evlelia.Stubs;
 using UnityEngine;
 using Xunit;
@@ -81,6 +82,21 @@ namespace Tests
 				Assert.Equal(22, GetHeaderNumber("stamina", "number_00_2"));
 				Assert.Equal(49, GetHeaderNumber("gold", "number_00_2"));
 				Assert.Equal(0, EngineLoop.exceptionCount);
+			}
+		}
+
+		[Fact]
+		public void StaminaRecoversWithTheTimeSinceTheLastRefill()
+		{
+			using (GameRun run = new GameRun())
+			{
+				// (ja)スタミナ10/22、最後の回復は回復時間（5分）の3回と60秒前：13に回復し、全回復まではあと9回分から60秒を引いた2640秒（から経った秒）
+				long lastRefill = Evlelia.Date.GetUnixTime(-1) - 3 * 300 - 60;
+				StartToHomeMenu(run, Regex.Replace(GameRun.PLAYER_DATA, "\"lifeCnt\":20,\"lastLifeRefillDt\":\\d+", "\"lifeCnt\":10,\"lastLifeRefillDt\":" + lastRefill));
+				run.Run("dump");
+				Assert.Equal(13, GetHeaderNumber("stamina", "number_00_2"));
+				Match left = Regex.Match(run.log, "ui1/text_stamina \"\\[FFFFFF\\]全回復まで(\\d+):(\\d+):(\\d+)");
+				Assert.InRange(int.Parse(left.Groups[1].Value) * 3600 + int.Parse(left.Groups[2].Value) * 60 + int.Parse(left.Groups[3].Value), 2640 - 120, 2640);
 			}
 		}
 

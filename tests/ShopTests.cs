@@ -14,7 +14,7 @@ namespace Tests
 			GoogleIAB.Reset();
 		}
 
-		private static readonly string NO_GOLD_PLAYER = GameRun.PLAYER_DATA.Replace("\"goldCnt\":50", "\"goldCnt\":0");
+		private static string NO_GOLD_PLAYER { get { return GameRun.PLAYER_DATA.Replace("\"goldCnt\":50", "\"goldCnt\":0"); } }
 
 		[Fact]
 		public void CoinShopSellsTheRepliedProductsForGoldAndRefusesWithTooLittleGold()

@@ -253,6 +253,7 @@ namespace Evlelia
 			long gameTime = Date.GetUnixTime(-1);
 			Work.gameTime += gameTime - Work.lastUpdateGameTime;
 			Work.lastUpdateGameTime = gameTime;
+			UpdateStamina();
 		}
 
 		public override void OnDestroy()
