@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Evlelia;
 using Xunit;
 
@@ -68,6 +69,7 @@ namespace Tests
 				run.Run("tap button_stage_01/button", "wait 60", "dump");
 				Assert.Contains("{\"areaId\":13101011}", run.server.GetLastRequest("StageList"));
 				Assert.Contains("text_guts \"[FFFFFF]スタミナ 20 → 14[-]\"", run.log);
+				Assert.Contains("text_item \"[FFFFFF]コイン50枚[-]\"", run.log);
 
 				// (ja)カードの長押しで助っ人の詳細、バックキーで戻る（Player のスクリプトには長押しが無い）
 				run.Run("tap MenuPrefabs/common/button_play_guts/button", "wait 120", "touch 320 1000");
@@ -86,7 +88,7 @@ namespace Tests
 				Assert.Contains("start Game\n", run.log);
 				string gameStart = run.server.GetLastRequest("GameStart");
 				Assert.StartsWith("{\"areaId\":13101011,\"stageId\":13101101,\"teamNo\":1,", gameStart);
-				Assert.Contains("\"items\":[1,3],\"helper\":{\"friendCode\":0,\"mstCharaId\":10020101}", gameStart);
+				Assert.Contains("\"items\":[1,3],\"helper\":{\"friendCode\":200002,\"mstCharaId\":10020101}", gameStart);
 			}
 		}
 
@@ -96,9 +98,11 @@ namespace Tests
 			string areaList = AREA_LIST.Replace("\"openStage\":[", "\"openStage\":[{\"areaId\":13102011,\"stageId\":13102101},");
 			using (GameRun run = StartToAreaSelect(GameRun.PLAYER_DATA.Replace("\"lifeCnt\":20", "\"lifeCnt\":5"), areaList))
 			{
-				run.SetReply("StageList", GetStageList(13102101, 13102102, 13102103));
+				// (ja)ステージ1の報酬はゴールド
+				run.SetReply("StageList", new Regex("\"rewardType\":3,\"numRewards\":50").Replace(GetStageList(13102101, 13102102, 13102103), "\"rewardType\":4,\"numRewards\":5", 1));
 				run.Run("tap MenuPrefabs/area/button_area_02/button", "wait 100", "tap button_stage_01/button", "wait 60", "dump");
 				Assert.Contains("text_guts \"[FFFFFF]スタミナが足りません[-]\"", run.log);
+				Assert.Contains("text_item \"[FFFFFF]ゴールド5枚[-]\"", run.log);
 				run.Run("tap MenuPrefabs/common/button_close/button", "wait 60", "tap button_stage_02/button", "wait 60", "dump");
 				Assert.Contains("text_dialog \"[FFFFFF]スタミナが足りません。プレイヤーレベル10になると遊べます[-]\"", run.log);
 			}

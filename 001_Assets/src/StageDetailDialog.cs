@@ -398,7 +398,7 @@ namespace Evlelia {
 					RewardIconInfo rewardIconInfo = Data.GetRewardIconInfo((int)rewardType); //リワードアイコンからゲットしてＤＡＴＡを取り出す
 					return "Textures/" + rewardIconInfo.dailyMissionPath;
 				case Define.RewardType.MANI: //金
-				case Define.RewardType.COIN: //コイン
+				case Define.RewardType.GOLD: //コイン
 					RewardIconInfo rewardIconInfo2 = Data.GetRewardIconInfo((int)rewardType);  //おなじ報酬ゲット
 					return "Textures/" + rewardIconInfo2.dailyMissionPath; //これも
 				case Define.RewardType.ITEM: //アイテムの場合
@@ -416,7 +416,7 @@ namespace Evlelia {
 					return numRewards.ToString();
 				case Define.RewardType.MANI:
 					return Data.ReplaceString(Data.GetSystemText("101010"), "num", numRewards.ToString());
-				case Define.RewardType.COIN:
+				case Define.RewardType.GOLD:
 					return Data.ReplaceString(Data.GetSystemText("101020"), "num", numRewards.ToString());
 				case Define.RewardType.ITEM:
 					return Data.ReplaceString(Data.GetSystemText("101030"), "num", numRewards.ToString());

@@ -983,7 +983,7 @@ namespace Evlelia{
 			GDO = 10,
 			SICK_ROOM = 11,
 			EXPERIENCE_COUNT = 12,
-			MANI = 13,
+			MANI = Coin,
 		}
 
 		public const int SMALL_CATEGORY_NONE = -1;

@@ -391,6 +391,7 @@ namespace Evlelia
                 }
                 if (Work.selectedHelperUserCode != 0)
                 {
+                    gameStart.request.helper.friendCode = Work.selectedHelperUserCode;
                     gameStart.request.helper.mstCharaId = Work.selectedHelperCharacterID;
                 }
                 for (int i = 0; i < f_targetParams.Count; i++)
