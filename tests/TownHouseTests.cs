@@ -29,7 +29,7 @@ namespace Tests
 			return "{\"charaId\":" + charaId + ",\"mstCharaId\":" + mstCharaId + ",\"levelcap\":" + levelcap + ",\"exp\":0,\"lastGetDt\":1700000000}";
 		}
 
-		private static GameRun ToTownHouse(string playerData = GameRun.PLAYER_DATA)
+		private static GameRun ToTownHouse(string playerData = null)
 		{
 			GameRun run = new GameRun();
 			run.SetReply("GachaList", GACHA_LIST);
