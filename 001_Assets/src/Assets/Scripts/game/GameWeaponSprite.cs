@@ -911,6 +911,17 @@ namespace Evlelia
       f_shot = false;
     }
 
+    // 武器の本体（データから作った GameObject：当たり判定と剛体を持つ。データが無ければ null）
+    new public GameObject gameObject
+    {
+      get { return f_gameObject; }
+    }
+
+    new public GameObject GetGameObject()
+    {
+      return gameObject;
+    }
+
     new public Vector3 GetColliderExtents()
     {
       return gameObject.collider.bounds.extents;
