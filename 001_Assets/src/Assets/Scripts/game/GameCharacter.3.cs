@@ -665,7 +665,7 @@ namespace Evlelia
 			}
 			if ( time == effectTime )
 			{
-				PlayMotion( f_weaponInfo.motionType );
+				PlayMotion( f_weaponInfo.motionType, false );
 				f_skillEffectSprites = new AnimationSprite[1];
 				f_skillEffectSprites[0] = graphic.AddSprite( typeof( AnimationSprite ), this ) as AnimationSprite;
 				SetSkillEffectSprite( 0, Data.GetActiveSkillInfo( f_skillInfo.activeSkill), f_skillInfo.activeSkillEffectNumber, f_info.bodyType, 0, "Open" );

@@ -273,7 +273,7 @@ namespace Evlelia
         {
             if (time == 0)  // 開始
             {
-                PlayMotion(f_weaponInfo.motionType);
+                PlayMotion(f_weaponInfo.motionType, false);
                 f_tempActiveSkillEnabled = false;
                 f_damageObjects.Clear();
             }
