@@ -19,10 +19,10 @@ namespace Tests
 
 		///<summary>The area map's areas, stage 13101101 open.</summary>
 		public const string AREA_LIST = "{\"mainScenarioAreas\":[{\"areaId\":13101011,\"firstPlayDt\":1,\"clearMissionCnt\":0}],"
-			+ "\"subScenarioAreas\":[],\"eventAreas\":[],\"trainingPlaceAreas\":[],\"openAreaId\":[13101011],\"openStage\":[{\"areaId\":13101011,\"stageId\":13101101},{\"areaId\":13101011,\"stageId\":13101102}]}";
+			+ "\"subScenarioAreas\":[],\"eventAreas\":[],\"trainingPlaceAreas\":[],\"openAreaId\":[13101011],\"openStage\":[{\"areaId\":13101011,\"stageId\":13101101},{\"areaId\":13101011,\"stageId\":13101102},{\"areaId\":13101011,\"stageId\":13101103}]}";
 
-		///<summary>The area's stages: 13101101 and 13101102 not yet cleared, 100 gold for their three missions (coins each).</summary>
-		public static readonly string STAGE_LIST = "{\"stages\":[" + STAGE + "," + STAGE.Replace("13101101", "13101102") + "]}";
+		///<summary>The area's stages: 13101101 to 13101103 not yet cleared, 100 gold for their three missions (coins each).</summary>
+		public static readonly string STAGE_LIST = "{\"stages\":[" + STAGE + "," + STAGE.Replace("13101101", "13101102") + "," + STAGE.Replace("13101101", "13101103") + "]}";
 		private const string STAGE = "{\"id\":13101101,\"highScore\":0,\"firstClearDt\":0,\"rewardType\":4,\"numRewards\":100,\"rewardId\":0,\"waveId\":1,"
 			+ "\"missions\":[{\"id\":1,\"cleared\":false,\"rewardType\":3,\"numRewards\":10,\"rewardId\":0},{\"id\":2,\"cleared\":false,\"rewardType\":3,\"numRewards\":20,\"rewardId\":0},"
 			+ "{\"id\":3,\"cleared\":false,\"rewardType\":3,\"numRewards\":30,\"rewardId\":0}],\"waves\":[]}";
@@ -82,6 +82,46 @@ namespace Tests
 				Assert.NotNull(gameEnd);
 				Assert.Contains("\"result\":1", gameEnd);
 				Assert.Contains("\"characters\":[{\"charaId\":1,\"addExp\":22},{\"charaId\":2,\"addExp\":21}]", gameEnd);
+				Assert.Equal(0, UnityEngine.EngineLoop.exceptionCount);
+			}
+		}
+		[Fact]
+		public void CharactersOfEveryBodyTypeAndTheTargetsOfStage3Load()
+		{
+			// (ja)体型 0〜9 のキャラクター1人ずつ：チーム1に 0〜5、チーム2に 6〜9
+			int[] charaIDs = { 10001101, 10002104, 10003101, 10020101, 10017103, 10022102, 10004101, 10005101, 10006201, 10007201 };
+			string charas = string.Empty;
+			for (int i = 0; i < charaIDs.Length; i++)
+			{
+				charas += (i > 0 ? "," : "") + "{\"charaId\":" + (i + 1) + ",\"mstCharaId\":" + charaIDs[i] + ",\"levelcap\":1,\"exp\":0,\"status\":\"N\"}";
+			}
+			string playerData = GameRun.PLAYER_DATA.Replace("\"charaId3\":0,\"charaId4\":0,\"charaId5\":0,\"charaId6\":0,\"leader\":1}", "\"charaId3\":3,\"charaId4\":4,\"charaId5\":5,\"charaId6\":6,\"leader\":1},"
+				+ "{\"teamNo\":2,\"charaId1\":7,\"charaId2\":8,\"charaId3\":9,\"charaId4\":10,\"charaId5\":0,\"charaId6\":0,\"leader\":7}");
+			playerData = playerData.Substring(0, playerData.IndexOf("\"chara\":[") + 9) + charas + playerData.Substring(playerData.IndexOf("]},\"stageInfo\""));
+			using (GameRun run = new GameRun())
+			{
+				System.Collections.Generic.List<int> bodyTypes = new System.Collections.Generic.List<int>();
+				StartBattle(run, "button_stage_03", playerData);
+				// (ja)ステージ3の1面はターゲット 20003
+				Assert.Equal(20003, Work.game.GetEnemies()[0].GetInfo().ID);
+				foreach (GameCharacter character in Work.game.GetCharacters())
+				{
+					bodyTypes.Add((int)character.GetInfo().bodyType);
+					Assert.NotNull(character.GetAnimationPlayer());
+				}
+				// (ja)あきらめてステージの一覧へ、チーム2で1面へ
+				run.Run("key escape", "wait 60", "tap button_cancel/button", "wait 30", "tap button_yes/button", "wait 300", "tap button_stage_01/button", "wait 60",
+					"tap MenuPrefabs/common/button_play_guts/button", "wait 120", "tap button_formation_2/button", "wait 10", "touch 320 1000", "tap button_friend_0/button", "wait 10",
+					"tap MenuPrefabs/common/button_next/button", "wait 120", "tap MenuPrefabs/common/button_play/button", "wait 500");
+				foreach (GameCharacter character in Work.game.GetCharacters())
+				{
+					bodyTypes.Add((int)character.GetInfo().bodyType);
+					Assert.NotNull(character.GetAnimationPlayer());
+				}
+				bodyTypes.Sort();
+				Assert.Equal(new int[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9 }, bodyTypes.ToArray());
+				run.Run(THROW_1, "wait 450");
+				Assert.Equal(20102, Work.game.GetEnemies()[0].GetInfo().ID);
 				Assert.Equal(0, UnityEngine.EngineLoop.exceptionCount);
 			}
 		}

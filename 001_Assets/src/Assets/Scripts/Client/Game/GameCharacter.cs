@@ -908,6 +908,8 @@ namespace Evlelia
 			}
 			else
 			{
+				// (ja)もういる位置へ：倒れたときの飛び先が残っていれば、そこへ走ってしまう
+				f_targetPosition.Set(position.x, position.y, f_initPosition.z + f_layerOffset);
 				SetPhase(PHASE_RUN, false);
 			}
 		}
