@@ -4,7 +4,7 @@ using Xunit;
 namespace Tests
 {
 	///<summary>
-	///The battle: stage 13101101 (three waves, one enemy each, the last a boss) played from Main, with the Work values that the stage choice sets, to its clear or its retire.
+	///The battle: stage 13101101 (four waves, one enemy each, the last a boss) played from Main, with the Work values that the stage choice sets, to its clear or its retire.
 	///</summary>
 	[Collection("engine")]
 	public class BattleTests
@@ -12,7 +12,7 @@ namespace Tests
 		///<summary>A throw of the character at the start: pulled back to the left and let go (the stages of one screen's maps).</summary>
 		public const string THROW_WAVE_1 = "drag 320 364 200 364 10";
 		public const string THROW_WAVE_2 = "drag 320 453 200 453 10";
-		///<summary>Stage 13101101's throws (its tutorial's maps): as far as the first enemy, one hit on the second wave's enemy, as far as the boss.</summary>
+		///<summary>Stage 13101101's throws (its tutorial's maps): as far as the first enemy, one hit on the second wave's enemy, as far as the third wave's enemy and the boss.</summary>
 		public const string THROW_1 = "drag 320 364 252 305 10";
 		public const string THROW_2 = "drag 320 364 270 320 10";
 		public const string THROW_3 = "drag 320 364 262 314 10";
@@ -47,7 +47,7 @@ namespace Tests
 		}
 
 		///<summary>
-		///All waves cleared by throws. Stage 13101101: the first enemy falls to the first throw, the second (150 HP) to the second throw of its wave, the boss to one throw;
+		///All waves cleared by throws. Stage 13101101: the first enemy falls to the first throw, the second (150 HP) to the second throw of its wave, the third and the boss to one throw each;
 		///other stages: each enemy (150 HP) of the two waves falls to the second throw.
 		///</summary>
 		public static void ClearStage(GameRun run)
@@ -57,7 +57,7 @@ namespace Tests
 				run.Run(THROW_1, "wait 450", THROW_2, "wait 300");
 				Assert.Single(Work.game.GetEnemies());
 				Assert.InRange(Work.game.GetEnemies()[0].GetHitPoint(), 1, 149);
-				run.Run(THROW_2, "wait 450", THROW_3, "wait 400");
+				run.Run(THROW_2, "wait 450", THROW_3, "wait 450", THROW_3, "wait 400");
 				return;
 			}
 			run.Run(THROW_WAVE_1, "wait 300");
@@ -81,7 +81,7 @@ namespace Tests
 				string gameEnd = run.server.GetLastRequest("GameEnd");
 				Assert.NotNull(gameEnd);
 				Assert.Contains("\"result\":1", gameEnd);
-				Assert.Contains("\"characters\":[{\"charaId\":1,\"addExp\":22},{\"charaId\":2,\"addExp\":21}]", gameEnd);
+				Assert.Contains("\"characters\":[{\"charaId\":1,\"addExp\":23},{\"charaId\":2,\"addExp\":21}]", gameEnd);
 				Assert.Equal(0, UnityEngine.EngineLoop.exceptionCount);
 			}
 		}

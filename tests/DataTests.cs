@@ -69,7 +69,7 @@ namespace Tests
 			ReadAll();
 			int[] stageIDs = { 13101101, 13101102, 13101103 };
 			int[] staminas = { 6, 7, 8 };
-			int[] waves = { 3, 3, 3 };
+			int[] waves = { 4, 3, 3 };
 			int[] coins = { 50, 100, 150 };
 			for (int stageNo = 1; stageNo <= 3; stageNo++)
 			{

@@ -66,11 +66,15 @@ namespace Tests
 		}
 
 		///<summary>
-		///From Main through the terms (the web page and its question, agreed), the name entry and the title's touch to Home's menu, as a player whose tutorials are done.
+		///From Main through the terms (the web page and its question, agreed), the name entry and the title's touch to Home's menu, as a player whose tutorials are done
+		///(null: no PlayerDataGet reply, the offline new player).
 		///</summary>
 		public void StartToHome(string playerData = PLAYER_DATA)
 		{
-			SetReply("PlayerDataGet", playerData);
+			if (playerData != null)
+			{
+				SetReply("PlayerDataGet", playerData);
+			}
 			player.Start("Evlelia.Main");
 			Run("wait 260", "tap button_yes/button", "wait 60", "tap button_name/button", "wait 5", "type Hanako", "wait 10",
 				"tap button_decided/button", "wait 30", "tap button_yes/button", "wait 100", "touch 320 568", "wait 200");

@@ -19,47 +19,7 @@ namespace Tests
 		private static readonly string STAGE_LIST = "{\"stages\":[" + STAGE + "," + STAGE.Replace("13101101", "13101102") + "," + STAGE.Replace("13101101", "13101103") + "]}";
 
 		[Fact]
-		public void ANewPlayersPagesShowTheirTextsAndLeadThroughTheStageChoiceToTheTutorialBattle()
-		{
-			using (GameRun run = new GameRun())
-			{
-				run.SetReply("StageList", STAGE_LIST);
-				run.SetReply("HelperList", "{\"friends\":[{\"code\":200001,\"name\":\"Tarou\",\"playerExp\":300,\"mstCharaId\":10003101,\"levelcap\":1,\"exp\":0,\"lastLoginDt\":0,\"isFriend\":1}]}");
-				run.SetReply("AreaList", AREA_LIST);
-				run.StartToHome(StoryTests.NEW_PLAYER_DATA);
-				run.Run("wait 50", "touch 320 568", "wait 100", "touch 320 568", "wait 100", "dump");
-				Assert.Contains("end StoryPlayer", run.log);
-				Assert.Contains("text_1 \"[FFFFFF]ホームだよ。まずは「冒険」から修行に出かけよう！[-]\"", run.log);
-				// (ja)ページを読むまで冒険には出られない
-				run.Run("tap button_play/button", "wait 30");
-				Assert.DoesNotContain("start AreaSelect", run.log);
-				run.Run("tap button_1/button", "wait 30");
-				Assert.Null(GameObject.Find("text_1"));
-				run.Run("tap button_play/button", "wait 120");
-				Assert.Contains("start AreaSelect", run.log);
-				Assert.Null(run.server.GetLastRequest("TutorialSave"));
-
-				// (ja)ステージの地図、ステージ、助っ人の説明を経て、チュートリアルの戦いへ
-				run.Run("tap MenuPrefabs/area/button_area_01/button", "wait 100", "dump", "touch 320 568", "wait 30", "tap button_stage_01/button", "wait 60", "touch 320 568", "wait 30",
-					"dump", "tap button_1/button", "wait 30", "tap MenuPrefabs/common/button_play_guts/button", "wait 120", "dump", "tap button_1/button", "wait 30",
-					"tap MenuPrefabs/common/button_next/button", "wait 120", "tap MenuPrefabs/common/button_play/button", "wait 300", "dump");
-				string log = run.log;
-				string[] pages = { "修行するステージを選んでね。", "「スタート」で修行を始めよう！", "いっしょに戦う助っ人を選んでね。", "キャラクターを引っぱって、離すと飛んでいくよ。" };
-				int last = 0;
-				foreach (string page in pages)
-				{
-					int next = log.IndexOf("text_1 \"[FFFFFF]" + page + "[-]\"");
-					Assert.True(next > last, page);
-					last = next;
-				}
-				Assert.Contains("13101101", run.server.GetLastRequest("GameTutorialStart"));
-				Assert.Null(run.server.GetLastRequest("GameStart"));
-				Assert.Equal(0, EngineLoop.exceptionCount);
-			}
-		}
-
-		[Fact]
-		public void TheTutorialBattlesGuidedThrowsClearItAndGameTutorialEndReachesTheServer()
+		public void TheOfflineNewPlayersPagesLeadThroughTheStageChoiceAndTheGuidedThrowsOfTheTutorialBattleToGameTutorialEnd()
 		{
 			using (GameRun run = new GameRun())
 			{
@@ -68,23 +28,40 @@ namespace Tests
 				run.SetReply("AreaList", AREA_LIST);
 				// (ja)チュートリアルの戦いでは敵はキャラクターを落とさない（サーバーが数 0 と返す）
 				run.SetReply("GameTutorialStart", "{\"gameId\":7,\"eventId\":[],\"dropItemIds\":[],\"dropItemInfos\":[{\"targetId\":20102,\"dropItems\":[{\"itemId\":10003101,\"dropCnt\":0}]}]}");
-				run.StartToHome(GameRun.PLAYER_DATA.Replace("[100,301]", "[]").Replace("\"exp\":120", "\"exp\":0"));
-				run.Run("wait 50", "touch 320 568", "wait 100", "touch 320 568", "wait 100", "tap button_1/button", "wait 30", "tap button_play/button", "wait 120",
-					"tap MenuPrefabs/area/button_area_01/button", "wait 100", "touch 320 568", "wait 30", "tap button_stage_01/button", "wait 60", "touch 320 568", "wait 30",
-					"tap button_1/button", "wait 30", "tap MenuPrefabs/common/button_play_guts/button", "wait 120", "tap button_1/button", "wait 30",
+				// (ja)PlayerDataGet の返事なし：オフラインの新しいプレイヤー（6人のチーム）
+				run.StartToHome(null);
+				run.Run("wait 50", "touch 320 568", "wait 100", "touch 320 568", "wait 100", "dump");
+				Assert.Contains("end StoryPlayer", run.log);
+				// (ja)ページを読むまで冒険には出られない
+				run.Run("tap button_play/button", "wait 30");
+				Assert.DoesNotContain("start AreaSelect", run.log);
+				run.Run("tap button_1/button", "wait 30", "tap button_play/button", "wait 120",
+					"tap MenuPrefabs/area/button_area_01/button", "wait 100", "dump", "touch 320 568", "wait 30", "dump", "tap button_stage_01/button", "wait 60", "dump", "touch 320 568",
+					"wait 30", "dump", "tap button_1/button", "wait 30", "tap MenuPrefabs/common/button_play_guts/button", "wait 120", "dump", "tap button_1/button", "wait 30",
 					"tap MenuPrefabs/common/button_next/button", "wait 120", "tap MenuPrefabs/common/button_play/button", "wait 300");
-				// (ja)どの引っぱりもその手順の範囲より遠く：ゲームが範囲の端に合わせる。1面で1投、2面で2人目と1人目、3面のボスへ1投と必殺技
-				run.Run("dump", "touch 320 568", "wait 60", "touch 320 568", "wait 60", "touch 320 568", "wait 60", GUIDED_THROW, "wait 500", "dump",
-					"touch 320 568", "wait 30", "tap button_chara_2/button", "wait 60", "touch 320 568", "wait 60", GUIDED_THROW, "wait 500",
-					"touch 320 568", "wait 60", GUIDED_THROW, "wait 500", "dump", "touch 320 568", "wait 400", "touch 320 568", "wait 60", GUIDED_THROW, "wait 100",
-					"touch 320 568", "wait 30", "touch 320 568", "wait 400");
+				Assert.Contains("\"stageId\":13101101,", run.server.GetLastRequest("GameTutorialStart"));
+				Assert.Contains("\"characters\":[{\"charaId\":101,\"exp\":0},{\"charaId\":102,\"exp\":0},{\"charaId\":103,\"exp\":0},{\"charaId\":104,\"exp\":0},{\"charaId\":105,\"exp\":0},{\"charaId\":106,\"exp\":0}]", run.server.GetLastRequest("GameTutorialStart"));
+				Assert.Null(run.server.GetLastRequest("GameStart"));
+				// (ja)どの引っぱりもその手順の範囲より遠く：ゲームが範囲の端に合わせる。1面で1投、2面で2人目と1人目、3面へ1投と必殺技、4面のボスへ（案内なしの）1投
+				run.Run("dump", "touch 320 568", "wait 60", "dump", "touch 320 568", "wait 60", "dump", "touch 320 568", "wait 60", GUIDED_THROW, "wait 500", "dump",
+					"touch 320 568", "wait 30", "tap button_chara_2/button", "wait 60", "dump", "touch 320 568", "wait 60", GUIDED_THROW, "wait 500", "dump",
+					"touch 320 568", "wait 60", GUIDED_THROW, "wait 500", "dump", "touch 320 568", "wait 400", "dump", "touch 320 568", "wait 60", GUIDED_THROW, "wait 100", "dump",
+					"touch 320 568", "wait 30", "touch 320 568", "wait 400", "dump", "touch 320 568", "wait 400", "dump", "touch 320 568", "wait 60", BattleTests.THROW_3, "wait 500");
 				Assert.Null(run.server.GetLastRequest("GameTutorialEnd"));
 				// (ja)結果のページ（クリア、プレイヤーとキャラのレベルアップ）を経て GameTutorialEnd、ホームへ
-				run.Run("touch 320 568", "wait 60", "dump", "tap button_1/button", "wait 100", "tap MenuPrefabs/common/button_next/button", "wait 150",
+				run.Run("dump", "tap button_1/button", "wait 100", "tap MenuPrefabs/common/button_next/button", "wait 150",
 					"touch 320 568", "wait 60", "tap MenuPrefabs/common/button_next/button", "wait 150", "dump", "touch 320 568", "wait 60", "tap button_1/button", "wait 60",
 					"tap button_ok/button", "wait 150", "dump", "touch 320 568", "wait 60", "tap MenuPrefabs/common/button_next/button", "wait 300");
-				AssertPagesInOrder(run.log, "キャラクターを引っぱって、離すと飛んでいくよ。", "敵を全部倒すと、次のウェーブへ進むよ。", "ボスを倒せばステージクリアだよ。",
-					"ステージクリア！報酬がもらえたよ。", "プレイヤーのレベルが上がったよ。", "キャラクターのレベルも上がったよ。");
+				// (ja)ページ 1_1〜1_19 が順に（ページの文は tutorial_info のもの）
+				string[] pages = new string[19];
+				foreach (TutorialInfo info in Data.GetTutorialInfoList())
+				{
+					if (info.ID == 1 && info.phase >= 1)
+					{
+						pages[info.phase - 1] = info.text;
+					}
+				}
+				AssertPagesInOrder(run.log, pages);
 				string end = run.server.GetLastRequest("GameTutorialEnd");
 				Assert.StartsWith("{\"tutorialId\":1,\"gameId\":7,\"result\":1,", end);
 				Assert.Null(run.server.GetLastRequest("GameEnd"));
