@@ -158,13 +158,13 @@ namespace Tests
 		}
 
 		///<summary>
-		///A player back from the tutorial battle with three characters (the third not yet in the team's place the team page asks for), in area 13101011,
+		///A player back from the tutorial battle with three characters (the third, of attribute Type4, not yet in the team's place the team page asks for), in area 13101011,
 		///who has done these tutorials.
 		///</summary>
 		private static string PlayerWhoHasDone(string tutorialIDs)
 		{
 			return GameRun.PLAYER_DATA.Replace("[100,301]", "[" + tutorialIDs + "]").Replace("\"charaId3\":0", "\"charaId3\":3").Replace("\"totalCharaCount\":2", "\"totalCharaCount\":3")
-				.Replace("\"status\":\"N\"}]}", "\"status\":\"N\"},{\"charaId\":3,\"mstCharaId\":10004101,\"levelcap\":20,\"exp\":0,\"status\":\"N\"}]}")
+				.Replace("\"status\":\"N\"}]}", "\"status\":\"N\"},{\"charaId\":3,\"mstCharaId\":10020101,\"levelcap\":20,\"exp\":0,\"status\":\"N\"}]}")
 				.Replace("\"stage\":[],\"area\":[]", "\"stage\":[{\"areaId\":13101011,\"stageId\":13101101,\"firstClearDt\":1,\"clearMissionIds\":[]}],\"area\":[{\"areaId\":13101011,\"firstClearDt\":0}]");
 		}
 

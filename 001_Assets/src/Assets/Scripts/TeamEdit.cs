@@ -131,6 +131,7 @@ namespace Evlelia
             (0),
             (1),
             (2),
+            (-1),   // (ja)全属性（Type4）：どの属性の絞り込みにも合う
         };
 
         private static readonly string[] GroupSystemTextIDs = new string[]{
