@@ -4,7 +4,7 @@ using Xunit;
 namespace Tests
 {
 	///<summary>
-	///The battle: stage 13101101 (three waves, one enemy each, the last a boss) played from Main, with the Work values that the stage choice sets, to its clear or its retire.
+	///The battle: stage 13101101 (four waves, one enemy each, the last a boss) played from Main, with the Work values that the stage choice sets, to its clear or its retire.
 	///</summary>
 	[Collection("engine")]
 	public class BattleTests
@@ -12,17 +12,17 @@ namespace Tests
 		///<summary>A throw of the character at the start: pulled back to the left and let go (the stages of one screen's maps).</summary>
 		public const string THROW_WAVE_1 = "drag 320 364 200 364 10";
 		public const string THROW_WAVE_2 = "drag 320 453 200 453 10";
-		///<summary>Stage 13101101's throws (its tutorial's maps): as far as the first enemy, one hit on the second wave's enemy, as far as the boss.</summary>
+		///<summary>Stage 13101101's throws (its tutorial's maps): as far as the first enemy, one hit on the second wave's enemy, as far as the third wave's enemy and the boss.</summary>
 		public const string THROW_1 = "drag 320 364 252 305 10";
 		public const string THROW_2 = "drag 320 364 270 320 10";
 		public const string THROW_3 = "drag 320 364 262 314 10";
 
 		///<summary>The area map's areas, stage 13101101 open.</summary>
 		public const string AREA_LIST = "{\"mainScenarioAreas\":[{\"areaId\":13101011,\"firstPlayDt\":1,\"clearMissionCnt\":0}],"
-			+ "\"subScenarioAreas\":[],\"eventAreas\":[],\"trainingPlaceAreas\":[],\"openAreaId\":[13101011],\"openStage\":[{\"areaId\":13101011,\"stageId\":13101101},{\"areaId\":13101011,\"stageId\":13101102}]}";
+			+ "\"subScenarioAreas\":[],\"eventAreas\":[],\"trainingPlaceAreas\":[],\"openAreaId\":[13101011],\"openStage\":[{\"areaId\":13101011,\"stageId\":13101101},{\"areaId\":13101011,\"stageId\":13101102},{\"areaId\":13101011,\"stageId\":13101103}]}";
 
-		///<summary>The area's stages: 13101101 and 13101102 not yet cleared, 100 gold for their three missions (coins each).</summary>
-		public static readonly string STAGE_LIST = "{\"stages\":[" + STAGE + "," + STAGE.Replace("13101101", "13101102") + "]}";
+		///<summary>The area's stages: 13101101 to 13101103 not yet cleared, 100 gold for their three missions (coins each).</summary>
+		public static readonly string STAGE_LIST = "{\"stages\":[" + STAGE + "," + STAGE.Replace("13101101", "13101102") + "," + STAGE.Replace("13101101", "13101103") + "]}";
 		private const string STAGE = "{\"id\":13101101,\"highScore\":0,\"firstClearDt\":0,\"rewardType\":4,\"numRewards\":100,\"rewardId\":0,\"waveId\":1,"
 			+ "\"missions\":[{\"id\":1,\"cleared\":false,\"rewardType\":3,\"numRewards\":10,\"rewardId\":0},{\"id\":2,\"cleared\":false,\"rewardType\":3,\"numRewards\":20,\"rewardId\":0},"
 			+ "{\"id\":3,\"cleared\":false,\"rewardType\":3,\"numRewards\":30,\"rewardId\":0}],\"waves\":[]}";
@@ -47,7 +47,7 @@ namespace Tests
 		}
 
 		///<summary>
-		///All waves cleared by throws. Stage 13101101: the first enemy falls to the first throw, the second (150 HP) to the second throw of its wave, the boss to one throw;
+		///All waves cleared by throws. Stage 13101101: the first enemy falls to the first throw, the second (150 HP) to the second throw of its wave, the third and the boss to one throw each;
 		///other stages: each enemy (150 HP) of the two waves falls to the second throw.
 		///</summary>
 		public static void ClearStage(GameRun run)
@@ -57,7 +57,7 @@ namespace Tests
 				run.Run(THROW_1, "wait 450", THROW_2, "wait 300");
 				Assert.Single(Work.game.GetEnemies());
 				Assert.InRange(Work.game.GetEnemies()[0].GetHitPoint(), 1, 149);
-				run.Run(THROW_2, "wait 450", THROW_3, "wait 400");
+				run.Run(THROW_2, "wait 450", THROW_3, "wait 450", THROW_3, "wait 400");
 				return;
 			}
 			run.Run(THROW_WAVE_1, "wait 300");
@@ -81,7 +81,47 @@ namespace Tests
 				string gameEnd = run.server.GetLastRequest("GameEnd");
 				Assert.NotNull(gameEnd);
 				Assert.Contains("\"result\":1", gameEnd);
-				Assert.Contains("\"characters\":[{\"charaId\":1,\"addExp\":22},{\"charaId\":2,\"addExp\":21}]", gameEnd);
+				Assert.Contains("\"characters\":[{\"charaId\":1,\"addExp\":23},{\"charaId\":2,\"addExp\":21}]", gameEnd);
+				Assert.Equal(0, UnityEngine.EngineLoop.exceptionCount);
+			}
+		}
+		[Fact]
+		public void CharactersOfEveryBodyTypeAndTheTargetsOfStage3Load()
+		{
+			// (ja)体型 0〜9 のキャラクター1人ずつ：チーム1に 0〜5、チーム2に 6〜9
+			int[] charaIDs = { 10001101, 10002104, 10003101, 10020101, 10017103, 10022102, 10004101, 10005101, 10006201, 10007201 };
+			string charas = string.Empty;
+			for (int i = 0; i < charaIDs.Length; i++)
+			{
+				charas += (i > 0 ? "," : "") + "{\"charaId\":" + (i + 1) + ",\"mstCharaId\":" + charaIDs[i] + ",\"levelcap\":1,\"exp\":0,\"status\":\"N\"}";
+			}
+			string playerData = GameRun.PLAYER_DATA.Replace("\"charaId3\":0,\"charaId4\":0,\"charaId5\":0,\"charaId6\":0,\"leader\":1}", "\"charaId3\":3,\"charaId4\":4,\"charaId5\":5,\"charaId6\":6,\"leader\":1},"
+				+ "{\"teamNo\":2,\"charaId1\":7,\"charaId2\":8,\"charaId3\":9,\"charaId4\":10,\"charaId5\":0,\"charaId6\":0,\"leader\":7}");
+			playerData = playerData.Substring(0, playerData.IndexOf("\"chara\":[") + 9) + charas + playerData.Substring(playerData.IndexOf("]},\"stageInfo\""));
+			using (GameRun run = new GameRun())
+			{
+				System.Collections.Generic.List<int> bodyTypes = new System.Collections.Generic.List<int>();
+				StartBattle(run, "button_stage_03", playerData);
+				// (ja)ステージ3の1面はターゲット 20003
+				Assert.Equal(20003, Work.game.GetEnemies()[0].GetInfo().ID);
+				foreach (GameCharacter character in Work.game.GetCharacters())
+				{
+					bodyTypes.Add((int)character.GetInfo().bodyType);
+					Assert.NotNull(character.GetAnimationPlayer());
+				}
+				// (ja)あきらめてステージの一覧へ、チーム2で1面へ
+				run.Run("key escape", "wait 60", "tap button_cancel/button", "wait 30", "tap button_yes/button", "wait 300", "tap button_stage_01/button", "wait 60",
+					"tap MenuPrefabs/common/button_play_guts/button", "wait 120", "tap button_formation_2/button", "wait 10", "touch 320 1000", "tap button_friend_0/button", "wait 10",
+					"tap MenuPrefabs/common/button_next/button", "wait 120", "tap MenuPrefabs/common/button_play/button", "wait 500");
+				foreach (GameCharacter character in Work.game.GetCharacters())
+				{
+					bodyTypes.Add((int)character.GetInfo().bodyType);
+					Assert.NotNull(character.GetAnimationPlayer());
+				}
+				bodyTypes.Sort();
+				Assert.Equal(new int[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9 }, bodyTypes.ToArray());
+				run.Run(THROW_1, "wait 450");
+				Assert.Equal(20102, Work.game.GetEnemies()[0].GetInfo().ID);
 				Assert.Equal(0, UnityEngine.EngineLoop.exceptionCount);
 			}
 		}

@@ -78,12 +78,19 @@ namespace Tests
 			}
 		}
 
+		///<summary>For StartToHome: no PlayerDataGet reply.</summary>
+		public const string NO_PLAYER_DATA = "";
+
 		///<summary>
-		///From Main through the terms (the web page and its question, agreed), the name entry and the title's touch to Home's menu, as a player whose tutorials are done.
+		///From Main through the terms (the web page and its question, agreed), the name entry and the title's touch to Home's menu, as a player whose tutorials are done
+		///(null: that player; NO_PLAYER_DATA: no PlayerDataGet reply, the offline new player).
 		///</summary>
 		public void StartToHome(string playerData = null)
 		{
-			SetReply("PlayerDataGet", playerData ?? PLAYER_DATA);
+			if (playerData != NO_PLAYER_DATA)
+			{
+				SetReply("PlayerDataGet", playerData ?? PLAYER_DATA);
+			}
 			player.Start("Evlelia.Main");
 			Run("wait 260", "tap button_yes/button", "wait 60", "tap button_name/button", "wait 5", "type Hanako", "wait 10",
 				"tap button_decided/button", "wait 30", "tap button_yes/button", "wait 100", "touch 320 568", "wait 200");
