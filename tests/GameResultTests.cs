@@ -28,9 +28,9 @@ namespace Tests
 			+ "\"treasureRewards\":[{\"charaId\":3,\"mstCharaId\":10003101,\"levelcap\":1,\"exp\":0,\"lastGetDt\":1}],\"showAdvertising\":true}";
 
 		///<summary>
-		///The battle's start: the day's mission 1; the server lets the enemy (20101) drop item 1 once; its second drop is then the character 10003101.
+		///The battle's start: the day's mission 1; the server lets the enemy (20101) drop the rice ball (15101011) once; its second drop is then the character 10003101.
 		///</summary>
-		private const string GAME_START = "{\"gameId\":1,\"eventId\":[],\"dailyMissionInfo\":{\"dailyMissionId\":1,\"score\":0,\"regDt\":0},\"dropItemIds\":[1],\"dropItemInfos\":[{\"targetId\":20101,\"dropItems\":[{\"itemId\":1,\"dropCnt\":1}]}]}";
+		private const string GAME_START = "{\"gameId\":1,\"eventId\":[],\"dailyMissionInfo\":{\"dailyMissionId\":1,\"score\":0,\"regDt\":0},\"dropItemIds\":[15101011],\"dropItemInfos\":[{\"targetId\":20101,\"dropItems\":[{\"itemId\":15101011,\"dropCnt\":1}]}]}";
 
 		///<summary>
 		///From the start through the stage choice (the area's stage, the helper, no items) into the battle, played by throws to its clear.

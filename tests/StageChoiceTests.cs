@@ -84,11 +84,11 @@ namespace Tests
 
 				run.Run("tap button_friend_1/button", "wait 10", "tap MenuPrefabs/common/button_next/button", "wait 120",
 					"tap button_card_item_0/button", "wait 10", "tap button_card_item_2/button", "wait 10", "tap MenuPrefabs/common/button_play/button", "wait 400");
-				Assert.Contains("\"itemId\":[1,3]", run.server.GetLastRequest("ItemBuy"));
+				Assert.Contains("\"itemId\":[15101011,3]", run.server.GetLastRequest("ItemBuy"));
 				Assert.Contains("start Game\n", run.log);
 				string gameStart = run.server.GetLastRequest("GameStart");
 				Assert.StartsWith("{\"areaId\":13101011,\"stageId\":13101101,\"teamNo\":1,", gameStart);
-				Assert.Contains("\"items\":[1,3],\"helper\":{\"friendCode\":200002,\"mstCharaId\":10020101}", gameStart);
+				Assert.Contains("\"items\":[15101011,3],\"helper\":{\"friendCode\":200002,\"mstCharaId\":10020101}", gameStart);
 			}
 		}
 
