@@ -16,6 +16,8 @@ namespace Tests
 			+ "\"trainingPlaceAreas\":[],\"openAreaId\":[13101011],\"openStage\":[{\"areaId\":13101011,\"stageId\":13101101}]}";
 		///<summary>A pull past each guided step's window (the game sets it to the window's edge).</summary>
 		private const string GUIDED_THROW = "drag 320 364 240 290 10";
+		///<summary>From the helper's card up to its place (the helper page of tutorial 31 asks for the drag).</summary>
+		private const string HELPER_DRAG = "drag 330 550 330 800 10";
 		private static readonly string STAGE_LIST = "{\"stages\":[" + STAGE + "," + STAGE.Replace("13101101", "13101102") + "," + STAGE.Replace("13101101", "13101103") + "]}";
 
 		[Fact]
@@ -122,6 +124,27 @@ namespace Tests
 				Assert.Equal("{\"tutorialId\":21}", run.server.GetLastRequest("TutorialSave"));
 				Assert.True(Work.serverSaveData.ExistsTutorialID(21));
 				Assert.Equal(0, EngineLoop.exceptionCount);
+			}
+		}
+
+		[Fact]
+		public void OnStageTwoTheHelperIsDraggedToItsPlaceAndTheRiceBallIsTaken()
+		{
+			using (GameRun run = new GameRun())
+			{
+				run.SetReply("StageList", STAGE_LIST);
+				run.SetReply("AreaList", AREA_LIST);
+				run.StartToHome(PlayerWhoHasDone("1,11,21"));
+				// (ja)ホームから冒険、ステージ2、助っ人（カードを場所へ引っぱる）、アイテム（おにぎりだけが選べる）
+				run.Run("wait 60", "tap button_play/button", "wait 120", "tap MenuPrefabs/area/button_area_01/button", "wait 100", "tap button_stage_02/button", "wait 60",
+					"tap MenuPrefabs/common/button_play_guts/button", "wait 120", "dump", "tap button_1/button", "wait 30", HELPER_DRAG, "wait 30", "tap MenuPrefabs/common/button_next/button",
+					"wait 120", "dump", "touch 320 568", "wait 30", "tap button_card_item_1/button", "tap button_card_item_0/button", "wait 30", "dump", "touch 320 568", "wait 30",
+					"tap MenuPrefabs/common/button_play/button", "wait 200");
+				AssertPagesInOrder(run.log, "助っ人はフレンドから選べるよ。", "アイテムを持っていくと修行が楽になるよ。", "アイテムを選んだら出発！");
+				Assert.Equal("{\"itemId\":[15101011]}", run.server.GetLastRequest("ItemBuy"));
+				string start = run.server.GetLastRequest("GameTutorialStart");
+				Assert.Contains("\"stageId\":13101102,", start);
+				Assert.Contains("\"items\":[15101011],\"helper\":{\"friendCode\":100000,\"mstCharaId\":10004101}", start);
 			}
 		}
 
