@@ -561,7 +561,7 @@ namespace Evlelia
 					if( componentType !=null )
 					{
 						// プレハブ名がギミック名の場合
-						GimmickObject gimmickComponent = f_areaChipInfos[i].sprite.GetGameObject().AddComponent(componentType) as GimmickObject;
+						GimmickObject gimmickComponent = f_areaChipInfos[i].sprite.GetGameObject().transform.GetChild(0).gameObject.AddComponent(componentType) as GimmickObject;
 						gimmickComponent.SetName(gimmickName);
 						f_gimmickComponents.Add(gimmickComponent);
 
