@@ -57,6 +57,7 @@ namespace Evlelia
 
 		private int f_phase;					// (ja)フェーズ
 		private int f_lastPhase;				// (ja)前のフェーズ
+		private int f_lastPhaseTime;			// (ja)前のフェーズを離れたときのフェーズ時間
 		private int f_phaseTime;				// (ja)フェーズ内時間（フレーム）
 		private bool f_phaseChanged;			// (ja)このフレームでフェーズ(時間)を設定したか
 		private bool f_exited;					// (ja)終了したか
@@ -188,6 +189,7 @@ namespace Evlelia
 			if (f_phase != phase)
 			{
 				f_lastPhase = f_phase;
+				f_lastPhaseTime = f_phaseTime;
 				f_phase = phase;
 				SetPhaseTime(0);
 			}
@@ -209,11 +211,13 @@ namespace Evlelia
 		}
 
 		///<summary>
-		///(ja)前のフェーズに戻る
+		///(ja)前のフェーズに戻る（離れたときのフェーズ時間から続ける）
 		///</summary>
 		public void ReturnLast()
 		{
+			int phaseTime = f_lastPhaseTime;
 			SetPhase(f_lastPhase);
+			SetPhaseTime(phaseTime);
 		}
 
 		public int GetPhase()
