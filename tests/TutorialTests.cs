@@ -18,6 +18,8 @@ namespace Tests
 		private const string GUIDED_THROW = "drag 320 364 240 290 10";
 		///<summary>From the helper's card up to its place (the helper page of tutorial 31 asks for the drag).</summary>
 		private const string HELPER_DRAG = "drag 330 550 330 800 10";
+		///<summary>A plain throw along the ground, as far as stage 13101102's enemy.</summary>
+		private const string FREE_THROW = "drag 320 364 250 364 10";
 		private static readonly string STAGE_LIST = "{\"stages\":[" + STAGE + "," + STAGE.Replace("13101101", "13101102") + "," + STAGE.Replace("13101101", "13101103") + "]}";
 
 		[Fact]
@@ -145,6 +147,24 @@ namespace Tests
 				string start = run.server.GetLastRequest("GameTutorialStart");
 				Assert.Contains("\"stageId\":13101102,", start);
 				Assert.Contains("\"items\":[15101011],\"helper\":{\"friendCode\":100000,\"mstCharaId\":10004101}", start);
+				// (ja)戦い：仕掛けの岩、案内つきの1投、助っ人ボタン、ゲージと合体技の矢印、高く跳んだところで必殺技、残りのウェーブを投げて GameTutorialEnd
+				run.Run("wait 100", "dump", "touch 320 568", "wait 60", "dump", "touch 320 568", "wait 120", GUIDED_THROW, "wait 1000", "dump", "touch 320 568", "wait 60",
+					"tap button_helper/button", "wait 600", "dump", "touch 320 568", "wait 300", "dump", "touch 320 568", "wait 100", "dump", "touch 320 568", "wait 100", "dump",
+					"touch 320 568", "wait 30", "dump", "touch 320 568", "wait 60", "drag 320 364 240 250 10", "wait 300", "dump", "touch 320 568", "wait 1100");
+				Assert.Null(run.server.GetLastRequest("GameTutorialEnd"));
+				run.Run(FREE_THROW, "wait 400", FREE_THROW, "wait 400", "dump", "touch 320 568", "wait 300", FREE_THROW, "wait 400", FREE_THROW, "wait 400", FREE_THROW, "wait 500");
+				string[] pages = new string[10];
+				foreach (TutorialInfo info in Data.GetTutorialInfoList())
+				{
+					if (info.ID == 31 && info.phase >= 3)
+					{
+						// (ja)3 の次は 12（岩を見せる）、それから 4〜11
+						pages[info.phase == 3 ? 0 : info.phase == 12 ? 1 : info.phase - 2] = info.text;
+					}
+				}
+				AssertPagesInOrder(run.log, pages);
+				Assert.StartsWith("{\"tutorialId\":31,\"gameId\":", run.server.GetLastRequest("GameTutorialEnd"));
+				Assert.Equal(0, EngineLoop.exceptionCount);
 			}
 		}
 
@@ -198,7 +218,7 @@ namespace Tests
 		private static string PlayerWhoHasDone(string tutorialIDs)
 		{
 			return GameRun.PLAYER_DATA.Replace("[100,301]", "[" + tutorialIDs + "]").Replace("\"charaId3\":0", "\"charaId3\":3").Replace("\"totalCharaCount\":2", "\"totalCharaCount\":3")
-				.Replace("\"status\":\"N\"}]}", "\"status\":\"N\"},{\"charaId\":3,\"mstCharaId\":10020101,\"levelcap\":20,\"exp\":0,\"status\":\"N\"}]}")
+				.Replace("\"status\":\"N\"}]}", "\"status\":\"N\"},{\"charaId\":3,\"mstCharaId\":10020101,\"levelcap\":1,\"exp\":0,\"status\":\"N\"}]}")
 				.Replace("\"stage\":[],\"area\":[]", "\"stage\":[{\"areaId\":13101011,\"stageId\":13101101,\"firstClearDt\":1,\"clearMissionIds\":[]}],\"area\":[{\"areaId\":13101011,\"firstClearDt\":0}]");
 		}
 
