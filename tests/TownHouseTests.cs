@@ -83,14 +83,22 @@ namespace Tests
 		[Fact]
 		public void DailyGachaWithNoProductListedDrawsFromItsLineup()
 		{
-			// (ja)ストアに商品がない：1日1回ガチャは普通のガチャとして自分のラインナップから引き、結果へ
-			using (GameRun run = ToTownHouse())
+			// (ja)ストアに商品がない：1日1回ガチャは普通のガチャとして自分のラインナップから引き、結果へ。
+			// (ja)ラインナップのほかのキャラは育成上限4で持っている：残る最高レアリティの二人（重み1ずつ）の後ろの留三郎も引ける
+			int[] owned = { 10001101, 10002104, 10003101, 10020101, 10017103, 10022102, 10004101, 10005101, 10006201, 10007201, 10008201,
+				10009201, 10010201, 10011301, 10012301, 10013301, 10014301, 10015401, 10016401, 10018401, 10023101, 10024101 };
+			string charas = string.Empty;
+			for (int i = 0; i < owned.Length; i++)
 			{
-				run.SetReply("GachaGain", "{\"coin\":3000,\"gold\":50,\"charaIds\":[" + Chara(21, 10015401, 1) + "]}");
+				charas += (i > 0 ? "," : "") + Chara(i + 1, owned[i], 4);
+			}
+			string playerData = GameRun.PLAYER_DATA;
+			using (GameRun run = ToTownHouse(playerData.Substring(0, playerData.IndexOf("\"chara\":[") + 9) + charas + playerData.Substring(playerData.IndexOf("]},\"stageInfo\""))))
+			{
+				run.SetReply("GachaGain", "{\"coin\":3000,\"gold\":50,\"charaIds\":[" + Chara(23, 10021501, 1) + "]}");
+				UnityEngine.Random.InitState(3);
 				run.Run("tap button_gacha_2/button", "wait 60", "tap button_townhouse_once/button", "wait 60", "touch 320 568", "wait 60", "touch 320 568", "wait 60", "dump");
-				Match request = Regex.Match(run.server.GetLastRequest("GachaGain"), "\"chara\":\\[(\\d+)\\]");
-				Assert.True(request.Success);
-				Assert.NotNull(Data.GetCharacterInfo(int.Parse(request.Groups[1].Value)));
+				Assert.Contains("\"chara\":[10021501]", run.server.GetLastRequest("GachaGain"));
 				Assert.Contains("\"gachaId\":21100101", run.server.GetLastRequest("GachaGain"));
 				Assert.Null(run.server.GetLastRequest("GachaCheckDaily"));
 				Assert.Contains("character_0/new \"NEW\"", run.log);

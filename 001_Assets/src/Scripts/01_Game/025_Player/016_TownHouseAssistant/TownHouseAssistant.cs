@@ -272,7 +272,7 @@ namespace Evlelia
 					foreach(DrawbleCharaInfo drawbleCharaInfo in rarityCharaList)
 					{
 						weightThreshold -= drawbleCharaInfo.weight;
-						if (weightThreshold <= 0)
+						if (weightThreshold < 0)
 						{
 							gachaResult.Add(drawbleCharaInfo.ID);
 
