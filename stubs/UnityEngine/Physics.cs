@@ -149,7 +149,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Where the ray enters the box (slab test); false if it misses or starts inside.
+		/// Where the ray enters the box (slab test; a ray from its surface inwards enters at 0); false if it misses or starts inside.
 		/// </summary>
 		private static bool IntersectRay(Bounds box, Vector3 origin, Vector3 dir, out float distance, out Vector3 normal)
 		{
@@ -185,7 +185,7 @@ namespace UnityEngine
 				}
 				exit = Math.Min(exit, far);
 			}
-			if (enterAxis < 0 || enter > exit || enter <= 0.0f)
+			if (enterAxis < 0 || enter > exit || enter < 0.0f)
 			{
 				return false;
 			}
@@ -293,8 +293,10 @@ namespace UnityEngine
 				}
 				else
 				{
-					Report(contact, isNew ? "OnCollisionEnter" : "OnCollisionStay");
+					Vector3 va = GetVelocity(contact.a);
+					Vector3 vb = GetVelocity(contact.b);
 					Resolve(contact.a, contact.b);
+					Report(contact, isNew ? "OnCollisionEnter" : "OnCollisionStay", vb - va);
 				}
 			}
 		}
@@ -376,7 +378,7 @@ namespace UnityEngine
 			return -1;
 		}
 
-		private static void Report(Contact contact, string message)
+		private static void Report(Contact contact, string message, Vector3? relativeVelocity = null)
 		{
 			if (contact.isTrigger)
 			{
@@ -384,10 +386,9 @@ namespace UnityEngine
 				Send(contact.b, message, contact.a);
 				return;
 			}
-			Vector3 va = GetVelocity(contact.a);
-			Vector3 vb = GetVelocity(contact.b);
-			Send(contact.a, message, new Collision(contact.b, vb - va));
-			Send(contact.b, message, new Collision(contact.a, va - vb));
+			Vector3 velocity = relativeVelocity ?? (GetVelocity(contact.b) - GetVelocity(contact.a));
+			Send(contact.a, message, new Collision(contact.b, velocity));
+			Send(contact.b, message, new Collision(contact.a, -velocity));
 		}
 
 		private static Vector3 GetVelocity(Collider collider)
