@@ -178,10 +178,10 @@ namespace Tests
 		{
 			using (GameRun run = new GameRun())
 			{
-				StartBattle(run, playerData: GameRun.PLAYER_DATA.Replace("10001101", "10007201"));
+				StartBattle(run, playerData: GameRun.PLAYER_DATA.Replace("10001101", "10012301"));
 				run.Run(THROW_1, "wait 450", THROW_2, "wait 44");
 				Enemy enemy = Work.game.GetEnemies()[0];
-				// (ja)1人目のスキルは FirelockWideRange：モーションの投げの合図で前方の範囲に当たり、ターンが終わって次の波へ進む
+				// (ja)1人目のスキルは ThrowingKnifeContinuous：モーションの投げの合図で投げたナイフが敵に当たり（体は当たらない）、ターンが終わって次の波へ進む
 				run.Run("touch 600 300", "wait 250");
 				Assert.True(enemy.GetHitPoint() <= 0);
 				run.Run("wait 200", THROW_3, "wait 450", THROW_3, "wait 400");
