@@ -1090,7 +1090,7 @@ namespace Evlelia
 		}
 
 		// BaseCharacterクラスを検索する
-		protected BaseCharacter SearchBaseCharacter(GameObject gameObject, string prefixName, bool weaponChecked = false)
+		protected BaseCharacter SearchBaseCharacter(GameObject gameObject, string prefixName, bool weaponChecked = true)
 		{
 			if (gameObject == null)
 			{
