@@ -174,6 +174,19 @@ namespace Tests
 			}
 		}
 		[Fact]
+		public void AFirelockCharactersThrowDamagesTheEnemy()
+		{
+			using (GameRun run = new GameRun())
+			{
+				StartBattle(run, playerData: GameRun.PLAYER_DATA.Replace("10001101", "10005101"));
+				run.Run(THROW_1, "wait 450");
+				Enemy enemy = Work.game.GetEnemies()[0];
+				// (ja)1人目は鉄砲（武器タイプ4）：着地して撃ち、2面の敵（150）に当たる
+				run.Run(THROW_2, "wait 300");
+				Assert.True(enemy.GetHitPoint() < 150);
+			}
+		}
+		[Fact]
 		public void AWeaponSkillHitsAndItsTurnEnds()
 		{
 			using (GameRun run = new GameRun())
