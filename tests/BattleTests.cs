@@ -187,6 +187,19 @@ namespace Tests
 			}
 		}
 		[Fact]
+		public void SwordRightUnderStrikesTheEnemyUnderTheCharacter()
+		{
+			using (GameRun run = new GameRun())
+			{
+				StartBattle(run, playerData: GameRun.PLAYER_DATA.Replace("10001101", "10004101"));
+				run.Run(THROW_1, "wait 450", THROW_3, "wait 44");
+				Enemy enemy = Work.game.GetEnemies()[0];
+				// (ja)1人目のスキルは SwordRightUnder：体が当たって（150 → 65）敵の上に着地し、真下へ斬りつける
+				run.Run("touch 600 300", "wait 300");
+				Assert.True(enemy.GetHitPoint() <= 0);
+			}
+		}
+		[Fact]
 		public void AWeaponSkillHitsAndItsTurnEnds()
 		{
 			using (GameRun run = new GameRun())
