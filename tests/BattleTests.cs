@@ -97,7 +97,7 @@ namespace Tests
 			}
 			string playerData = GameRun.PLAYER_DATA.Replace("\"charaId3\":0,\"charaId4\":0,\"charaId5\":0,\"charaId6\":0,\"leader\":1}", "\"charaId3\":3,\"charaId4\":4,\"charaId5\":5,\"charaId6\":6,\"leader\":1},"
 				+ "{\"teamNo\":2,\"charaId1\":7,\"charaId2\":8,\"charaId3\":9,\"charaId4\":10,\"charaId5\":0,\"charaId6\":0,\"leader\":7}");
-			playerData = playerData.Substring(0, playerData.IndexOf("\"chara\":[") + 9) + charas + playerData.Substring(playerData.IndexOf("]},\"stageInfo\""));
+			playerData = GameRun.WithCharacters(playerData, charas);
 			using (GameRun run = new GameRun())
 			{
 				System.Collections.Generic.List<int> bodyTypes = new System.Collections.Generic.List<int>();
@@ -186,16 +186,24 @@ namespace Tests
 				Assert.True(enemy.GetHitPoint() < 150);
 			}
 		}
+		///<summary>
+		///From the start with the character in the team's first place: the first wave's throw, then the second wave's throw and a touch in flight (the skill), played for the frames given; the second wave's enemy.
+		///</summary>
+		private static Enemy PlaySkillOnWave2(GameRun run, string charaID, string throwLine, int frames)
+		{
+			StartBattle(run, playerData: GameRun.PLAYER_DATA.Replace("10001101", charaID));
+			run.Run(THROW_1, "wait 450", throwLine, "wait 44");
+			Enemy enemy = Work.game.GetEnemies()[0];
+			run.Run("touch 600 300", "wait " + frames);
+			return enemy;
+		}
 		[Fact]
 		public void SwordRightUnderStrikesTheEnemyUnderTheCharacter()
 		{
 			using (GameRun run = new GameRun())
 			{
-				StartBattle(run, playerData: GameRun.PLAYER_DATA.Replace("10001101", "10004101"));
-				run.Run(THROW_1, "wait 450", THROW_3, "wait 44");
-				Enemy enemy = Work.game.GetEnemies()[0];
 				// (ja)1人目のスキルは SwordRightUnder：体が当たって（150 → 65）敵の上に着地し、真下へ斬りつける
-				run.Run("touch 600 300", "wait 300");
+				Enemy enemy = PlaySkillOnWave2(run, "10004101", THROW_3, 300);
 				Assert.True(enemy.GetHitPoint() <= 0);
 			}
 		}
@@ -204,11 +212,8 @@ namespace Tests
 		{
 			using (GameRun run = new GameRun())
 			{
-				StartBattle(run, playerData: GameRun.PLAYER_DATA.Replace("10001101", "10012301"));
-				run.Run(THROW_1, "wait 450", THROW_2, "wait 44");
-				Enemy enemy = Work.game.GetEnemies()[0];
 				// (ja)1人目のスキルは ThrowingKnifeContinuous：モーションの投げの合図で投げたナイフが敵に当たり（体は当たらない）、ターンが終わって次の波へ進む
-				run.Run("touch 600 300", "wait 250");
+				Enemy enemy = PlaySkillOnWave2(run, "10012301", THROW_2, 250);
 				Assert.True(enemy.GetHitPoint() <= 0);
 				run.Run("wait 200", THROW_3, "wait 450", THROW_3, "wait 400");
 				Assert.Contains("\"result\":1", run.server.GetLastRequest("GameEnd"));

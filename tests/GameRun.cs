@@ -78,6 +78,12 @@ namespace Tests
 			}
 		}
 
+		///<summary>The player data with its owned characters replaced by charas (the characters' JSON objects, comma-separated).</summary>
+		public static string WithCharacters(string playerData, string charas)
+		{
+			return playerData.Substring(0, playerData.IndexOf("\"chara\":[") + 9) + charas + playerData.Substring(playerData.IndexOf("]},\"stageInfo\""));
+		}
+
 		///<summary>For StartToHome: no PlayerDataGet reply.</summary>
 		public const string NO_PLAYER_DATA = "";
 

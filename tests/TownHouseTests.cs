@@ -92,8 +92,7 @@ namespace Tests
 			{
 				charas += (i > 0 ? "," : "") + Chara(i + 1, owned[i], 4);
 			}
-			string playerData = GameRun.PLAYER_DATA;
-			using (GameRun run = ToTownHouse(playerData.Substring(0, playerData.IndexOf("\"chara\":[") + 9) + charas + playerData.Substring(playerData.IndexOf("]},\"stageInfo\""))))
+			using (GameRun run = ToTownHouse(GameRun.WithCharacters(GameRun.PLAYER_DATA, charas)))
 			{
 				run.SetReply("GachaGain", "{\"coin\":3000,\"gold\":50,\"charaIds\":[" + Chara(23, 10021501, 1) + "]}");
 				UnityEngine.Random.InitState(3);
