@@ -84,7 +84,7 @@ namespace Tests
 				run.Run("touch " + CARD_3, "wait 40", "dump");
 				Assert.Contains("start TeamEditCharacterDetail", run.log);
 				Assert.Contains("profile_status/text_level \"[FFFFFF]Lv.3/30[-]\"", run.log);
-				Assert.Contains("profile_status/text_level_limit \"[FFFFFF]上限Lv.2[-]\"", run.log);
+				Assert.Contains("profile_status/text_level_limit \"[FFFFFF]上限Lv.2/3[-]\"", run.log);
 				// (ja)戻る（端末の戻るキーは一番新しい画面へ）
 				run.Run("key escape", "wait 40");
 				Assert.Contains("end TeamEditCharacterDetail", run.log);

@@ -65,8 +65,8 @@ namespace Tests
 				// (ja)一人ずつ詳細：持っていたキャラは四人（それぞれのレベル上限とその段階の前後）、新しいキャラは六人
 				Assert.Equal(4, Regex.Matches(run.log, "ui_townhouse_result_max_center/text_name ").Count);
 				Assert.Equal(6, Regex.Matches(run.log, "ui_townhouse_result_new_center/text_name ").Count);
-				Assert.Contains("level1 \"[FFFFFF]Lv.1/20[-]\"\n  {0}/text_levelcap_level2 \"[FFFFFF]上限Lv.0[-]\"\n  {0}/text_levelcap_limit1 \"[FFFFFF]Lv.1/25にアップ[-]\"\n  {0}/text_levelcap_limit2 \"[FFFFFF]上限Lv.1[-]\"".Replace("{0}", MAX_CENTER), run.log);
-				Assert.Contains("level1 \"[FFFFFF]Lv.1/50[-]\"\n  {0}/text_levelcap_level2 \"[FFFFFF]上限Lv.2[-]\"\n  {0}/text_levelcap_limit1 \"[FFFFFF]Lv.1/55にアップ[-]\"\n  {0}/text_levelcap_limit2 \"[FFFFFF]上限Lv.3[-]\"".Replace("{0}", MAX_CENTER), run.log);
+				Assert.Contains("level1 \"[FFFFFF]Lv.1/20[-]\"\n  {0}/text_levelcap_level2 \"[FFFFFF]上限Lv.0/3[-]\"\n  {0}/text_levelcap_limit1 \"[FFFFFF]Lv.1/25にアップ[-]\"\n  {0}/text_levelcap_limit2 \"[FFFFFF]上限Lv.1/3[-]\"".Replace("{0}", MAX_CENTER), run.log);
+				Assert.Contains("level1 \"[FFFFFF]Lv.1/50[-]\"\n  {0}/text_levelcap_level2 \"[FFFFFF]上限Lv.2/3[-]\"\n  {0}/text_levelcap_limit1 \"[FFFFFF]Lv.1/55にアップ[-]\"\n  {0}/text_levelcap_limit2 \"[FFFFFF]上限Lv.3/3[-]\"".Replace("{0}", MAX_CENTER), run.log);
 				Assert.Contains("character_0/max \"MAX\"", run.log);
 				Assert.Contains("character_1/new \"NEW\"", run.log);
 				Assert.Contains("character_8/max \"MAX\"", run.log);
