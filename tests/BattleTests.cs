@@ -208,6 +208,20 @@ namespace Tests
 			}
 		}
 		[Fact]
+		public void ThrowingKnifePluralsSecondKnifeLeavesUpAt30Degrees()
+		{
+			using (GameRun run = new GameRun())
+			{
+				// (ja)1人目のスキルは ThrowingKnifePlural：2本目のナイフは前上へ30度（角度は度）で飛び、敵はスキルのダメージを受ける
+				Enemy enemy = PlaySkillOnWave2(run, "10020101", THROW_2, 205);
+				UnityEngine.Vector3 from = UnityEngine.GameObject.Find(GameCharacter.PREFIX_NAME + "weapon_skill_1").transform.position;
+				run.Run("wait 10");
+				UnityEngine.Vector3 to = UnityEngine.GameObject.Find(GameCharacter.PREFIX_NAME + "weapon_skill_1").transform.position;
+				Assert.InRange((to.y - from.y) / (to.x - from.x), 0.52f, 0.64f);
+				Assert.True(enemy.GetHitPoint() <= 0);
+			}
+		}
+		[Fact]
 		public void AWeaponSkillHitsAndItsTurnEnds()
 		{
 			using (GameRun run = new GameRun())

@@ -66,7 +66,7 @@ namespace Evlelia
 				u = t - 1.0f;
 				return u * u * u * u * u + 1.0f;
 			case InterpolationMode.OutSine:
-				return Sin(t * PI * 0.5f);
+				return Sin(t * 90.0f);
 			}
 			return t;
 		}
@@ -119,19 +119,20 @@ namespace Evlelia
 			return UnityEngine.Mathf.Abs(value);
 		}
 
+		///<summary>(ja)三角関数は度で受け取る（呼び出し側は角度を度で渡している。逆関数 Atan, Atan2 はラジアンを返す）</summary>
 		public static float Sin(float f)
 		{
-			return UnityEngine.Mathf.Sin(f);
+			return UnityEngine.Mathf.Sin(f * Deg2Rad);
 		}
 
 		public static float Cos(float f)
 		{
-			return UnityEngine.Mathf.Cos(f);
+			return UnityEngine.Mathf.Cos(f * Deg2Rad);
 		}
 
 		public static float Tan(float f)
 		{
-			return UnityEngine.Mathf.Tan(f);
+			return UnityEngine.Mathf.Tan(f * Deg2Rad);
 		}
 
 		public static float Atan(float f)

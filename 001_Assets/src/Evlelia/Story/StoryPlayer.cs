@@ -752,7 +752,7 @@ namespace Evlelia
 			if (figure.jumpTime > 0)
 			{
 				figure.jumpTime--;
-				y = figure.jumpHeight * Mathf.Sin(UnityEngine.Mathf.PI * (figure.jumpTime % JUMP_TIME) / JUMP_TIME);
+				y = figure.jumpHeight * Mathf.Sin(180.0f * (figure.jumpTime % JUMP_TIME) / JUMP_TIME);
 			}
 			figure.sprite.SetPositionOffset(x, y, 0.0f);
 			if (figure.hideAfterMove && !figure.sprite.IsPositionMoving())

@@ -97,8 +97,8 @@ namespace Evlelia
                         break;
                     case DIRECTION.ANGLE:
                         f_offset.Set(
-                                Mathf.Cos(Mathf.Deg2Rad * scrollInfo.angle) * totalSpeed % 1,
-                                Mathf.Sin(Mathf.Deg2Rad * scrollInfo.angle) * totalSpeed % 1
+                                UnityEngine.Mathf.Cos(Mathf.Deg2Rad * scrollInfo.angle) * totalSpeed % 1,
+                                UnityEngine.Mathf.Sin(Mathf.Deg2Rad * scrollInfo.angle) * totalSpeed % 1
                                 );
                         break;
                     }
