@@ -931,7 +931,7 @@ namespace Evlelia
 							if (f_firstTouch == false)
 							{
 								sound.effect.PlayOneShot(Constant.SE_DECISION1);
-								f_friendCharacterDetail.SetHelpInfo(f_helpList[f_selectingFriendNumber]);
+								f_friendCharacterDetail.SetHelpInfo(f_helpList[f_friendInfoList[f_selectingFriendNumber].friendIndex]);
 							}
 							f_firstTouch = false;
 						}
@@ -1109,9 +1109,9 @@ namespace Evlelia
 					f_friendInfoList.Add(friendInfo);
 				}
 
-				if (Work.selectedHelperUserCode == friend.code && f_tutorialFlag == false)
+				if (tempInfo != null && Work.selectedHelperUserCode == friend.code && f_tutorialFlag == false)
 				{
-					f_selectedFriendNumber = friendIndex;
+					f_selectedFriendNumber = f_friendInfoList.Count - 1;
 				}
 			}
 			f_numFriends = f_friendInfoList.Count;
@@ -1493,7 +1493,7 @@ namespace Evlelia
 		private void OpenFriendDetail()
 		{
 			f_friendCharacterDetail = (FriendCharacterDetail)CreateEvent(typeof(FriendCharacterDetail));
-			f_friendCharacterDetail.InitParam(f_helpList[f_selectingFriendNumber], GetDepth(MENU_BUTTON_HOME));
+			f_friendCharacterDetail.InitParam(f_helpList[f_friendInfoList[f_selectingFriendNumber].friendIndex], GetDepth(MENU_BUTTON_HOME));
 			DisableScroll(MENU_UI_BOTTOM, "scroll_view");
 			DisableButton(MENU_UI_BOTTOM);
 			Task.DisableBackKey(BACK_KEY_GROUP);
@@ -1518,7 +1518,7 @@ namespace Evlelia
 		{
 			if (f_selectedFriendNumber != -1)
 			{
-				Evlelia.Api.HelperList.Friend friend = f_helpList[f_selectedFriendNumber];
+				Evlelia.Api.HelperList.Friend friend = f_helpList[f_friendInfoList[f_selectedFriendNumber].friendIndex];
 
 				Work.selectedHelperUserCode = friend.code;
 				Work.selectedHelperCharacterID = friend.mstCharaId;
@@ -2174,7 +2174,7 @@ namespace Evlelia
 					// OrかAndで使われているリミットステージの種類を取り出す
 					// 最終的に1つでもOKの場合OK扱いなので、
 					// 所属していない条件が並んでいるとエラーメッセージが表示されない
-					tempErrorStageType.Add(limitInfo.conditions[saveIndex].limitStageType);
+					tempErrorStageType.Add(limitInfo.conditions[conditionSaveFirstIndexs[saveIndex]].limitStageType);
 
 					saveIndex++;
 				}
