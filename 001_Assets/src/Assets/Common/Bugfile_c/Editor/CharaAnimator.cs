@@ -223,10 +223,14 @@ namespace Evlelia
 					gameObject		= orgSpriteInfo.gameObject;
 					sprite			= orgSpriteInfo.sprite;
 					spriteName		= orgSpriteInfo.spriteName;
-					if ( spriteNames == null || spriteNames.Length != orgSpriteInfo.spriteNames.Length ) {
-						spriteNames = new string[orgSpriteInfo.spriteNames.Length];
+					if ( orgSpriteInfo.spriteNames == null ) {
+						spriteNames = null;
+					} else {
+						if ( spriteNames == null || spriteNames.Length != orgSpriteInfo.spriteNames.Length ) {
+							spriteNames = new string[orgSpriteInfo.spriteNames.Length];
+						}
+						orgSpriteInfo.spriteNames.CopyTo( spriteNames, 0 );
 					}
-					orgSpriteInfo.spriteNames.CopyTo( spriteNames, 0 );
 					loopType		= orgSpriteInfo.loopType;
 					loopCount		= orgSpriteInfo.loopCount;
 					animCurve		= orgSpriteInfo.animCurve;
@@ -312,6 +316,9 @@ namespace Evlelia
 					if ( orgAnimInfo.initInfos != null ) {
 						initInfos = new InitInfo[orgAnimInfo.initInfos.Length];
 						for ( int i = 0; i < initInfos.Length; i++ ) {
+							if ( orgAnimInfo.initInfos[i] == null ) {
+								continue;
+							}
 							initInfos[i] = new InitInfo();
 							initInfos[i].Copy( orgAnimInfo.initInfos[i] );
 						}
@@ -340,10 +347,14 @@ namespace Evlelia
 			public void Copy( Data orgData )
 			{
 				if ( orgData.animationInfos != null ) {
-					if ( animationInfos.Length == orgData.animationInfos.Length ) {
-						for ( int i = 0; i < animationInfos.Length; i++ ) {
-							animationInfos[i].Copy( orgData.animationInfos[i] );
+					if ( animationInfos == null || animationInfos.Length != orgData.animationInfos.Length ) {
+						animationInfos = new AnimationInfo[orgData.animationInfos.Length];
+					}
+					for ( int i = 0; i < animationInfos.Length; i++ ) {
+						if ( animationInfos[i] == null ) {
+							animationInfos[i] = new AnimationInfo();
 						}
+						animationInfos[i].Copy( orgData.animationInfos[i] );
 					}
 				} else {
 					animationInfos = null;
