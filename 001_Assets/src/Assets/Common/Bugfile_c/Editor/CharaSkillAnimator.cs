@@ -33,11 +33,11 @@ namespace Evlelia
 			// キャラの数分だけ個数を変更
 			if ( skillData == null ) {
 				skillData = new SkillData[charaIDs.Length];
-			} else if ( skillData.Length != charaIDs.Length ) {
+			} else {
 				SkillData[] newSkillData = new SkillData[charaIDs.Length];
 				for ( int i = 0; i < charaIDs.Length; i++ ) {
 					for ( int j = 0; j < skillData.Length; j++ ) {
-						if ( charaIDs[i] == skillData[j].charaID ) {
+						if ( skillData[j] != null && charaIDs[i] == skillData[j].charaID ) {
 							newSkillData[i] = skillData[j];
 							break;
 						}
