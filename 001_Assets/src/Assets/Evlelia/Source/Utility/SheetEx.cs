@@ -133,7 +133,7 @@ namespace Evlelia
             {
                 try
                 {
-                    return float.Parse(temp);
+                    return float.Parse(temp, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 catch
                 {
