@@ -121,6 +121,8 @@ namespace Evlelia
 					resource.UnloadRsPrefab("MenuPrefabs/shop/popup_shop_finalize_gold", null);
 					FadeOutResult(PHASE_CONNECT_END);
 				}
+
+				f_goldDialog = null;
 			}
 		}
 
