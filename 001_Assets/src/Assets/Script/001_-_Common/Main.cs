@@ -453,6 +453,7 @@ namespace Evlelia
 			}
 			else if (f_title.IsExited())
 			{
+				f_title = null;
 				if (Work.quitApplication)
 				{
 					SetPhase(PHASE_QUIT);
