@@ -263,7 +263,7 @@ namespace Evlelia
 				{
 					// 旧データが見つからなければ、デファルト値で初期化する
 
-					Init();
+					return Init();
 				}
 
 				InitTempBufferCursor();
@@ -361,12 +361,6 @@ namespace Evlelia
 			AddDataFlag(GAME_VERSION_10408);
 			AddDataFlag(GAME_VERSION_10410);
 
-			// データ追従でフラグを更新したらセーブする
-			if (isUpdate)
-			{
-				Save();
-			}
-
 			// チェックサム検査
 
 			int checkSum = CalcCheckSum(100);
@@ -374,6 +368,12 @@ namespace Evlelia
 			if(checkSum != CryptSimple.DecryptInt(ReadCheckSum(), checkSum, 5))
 			{
 				return false;
+			}
+
+			// データ追従でフラグを更新したらセーブする
+			if (isUpdate)
+			{
+				Save();
 			}
 			
 			return true;
