@@ -393,7 +393,9 @@ private void _ConnectEnd() {
 						Work.serverSaveData.AddAreaStatus(area);
 						Work.unlockedAreaID = areaInfo.unlockAreaID;
 					}
-					areaStatus.firstClearDateTime = Work.gameTime;
+					if (areaStatus != null) {
+						areaStatus.firstClearDateTime = Work.gameTime;
+					}
 				}
 			}
 
