@@ -370,10 +370,7 @@ public partial class GameCharacter : BaseCharacter
             }
             int count =  targetList.Count < f_skillInfo.activeSkillParams[0] ?
                                     targetList.Count : f_skillInfo.activeSkillParams[0];
-            if(f_skillInfo.activeSkillEffectNumber != 0)
-            {
-                f_skillEffectSprites = new AnimationSprite [count + 1];
-            }
+            f_skillEffectSprites = new AnimationSprite [count + 1];
 
             ActiveSkillInfo data = Data.GetActiveSkillInfo(f_skillInfo.activeSkill);
             f_skillEffectSprites[0] = graphic.AddSprite(typeof(AnimationSprite), this) as AnimationSprite;
@@ -606,6 +603,7 @@ public partial class GameCharacter : BaseCharacter
             f_tempActiveSkillTime = 60 / f_skillInfo.activeSkillParams[1];
             f_tempActiveSkillCount = 0;
             f_damageEnemies.Clear();
+            f_tempActiveSkillIndexes.Clear();
 
             // ステージカメラ動作
             if(f_helper)
