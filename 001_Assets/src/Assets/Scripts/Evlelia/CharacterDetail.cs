@@ -195,6 +195,7 @@ namespace Evlelia
                         var status2 = Work.serverSaveData.GetCharaStatus(f_characterID);
                         f_nowlevel = status2.level;
                         f_maxLevel = status2.maxlevel;
+                        levelcap = status2.levelcap - 1;
                         f_combinationName = f_cardSortInfo.combinationName;
                         f_combinationDetail = f_cardSortInfo.combinationDetail;
                         break;
