@@ -498,7 +498,7 @@ namespace Evlelia {
 			for(int i = 0; i < eventPassiveSkills.Length; i++) {
 				switch((Define.EventPassiveSkill)eventPassiveSkills[i]) {
 					case Define.EventPassiveSkill.AttackPointMagnification_StatusEvent:
-						if(f_helperCharacter != null) {
+						if(helper && f_helperCharacter != null) {
 							if(f_helperCharacter.GetEventAttackPointMagnification() < eventPassiveSkillParams[i * 3]) {
 								f_helperCharacter.SetEventAttackPointMagnification(eventPassiveSkillParams[i * 3]);
 							}
@@ -634,7 +634,7 @@ namespace Evlelia {
 
 		void UseItem(int itemID) {
 			for(int i = 0; i < 3; i++) {
-				if(f_usedItemIDs[i] == -1) {
+				if(f_usedItemIDs[i] == -1 && Work.selectedItemIDs[i] == itemID) {
 					ItemInfo itemInfo = Data.GetItemInfo(itemID);
 					if(itemInfo.ability == Define.ItemAbility.HitPointRecovery) {
 						f_usedItemCounts[i] = f_usedItemCounts[i] + 1;
