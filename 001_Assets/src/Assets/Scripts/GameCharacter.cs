@@ -59,13 +59,17 @@ namespace Evlelia
 							else
 							{
 								float distance = Mathf.Abs(Vector3.Distance(enemies[i].GetPosition(), GetPosition()));
-								for (int j = 0; j < f_damageEnemies.Count; j++)
+								int farthest = 0;
+								for (int j = 1; j < f_damageEnemies.Count; j++)
 								{
-									if (Mathf.Abs(Vector3.Distance(f_damageEnemies[j].GetPosition(), GetPosition())) > distance)
+									if (Mathf.Abs(Vector3.Distance(f_damageEnemies[j].GetPosition(), GetPosition())) > Mathf.Abs(Vector3.Distance(f_damageEnemies[farthest].GetPosition(), GetPosition())))
 									{
-										f_damageEnemies[j] = enemies[i];
-										break;
+										farthest = j;
 									}
+								}
+								if (Mathf.Abs(Vector3.Distance(f_damageEnemies[farthest].GetPosition(), GetPosition())) > distance)
+								{
+									f_damageEnemies[farthest] = enemies[i];
 								}
 							}
 						}
