@@ -296,7 +296,7 @@ namespace Evlelia{
 					if(eventInfo!=Work.eventInfo&&eventInfo!=null){//イベント更新したら
 						Work.eventInfo=eventInfo;
 						Work.eventEndTime=Date.GetUnixTime(System.DateTime.Parse(Work.eventInfo.endDay+" "+Work.eventInfo.endTime).Ticks);
-					}else{
+					}else if(Work.eventInfo!=null&&!f_areaList.response.openAreaId.Contains(Work.eventInfo.areaID)){
 						Work.eventInfo=null;//イベント消えたら
 					}
 				}
