@@ -286,11 +286,12 @@ namespace Evlelia
 				int bonusItemId = 15107011;
 				ItemInfo itemInfo = Data.GetItemInfo(bonusItemId);
 
-				if (!f_makeText)
+				if (f_textSprites[scoreTypeNum] == null)
 				{
 					//メニュー作成
 					f_textSprites[scoreTypeNum] = graphic.AddMenuSprite(typeof(MenuSprite));
 				}
+				f_textSprites[scoreTypeNum].Show();
 				//得点メニューをセット
 				f_textSprites[scoreTypeNum].SetData(TextMenuNames[0]);		//得点表示用メニュー
 				f_textSprites[scoreTypeNum].SetDepth(f_menuDepth + 1);
@@ -302,6 +303,10 @@ namespace Evlelia
 
 				//+
 				f_textSprites[scoreTypeNum].SetText("" + (f_score - totalPoint), "text_3");	//こんなに得点
+			}
+			else if (f_textSprites[scoreTypeNum] != null)
+			{
+				f_textSprites[scoreTypeNum].Hide();
 			}
 
 			// ★ボタンボックスコライダー有効、スライドバーコライダー有効
