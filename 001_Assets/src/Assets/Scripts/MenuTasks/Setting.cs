@@ -93,6 +93,9 @@ namespace Evlelia
 		protected override void OnBackKey()
 		{
 			sound.effect.PlayOneShot(Constant.SE_CANCEL);
+			sound.stream.SetMasterVolume(Work.deviceSaveData.BGMVolume / 100f);
+			sound.effect.SetMasterVolume(Work.deviceSaveData.SEVolume / 100f);
+			sound.voice.SetMasterVolume(Work.deviceSaveData.voiceVolume / 100f);
 			DisableButton();
 			Close(MENU_UI);
 		}
