@@ -2184,7 +2184,7 @@ namespace Evlelia
                     {
                         effectCharacters[i] = true;
                     }
-                    if (f_leaderIndexes[f_teamEditIndex] == -1)
+                    if (f_leaderIndexes[f_teamEditIndex] == -1 || f_recommendTeamMemberIDs[f_leaderIndexes[f_teamEditIndex]] == -1)
                     {
                         f_leaderIndexes[f_teamEditIndex] = i;
                     }
