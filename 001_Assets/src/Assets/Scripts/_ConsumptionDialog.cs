@@ -55,6 +55,7 @@ namespace Evlelia {
 		}
 
 		protected override void OnReady() {
+			base.OnReady();
 			SetName("ConsumptionDialog");
 			
 			SetBackKeyGroup(BackKeyGroup.C);
