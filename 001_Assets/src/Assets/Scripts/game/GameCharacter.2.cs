@@ -443,7 +443,7 @@ namespace Evlelia
 						// 使用したカットインテクスチャ・カットインビューを削除.
 						for(int i = 0; i < f_combinationCharacters.Count; i++)
 						{
-							GameCharacter friend = friends[i];
+							GameCharacter friend = f_combinationCharacters[i] as GameCharacter;
 							resource.UnloadRsTexture("Textures/"+friend.GetInfo().cutinFilePath);
 						}
 						resource.UnloadRsPrefab("MenuPrefabs/game/game_cutin_player"+f_combinationCharacters.Count);
@@ -895,7 +895,7 @@ namespace Evlelia
 					f_tempActiveSkillTime = time;
 
 					// エフェクトがアニメーション中なら終了しない.
-					for(int i = 0; i < f_skillEffectSprites.Length; i++)
+					for(int i = 0; f_skillInfo.activeSkillEffectNumber != 0 && i < f_skillEffectSprites.Length; i++)
 					{
 						if(f_skillEffectSprites[i].IsAnimating())
 						{
