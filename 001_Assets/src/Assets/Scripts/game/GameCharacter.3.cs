@@ -189,7 +189,7 @@ namespace Evlelia
 				}
 				else if ( !IsMotioning( f_weaponInfo.motionType ) || !IsShown() )
 				{
-					if ( !f_skillEffectSprites[0].IsAnimating() )
+					if ( f_skillEffectSprites == null || !f_skillEffectSprites[0].IsAnimating() )
 					{
 						EnableHitPointGauge();
 						f_effectSprites[0].SetAlpha( 1.0f );
