@@ -104,9 +104,10 @@ namespace Evlelia
 		
 		protected	override	void	_Fall()
 		{
+			bool firstFrame = GetPhaseTime() == 0;
 			base._Fall();
 
-			if( GetPhaseTime() == 0 )
+			if( firstFrame )
 			{
 				for(int i=1;i<=4;i++)
 				{
