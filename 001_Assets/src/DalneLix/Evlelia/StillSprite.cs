@@ -700,7 +700,9 @@ namespace Evlelia
 				tk2dSpriteAnimator animator = GetTk2dSpriteAnimator(partsInfo);
 				if ( animator != null ) {
 					animator.Stop();
-					animator.PlayFromFrame(animationName, startTime);
+					tk2dSpriteAnimationClip clip = animator.GetClipByName(animationName);
+					int startFrame = clip != null ? (int)(startTime * clip.fps / 1000f) : 0;
+					animator.PlayFromFrame(animationName, startFrame);
 
 					AnimationInfo animationInfo = f_animationInfoList.Find(a => a.partsInfo == partsInfo);
 					if ( animationInfo == null ) {
