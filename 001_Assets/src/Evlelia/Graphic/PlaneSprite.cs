@@ -37,6 +37,8 @@ namespace Evlelia
 				f_gameObject = new GameObject(PLANE_NAME);
 				f_gameObject.transform.SetParent(transform, false);
 				f_spriteRenderer = f_gameObject.AddComponent<SpriteRenderer>();
+				Texture2D texture = Texture2D.whiteTexture;
+				f_spriteRenderer.sprite = UnityEngine.Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), texture.width);
 				AddPartsInfo(f_gameObject, false);
 				SetRenderTarget(f_renderTarget, true);
 				SetColor(f_color);
