@@ -106,6 +106,7 @@ namespace Evlelia
 		protected IEnumerator Connect(RequestInfo requestInfo)
 		{
 			string fileName = requestInfo.url;
+			ErrorCode errorCode = ErrorCode.None;
 			if (f_onConnectStarted != null)
 			{
 				f_onConnectStarted(fileName);
@@ -118,7 +119,7 @@ namespace Evlelia
 
 			if (!string.IsNullOrEmpty(www.error))
 			{
-				f_errorCode = ErrorCode.Connect;
+				f_errorCode = errorCode = ErrorCode.Connect;
 			}
 			else
 			{
@@ -128,7 +129,7 @@ namespace Evlelia
 				f_downloadFileSize = bytes.Length;
 				if (!File.Write(fileName, File.CACHE_DIRECTORY_NAME + File.ASSET_BUNDLE_INSTALL_DIRECTORY_NAME, bytes))
 				{
-					f_errorCode = ErrorCode.Save;
+					f_errorCode = errorCode = ErrorCode.Save;
 				}
 				f_saveTime = stopwatch.ElapsedMilliseconds;
 			}
@@ -138,7 +139,7 @@ namespace Evlelia
 			{
 				SetPhase(PHASE_IDLE);
 			}
-			if (f_errorCode == ErrorCode.None)
+			if (errorCode == ErrorCode.None)
 			{
 				if (f_onConnectFinished != null)
 				{
