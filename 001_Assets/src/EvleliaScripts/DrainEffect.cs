@@ -152,7 +152,7 @@ namespace Evlelia
 						float v = this.f_values[ i ];
 						float _x = ( ( dt.x * ease * ease ) * ( ease * ( v + 1 ) - v ) + this.f_fromPosition.x );
 						float _y = Mathf.Sin( this.f_steps[ i ] );
-						this.f_sprites[ i ].SetPosition( _x, dt.y + _y * this.f_heights[ i ], BaseCharacter.LAYER_DAMAGE_EFFECT - 0.1f );
+						this.f_sprites[ i ].SetPosition( _x, this.f_fromPosition.y + dt.y + _y * this.f_heights[ i ], BaseCharacter.LAYER_DAMAGE_EFFECT - 0.1f );
 						this.f_steps[ i ] += AddStepAngles[ this.f_time ];
 					}
 				}
@@ -181,7 +181,7 @@ namespace Evlelia
 			{
 				f_finished = false;
 			}
-			else if( f_animationSprite != null )
+			else if( this.f_animationPlaying && f_animationSprite != null )
 			{
 				if ( this.f_animationTime++ > 5 )
 				{
