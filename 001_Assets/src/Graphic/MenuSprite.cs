@@ -348,6 +348,7 @@ namespace Evlelia
 					// SpriteInfo系情報を消去
 					this.f_buttonInfos.Clear ();
 					this.f_sliderInfos.Clear ();
+					this.f_scrollInfos.Clear ();
 					this.f_numberInfos.Clear ();
 					this.f_textInfos.Clear ();
 					this.f_animationInfos.Clear ();
@@ -411,6 +412,7 @@ namespace Evlelia
 						// SpriteInfo系情報を消去
 						this.f_buttonInfos.Clear ();
 						this.f_sliderInfos.Clear ();
+						this.f_scrollInfos.Clear ();
 						this.f_numberInfos.Clear ();
 						this.f_textInfos.Clear ();
 						this.f_animationInfos.Clear ();
