@@ -136,7 +136,7 @@ namespace Evlelia
 											dstMoveInfo.animationCurve 		= srcMoveInfo.positionCurve;
 
 											// Keep the maximum number of frames.
-											if(maxFrame < dstMoveInfo.targetFrameCount)
+											if(maxFrame < dstMoveInfo.startKeyFrame + dstMoveInfo.targetFrameCount)
 											{
 												maxFrame = dstMoveInfo.startKeyFrame + dstMoveInfo.targetFrameCount;
 											}
@@ -313,7 +313,7 @@ namespace Evlelia
 										dstMoveInfo.animationCurve 		= srcMoveInfo.positionCurve;
 
 										// Keep the maximum number of frames.
-										if(maxFrame < dstMoveInfo.targetFrameCount)
+										if(maxFrame < dstMoveInfo.startKeyFrame + dstMoveInfo.targetFrameCount)
 										{
 											maxFrame = dstMoveInfo.startKeyFrame + dstMoveInfo.targetFrameCount;
 										}
@@ -497,7 +497,7 @@ namespace Evlelia
 							else
 							{
 								int loopCount = spriteInfo.loopCount + 1;
-								int spriteCount = maxFrameCount / loopCount;
+								int spriteCount = System.Math.Max(1, maxFrameCount / loopCount);
 								int loopNumber  = nowFrameCount / spriteCount;
 
 								if(loopNumber >= loopCount)
@@ -743,7 +743,7 @@ namespace Evlelia
 						}
 						else if (f_nextType == Type.Skill)
 						{
-							Play(f_currentCategory, f_nextSkillType, true);
+							Play(f_currentSkillType != CharaSkillAnimator.AnimType.Num ? f_characterIDs[f_currentCategory] : f_currentCategory, f_nextSkillType, true);
 						}
 						else
 						{
