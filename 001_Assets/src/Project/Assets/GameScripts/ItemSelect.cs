@@ -52,6 +52,7 @@ public class ItemSelect : MenuEx
 	private bool f_tutorialFlag			= false;
 	private bool f_scrollEnable			= false;
 	private bool f_selectEnable			= false;
+	private bool f_inputLocked			= false;
 	private Vector2 f_touchPosition		= new Vector2(0, 0);
 	private List<ItemSelect.Info> f_itemInfoList	= new List<ItemSelect.Info>();
 	private List<int> f_buyItemInfoList				= new List<int>();
@@ -70,7 +71,7 @@ public class ItemSelect : MenuEx
 	{
 		base.OnUpdate();
 		
-		if( f_menuSprites.Count == 0 || f_scrollEnable == false )
+		if( f_menuSprites.Count == 0 || f_scrollEnable == false || f_tutorialFlag || f_inputLocked )
 		{
 			return;
 		}
@@ -214,6 +215,7 @@ public class ItemSelect : MenuEx
 		switch( taskName )
 		{
 		case "OKDialog":
+			f_inputLocked = false;
 			EnableButton();
 			Task.EnableBackKey(Task.BackKeyGroup.A);
 			EnableScroll(MENU_UI_BOTTOM, SCROLL_NAME);
@@ -282,6 +284,7 @@ public class ItemSelect : MenuEx
 			case Network.ErrorCode.ItemHaveSizeOver:
 			case Network.ErrorCode.ItemIDInvalid:
 			case Network.ErrorCode.CoinUseShort:
+				f_inputLocked = false;
 				EnableButton();
 				Task.EnableBackKey(Task.BackKeyGroup.A);
 				EnableScroll(MENU_UI_BOTTOM, SCROLL_NAME);
@@ -660,6 +663,7 @@ public class ItemSelect : MenuEx
 		}
 
 		f_exitCode = exitCode;
+		f_inputLocked = true;
 		
 		DisableButton();
 		Task.DisableBackKey(Task.BackKeyGroup.A);
@@ -690,6 +694,7 @@ public class ItemSelect : MenuEx
 		DisableButton();
 		Task.DisableBackKey(Task.BackKeyGroup.A);
 		
+		f_inputLocked = true;
 		f_okDialog = (OKDialog)CreateEvent(typeof(OKDialog));
 
 		//コインが足りません
@@ -708,6 +713,7 @@ public class ItemSelect : MenuEx
 		DisableButton();
 		Task.DisableBackKey(Task.BackKeyGroup.A);
 		
+		f_inputLocked = true;
 		f_buyItemInfoList.Clear();
 		
 		for( int i = 0; i < f_itemInfoList.Count; ++i )
