@@ -825,7 +825,7 @@ public partial class GameCharacter : BaseCharacter
 	{
 		f_regenerateTurn++;
 		// HPを回復する
-		float regeneValue = (f_hitPoint + (float) f_maxHitPoint / (float) f_regeneratePercentage);
+		float regeneValue = (f_hitPoint + (float) f_maxHitPoint * ((float) f_regeneratePercentage / 100.0f));
 		f_hitPoint = (int)regeneValue;
 		if (f_hitPoint > f_maxHitPoint) {
 			f_hitPoint = f_maxHitPoint;
