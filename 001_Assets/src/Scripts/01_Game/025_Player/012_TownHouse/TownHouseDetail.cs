@@ -350,6 +350,8 @@ namespace Evlelia
 			// Level表示
 			ServerSaveData.CharaStatus status = Work.serverSaveData.GetCharaStatus(this.f_characterID);
 			int level = (status == null) ? 1 : status.level;
+			if ( characterInfo != null )
+			{
 			// レベルキャップの最大値
 			int maxOfLevelCap = MenuEx.GetMaxOfLevelCap(characterInfo.rarity)-1;
 
@@ -373,6 +375,7 @@ namespace Evlelia
 			SetText(levelCapText2, 1, "text_levelcap_limit2");
 
 			SetText(characterInfo.phoneticName, 1, "text_name_ruby");
+			}
 			// レアリティで背景色を変える
 			if ( characterInfo == null )
 			{
