@@ -285,7 +285,7 @@ namespace Evlelia {
 				for(int i = 0;i < num;i++) {
 					f_targetCharacters[i].SetParent(mountParent);
 					Define.ActiveSkill activeSkill = f_characters[0].GetActiveSkill();
-					Vector3 targetPosition = CharacterPositions[f_targetCharacters.Count - 1][i];
+					Vector3 targetPosition = CharacterPositions[num - 1][i];
 					if ( activeSkill == Define.ActiveSkill.ASSIST_GUARD_AND_MOVE_EFFECT_SPOT ) targetPosition.x -= 30.0f;
 					targetPosition.x *= scaleValue;
 					if(f_offenseType != OffenseType.Enemy) {
@@ -443,8 +443,10 @@ namespace Evlelia {
 						WeaponInfo weaponInfo2 = Data.GetWeaponInfo( f_characters[i].GetWeaponType() );
 						if ( f_characters[i].GetAttackType() == Define.AttackType.MELEE ) {
 							f_characters[i].PlayMotion( weaponInfo.motionType, false );
-							f_attackEffectSprites[i].Show();
-							f_attackEffectSprites[i].PlayAnimation( "Open" );
+							if ( f_attackEffectSprites[i] != null ) {
+								f_attackEffectSprites[i].Show();
+								f_attackEffectSprites[i].PlayAnimation( "Open" );
+							}
 							if ( weaponInfo.weaponAttackType == Define.WeaponAttackType.RANGED ) {
 								Vector3 target = EffectEntryPositions[f_characters.Count - 1][i];
 								target.x *= offset * -1;
@@ -582,8 +584,10 @@ namespace Evlelia {
 					WeaponInfo weaponInfo2 = Data.GetWeaponInfo( f_characters[i].GetWeaponType() );
 					if ( f_characters[i].GetAttackType() == Define.AttackType.MELEE ) {
 						f_characters[i].PlayMotion( weaponInfo.motionType, false );
-						f_attackEffectSprites[i].Show();
-						f_attackEffectSprites[i].PlayAnimation( "Open" );
+						if ( f_attackEffectSprites[i] != null ) {
+							f_attackEffectSprites[i].Show();
+							f_attackEffectSprites[i].PlayAnimation( "Open" );
+						}
 						if ( weaponInfo.weaponAttackType == Define.WeaponAttackType.RANGED ) {
 							Vector3 target = EffectEntryPositions[f_characters.Count - 1][i];
 							target.x *= offset * -1;
@@ -809,8 +813,9 @@ namespace Evlelia {
 				} else {
 					x = -( ( rect.width * 0.5f ) + 200.0f);
 				}
-				for(int i = 0;i < f_targetCharacters.Count;i++) {
-					Vector3 targetPosition = CharacterPositions[f_targetCharacters.Count - 1][i];
+				int num = System.Math.Min(f_targetCharacters.Count, CharacterPositions.Length);
+				for(int i = 0;i < num;i++) {
+					Vector3 targetPosition = CharacterPositions[num - 1][i];
 					if(f_offenseType != OffenseType.Enemy) {
 						Enemy enemy = f_targetCharacters[i] as Enemy;
 						TargetInfo targetInfo = enemy.GetInfo();
@@ -859,6 +864,7 @@ namespace Evlelia {
 				if(f_attackEffectSprites[i] != null) {
 					f_characters[f_characterOriginInfos[i].index].GetAnimationPlayer().RemoveEffectObject(f_attackEffectSprites[i].GetGameObject());
 					graphic.RemoveSprite(f_attackEffectSprites[i]);
+					f_attackEffectSprites[i] = null;
 				}
 				f_characters[f_characterOriginInfos[i].index].SetRenderTarget(8);
 				f_characters[f_characterOriginInfos[i].index].SetParent(f_characterOriginInfos[i].parentObject);
