@@ -1590,8 +1590,8 @@ namespace Evlelia
 						f_moveStageNo		= f_tempMoveStageNo;
 						f_targetGuideName	= GetStageGuideName( f_moveStageNo, 0 );
 						string[] guideNameElements	= f_guides[f_lastPassingIndex].name.Split( '_' );
-						f_nowStageNo		= int.Parse( guideNameElements[1] ) - 1;
-						f_forward			= ( f_nowStageNo <= f_moveStageNo );
+						f_nowStageNo		= int.Parse( guideNameElements[1] );
+						f_forward			= ( f_nowStageNo < f_moveStageNo );
 
 						// 収納クリア
 						f_tempMoveStageNo	= -1;
