@@ -139,7 +139,7 @@ namespace Evlelia
 			string text = exp + "/" + maxExp;
 			f_menuSprites[index].SetText(text, "text_exp");
 
-			float ratio = exp * 100 / maxExp;
+			float ratio = (maxExp != 0) ? exp * 100 / maxExp : 100;
 			f_menuSprites[index].SetSize((int)ratio, 16, "foreground");
 		}
 
