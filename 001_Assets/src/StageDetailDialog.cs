@@ -379,6 +379,7 @@ namespace Evlelia {
 								sound.effect.Play(Constant.SE_CANCEL, 0, false, 0, 1.0f, 1.0f, 0f, Sound.Effect.Channel.Error);
 								f_touchControlEnabled = false;
 								DisableButton();
+								f_decidedButtonName = BUTTON_NAME_CLOSE;
 								Close(MENU_DETAIL);
 							}
 						}
