@@ -864,7 +864,7 @@ namespace Evlelia {
 			if (GetPhaseTime() == 0)
 			{
 				f_lastActiveSkillTurn.value = Work.game.GetNumOfTotalTurn();
-				f_numActiveSkill.value += f_numActiveSkill.value + 1;
+				f_numActiveSkill.value++;
 				f_speedLineSprite.Open();
 			}
 
