@@ -410,6 +410,23 @@ namespace Evlelia
         private string GetDialogText(int dialogType, int type, int ID, int cnt) {
             string text = string.Empty;
             switch (type) {
+                // キャラクター
+                case ATTACH_TYPE_CHARACTER:
+                    // ログイン
+                    if (dialogType == DIALOG_TYPE_LOGIN) {
+                        text = Data.GetSystemText(SYSTEM_TEXT_ID_LOGIN_DIALOG_CHARA.ToString());
+                    // 連続ログイン
+                    } else {
+                        text = Data.GetSystemText(SYSTEM_TEXT_ID_CONTINUE_LOGIN_DIALG_CHARA.ToString());
+                    }
+
+                    CharacterInfo charaInfo = Data.GetCharacterInfo(ID);
+                    if (charaInfo != null) {
+                        text = Data.ReplaceString(text, "name", charaInfo.name);
+                    }
+
+                    text = Data.ReplaceString(text, "num", cnt.ToString());
+                    break;
                 // コイン
                 case ATTACH_TYPE_COIN:
                     // ログイン
