@@ -161,7 +161,10 @@ namespace Evlelia
 											chara.EnablePhysics();
 											chara.ResumePhysics();
 										}
-										collideObject.rigidbody.velocity = velocity;
+										if (collideObject.rigidbody != null)
+										{
+											collideObject.rigidbody.velocity = velocity;
+										}
 										if (isPause)
 										{
 											chara.PausePhysics(true);
@@ -184,11 +187,17 @@ namespace Evlelia
 										}
 										if (f_objects[OBJECT_BUMPER].transform.position.x > collideObject.transform.position.x)
 										{
-											collideObject.rigidbody.velocity = Vector3.left;
+											if (collideObject.rigidbody != null)
+											{
+												collideObject.rigidbody.velocity = Vector3.left;
+											}
 										}
 										else
 										{
-											collideObject.rigidbody.velocity = Vector3.right;
+											if (collideObject.rigidbody != null)
+											{
+												collideObject.rigidbody.velocity = Vector3.right;
+											}
 										}
 										if (isPause)
 										{
