@@ -287,7 +287,7 @@ namespace Evlelia
 			}
 
 			var stageMissionStatus = Work.serverSaveData.GetStageMissionStatus(Work.playStageID);
-			for (int i = 0 ; i < 3 ; ++ i)
+			for (int i = 0 ; i < System.Math.Min(3, stageMissionStatus.missionStatusList.Count) ; ++ i)
 			{
 				var missionStatus = stageMissionStatus.missionStatusList[i];
 				var missionInfo = Data.GetStageMissionInfo(missionStatus.ID);
