@@ -305,7 +305,9 @@ namespace Evlelia
 					else
 					{
 						// ボタン有効
+						f_friendList.EnableButton();
 						EnableButton();
+						Task.EnableBackKey(Task.BackKeyGroup.A);
 					}
 				}
 				break;
