@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Evlelia
 {
@@ -281,6 +282,7 @@ namespace Evlelia
 			}
 			f_areaChipInfos.Clear();
 			f_enemyChipInfos.Clear();
+			f_targetNullChipInfos.Clear();
 
 			// テキストアセットを読み込む
 			RsText chipMap = null;
@@ -301,8 +303,8 @@ namespace Evlelia
 				// マップサイズ
 				string xy = chipMap.GetText(0);
 				int index = xy.IndexOf(",");
-				float mapWidth = float.Parse(xy.Substring(0, index));
-				float mapHeight = float.Parse(xy.Substring(index + 1));
+				float mapWidth = float.Parse(xy.Substring(0, index), CultureInfo.InvariantCulture);
+				float mapHeight = float.Parse(xy.Substring(index + 1), CultureInfo.InvariantCulture);
 				f_areaSize.x = mapWidth;
 				f_areaSize.y = mapHeight;
 
