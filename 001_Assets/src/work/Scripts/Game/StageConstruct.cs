@@ -323,15 +323,15 @@ namespace Evlelia
 					p.index			= int.Parse(chip_data[chip_data_index++]);
 					p.prefabName	= chip_data[chip_data_index++];
 
-					p.positionX		= float.Parse(chip_data[chip_data_index++]);
-					p.positionY		= float.Parse(chip_data[chip_data_index++]);
-					p.positionZ		= float.Parse(chip_data[chip_data_index++]);
-					p.rotationX		= float.Parse(chip_data[chip_data_index++]);
-					p.rotationY		= float.Parse(chip_data[chip_data_index++]);
-					p.rotationZ		= float.Parse(chip_data[chip_data_index++]);
-					p.scaleX		= float.Parse(chip_data[chip_data_index++]);
-					p.scaleY		= float.Parse(chip_data[chip_data_index++]);
-					p.scaleZ		= float.Parse(chip_data[chip_data_index++]);
+					p.positionX		= float.Parse(chip_data[chip_data_index++], CultureInfo.InvariantCulture);
+					p.positionY		= float.Parse(chip_data[chip_data_index++], CultureInfo.InvariantCulture);
+					p.positionZ		= float.Parse(chip_data[chip_data_index++], CultureInfo.InvariantCulture);
+					p.rotationX		= float.Parse(chip_data[chip_data_index++], CultureInfo.InvariantCulture);
+					p.rotationY		= float.Parse(chip_data[chip_data_index++], CultureInfo.InvariantCulture);
+					p.rotationZ		= float.Parse(chip_data[chip_data_index++], CultureInfo.InvariantCulture);
+					p.scaleX		= float.Parse(chip_data[chip_data_index++], CultureInfo.InvariantCulture);
+					p.scaleY		= float.Parse(chip_data[chip_data_index++], CultureInfo.InvariantCulture);
+					p.scaleZ		= float.Parse(chip_data[chip_data_index++], CultureInfo.InvariantCulture);
 
 					p.collectionName= chip_data[chip_data_index++];
 					p.spriteName	= chip_data[chip_data_index++];
@@ -374,10 +374,10 @@ namespace Evlelia
 					if(r != "NULL")
 					{
 						// 色
-						p.color.r = float.Parse(r);
-						p.color.g = float.Parse(chip_data[chip_data_index++]);
-						p.color.b = float.Parse(chip_data[chip_data_index++]);
-						p.color.a = float.Parse(chip_data[chip_data_index++]);
+						p.color.r = float.Parse(r, CultureInfo.InvariantCulture);
+						p.color.g = float.Parse(chip_data[chip_data_index++], CultureInfo.InvariantCulture);
+						p.color.b = float.Parse(chip_data[chip_data_index++], CultureInfo.InvariantCulture);
+						p.color.a = float.Parse(chip_data[chip_data_index++], CultureInfo.InvariantCulture);
 					}
 
 					// 親インデックス

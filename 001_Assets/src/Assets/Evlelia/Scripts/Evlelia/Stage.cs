@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Evlelia
 {
@@ -203,8 +204,8 @@ namespace Evlelia
 					nIndex	 =0;
 					f_waveLimit.x			= 0;
 					f_waveLimit.y			= 0;
-					f_waveLimit.width		= float.Parse(strBuff[nIndex++]);
-					f_waveLimit.height		= float.Parse(strBuff[nIndex++]);
+					f_waveLimit.width		= float.Parse(strBuff[nIndex++], CultureInfo.InvariantCulture);
+					f_waveLimit.height		= float.Parse(strBuff[nIndex++], CultureInfo.InvariantCulture);
 
 					for(int i = 0; i < nPrefab ; i++)
 					{
@@ -388,8 +389,8 @@ namespace Evlelia
 					strWork = rsText.GetText(1);
 					strBuff	= strWork.Split(',');
 					nIndex	 =0;
-					f_waveLimit.width		= float.Parse(strBuff[nIndex++]);
-					f_waveLimit.height		= float.Parse(strBuff[nIndex++]);
+					f_waveLimit.width		= float.Parse(strBuff[nIndex++], CultureInfo.InvariantCulture);
+					f_waveLimit.height		= float.Parse(strBuff[nIndex++], CultureInfo.InvariantCulture);
 
 					for(int i = 0; i < nPrefab ; i++)
 					{
@@ -567,8 +568,8 @@ namespace Evlelia
 					strWork =pResultTextTmp.GetText(1);
 					strBuff	= strWork.Split(',');
 					nIndex	 =0;
-					f_waveLimit.width		= float.Parse(strBuff[nIndex++]);
-					f_waveLimit.height		= float.Parse(strBuff[nIndex++]);
+					f_waveLimit.width		= float.Parse(strBuff[nIndex++], CultureInfo.InvariantCulture);
+					f_waveLimit.height		= float.Parse(strBuff[nIndex++], CultureInfo.InvariantCulture);
 					for(int i = 0; i < nPrefab ; i++)
 					{
 						strWork = pResultTextTmp.GetText(i + 2);			// ライン
