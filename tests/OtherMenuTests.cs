@@ -43,6 +43,9 @@ namespace Tests
 			using (GameRun run = new GameRun())
 			{
 				OpenMenuList(run);
+				// (ja)戻るキーで閉じると、保存していない音量は元に戻る
+				run.Run("tap button_menu_setting/button", "wait 40", "slide slider_bgm 0.3", "wait 2", "key escape", "wait 40");
+				Assert.Contains("bgm_theme 1", string.Join(",", GetPlayingClips()));
 				run.Run("tap button_menu_setting/button", "wait 40");
 				run.Run("slide slider_bgm 0.3", "wait 2");
 				Assert.Contains("bgm_theme 0.3", string.Join(",", GetPlayingClips()));

@@ -45,5 +45,15 @@ namespace Tests
 			System.IO.File.WriteAllBytes(path, bytes);
 			Assert.False(saveData.Load());
 		}
+
+		[Fact]
+		public void TheFirstStartWithNoSaveFileKeepsAndSavesTheDefaults()
+		{
+			DeviceSaveData saveData = DeviceSaveData.CreateInstance();
+			Assert.True(saveData.Load());
+			Assert.Equal(100, saveData.BGMVolume);
+			Assert.Equal(-1, saveData.userCode);
+			Assert.True(DeviceSaveData.CreateInstance().Load());
+		}
 	}
 }

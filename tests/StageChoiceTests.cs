@@ -19,7 +19,9 @@ namespace Tests
 		private const string MISSIONS = "\"missions\":[{\"id\":1,\"cleared\":true,\"rewardType\":3,\"numRewards\":100,\"rewardId\":0},"
 			+ "{\"id\":2,\"cleared\":false,\"rewardType\":3,\"numRewards\":100,\"rewardId\":0},{\"id\":3,\"cleared\":false,\"rewardType\":3,\"numRewards\":100,\"rewardId\":0}],\"waves\":[]";
 
-		private const string HELPER_LIST = "{\"friends\":[{\"code\":200001,\"name\":\"Tarou\",\"playerExp\":300,\"mstCharaId\":10003101,\"levelcap\":1,\"exp\":0,\"lastLoginDt\":0,\"isFriend\":1},"
+		///<summary>The helpers: the first one's character is not in this client's master data, so it gets no card (cards 0 and 1 are Tarou and Jirou).</summary>
+		private const string HELPER_LIST = "{\"friends\":[{\"code\":200000,\"name\":\"Saburou\",\"playerExp\":100,\"mstCharaId\":99999999,\"levelcap\":1,\"exp\":0,\"lastLoginDt\":0,\"isFriend\":1},"
+			+ "{\"code\":200001,\"name\":\"Tarou\",\"playerExp\":300,\"mstCharaId\":10003101,\"levelcap\":1,\"exp\":0,\"lastLoginDt\":0,\"isFriend\":1},"
 			+ "{\"code\":200002,\"name\":\"Jirou\",\"playerExp\":100,\"mstCharaId\":10020101,\"levelcap\":1,\"exp\":0,\"lastLoginDt\":0,\"isFriend\":0}]}";
 
 		private static string GetStageList(params int[] stageIDs)
