@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Evlelia
 {
@@ -281,6 +282,7 @@ namespace Evlelia
 			}
 			f_areaChipInfos.Clear();
 			f_enemyChipInfos.Clear();
+			f_targetNullChipInfos.Clear();
 
 			// テキストアセットを読み込む
 			RsText chipMap = null;
@@ -301,8 +303,8 @@ namespace Evlelia
 				// マップサイズ
 				string xy = chipMap.GetText(0);
 				int index = xy.IndexOf(",");
-				float mapWidth = float.Parse(xy.Substring(0, index));
-				float mapHeight = float.Parse(xy.Substring(index + 1));
+				float mapWidth = float.Parse(xy.Substring(0, index), CultureInfo.InvariantCulture);
+				float mapHeight = float.Parse(xy.Substring(index + 1), CultureInfo.InvariantCulture);
 				f_areaSize.x = mapWidth;
 				f_areaSize.y = mapHeight;
 
@@ -321,15 +323,15 @@ namespace Evlelia
 					p.index			= int.Parse(chip_data[chip_data_index++]);
 					p.prefabName	= chip_data[chip_data_index++];
 
-					p.positionX		= float.Parse(chip_data[chip_data_index++]);
-					p.positionY		= float.Parse(chip_data[chip_data_index++]);
-					p.positionZ		= float.Parse(chip_data[chip_data_index++]);
-					p.rotationX		= float.Parse(chip_data[chip_data_index++]);
-					p.rotationY		= float.Parse(chip_data[chip_data_index++]);
-					p.rotationZ		= float.Parse(chip_data[chip_data_index++]);
-					p.scaleX		= float.Parse(chip_data[chip_data_index++]);
-					p.scaleY		= float.Parse(chip_data[chip_data_index++]);
-					p.scaleZ		= float.Parse(chip_data[chip_data_index++]);
+					p.positionX		= float.Parse(chip_data[chip_data_index++], CultureInfo.InvariantCulture);
+					p.positionY		= float.Parse(chip_data[chip_data_index++], CultureInfo.InvariantCulture);
+					p.positionZ		= float.Parse(chip_data[chip_data_index++], CultureInfo.InvariantCulture);
+					p.rotationX		= float.Parse(chip_data[chip_data_index++], CultureInfo.InvariantCulture);
+					p.rotationY		= float.Parse(chip_data[chip_data_index++], CultureInfo.InvariantCulture);
+					p.rotationZ		= float.Parse(chip_data[chip_data_index++], CultureInfo.InvariantCulture);
+					p.scaleX		= float.Parse(chip_data[chip_data_index++], CultureInfo.InvariantCulture);
+					p.scaleY		= float.Parse(chip_data[chip_data_index++], CultureInfo.InvariantCulture);
+					p.scaleZ		= float.Parse(chip_data[chip_data_index++], CultureInfo.InvariantCulture);
 
 					p.collectionName= chip_data[chip_data_index++];
 					p.spriteName	= chip_data[chip_data_index++];
@@ -372,10 +374,10 @@ namespace Evlelia
 					if(r != "NULL")
 					{
 						// 色
-						p.color.r = float.Parse(r);
-						p.color.g = float.Parse(chip_data[chip_data_index++]);
-						p.color.b = float.Parse(chip_data[chip_data_index++]);
-						p.color.a = float.Parse(chip_data[chip_data_index++]);
+						p.color.r = float.Parse(r, CultureInfo.InvariantCulture);
+						p.color.g = float.Parse(chip_data[chip_data_index++], CultureInfo.InvariantCulture);
+						p.color.b = float.Parse(chip_data[chip_data_index++], CultureInfo.InvariantCulture);
+						p.color.a = float.Parse(chip_data[chip_data_index++], CultureInfo.InvariantCulture);
 					}
 
 					// 親インデックス
