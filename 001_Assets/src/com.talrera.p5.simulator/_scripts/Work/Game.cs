@@ -39,11 +39,11 @@ namespace Evlelia
 						{
 							if (this.f_currentUseItemID.value == -1)
 							{
-								this.SetPhase(33, false);
+								this.SetPhase(PHASE_RECOVERY_IN, false);
 								return;
 							}
-							this.f_nextPhase = 33;
-							this.SetPhase(30, false);
+							this.f_nextPhase = PHASE_RECOVERY_IN;
+							this.SetPhase(PHASE_LOAD_ITEM, false);
 							return;
 						}
 					}
@@ -56,14 +56,14 @@ namespace Evlelia
 							{
 								this.f_currentUseItemID.value = Work.selectedItemIDs[i];
 								this.UseItem(Work.selectedItemIDs[i]);
-								this.f_nextPhase = 31;
-								this.SetPhase(30, false);
+								this.f_nextPhase = PHASE_RETURN_OUT;
+								this.SetPhase(PHASE_LOAD_ITEM, false);
 								return;
 							}
 						}
 					}
 				}
-				this.SetPhase(44, false);
+				this.SetPhase(PHASE_LOAD_FINISH, false);
 				return;
 			}
 
@@ -75,7 +75,7 @@ namespace Evlelia
 					{
 						if (this.GetClearType() != Define.GameClearType.Boss || (this.GetClearType() == Define.GameClearType.Boss && this.f_enemies[i].GetNumOfCountDown() <= 0))
 						{
-							this.SetPhase(22, false);
+							this.SetPhase(PHASE_ENEMY, false);
 							return;
 						}
 					}
@@ -120,12 +120,12 @@ namespace Evlelia
 					{
 						if (this.f_enemies[i].IsDisableTurnReset())
 						{
-							this.SetPhase(23, false);
+							this.SetPhase(PHASE_ENEMY_AILMENT_RECOVER, false);
 							return;
 						}
 						if (this.f_enemies[i].IsConfuseRecover())
 						{
-							this.SetPhase(23, false);
+							this.SetPhase(PHASE_ENEMY_AILMENT_RECOVER, false);
 							return;
 						}
 					}
@@ -135,11 +135,11 @@ namespace Evlelia
 				{
 					if (this.f_characters[i].IsFaintStart())
 					{
-						this.SetPhase(26, false);
+						this.SetPhase(PHASE_PLAYER_BERSERK, false);
 						return;
 					}
 				}
-				this.SetPhase(16, false);
+				this.SetPhase(PHASE_MENU_OPEN, false);
 				return;
 			}
 
@@ -149,7 +149,7 @@ namespace Evlelia
 				{
 					if (!this.f_enemies[i].IsActed() && !this.f_enemies[i].IsFainted() && this.f_enemies[i].CanAttack())
 					{
-						this.SetPhase(21, false);
+						this.SetPhase(PHASE_ENEMY_COUNT_DOWN, false);
 						break;
 					}
 				}
@@ -160,7 +160,7 @@ namespace Evlelia
 				{
 					if (!this.f_enemies[i].IsActed() && !this.f_enemies[i].IsFainted() && this.f_enemies[i].CanAttack())
 					{
-						this.SetPhase(22, false);
+						this.SetPhase(PHASE_ENEMY, false);
 						return;
 					}
 				}
@@ -183,7 +183,7 @@ namespace Evlelia
 				}
 				if (num == -1)
 				{
-					this.SetPhase(16, false);
+					this.SetPhase(PHASE_MENU_OPEN, false);
 					return;
 				}
 				this.f_lastCameraMagnification = this.f_stage.GetMagnification();
@@ -211,7 +211,7 @@ namespace Evlelia
 				if (this.GetPhaseTime() > 40)
 				{
 					this.f_stage.ResetBossEventMode();
-					this.SetPhase(16, false);
+					this.SetPhase(PHASE_MENU_OPEN, false);
 				}
 			}
 		}
@@ -293,7 +293,7 @@ namespace Evlelia
 				{
 					this.f_gameMenu.EnableCharacter(this.f_characters[i].GetUniqueID());
 				}
-				this.SetPhase(32, false);
+				this.SetPhase(PHASE_RETURN_IN, false);
 			}
 		}
 
@@ -358,10 +358,10 @@ namespace Evlelia
 				}
 				if (this.CheckFinish())
 				{
-					this.SetPhase(44, false);
+					this.SetPhase(PHASE_LOAD_FINISH, false);
 					return;
 				}
-				this.SetPhase(16, false);
+				this.SetPhase(PHASE_MENU_OPEN, false);
 			}
 		}
 
@@ -379,7 +379,7 @@ namespace Evlelia
 			}
 			if (this.GetPhaseTime() >= 15)
 			{
-				this.SetPhase(34, false);
+				this.SetPhase(PHASE_RECOVERY, false);
 			}
 		}
 
@@ -448,7 +448,7 @@ namespace Evlelia
 						this.f_effectSprites[i] = null;
 					}
 				}
-				this.SetPhase(35, false);
+				this.SetPhase(PHASE_RECOVERY_OUT, false);
 			}
 		}
 
@@ -491,10 +491,10 @@ namespace Evlelia
 					this.f_gameMenu.EnableCharacter(this.f_characters[this.f_actIndex.value].GetUniqueID());
 					if (this.CheckFinish())
 					{
-						this.SetPhase(44, false);
+						this.SetPhase(PHASE_LOAD_FINISH, false);
 						return;
 					}
-					this.SetPhase(16, false);
+					this.SetPhase(PHASE_MENU_OPEN, false);
 				}
 				return;
 			}
@@ -573,7 +573,7 @@ namespace Evlelia
 			else if (!base.resourceLoader.IsLoading())
 			{
 				base.resourceLoader.SetProgressMode(ResourceLoader.ProgressMode.Auto);
-				this.SetPhase(40, false);
+				this.SetPhase(PHASE_HELPER_IN, false);
 			}
 		}
 
@@ -802,7 +802,7 @@ namespace Evlelia
 			else if (this.GetPhaseTime() >= 10 && this.f_helperCharacter.IsIdle())
 			{
 				this.f_stage.ResetIgnoreLeftLimit();
-				this.SetPhase(41, false);
+				this.SetPhase(PHASE_LOAD_HELPER_SECOND, false);
 			}
 		}
 	}

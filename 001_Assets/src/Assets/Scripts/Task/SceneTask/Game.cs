@@ -672,11 +672,11 @@ namespace Evlelia
 						resource.UnloadRsPrefab("AnimPrefabs/game/eff_telop_finish");
 						if (!Work.serverSaveData.IsPlayableTutorialID(1))
 						{
-							FadeOutResult(50);
+							FadeOutResult(PHASE_CONNECT_END);
 						}
 						else
 						{
-							FadeOutResult(60);
+							FadeOutResult(PHASE_RESULT_CREATE);
 						}
 					}
 					if (f_voiceStopTime != -1)
@@ -760,7 +760,7 @@ namespace Evlelia
 						resource.UnloadRsPrefab("AnimPrefabs/game/eff_telop_failed");
 						if (Work.serverSaveData.IsPlayableTutorialID(1) || Work.serverSaveData.IsPlayableTutorialID(31))
 						{
-							SetPhase(96);
+							SetPhase(PHASE_TUTORIAL_CONTINUE);
 						}
 						else if (f_numTurnLimit.value - GetNumOfTurn() > 0 || GetClearType() != Define.GameClearType.DefeatNumber)
 						{
@@ -770,11 +770,11 @@ namespace Evlelia
 							{
 								f_numContinue.value = retryInfoList.Count;
 							}
-							SetPhase(69);
+							SetPhase(PHASE_LOAD_CONTINUE);
 						}
 						else
 						{
-							FadeOutResult(50);
+							FadeOutResult(PHASE_CONNECT_END);
 						}
 					}
 				}

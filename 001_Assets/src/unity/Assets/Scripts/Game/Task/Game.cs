@@ -320,7 +320,7 @@ namespace Evlelia
                 resourceLoader.CloseProgress();
                 resourceLoader.SetProgressType(0);
                 resourceLoader.SetProgressMode(ResourceLoader.ProgressMode.Auto);
-                SetPhase(5);
+                SetPhase(PHASE_CONNECT_PASS_CODE);
             }
         }
         private void _ConnectPassCode()
@@ -335,7 +335,7 @@ namespace Evlelia
                 if (Network.IsSuccess(f_apiGamePassCode))
                 {
                     f_passCode.value = f_apiGamePassCode.response.passCode;
-                    SetPhase(6);
+                    SetPhase(PHASE_CONNECT_START);
                 }
                 else
                 {
