@@ -477,7 +477,7 @@ namespace Evlelia
 							
 							bool enable = true;
 							
-							if(f_skillPhase.value == 9){
+							if(f_skillPhase.value == PHASE_SKILL){
 								if(f_numActiveSkillUse.value >= f_skillInfo.numActiveSkill){ // アクティブスキル回数終了
 									enable = false;
 								}else if(f_skillInfo.activeSkill == Define.ActiveSkill.HitPointRecovery){
@@ -514,7 +514,7 @@ namespace Evlelia
 							
 							if(enable){
 								f_skillGuideSprite.Show();
-								f_skillGuideSprite.SetSprite(f_skillPhase.value == 9 ? "guide_skill" : "guide_combination", "name", null);
+								f_skillGuideSprite.SetSprite(f_skillPhase.value == PHASE_SKILL ? "guide_skill" : "guide_combination", "name", null);
 							}else{
 								f_skillGuideSprite.Hide();
 							}
@@ -563,7 +563,7 @@ namespace Evlelia
 						if(f_skillUsed){
 							PlayMotion(MotionType.Idle);
 							f_attackOrder = -1;
-							SetPhase(12);
+							SetPhase(PHASE_LOAD);
 						}else{
 							Idle();
 						}
@@ -585,7 +585,7 @@ namespace Evlelia
 			         !Work.game.GetStage().GetStageCamera().IsPositionMoving())
 			{
 				if(f_attackType == Define.AttackType.Near){
-					SetPhase(4);
+					SetPhase(PHASE_ATTACK);
 				}else{
 					SetPhase(PHASE_SHOT);
 				}

@@ -382,7 +382,7 @@ namespace Evlelia
 
         private void CheckMapGimmick(GameObject collideObject)
         {
-            if (GetPhase() == PHASE_FLY || GetPhase() == PHASE_BOUND || (GetPhase() == 9 && IsPhysics()))
+            if (GetPhase() == PHASE_FLY || GetPhase() == PHASE_BOUND || (GetPhase() == PHASE_SKILL && IsPhysics()))
             {
                 if (f_rigidbody.velocity.magnitude >= 500 && collideObject.name.StartsWith(StageConstruct.GROUND_NAME))
                 {
@@ -453,7 +453,7 @@ namespace Evlelia
                         f_attackObjects.Add(hits[i].collider.gameObject);
                         SkipAttackMotion();
 
-                        if (GetPhase() == 4)
+                        if (GetPhase() == PHASE_ATTACK)
                         {
                             BoundTarget(hits[i].collider.gameObject, false);
                         }
@@ -581,7 +581,7 @@ namespace Evlelia
                     if (DamageObject(hits[i].collider.gameObject, attackObject, null, null, damageEffect, damageSound, gimmickParam))
                     {
                         bool damageCheckNext = false;
-                        if (GetPhase() == 4)
+                        if (GetPhase() == PHASE_ATTACK)
                         {
                             if (hits[i].collider.gameObject.name.StartsWith(GimmickObject.GIMMICK_NAME_TRIGGER) ||
                                 hits[i].collider.gameObject.name.StartsWith(Enemy.PREFIX_NAME))
@@ -630,7 +630,7 @@ namespace Evlelia
                     if (DamageObject(hits[i].collider.gameObject, attackObject, null, null, damageEffect, damageSound, gimmickParam))
                     {
                         bool damageCheckNext = false;
-                        if (GetPhase() == 4)
+                        if (GetPhase() == PHASE_ATTACK)
                         {
                             if (hits[i].collider.gameObject.name.StartsWith(GimmickObject.GIMMICK_NAME_TRIGGER) ||
                                 hits[i].collider.gameObject.name.StartsWith(Enemy.PREFIX_NAME))

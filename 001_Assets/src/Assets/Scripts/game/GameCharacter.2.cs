@@ -206,7 +206,7 @@ namespace Evlelia
 					if(f_collideElapsedTime++ > SHOT_TIME_FINISH_WAIT || f_weaponInfo != null && string.IsNullOrEmpty(f_weaponInfo.collideSpriteName))
 					{
 						f_effectSprites[9].Hide();
-						if(GetLastPhase() == 9)
+						if(GetLastPhase() == PHASE_SKILL)
 						{
 							f_speedLineSprite.Close();
 						}
@@ -261,7 +261,7 @@ namespace Evlelia
 				}
 
 				// スキル名ボイスを設定.
-				if(f_skillPhase.value == 9 || f_helper)
+				if(f_skillPhase.value == PHASE_SKILL || f_helper)
 				{
 					// 自分のアクティブスキル名ボイス.
 					if(f_index != -1)
@@ -425,16 +425,16 @@ namespace Evlelia
 
 				if(f_helper)
 				{
-					SetPhase(9, false);
+					SetPhase(PHASE_SKILL, false);
 				}
 				else
 				{
-					int nextPhase = 9;
+					int nextPhase = PHASE_SKILL;
 					if(f_combinationCharacters.Count > 0)
 					{
-						nextPhase = 10;
+						nextPhase = PHASE_COMBINATION_SKILL;
 					}
-					if(f_skillPhase.value == 9)
+					if(f_skillPhase.value == PHASE_SKILL)
 					{
 						resource.UnloadRsPrefab("MenuPrefabs/game/game_cutin_player1");
 					}
@@ -452,7 +452,7 @@ namespace Evlelia
 					// 浮遊して動く前に飛んでいたらポーズしていたフィジックスを続ける.
 					if(GetLastPhase() == PHASE_FLY || GetLastPhase() == PHASE_SKILL_CHARGE)
 					{
-						if(nextPhase == 9 && IsPhysicsPausing())
+						if(nextPhase == PHASE_SKILL && IsPhysicsPausing())
 						{
 							Define.ActiveSkill activeSkill = f_skillInfo.activeSkill;
 							if(f_skillInfo.activeSkill == Define.ActiveSkill.yukkuri_ouhurei && f_randomActiveSkillIndex != -1)
@@ -609,7 +609,7 @@ namespace Evlelia
 						{
 							f_skillAttacked = false;
 							DisablePhysics();
-							SetPhase(0, false);
+							SetPhase(PHASE_IDLE, false);
 						}
 					}
 				}
@@ -732,7 +732,7 @@ namespace Evlelia
 						// シューティングスキルは四方に飛ばなければならないので除外.
 						f_skillAttacked = false;
 						DisablePhysics();
-						SetPhase(0, false);
+						SetPhase(PHASE_IDLE, false);
 					}
 					else
 					{

@@ -347,7 +347,7 @@ namespace Evlelia
 
         public override void OnFixedUpdate()
         {
-            if (GetPhase() == PHASE_FLY || GetPhase() == 4 || GetPhase() == PHASE_FALL || GetPhase() == 9 || GetPhase() == PHASE_BOUND)
+            if (GetPhase() == PHASE_FLY || GetPhase() == PHASE_ATTACK || GetPhase() == PHASE_FALL || GetPhase() == PHASE_SKILL || GetPhase() == PHASE_BOUND)
             {
                 if (IsPhysics())
                 {
@@ -388,7 +388,7 @@ namespace Evlelia
             {
                 f_taskPaused = true;
 
-                if (GetPhase() == PHASE_FLY || GetPhase() == PHASE_BOUND || GetPhase() == 4 || GetPhase() == PHASE_FALL || GetPhase() == 9)
+                if (GetPhase() == PHASE_FLY || GetPhase() == PHASE_BOUND || GetPhase() == PHASE_ATTACK || GetPhase() == PHASE_FALL || GetPhase() == PHASE_SKILL)
                 {
                     if (IsPhysics() && !IsPhysicsPausing())
                     {
@@ -404,7 +404,7 @@ namespace Evlelia
             {
                 f_taskPaused = false;
 
-                if (GetPhase() == PHASE_FLY || GetPhase() == PHASE_BOUND || GetPhase() == 4 || GetPhase() == PHASE_FALL || GetPhase() == 9)
+                if (GetPhase() == PHASE_FLY || GetPhase() == PHASE_BOUND || GetPhase() == PHASE_ATTACK || GetPhase() == PHASE_FALL || GetPhase() == PHASE_SKILL)
                 {
                     if (IsPhysicsPausing() && !f_forcePaused)
                     {
@@ -419,7 +419,7 @@ namespace Evlelia
             base.OnPause(paused);
             f_taskPaused = paused;
 
-            if (GetPhase() == PHASE_FLY || GetPhase() == PHASE_BOUND || GetPhase() == 4 || GetPhase() == PHASE_FALL || GetPhase() == 9)
+            if (GetPhase() == PHASE_FLY || GetPhase() == PHASE_BOUND || GetPhase() == PHASE_ATTACK || GetPhase() == PHASE_FALL || GetPhase() == PHASE_SKILL)
             {
                 if (paused)
                 {

@@ -26,12 +26,12 @@ namespace Evlelia{
 				
 				f_rigidbody.velocity = Vector3.zero;
 				
-				if(GetPhase() == 4){
+				if(GetPhase() == PHASE_ATTACK){
 					f_effectSprites[0].Show();
 					f_effectSprites[0].PlayAnimation("Open");
 				}
 
-				if(f_index!=-1 && GetPhase() == 4){
+				if(f_index!=-1 && GetPhase() == PHASE_ATTACK){
 					Work.voice.game.Play(f_index, UnityEngine.Random.Range(0,100)<50 ? Voice.Game.ATTACK01 : Voice.Game.ATTACK02);
 				}
 				
@@ -182,11 +182,11 @@ namespace Evlelia{
 					
 					if(IsPhysics()){
 						float offsetHPScale = 0f;
-						if(f_helper || GetPhase() == 9){
+						if(f_helper || GetPhase() == PHASE_SKILL){
 							offsetHPScale = 1;
 						}
 						
-						FocusStageCamera(GetPosition(), 0, offsetHPScale, GetPhase() == 4);
+						FocusStageCamera(GetPosition(), 0, offsetHPScale, GetPhase() == PHASE_ATTACK);
 						CheckCollide();
 					}
 					
@@ -252,7 +252,7 @@ namespace Evlelia{
 							}
 						}
 					}
-				} else if(f_rigidbody.isKinematic && (GetPhase() == 4)){
+				} else if(f_rigidbody.isKinematic && (GetPhase() == PHASE_ATTACK)){
 					if(!f_landEffectPlayed){
 						sound.effect.PlayOneShot(Constant.SE_LANDING, 0);
 						
@@ -318,7 +318,7 @@ namespace Evlelia{
 			
 			if(f_defeatAngle >= 90){
 				if(IsIdle()){
-					SetPhase(5, false);
+					SetPhase(PHASE_DEFEAT, false);
 					SetPhaseTime(1);
 				} else {
 					if(!f_effectSprites[1].IsAnimating()){
@@ -415,7 +415,7 @@ namespace Evlelia{
 						SetPosition(GetPositionOfSprite().x, GetPositionOfSprite().y, f_initPosition.z);
 						
 						if(
-							f_skillPhase.value == 10 
+							f_skillPhase.value == PHASE_COMBINATION_SKILL 
 							|| (
 								f_skillInfo.activeSkill == Define.ActiveSkill.RANDOM 
 								&& f_randomActiveSkillIndex != -1 
@@ -427,15 +427,15 @@ namespace Evlelia{
 							)
 						){
 							// 攻撃
-							SetPhase(12, false);
+							SetPhase(PHASE_LOAD, false);
 						} else if(
-							f_skillPhase.value == 10 
+							f_skillPhase.value == PHASE_COMBINATION_SKILL 
 							|| f_skillInfo.activeSkill == Define.ActiveSkill.ARROW_BOW
 							|| f_skillInfo.activeSkill == Define.ActiveSkill.GUN_5
 							|| f_skillInfo.activeSkill == Define.ActiveSkill.GRENADE
 						){
 							// 攻撃
-							SetPhase(12, false);
+							SetPhase(PHASE_LOAD, false);
 						} else {
 							// 飛翔
 							EnablePhysics();
@@ -482,7 +482,7 @@ namespace Evlelia{
 			
 			SetPhase(f_localLastPhase, false);
 			
-			SetPhase(6, false);
+			SetPhase(PHASE_CUTIN, false);
 		}
 		
 		// 落下攻撃
@@ -537,7 +537,7 @@ namespace Evlelia{
 							
 							f_attackOrder = -1;
 							
-							SetPhase(12, false);
+							SetPhase(PHASE_LOAD, false);
 						} else {
 							Idle();
 						}
@@ -896,7 +896,7 @@ namespace Evlelia{
 							
 							f_attackOrder = -1;
 							
-							SetPhase(12, false);
+							SetPhase(PHASE_LOAD, false);
 						} else {
 							Idle();
 						}

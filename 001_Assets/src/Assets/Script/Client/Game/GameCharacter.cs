@@ -107,7 +107,7 @@ namespace Evlelia
 				}
 				
 				// スキル発動
-				if( f_skillPhase.value == 9 )
+				if( f_skillPhase.value == PHASE_SKILL )
 				{
 					if( !f_helper )
 					{
@@ -233,7 +233,7 @@ namespace Evlelia
 				if( f_helper )
 				{
 					SetPhase( f_localLastPhase, false );
-					SetPhase( 6, false );
+					SetPhase( PHASE_CUTIN, false );
 				}
 				else
 				{
@@ -447,9 +447,9 @@ namespace Evlelia
 		{
 			return	GetPhase() == PHASE_FLY ||
 					GetPhase() == PHASE_BOUND ||
-					GetPhase() == 4 ||
+					GetPhase() == PHASE_ATTACK ||
 					GetPhase() == PHASE_SHOT ||
-					GetPhase() == 9;
+					GetPhase() == PHASE_SKILL;
 		}
 
 		//--------------------------------------------------
@@ -707,7 +707,7 @@ namespace Evlelia
 				DisableHitPointGauge();
 				DisableSkill();
 				Hide();
-				if( GetPhase() != 9 )
+				if( GetPhase() != PHASE_SKILL )
 				{
 					Idle();
 				}
@@ -746,7 +746,7 @@ namespace Evlelia
 								if( f_weaponInfo == null || ( f_weaponInfo != null && !IsMotioning( f_weaponInfo.motionType ) ) )
 								{
 									// 着地時は着地中に移動開始し、同モーションの再生はしない
-									if( GetPhase() != 4 )
+									if( GetPhase() != PHASE_ATTACK )
 									{
 										f_lastGroundPosition = f_rigidbody.transform.position;
 										PlayMotion( MotionType.Squat );

@@ -11,7 +11,7 @@ namespace Evlelia
 				f_collideTime = 0;
 				if (GetPhase() == PHASE_NONE ||
 					GetPhase() == PHASE_FLY ||
-					GetPhase() == 4 ||
+					GetPhase() == PHASE_ATTACK ||
 					GetPhase() == PHASE_SHOT ||
 					GetPhase() == PHASE_BOUND ||
 					GetPhase() == PHASE_SKILL_DO)
@@ -288,7 +288,7 @@ namespace Evlelia
 								if (f_weaponInfo == null ||
 									f_weaponInfo != null && !IsMotioning(f_weaponInfo.motionType))
 								{
-									if (GetPhase() != 4)
+									if (GetPhase() != PHASE_ATTACK)
 									{
 										f_lastGroundPosition	= f_rigidbody.transform.position;
 										PlayMotion(MotionType.Squat, false);
@@ -434,7 +434,7 @@ namespace Evlelia
 		
 		private bool BoundTarget(GameObject targetObject, bool damaged = true)
 		{
-			if (GetPhase() == 4 ||
+			if (GetPhase() == PHASE_ATTACK ||
 				(GetPhase() == PHASE_SKILL_DO && f_attackType == Define.AttackType.Attack))
 			{
 				if (IsMotioning(f_weaponInfo.motionType))
@@ -750,7 +750,7 @@ namespace Evlelia
 		public override float GetSkillPower()
 		{
 			if (GetPhase() == PHASE_SKILL_DO ||
-				GetPhase() == 4 ||
+				GetPhase() == PHASE_ATTACK ||
 				GetPhase() == PHASE_SHOT)
 			{
 				if (f_skillInfo.activeSkill != Define.ActiveSkill.NONE && f_skillAttacked)
@@ -868,7 +868,7 @@ namespace Evlelia
 		
 		public void SetVelocity(Vector3 velocity, bool force)
 		{
-			if (force || (!force && (GetPhase() == PHASE_FLY || GetPhase() == PHASE_BOUND || GetPhase() == 4 || GetPhase() == PHASE_SKILL_DO)))
+			if (force || (!force && (GetPhase() == PHASE_FLY || GetPhase() == PHASE_BOUND || GetPhase() == PHASE_ATTACK || GetPhase() == PHASE_SKILL_DO)))
 			{
 				base.SetVelocity(velocity);
 			}

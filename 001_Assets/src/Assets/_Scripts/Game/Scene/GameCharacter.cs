@@ -377,11 +377,11 @@ namespace Evlelia
                 _Shot(time);
             }
 
-            if (GetPhase() == 0)
+            if (GetPhase() == PHASE_IDLE)
             {
                 f_dpIgnored = false;
 
-                SetPhase(9);
+                SetPhase(PHASE_SKILL);
                 SetPhaseTime(1);
                 f_skillFinished = true;
             }
