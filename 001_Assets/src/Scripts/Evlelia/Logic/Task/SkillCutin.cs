@@ -929,7 +929,7 @@ namespace Evlelia {
 		}
 
 		public bool IsPlaying() {
-			return !(GetPhase() == 0);
+			return !(GetPhase() == PHASE_IDLE);
 		}
 
 		public void ResetSupportSkillAttacked() {
