@@ -149,7 +149,7 @@ namespace Evlelia {
 			if (GetPhaseTime() - 1 > 20) {
 				graphic.RemoveSprite(f_animSprites[ANIM_SHELL]);
 				graphic.RemoveSprite(f_animSprites[ANIM_EFFECT]);
-				SetPhase(99);
+				SetPhase(PHASE_CLOSE);
 			}
 		}
 		
@@ -171,7 +171,7 @@ namespace Evlelia {
 				return;
 			}
 			// 作動したか
-			if (GetPhase() != 98) {
+			if (GetPhase() != PHASE_WAIT) {
 				return;
 			}
 			// 自機でないか

@@ -178,7 +178,7 @@ namespace Evlelia {
 				// ふわふわエフェクトが終わるまで待つ
 				if (GetPhaseTime() <= 10 || f_effectSprite.IsAnimating()) return;
 				// 次のフェーズへ
-				SetPhase(99);
+				SetPhase(PHASE_CLOSE);
 			}
 		}
 		
@@ -200,7 +200,7 @@ namespace Evlelia {
 				return;
 			}
 			// 作動したか
-			if (GetPhase() != 98) {
+			if (GetPhase() != PHASE_WAIT) {
 				return;				
 			}
 			// 自機でないか

@@ -130,7 +130,7 @@ namespace Evlelia {
 				
 				// 終了処理
 				if (stopCnt == f_gameObjects.Count || GetPhaseTime() > 200) {
-					SetPhase(99);
+					SetPhase(PHASE_CLOSE);
 				}
 			}
 		}
@@ -145,7 +145,7 @@ namespace Evlelia {
 				return;
 			}
 			// 作動したか
-			if (GetPhase() != 98) {
+			if (GetPhase() != PHASE_WAIT) {
 				return;				
 			}
 			// 自機でないか
@@ -168,7 +168,7 @@ namespace Evlelia {
 				return;
 			}
 			// 作動したか
-			if (GetPhase() != 98) {
+			if (GetPhase() != PHASE_WAIT) {
 				return;				
 			}
 			// 自機でないか

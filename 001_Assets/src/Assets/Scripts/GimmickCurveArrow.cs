@@ -70,7 +70,7 @@ namespace Evlelia {
 		 * 物理挙動を置く更新.
 		 */
 		public override void OnFixedUpdate() {
-			if (GetPhase() == 0 && f_rigidbodys[0].isKinematic == false) {
+			if (GetPhase() == PHASE_ATTACK && f_rigidbodys[0].isKinematic == false) {
 
 				float curveZ = Mathf.Atan2(f_objects[0].transform.position.y - f_lastPosition.y, f_objects[0].transform.position.x - f_lastPosition.x) * Mathf.Rad2Deg;
 
@@ -123,7 +123,7 @@ namespace Evlelia {
 					|| f_rigidbodys[0].velocity.magnitude <= STOP_MAGNITUDE
 					|| GetPhaseTime() > 300) {
 					f_rigidbodys[0].isKinematic = true;
-					SetPhase(99);
+					SetPhase(PHASE_CLOSE);
 				}
 			}
 		}
@@ -134,7 +134,7 @@ namespace Evlelia {
 		 */
 		protected override void OnCollideBegin(Collider collider, string colliderName) {
 			base.OnCollideBegin(collider, colliderName);
-			if (GetPhase() == 0) {
+			if (GetPhase() == PHASE_ATTACK) {
 				OnCollideObject(collider.gameObject, null, null);
 			}
 		}
@@ -147,7 +147,7 @@ namespace Evlelia {
 			base.OnCollideObject(collideObject, param, hitObject);
 
 			// 発射判定
-			if (GetPhase() == 0) {
+			if (GetPhase() == PHASE_ATTACK) {
 				// 足場で止める
 				if (collideObject.name.EndsWith(StageConstruct.GROUND_NAME) || collideObject.name.StartsWith(StageConstruct.CEILING_NAME) || collideObject.name.StartsWith(StageConstruct.WALL_END_NAME)) {
 					f_rigidbodys[0].isKinematic = true;

@@ -108,7 +108,7 @@ namespace Evlelia {
 					for (int i = 0; i < f_gameObjects.Count; i++) {
 						f_gameObjects[i].name = "" + (i + 1);
 					}
-					SetPhase(99);
+					SetPhase(PHASE_CLOSE);
 				}
 			}
 		}

@@ -113,7 +113,7 @@ namespace Evlelia
             base.OnCollideObject(collideObject, param, hitObject);
 
             // フェーズと経過時間を取得
-            if (GetPhase() == 0 && GetPhaseTime() == 0)
+            if (GetPhase() == PHASE_SHAKE && GetPhaseTime() == 0)
             {
                 // 攻撃時
 	            if (collideObject.transform.parent!=null) {

@@ -73,7 +73,7 @@ namespace Evlelia
 			{
 				if (!f_objects[OBJECT_EFFECT].activeSelf)
 				{
-					SetPhase(98);
+					SetPhase(PHASE_WAIT);
 				}
 			}
 		}
@@ -133,7 +133,7 @@ namespace Evlelia
                 if (!f_animationListener.IsPlaying())
 				{
 					f_used.value = true;
-					SetPhase(98);
+					SetPhase(PHASE_WAIT);
 
                     gameObject.SetActive(false);
 				}
@@ -149,7 +149,7 @@ namespace Evlelia
 		{
 			if (!f_activated)
 			{
-				if (GetPhase() == 98)
+				if (GetPhase() == PHASE_WAIT)
 				{
 					if (collideObject.name.StartsWith(GameCharacter.PREFIX_NAME))
 					{

@@ -34,7 +34,7 @@ namespace Evlelia
 		{
 			if (!f_activated)
 			{
-				if (GetPhase() == 98)
+				if (GetPhase() == PHASE_WAIT)
 				{
 					if (collideObject.name.StartsWith(GameCharacter.PREFIX_NAME))
 					{

@@ -140,7 +140,7 @@ namespace Evlelia
 				{
 					f_used.value = true;
 					graphic.RemoveSprite(f_effectSprite);
-					SetPhase(98);
+					SetPhase(PHASE_WAIT);
 
 					gameObject.SetActive(false);
 				}
@@ -156,7 +156,7 @@ namespace Evlelia
 		{
 			if (!f_activated)
 			{
-				if (GetPhase() == 98)
+				if (GetPhase() == PHASE_WAIT)
 				{
 					if (collideObject.name.StartsWith(GameCharacter.PREFIX_NAME))
 					{

@@ -221,7 +221,7 @@ namespace Evlelia
 
 					gameObject.SetActive(false);
 
-					SetPhase(98);
+					SetPhase(PHASE_WAIT);
 				}
 			}
 		}
@@ -230,7 +230,7 @@ namespace Evlelia
 		{
 			if (!f_activated)
 			{
-				if (GetPhase() == 98)
+				if (GetPhase() == PHASE_WAIT)
 				{
 					if (collider.gameObject.name.StartsWith(GameCharacter.PREFIX_NAME))
 					{
@@ -250,7 +250,7 @@ namespace Evlelia
 		{
 			if (!f_activated)
 			{
-				if (GetPhase() == 98)
+				if (GetPhase() == PHASE_WAIT)
 				{
 					if (collideObject.name.StartsWith(GameCharacter.PREFIX_NAME))
 					{

@@ -85,7 +85,7 @@ namespace Evlelia
 					return;
 				}
 
-				SetPhase(98);
+				SetPhase(PHASE_WAIT);
 			}
 		}
 

@@ -134,7 +134,7 @@ namespace Evlelia
 					}
 				}
 
-				SetPhase(99);
+				SetPhase(PHASE_CLOSE);
 			}
 		}
 

@@ -71,7 +71,7 @@ namespace Evlelia
 			}
 			else if( f_pitfallGimmick.IsClosing() )
 			{
-				SetPhase(99);
+				SetPhase(PHASE_CLOSE);
 			}
 		}
 
@@ -102,7 +102,7 @@ namespace Evlelia
 				f_used.value	= true;
 				gameObject.SetActive(false);
 
-				SetPhase(98);
+				SetPhase(PHASE_WAIT);
 			}
 
 		}

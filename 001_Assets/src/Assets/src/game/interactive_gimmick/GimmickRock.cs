@@ -59,7 +59,7 @@ namespace Evlelia
 			else if( GetPhaseTime() >= 15 )
 			{
 				f_objects[OBJECT_ROCK].transform.localPosition	= f_initPosition;
-				SetPhase(98);
+				SetPhase(PHASE_WAIT);
 			}
 		}
 		
@@ -106,7 +106,7 @@ namespace Evlelia
 				}
 				else
 				{
-					SetPhase(99);
+					SetPhase(PHASE_CLOSE);
 				}
 			}
 
@@ -121,7 +121,7 @@ namespace Evlelia
 		{
 			if( !f_activated )
 			{
-				if( GetPhase() == 98 )
+				if( GetPhase() == PHASE_WAIT )
 				{
 					if( collideObject.name.StartsWith(GameCharacter.PREFIX_NAME) )
 					{
@@ -139,7 +139,7 @@ namespace Evlelia
 		
 		public	override	bool		IsActivated()
 		{
-			return GetPhase() == PHASE_FALL || GetPhase() == 99;
+			return GetPhase() == PHASE_FALL || GetPhase() == PHASE_CLOSE;
 		}
 
 		public	override	void		Activate()

@@ -165,7 +165,7 @@ namespace Evlelia
 
 		public	override	bool		IsActivated()
 		{
-			return GetPhase() == PHASE_FALL || GetPhase() == 99 || GetPhase() == PHASE_OPEN;
+			return GetPhase() == PHASE_FALL || GetPhase() == PHASE_CLOSE || GetPhase() == PHASE_OPEN;
 		}
 
 		public	void				SetDirection(BaseCharacter.Direction charaDirection)

@@ -84,7 +84,7 @@ namespace Evlelia
 		
 		protected	override	void	OnCollideObject(GameObject collideObject,object param,GameObject hitObject)
 		{
-			if( GetPhase() == 98 )
+			if( GetPhase() == PHASE_WAIT )
 			{
 				if(	 collideObject.name.StartsWith(GameCharacter.PREFIX_NAME)
 				||	 collideObject.name.StartsWith(GIMMICK_NAME_ATTACK)
@@ -122,7 +122,7 @@ namespace Evlelia
 					}
 					
 					
-					SetPhase(99);
+					SetPhase(PHASE_CLOSE);
 				}
 			}
 		}
