@@ -15,9 +15,9 @@ private void _ScrollNext() {
 		resourceLoader.SetProgressMode(ResourceLoader.ProgressMode.Manual);
 
 		if (( Work.serverSaveData.IsPlayableTutorialID(1) 
-				&& ( f_tutorialPhaseNo == PHASE_FADE_IN   || f_tutorialPhaseNo == PHASE_BOSS_FOCUS ) ) ||
+				&& ( f_tutorialPhaseNo == 11   || f_tutorialPhaseNo == 14 ) ) ||
 		    ( Work.serverSaveData.ExistsTutorialID(1) 
-				&& Work.serverSaveData.IsPlayableTutorialID(PHASE_RETURN_OUT) && (f_tutorialPhaseNo == 4 || f_tutorialPhaseNo == 10) )
+				&& Work.serverSaveData.IsPlayableTutorialID(31) && (f_tutorialPhaseNo == 4 || f_tutorialPhaseNo == 10) )
 		  ) {
 			SetPhase(PHASE_TUTORIAL, false);
 			return;
@@ -33,7 +33,7 @@ private void _ScrollNext() {
 			f_characters[i].DisableHitPointGauge();
 			if (!f_characters[i].IsFainted()) {
 				Vector3 position = f_characters[i].GetPositionOfSprite();
-				f_characters[i].MovePosition(position.x+30, position.y, position.z, PHASE_LOAD_ITEM, Mathf.InterpolationMode.Linear);
+				f_characters[i].MovePosition(position.x+30, position.y, position.z, 30, Mathf.InterpolationMode.Linear);
 				f_characters[i].PlayMotion(BaseCharacter.MotionType.Run);
 			}
 		}
@@ -76,7 +76,7 @@ private void _ScrollNext() {
 
 			resourceLoader.OpenProgress();
 
-			if (Work.serverSaveData.ExistsTutorialID(1) && Work.serverSaveData.IsPlayableTutorialID(PHASE_RETURN_OUT) && f_tutorialPhaseNo == 5) {
+			if (Work.serverSaveData.ExistsTutorialID(1) && Work.serverSaveData.IsPlayableTutorialID(31) && f_tutorialPhaseNo == 5) {
 				f_totalBoundPower.value = BOUND_POWER_MAX;
 			}
 
@@ -143,7 +143,7 @@ private void _ScrollNext() {
 			float z = (float)i * CHARACTER_LAYER_SPACE + -10f;
 			f_characters[i].ResetCombination();
 			f_characters[i].SetPosition(charPosition.x - 600f, charPosition.y, z);
-			f_characters[i].SetInitPosition(charPosition.x - 200f - PHASE_HELPER_IN * i, charPosition.y, z);
+			f_characters[i].SetInitPosition(charPosition.x - 200f - 40 * i, charPosition.y, z);
 			f_characters[i].AddWaveSize(moveBaseP);
 			if (!f_characters[i].IsFainted()) {
 				f_characters[i].Show();
@@ -155,7 +155,7 @@ private void _ScrollNext() {
 				if (i == 0 && begin) {
 					f_characters[i].Run(charPosition.x, charPosition.y, z, 10);
 				}else {
-					f_characters[i].Run(charPosition.x - 200f - PHASE_HELPER_IN * i, charPosition.y, z, 10);
+					f_characters[i].Run(charPosition.x - 200f - 40 * i, charPosition.y, z, 10);
 				}
 			}else {
 				f_characters[i].Hide();
@@ -183,7 +183,7 @@ private void _ConnectEnd() {
 
 		StageInfo stageInfo = Data.GetStageInfo(Work.playStageID);
 
-		bool tutorial = (Work.serverSaveData.IsPlayableTutorialID(1) || Work.serverSaveData.IsPlayableTutorialID(PHASE_RETURN_OUT));
+		bool tutorial = (Work.serverSaveData.IsPlayableTutorialID(1) || Work.serverSaveData.IsPlayableTutorialID(31));
 		Api.GameEnd api;
 
 		if (tutorial) {
@@ -319,7 +319,7 @@ private void _ConnectEnd() {
 			for(int i=0;i<api.request.treasureRewards.Count;i++){
 				f_apiGameTutorialEnd.request.treasureRewards.Add( api.request.treasureRewards[i] );			
 			}
-			f_apiGameTutorialEnd.request.tutorialId 	= Work.serverSaveData.IsPlayableTutorialID(1) ? 1 : PHASE_RETURN_OUT;
+			f_apiGameTutorialEnd.request.tutorialId 	= Work.serverSaveData.IsPlayableTutorialID(1) ? 1 : 31;
 			Network.RequestToServer(f_apiGameTutorialEnd);
 	
 
@@ -443,8 +443,8 @@ private void _ConnectEnd() {
 			f_gameExitCode.value = 0;
 			if (Work.serverSaveData.IsPlayableTutorialID(1)) {
 				SetPhase(PHASE_FADE_OUT, false);
-			}else if (Work.serverSaveData.IsPlayableTutorialID(PHASE_RETURN_OUT)) {
-				Work.serverSaveData.AddTutorialID(PHASE_RETURN_OUT);
+			}else if (Work.serverSaveData.IsPlayableTutorialID(31)) {
+				Work.serverSaveData.AddTutorialID(31);
 				SetPhase(PHASE_RESULT_CREATE, false);
 			}else {
 				SetPhase(PHASE_RESULT_CREATE, false);
@@ -564,7 +564,7 @@ private void _ResultCreate() {
 		
 		float cameraHW = f_stage.GetStageCamera().GetRect().width * 0.5f;
 		float posX = stagePosition.x + areaSize.x;
-		float baseP = PHASE_TUTORIAL * (f_characters.Length - 1);
+		float baseP = 90 * (f_characters.Length - 1);
 
 		for (int i = 0; i < f_characters.Length; i++) {
 			float z = (float)i * CHARACTER_LAYER_SPACE + -10f;

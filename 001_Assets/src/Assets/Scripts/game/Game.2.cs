@@ -16,7 +16,7 @@ namespace Evlelia
 				sound.stream.Stop( Sound.Stream.Channel.B, 0.16f );
 				sound.effect.Play( Constant.SE_ALARM, 0.00f, false, 0, 1.0f, 1.0f, 0.00f, Sound.Effect.Channel.F );
 
-				f_focusTime = PHASE_CONNECT_TUTORIAL;
+				f_focusTime = 100;
 				f_animationSprites[0].SetData( "AnimPrefabs/game/eff_telop_boss" );
 				f_animationSprites[0].Show();
 				f_animationSprites[0].SetSprite( "eff_telop_" + ( f_waveCount + 1 ), "num" );
@@ -57,10 +57,10 @@ namespace Evlelia
 					SetPhase( PHASE_BOSS_START );
 				} else {
 					if( f_bossFocusIndexes.Count > 0 ) {
-						f_focusTime = PHASE_CONNECT_END;
+						f_focusTime = 50;
 					}
 					f_bossFocusIndexes.Add( enemyIndex );
-					f_stage.MoveCamera( f_enemies[enemyIndex].GetCenterPosition(), 0.5f, PHASE_LOAD_ITEM, Mathf.InterpolationMode.Sub );
+					f_stage.MoveCamera( f_enemies[enemyIndex].GetCenterPosition(), 0.5f, 30, Mathf.InterpolationMode.Sub );
 				}
 			}
 			if( !sound.effect.IsPlaying( Sound.Effect.Channel.F ) && !sound.stream.IsPlaying( Sound.Stream.Channel.B ) )
@@ -221,7 +221,7 @@ namespace Evlelia
 			} else if( GetPhaseTime() > 7 && !f_stage.GetStageCamera().IsPositionMoving() ) {
 				if( GetClearType() != Define.GameClearType.Score || GetClearType() == Define.GameClearType.Score && f_gameMenu.IsScoreFinished() ) {
 					StageInfo stageInfo = Data.GetStageInfo( Work.playStageID );
-					if(    ( Work.serverSaveData.IsPlayableTutorialID(1) && f_tutorialPhaseNo < PHASE_MENU_OPEN )
+					if(    ( Work.serverSaveData.IsPlayableTutorialID(1) && f_tutorialPhaseNo < 16 )
 						// 5面前半（1戦目終了後）.
 						|| (    Work.serverSaveData.ExistsTutorialID(1) && Work.serverSaveData.IsPlayableTutorialID( 31 ) 
 						     && ( f_tutorialPhaseNo == -1 || f_tutorialPhaseNo == 3 || f_tutorialPhaseNo == 5 ) 
@@ -316,9 +316,9 @@ namespace Evlelia
 					if( i == f_actIndex.value ) {
 						if( f_characters[i].IsIdle() ) {
 							f_characters[i].Play();
-							int prob = UnityEngine.Random.Range( 0, PHASE_CONNECT_TUTORIAL );
+							int prob = UnityEngine.Random.Range( 0, 100 );
 							for( int j = 0 ; j < 4 ; j++ ) {
-								if( prob < PHASE_DEFEAT * (j+1) ) {	// 25, 50, 75, 100
+								if( prob < 25 * (j+1) ) {	// 25, 50, 75, 100
 									Work.voice.game.Play( i, Voice.Game.Play01 + j );
 									break;
 								}
@@ -441,7 +441,7 @@ namespace Evlelia
 			}
 
 			if( f_characters[f_actIndex.value].IsFly() ) {
-				if(    ( Work.serverSaveData.IsPlayableTutorialID(1) && f_tutorialPhaseNo == PHASE_BOSS_START )
+				if(    ( Work.serverSaveData.IsPlayableTutorialID(1) && f_tutorialPhaseNo == 13 )
 					|| ( Work.serverSaveData.ExistsTutorialID(1) && Work.serverSaveData.IsPlayableTutorialID( 31 ) && f_tutorialPhaseNo == 9 )
 				) {
 					SetPhase( PHASE_TUTORIAL_SKILL_PAUSE );
@@ -577,7 +577,7 @@ namespace Evlelia
 						}
 					}
 				}
-			} else if( GetPhaseTime() == PHASE_PASSIVE_SKILL ) {
+			} else if( GetPhaseTime() == 15 ) {
 				for( int i = 0 ; i < f_enemies.Count ; i++ ) {
 					if( !f_enemies[i].IsFainted() ) {
 						if( f_enemies[i].IsDisableTurnReset() ) {
@@ -594,7 +594,7 @@ namespace Evlelia
 						}
 					}
 				}
-			} else if( GetPhaseTime() >= PHASE_DEFEAT ) {
+			} else if( GetPhaseTime() >= 25 ) {
 				for( int i = 0 ; i < f_enemies.Count ; i++ ) {
 					if( !f_enemies[i].IsFainted() ) {
 						if( f_enemies[i].IsDisableTurnReset() || f_enemies[i].IsConfuseRecover() ) {
@@ -649,13 +649,13 @@ namespace Evlelia
 								f_characters[index].Attack();
 								SetPhase( PHASE_PLAYER_WAIT );
 								return;
-							} else if( Work.serverSaveData.IsPlayableTutorialID(1) && f_tutorialPhaseNo > PHASE_START || Work.serverSaveData.ExistsTutorialID(1) ) {
+							} else if( Work.serverSaveData.IsPlayableTutorialID(1) && f_tutorialPhaseNo > 12 || Work.serverSaveData.ExistsTutorialID(1) ) {
 								// カウンター発動せず、含み状態だが、ジャストハズレの場合強制発動.
 								// normal tutorial or extra tutorial
 								for( int i = 0 ; i < f_characters.Length ; i++ ) {
 									if( !f_characters[i].IsFainted() && !f_characters[i].IsActed() && f_characters[i].IsShot() && f_characters[i].GetChaseProbability() > 0 ) {
 										for( int trial = 0 ; trial < 2 ; trial++ ) {
-											if( UnityEngine.Random.Range( 0, PHASE_CONNECT_TUTORIAL ) < f_characters[i].GetChaseProbability() ) {
+											if( UnityEngine.Random.Range( 0, 100 ) < f_characters[i].GetChaseProbability() ) {
 												f_characters[i].Chase();
 												SetPhase( PHASE_PLAYER_WAIT );
 												return;

@@ -173,7 +173,7 @@ namespace Evlelia
 		{
 			if(GetPhaseTime() == 0)
 			{
-				Work.wipe.FadeOut(PHASE_PASSIVE_SKILL);
+				Work.wipe.FadeOut(15);
 			}
 			else if(!Work.wipe.IsPlaying())
 			{
@@ -202,7 +202,7 @@ namespace Evlelia
 		{
 			if(GetPhaseTime() == 0)
 			{
-				Work.wipe.FadeIn(PHASE_PASSIVE_SKILL);
+				Work.wipe.FadeIn(15);
 				
 				f_stage.Show();
 			}
@@ -236,7 +236,7 @@ namespace Evlelia
 					Work.voice.gameMenu.Play(Voice.GameMenu.Continue2);
 				}
 			}
-			else if(GetPhaseTime() == PHASE_PLAYER_WAIT)
+			else if(GetPhaseTime() == 20)
 			{
 				StageConstruct construct = f_stage.GetStageConstruct();
 				Vector3 init = construct.GetCharacterInitPosition();
@@ -267,7 +267,7 @@ namespace Evlelia
 					}
 				}
 			}
-			else if(GetPhaseTime() > PHASE_PLAYER_WAIT)
+			else if(GetPhaseTime() > 20)
 			{
 				for(int i=0; i<f_characters.Length; i++)
 				{
@@ -557,11 +557,11 @@ namespace Evlelia
 			{
 				if(Work.serverSaveData.IsPlayableTutorialID(1) && f_tutorialPhaseNo == 13)
 				{
-					f_tutorialFlyTime = PHASE_DEFEAT;
+					f_tutorialFlyTime = 25;
 				}
 				else if(Work.serverSaveData.IsPlayableTutorialID(31) && f_tutorialPhaseNo == 9)
 				{
-					f_tutorialFlyTime = PHASE_FINISH;
+					f_tutorialFlyTime = 45;
 				}
 			}
 

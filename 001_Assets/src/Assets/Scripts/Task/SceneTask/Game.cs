@@ -431,7 +431,7 @@ namespace Evlelia
 			else
 			{
 				//出現待機
-				if (f_helperTargetIndexes.Count == 0 && GetPhaseTime() < PHASE_PLAYER_WAIT) return;
+				if (f_helperTargetIndexes.Count == 0 && GetPhaseTime() < 20) return;
 
 				//攻撃終了待ち
 				for (int i = 0; i < f_helperTargetIndexes.Count; i++)
@@ -509,11 +509,11 @@ namespace Evlelia
 				}
 				if (isLive)
 				{
-					f_stage.Zoom(1, f_stage.ExistsNextWave() ? 10 : PHASE_PASSIVE_SKILL);
+					f_stage.Zoom(1, f_stage.ExistsNextWave() ? 10 : 15);
 				}
 				else
 				{
-					f_stage.MoveCamera(f_characters[f_characters[f_actIndex.value].IsFainted() ? number : f_actIndex.value].GetPosition(), 1, f_stage.ExistsNextWave() ? 10 : PHASE_PASSIVE_SKILL, Mathf.InterpolationMode.Linear);
+					f_stage.MoveCamera(f_characters[f_characters[f_actIndex.value].IsFainted() ? number : f_actIndex.value].GetPosition(), 1, f_stage.ExistsNextWave() ? 10 : 15, Mathf.InterpolationMode.Linear);
 				}
 				// チュートリアル進行用音声再生
 				if (Work.serverSaveData.IsPlayableTutorialID(1))

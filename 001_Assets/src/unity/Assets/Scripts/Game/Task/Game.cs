@@ -244,7 +244,7 @@ namespace Evlelia
                     resourceLoader.LoadRsPrefab("MenuPrefabs/game/game_score_counter");
                 }
             }
-            else if (GetPhaseTime() >= PHASE_TUTORIAL && !Work.voice.gameMenu.IsLoading() && !resourceLoader.IsLoading())
+            else if (GetPhaseTime() >= 90 && !Work.voice.gameMenu.IsLoading() && !resourceLoader.IsLoading())
             {
                 StageConstruct stageConstruct = f_stage.GetStageConstruct();
                 for (int i = 0; i < f_targetParams[f_waveCount].IDs.Length; i++)
@@ -528,7 +528,7 @@ namespace Evlelia
         {
             if (GetPhaseTime() == 0)
             {
-                Work.wipe.FadeIn(PHASE_PASSIVE_SKILL);
+                Work.wipe.FadeIn(15);
                 StageInfo stageInfo = Data.GetStageInfo(Work.playStageID);
                 if (stageInfo.bossWaveNumber == (f_waveCount + 1))
                 {
@@ -585,7 +585,7 @@ namespace Evlelia
                 }
                 if (!Work.serverSaveData.ExistsTutorialID(1) || !Work.serverSaveData.IsPlayableTutorialID(31) || f_tutorialPhaseNo != -1)
                 {
-                    f_stage.MoveCamera(right, 1, PHASE_LOAD_ITEM, Mathf.InterpolationMode.OutCubic);
+                    f_stage.MoveCamera(right, 1, 30, Mathf.InterpolationMode.OutCubic);
                 }
                 if (GetLastPhase() == PHASE_FADE_IN || f_bossBGMPlayed)
                 {
@@ -596,7 +596,7 @@ namespace Evlelia
             }
             else
             {
-                if (GetPhaseTime() == PHASE_PLAYER_WAIT && GetLastPhase() == PHASE_FADE_IN)
+                if (GetPhaseTime() == 20 && GetLastPhase() == PHASE_FADE_IN)
                 {
                     int startTelopNo = UnityEngine.Random.Range(0, 2);
                     if (startTelopNo == 0)
@@ -608,20 +608,20 @@ namespace Evlelia
                         Work.voice.gameMenu.Play(Voice.GameMenu.StartTelop2);
                     }
                 }
-                if (f_cameraFocusCancelTime == -1 && GetPhaseTime() <= PHASE_HELPER_IN)
+                if (f_cameraFocusCancelTime == -1 && GetPhaseTime() <= 40)
                 {
-                    if (input.touchPanel.GetTouchStatus(0) == TouchPanel.TouchStatus.Began || GetPhaseTime() == PHASE_HELPER_IN)
+                    if (input.touchPanel.GetTouchStatus(0) == TouchPanel.TouchStatus.Began || GetPhaseTime() == 40)
                     {
                         f_cameraFocusCancelTime = GetPhaseTime();
                         f_stage.CancelMoveCamera();
-                        f_stage.MoveCamera(f_stage.GetStageConstruct().GetCharacterInitPosition(), 1, PHASE_LOAD_ITEM, Mathf.InterpolationMode.OutCubic);
+                        f_stage.MoveCamera(f_stage.GetStageConstruct().GetCharacterInitPosition(), 1, 30, Mathf.InterpolationMode.OutCubic);
                     }
                 }
-                if (GetPhaseTime() == PHASE_HELPER_IN)
+                if (GetPhaseTime() == 40)
                 {
                     f_animationSprites[0].PlayAnimation("Close");
                 }
-                else if ((f_cameraFocusCancelTime == -1 && GetPhaseTime() > PHASE_CONTINUE_CONFIRM) || (f_cameraFocusCancelTime != -1 && GetPhaseTime() >  f_cameraFocusCancelTime + PHASE_LOAD_ITEM))
+                else if ((f_cameraFocusCancelTime == -1 && GetPhaseTime() > 70) || (f_cameraFocusCancelTime != -1 && GetPhaseTime() >  f_cameraFocusCancelTime + 30))
                 {
                     if (!sound.effect.IsPlaying(Sound.Effect.Channel.F) && !resourceLoader.IsLoading())
                     {
@@ -651,7 +651,7 @@ namespace Evlelia
         {
             if (GetPhaseTime() == 0)
             {
-                f_stage.ReturnCamera(PHASE_PASSIVE_SKILL, Mathf.InterpolationMode.Linear);
+                f_stage.ReturnCamera(15, Mathf.InterpolationMode.Linear);
                 if (f_gameMenu != null)
                 {
                     f_gameMenu.SetWaveCount(f_waveCount + 1);
