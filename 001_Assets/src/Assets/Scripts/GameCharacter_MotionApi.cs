@@ -436,7 +436,7 @@ namespace Evlelia
 
 				if(f_skillEnabled){
 					if(
-						(Work.serverSaveData.IsPlayableTutorialID(1) && Work.game.GetTutorialPhaseNo() < PHASE_SKILL_WAIT) 
+						(Work.serverSaveData.IsPlayableTutorialID(1) && Work.game.GetTutorialPhaseNo() < 16) 
 						||(Work.serverSaveData.ExistsTutorialID(1) && Work.serverSaveData.IsPlayableTutorialID(31) && Work.game.GetTutorialPhaseNo() < 11)){
 						f_skillEnabled = false; // チュートリアル用芝刈りんスキル未使用制御
 					}

@@ -31,7 +31,7 @@ namespace Evlelia {
 				// 武器の移動開始
 				GameObject weaponObject = f_sprite.GetGameObject("null_throw");
 				if (f_helper) {
-					f_skillWeaponSprites[0].SetRenderTarget(PHASE_SKILL_CHARGE, true);
+					f_skillWeaponSprites[0].SetRenderTarget(15, true);
 					f_skillWeaponSprites[0].DisableCollider();
 					f_skillWeaponSprites[0].ResetPosition();
 					f_skillWeaponSprites[0].SetSkillMode(true);
@@ -66,13 +66,13 @@ namespace Evlelia {
 							Vector3 supportPosition = f_sprite.GetPosition();
 							f_sprite.MovePosition(supportPosition.x - 30, supportPosition.y, supportPosition.z, 25, Mathf.InterpolationMode.Sub, Mathf.InterpolationLoopType.None);
 						}
-						if (time == PHASE_SKILL_CHARGE + SHOT_TIME_READY) {
+						if (time == 15 + SHOT_TIME_READY) {
 							GameObject weaponObject = f_sprite.GetGameObject("null_throw");
 							f_skillEffectSprites = new AnimationSprite[2];
 							f_skillEffectSprites[0] = graphic.AddSprite(typeof(AnimationSprite), this) as AnimationSprite;
 							SetSkillEffectSprite(0, Data.GetActiveSkillInfo(f_skillInfo.activeSkill), f_skillInfo.activeSkillEffectNumber, f_info.bodyType, 1, "Open");
 							f_skillEffectSprites[0].SetPosition(weaponObject.transform.position.x + 500, weaponObject.transform.position.y + 10, -12);
-							f_skillEffectSprites[0].SetRenderTarget(PHASE_SKILL_CHARGE, true);
+							f_skillEffectSprites[0].SetRenderTarget(15, true);
 							sound.effect.PlayOneShot(Constant.SE_RESTART, 0);
 							f_helperAttacked = true;
 						}
@@ -208,7 +208,7 @@ namespace Evlelia {
 							Vector3 supportPosition = f_sprite.GetPosition();
 							f_sprite.CancelMovePosition();
 							f_sprite.MovePosition(supportPosition.x + 210, supportPosition.y, supportPosition.z, 3, Mathf.InterpolationMode.InCubic, Mathf.InterpolationLoopType.None);
-							f_skillEffectSprites[1].SetRenderTarget(PHASE_SKILL_CHARGE, true);
+							f_skillEffectSprites[1].SetRenderTarget(15, true);
 							f_skillEffectSprites[1].SetRotation(0, 0, 0);
 							f_skillEffectSprites[1].SetScale(1, 1, 1);
 							AddHelperDamageEffect(0, -1);
@@ -236,7 +236,7 @@ namespace Evlelia {
 						}
 					} else if (time == f_tempActiveSkillTime + waitTime + 10 + 12) {
 						sound.effect.PlayOneShot(Constant.SE_DAMAGE2, 0);
-					} else if (time == f_tempActiveSkillTime + waitTime + 10 + PHASE_SHOT) {
+					} else if (time == f_tempActiveSkillTime + waitTime + 10 + 18) {
 						sound.effect.PlayOneShot(Constant.SE_DAMAGE2, 0);
 					} else if (time == f_tempActiveSkillTime + waitTime + 10 + 24) {
 						sound.effect.PlayOneShot(Constant.SE_DAMAGE2, 0);
@@ -263,7 +263,7 @@ namespace Evlelia {
 									f_tempActiveSkillEnabled = true;
 								}));
 							}
-						} else if (time == f_tempActiveSkillUseTime + PHASE_SKILL_CHARGE) {
+						} else if (time == f_tempActiveSkillUseTime + 15) {
 							PlayMotion(MotionType.JumpEnd, false, MotionType.None);
 						} else if (time == f_tempActiveSkillUseTime + 20) {
 							f_effectSprites[5].Show();
@@ -333,13 +333,13 @@ namespace Evlelia {
 				// 攻撃時の距離
 				if (f_helper) {
 					// ヘルパー攻撃
-					f_skillEffectSprites[0].SetRenderTarget(PHASE_SKILL_CHARGE, true);
+					f_skillEffectSprites[0].SetRenderTarget(15, true);
 					f_skillEffectSprites[0].SetRotation(0, 0, 0);
 					f_skillEffectSprites[0].SetScale(1, 1, 1);
 					f_helperAttacked = true;
 					// エモーション表示
 					AnimationSprite emotionSprite = AddDamageEffect(new Vector2(GetPosition().x + f_halfCollideSize.x, GetPosition().y + f_halfCollideSize.y));
-					emotionSprite.SetRenderTarget(PHASE_SKILL_CHARGE, true);
+					emotionSprite.SetRenderTarget(15, true);
 					// ダメージ効果音
 					sound.effect.PlayOneShot(GetDamageSoundName(), 0);
 				} else {
@@ -360,7 +360,7 @@ namespace Evlelia {
 				sound.effect.PlayOneShot(Constant.SE_CUT, 0);
 			} else if (time == addCheckTime + 10) {
 				sound.effect.PlayOneShot(Constant.SE_CUT, 0);
-			} else if (time == addCheckTime + PHASE_SKILL_CHARGE) {
+			} else if (time == addCheckTime + 15) {
 				if (!f_helper) {
 					float addAttackWidth = f_info.colliderWidth * 4 * f_attackRange.value;
 					Vector3 startPositionRear = GetPosition();
@@ -370,11 +370,11 @@ namespace Evlelia {
 					DamageRange(startPositionRear, addAttackWidth, f_info.colliderHeight, f_rigidbody.gameObject, f_halfCollideSize.y * 0.25f, AttackDirection.Horizontal, false, true, false);
 				}
 				sound.effect.PlayOneShot(Constant.SE_CUT, 0);
-			} else if (time == addCheckTime + PHASE_SKILL_CHARGE + 5) {
+			} else if (time == addCheckTime + 15 + 5) {
 				sound.effect.PlayOneShot(Constant.SE_CUT, 0);
-			} else if (time == addCheckTime + PHASE_SKILL_CHARGE + 10) {
+			} else if (time == addCheckTime + 15 + 10) {
 				sound.effect.PlayOneShot(Constant.SE_CUT, 0);
-			} else if (time > addCheckTime + PHASE_SKILL_CHARGE + 10 && !IsMotioning(MotionType.CommonNum)) {
+			} else if (time > addCheckTime + 15 + 10 && !IsMotioning(MotionType.CommonNum)) {
 				// モーション再生終了時処理
 				f_damageObjects.Clear();
 				if (!f_helper) {
@@ -428,7 +428,7 @@ namespace Evlelia {
 				f_skillEffectSprites[0].SetPosition(0, 0, LAYER_SKILL_EFFECT - f_sprite.GetPosition().z);
 				if (f_helper) {
 					// ヘルパー攻撃
-					f_skillEffectSprites[0].SetRenderTarget(PHASE_SKILL_CHARGE, true);
+					f_skillEffectSprites[0].SetRenderTarget(15, true);
 					f_skillEffectSprites[0].SetRotation(0, 0, 0);
 					f_skillEffectSprites[0].SetScale(1, 1, 1);
 				}
@@ -445,7 +445,7 @@ namespace Evlelia {
 					startPosition.y += addAttackHeight;
 					DamageRange(startPosition, f_info.colliderWidth, addAttackHeight + 0.2f, f_rigidbody.gameObject, f_halfCollideSize.x, AttackDirection.Vertical, true);
 				}
-			} else if (time == PHASE_SHOT + addCheckTime) {
+			} else if (time == 18 + addCheckTime) {
 				sound.effect.PlayOneShot(Constant.SE_THROW, 0);
 				if (f_helper) {
 					f_helperAttacked = true;
@@ -456,7 +456,7 @@ namespace Evlelia {
 					startPosition.y += f_info.colliderHeight;
 					DamageRange(startPosition, f_halfCollideSize.x * 8, addAttackHeight + 0.2f, f_rigidbody.gameObject, f_halfCollideSize.x, AttackDirection.Vertical, true);
 				}
-			} else if (time == PHASE_BOUND + addCheckTime) {
+			} else if (time == 19 + addCheckTime) {
 				if (f_helper) {
 					sound.effect.PlayOneShot(GetDamageSoundName(), 0);
 				}

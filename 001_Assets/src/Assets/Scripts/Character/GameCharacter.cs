@@ -39,7 +39,7 @@ namespace Evlelia
 			    f_skillEffect.SetCharacter(this);
 
 				if(f_helper){
-					f_skillEffectSprites[0].SetRenderTarget( PHASE_SKILL_CHARGE, true);
+					f_skillEffectSprites[0].SetRenderTarget( 15, true);
 					f_skillEffectSprites[0].SetRotation(0f, 0f, 0f);
 					f_skillEffectSprites[0].SetScale(1f, 1f, 1f);
 
@@ -234,7 +234,7 @@ namespace Evlelia
 				f_skillEffectSprites[0].SetPosition(0f, 0f, -1f);
 
 				if(f_helper){
-					f_skillEffectSprites[0].SetRenderTarget( PHASE_SKILL_CHARGE, true);
+					f_skillEffectSprites[0].SetRenderTarget( 15, true);
 					f_skillEffectSprites[0].SetRotation(0f, 0f, 0f);
 					f_skillEffectSprites[0].SetScale(1f, 1f, 1f);
 
@@ -245,7 +245,7 @@ namespace Evlelia
 				for( int idx=0; idx<f_skillWeaponSprites.Length; ++idx ) {
 					f_skillWeaponSprites[idx] = graphic.AddSprite(typeof( GameWeaponSprite ), this) as GameWeaponSprite;
 				}					
-			} else if( time == (SKILL_START_TIME+PHASE_SKILL_CHARGE) && !f_helper) {
+			} else if( time == (SKILL_START_TIME+15) && !f_helper) {
 
                 float fRange = 400f * f_attackRange.value;
                 Vector3 pos = GetPosition();
@@ -306,7 +306,7 @@ namespace Evlelia
 								if (f_helper) {
 									f_skillWeaponSprites[idx].SetParentGameObject(atkPos);
 									f_skillWeaponSprites[idx].SetScale(1f, 1f, 1f);
-									f_skillWeaponSprites[idx].SetRenderTarget( PHASE_SKILL_CHARGE, true);
+									f_skillWeaponSprites[idx].SetRenderTarget( 15, true);
 									f_skillWeaponSprites[idx].DisableCollider();
 									f_skillWeaponSprites[idx].ResetPosition();
 									f_skillWeaponSprites[idx].SetSkillMode(true);
@@ -481,7 +481,7 @@ namespace Evlelia
 				f_skillEffectSprites[0].SetPosition(0f, 0f, -1f);
 
 				if(f_helper){
-					f_skillEffectSprites[0].SetRenderTarget( PHASE_SKILL_CHARGE, true);
+					f_skillEffectSprites[0].SetRenderTarget( 15, true);
 					f_skillEffectSprites[0].SetRotation(0f, 0f, 0f);
 					f_skillEffectSprites[0].SetScale(1f, 1f, 1f);
 

@@ -505,7 +505,7 @@ namespace Evlelia
 								sound.effect.PlayOneShot(f_weaponInfo.attackSoundName, 0, 1.0f, 1.0f, 0.0f);
 							}
 							f_weaponSprite.Show();
-							f_weaponSprite.SetRenderTarget(PHASE_SKILL_CHARGE, true);
+							f_weaponSprite.SetRenderTarget(15, true);
 							f_weaponSprite.DisableCollider();
 
 							// 射出位置/速度を生成.
@@ -551,7 +551,7 @@ namespace Evlelia
 
 							f_effectSprites[0].Show();
 							f_effectSprites[0].PlayAnimation("Open");
-							f_effectSprites[0].SetRenderTarget(PHASE_SKILL_CHARGE, true);
+							f_effectSprites[0].SetRenderTarget(15, true);
 
 							f_animPlayer.ResetParameter(animNames[i]);
 						}
@@ -565,7 +565,7 @@ namespace Evlelia
 
 				if(f_trajectoryType == Define.TrajectoryType.Homing)
 				{
-					int time = (phaseTime - f_tempActiveSkillTime) * PHASE_SKILL_CHARGE;
+					int time = (phaseTime - f_tempActiveSkillTime) * 15;
 					if(time >= 180)
 					{
 						end = true;
@@ -619,7 +619,7 @@ namespace Evlelia
 				{
 					f_helperAttacked = true;
 					AnimationSprite effectSprite =AddDamageEffect(new Vector2(f_targetPosition.x - 100.0f, f_weaponSprite.transform.position.y), Define.WeaponType.invalid, null);
-					effectSprite.SetRenderTarget(PHASE_SKILL_CHARGE, true);
+					effectSprite.SetRenderTarget(15, true);
 					sound.effect.PlayOneShot(GetDamageSoundName(false), 0, 1.0f, 1.0f, 0.0f);
 				}
 			}
@@ -823,7 +823,7 @@ namespace Evlelia
 				f_tempActiveSkillTime = -1;
 				FocusStageCamera(GetPosition(), 3);
 			}
-			else if(time == PHASE_SKILL_CHARGE)
+			else if(time == 15)
 			{
 				PlayMotion(MotionType.Win);
 				sound.effect.PlayOneShot(Constant.SE_HEAL, 0, 1.0f, 1.0f, 0.0f);

@@ -15,7 +15,7 @@ namespace Evlelia
 				f_tempActiveSkillEnabled = false;
 				PlayMotion( MotionType.Squat );
 			}
-			else if ( time == PHASE_SKILL_CHARGE )
+			else if ( time == 15 )
 			{
 				PlayMotion( MotionType.Win, true );
 				int				num			= 0;
@@ -152,7 +152,7 @@ namespace Evlelia
 					}
 					positions[0].Set( position.x + 0.5f * SkillCutin.MOTION_MELEE_ADD_X_POSITION, position.y + wy + 0.5f * ay, position.z );
 					positions[1].Set( position.x + SkillCutin.MOTION_MELEE_ADD_X_POSITION, position.y + ay, position.z );
-					f_sprite.MovePositions( positions, PHASE_SKILL_CHARGE, Mathf.InterpolationMode.OutSine, Mathf.InterpolationLoopType.None, 0 );
+					f_sprite.MovePositions( positions, 15, Mathf.InterpolationMode.OutSine, Mathf.InterpolationLoopType.None, 0 );
 					PlayMotion( f_weaponInfo.motionType );
 				}
 				else if ( time > 20 && !IsMotioning( f_weaponInfo.motionType ) )
@@ -160,7 +160,7 @@ namespace Evlelia
 					f_skillFinished = true;
 				}
 			
-				if ( time == PHASE_SKILL_CHARGE )
+				if ( time == 15 )
 				{
 					f_helperAttacked = true;
 					for ( int i = 0 ; i < f_skillInfo.activeSkillParams[0] ; i++ )
@@ -208,7 +208,7 @@ namespace Evlelia
 				f_skillEffectSprites[0].SetPosition( 0, 0, LAYER_SKILL_EFFECT );
 				if ( f_helper )
 				{
-					f_skillEffectSprites[0].SetRenderTarget( PHASE_SKILL_CHARGE );
+					f_skillEffectSprites[0].SetRenderTarget( 15 );
 					f_skillEffectSprites[0].SetRotation( 0, 0, 0 );
 					f_skillEffectSprites[0].SetScale( 1, 1, 1 );
 				}
@@ -375,7 +375,7 @@ namespace Evlelia
 					f_effectSprites[0].PlayAnimation( "Open" );
 					if ( f_helper )
 					{
-						f_effectSprites[0].SetRenderTarget( PHASE_SKILL_CHARGE );
+						f_effectSprites[0].SetRenderTarget( 15 );
 					}
 				}
 			
@@ -393,7 +393,7 @@ namespace Evlelia
 
 					if ( f_helper )
 					{
-						f_skillWeaponSprites[i].SetRenderTarget( PHASE_SKILL_CHARGE );
+						f_skillWeaponSprites[i].SetRenderTarget( 15 );
 						f_skillWeaponSprites[i].DisableCollider();
 						f_skillWeaponSprites[i].ResetPosition();
 						f_skillWeaponSprites[i].SetSkillMode();
@@ -463,7 +463,7 @@ namespace Evlelia
 								Vector3[]	positions	= new Vector3[2];
 								positions[0].Set( position.x + 180 + i * 60, position.y + 80 + i * 70, -5 );
 								positions[1].Set( position.x + 360 + i * 120, position.y, -5 );
-								f_skillWeaponSprites[i].MovePositions( positions, PHASE_SKILL_CHARGE + i * 8, Mathf.InterpolationMode.OutSine, Mathf.InterpolationLoopType.None, 0 );
+								f_skillWeaponSprites[i].MovePositions( positions, 15 + i * 8, Mathf.InterpolationMode.OutSine, Mathf.InterpolationLoopType.None, 0 );
 							}
 							else
 							{
@@ -673,7 +673,7 @@ namespace Evlelia
 				f_skillEffectSprites[0].SetPosition( position.x, position.y, position.z - 1 );
 				if ( f_helper )
 				{
-					f_skillEffectSprites[0].SetRenderTarget( PHASE_SKILL_CHARGE );
+					f_skillEffectSprites[0].SetRenderTarget( 15 );
 					f_skillEffectSprites[0].SetRotation( 0, 0, 0 );
 					f_skillEffectSprites[0].SetScale( f_sprite.transform.lossyScale );
 					f_helperAttacked = true;

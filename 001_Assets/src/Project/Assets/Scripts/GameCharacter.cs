@@ -817,7 +817,7 @@ public partial class GameCharacter : BaseCharacter
 		f_effectSprites[7].SetPosition(0, 0, -0.5f);
 		f_effectSprites[7].Show();
 		f_effectSprites[7].PlayAnimation("Open");
-		f_effectSprites[7].SetAnimationSpeed(UnityEngine.Random.Range(0, PHASE_FALL) * 0.05f + 0.5f);
+		f_effectSprites[7].SetAnimationSpeed(UnityEngine.Random.Range(0, 17) * 0.05f + 0.5f);
 	}
 	
 	/** リジェネ処理 */

@@ -15,7 +15,7 @@ namespace Evlelia
         /// <param name="time">プレイ開始からの時間</param>
         private void PlaySwordRightUnder(int time)
         {
-            int phase = f_helper ? PHASE_SKILL_CHARGE : 0;
+            int phase = f_helper ? 15 : 0;
             if (time == 0)  // 開始
             {
                 DisablePhysics();
@@ -201,7 +201,7 @@ namespace Evlelia
                 if (f_helper)
                 {
                     f_skillEffectSprites[0].SetPosition(f_rigidbody.transform.position.x, -220, LAYER_SKILL_EFFECT);
-                    f_skillEffectSprites[0].SetRenderTarget(PHASE_SKILL_CHARGE);
+                    f_skillEffectSprites[0].SetRenderTarget(15);
                     f_skillEffectSprites[0].SetRotation(0, 0, f_sprite.transform.eulerAngles.z);
                     f_skillEffectSprites[0].SetScale(f_sprite.transform.lossyScale.x, f_sprite.transform.lossyScale.y, 1);
                 }
@@ -238,7 +238,7 @@ namespace Evlelia
                         sound.effect.PlayOneShot(GetDamageSoundName());
                     }
                 }
-                else if (time > phase + f_tempActiveSkillTime + PHASE_SHOT) // 終了
+                else if (time > phase + f_tempActiveSkillTime + 18) // 終了
                 {
                     if (!f_positionMoved && !f_skillEffectSprites[0].IsAnimating())
                     {
@@ -308,7 +308,7 @@ namespace Evlelia
                                 AnimationSprite sprite = AddDamageEffect(offset);
                                 if (f_helper)
                                 {
-                                    sprite.SetRenderTarget(PHASE_SKILL_CHARGE);
+                                    sprite.SetRenderTarget(15);
                                 }
                             }
 
@@ -320,7 +320,7 @@ namespace Evlelia
                             // ヘルパーの場合でも範囲攻撃は対象範囲が広すぎるため、演出を簡略化します。
                             if (f_helper)
                             {
-                                f_effectSprites[0].SetRenderTarget(PHASE_SKILL_CHARGE);
+                                f_effectSprites[0].SetRenderTarget(15);
                                 f_helperAttacked = true;
                                 sound.effect.PlayOneShot(GetDamageSoundName());
                             }
@@ -435,12 +435,12 @@ namespace Evlelia
                                 if (f_helper)
                                 {
                                     f_skillWeaponSprites[k].SetSkillMode(true);
-                                    f_skillWeaponSprites[k].SetRenderTarget(PHASE_SKILL_CHARGE);
+                                    f_skillWeaponSprites[k].SetRenderTarget(15);
                                     f_skillWeaponSprites[k].SetRotation(0, 0, 0);
                                     f_skillWeaponSprites[k].SetScale(f_rigidbody.transform.lossyScale.x, f_rigidbody.transform.lossyScale.y, 1);
                                     float offset_position = display.GetRangeLeft() + Work.cameras[0].GetRect().width / 7f * k + 80;
                                     f_skillWeaponSprites[k].SetPosition(offset_position, display.GetRangeTop() + 50, LAYER_SKILL_EFFECT);
-                                    f_skillWeaponSprites[k].MovePosition(offset_position, 0, LAYER_SKILL_EFFECT, PHASE_SKILL_CHARGE, Mathf.InterpolationMode.Add);
+                                    f_skillWeaponSprites[k].MovePosition(offset_position, 0, LAYER_SKILL_EFFECT, 15, Mathf.InterpolationMode.Add);
                                 }
                                 else
                                 {
@@ -477,7 +477,7 @@ namespace Evlelia
 
                             AnimationSprite sprite = graphic.AddSprite(typeof(AnimationSprite), this) as AnimationSprite;
                             sprite.SetData("AnimPrefabs/" + path);
-                            sprite.SetRenderTarget(PHASE_SKILL_CHARGE);
+                            sprite.SetRenderTarget(15);
                             sprite.SetPosition(position_x + add_x * k + Random.Range(-30f, 30f) + 80, (k % 2 == 0 ? -110 : 130) + Random.Range(-50f, 50f), LAYER_DAMAGE_EFFECT);
                             sprite.PlayAnimation("Open");
 

@@ -575,7 +575,7 @@ namespace Evlelia
 				{
 					if (effect.animationSprite.IsAnimating(Menu.ANIMATION_OPEN_HASH) == false)
 					{
-						if (effect.time++ > PHASE_COMBINATION_SKILL)
+						if (effect.time++ > 10)
 						{
 							graphic.RemoveSprite(effect.animationSprite);
 						}
