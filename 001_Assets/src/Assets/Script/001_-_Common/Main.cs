@@ -329,7 +329,7 @@ namespace Evlelia
 
 				Work.bannedWord = new NintamaBannedWord();
 				Work.bannedWord.InitParam(
-					PHASE_QUIT, 
+					10, 
 					false, 
 					0, 
 					true, 

@@ -132,7 +132,7 @@ namespace Evlelia
 				
 				f_objects[OBJECT_BOMB].SetActive(false);
 
-				SetPhaseTime(PHASE_EXPLODE);
+				SetPhaseTime(1);
 			}
 			else if (GetPhaseTime() > 10)
 			{

@@ -367,7 +367,7 @@ namespace Evlelia
 			{				
 				f_wipeSprite.Show();
 				f_wipeSprite.SetPosition(1500, 0, 0);
-				f_wipeSprite.MovePosition(0,0,0,PHASE_RESULT_LOAD);
+				f_wipeSprite.MovePosition(0,0,0,10);
 				//
 				// 背景の移動
 				//
@@ -504,7 +504,7 @@ namespace Evlelia
 					// 移動制限値をずらす
 					//----------------------------------------
 					f_waveLimit.x		+= f_waveLimit.width;
-					f_wipeSprite.MovePosition(-1500,0,0,PHASE_RESULT_LOAD);
+					f_wipeSprite.MovePosition(-1500,0,0,10);
 					
 					SetPhase(PHASE_MAIN);
 				}

@@ -305,7 +305,7 @@ namespace Evlelia {
 					f_targetCharacters[i].SetRenderTarget(15);
 					f_targetCharacters[i].SetPosition(x,targetPosition.y,targetPosition.z);
 					f_targetCharacters[i].SetPositionOfRigidbody(Vector3.zero);
-					f_targetCharacters[i].MovePosition(targetPosition,PHASE_CLOSE,Mathf.InterpolationMode.Sub,Mathf.InterpolationLoopType.None, 0);
+					f_targetCharacters[i].MovePosition(targetPosition,10,Mathf.InterpolationMode.Sub,Mathf.InterpolationLoopType.None, 0);
 					if(f_mode == Mode.SupportSkill && (activeSkill == Define.ActiveSkill.ASSIST_DYING_ESCAPE_RESURRECTION
 						|| activeSkill == Define.ActiveSkill.ASSIST_GUARD_AND_MOVE_EFFECT || activeSkill == Define.ActiveSkill.ASSIST_GUARD_AND_MOVE_EFFECT_SPOT)) {
 						f_targetCharacters[i].SetScale(targetScaleValue * 0.65f, 0.65f, 1.0f);
@@ -805,7 +805,7 @@ namespace Evlelia {
 		}
 
 		private void _TargetOut() {
-			if(GetPhaseTime() == PHASE_CLOSE - PHASE_IDLE) {
+			if(GetPhaseTime() == 10) {
 				Rect rect = Work.cameras[ 0 ].GetRect();
 				float x;
 				if(f_offenseType == OffenseType.Friend) {
@@ -823,7 +823,7 @@ namespace Evlelia {
 							targetPosition.y += TARGET_SKY_POSITION_OFFSET;
 						}
 					}
-					f_targetCharacters[i].MovePosition(x,targetPosition.y,targetPosition.z,PHASE_CLOSE,Mathf.InterpolationMode.Sub);
+					f_targetCharacters[i].MovePosition(x,targetPosition.y,targetPosition.z,10,Mathf.InterpolationMode.Sub);
 				}
 			} else if(GetPhaseTime() > 30) {
 				ResetCharacter();

@@ -354,7 +354,7 @@ public class Title : Task
 			f_menuSprites[MENU_UI_CENTER].Hide("eff_stamp");
 			
 			// フェードイン
-			Work.wipe.FadeIn(PHASE_TERMS_OF_SERVICE);
+			Work.wipe.FadeIn(15);
 		}
 		else
 		{
@@ -627,7 +627,7 @@ public class Title : Task
 	{
 		if(GetPhaseTime() == 0)
 		{
-			if(Work.deviceToken == null || Work.deviceToken.Length < PHASE_PURCHASE_CHECK)
+			if(Work.deviceToken == null || Work.deviceToken.Length < 10)
 			{
 				SetPhase(PHASE_PURCHASE_CHECK);
 				return;
@@ -1156,7 +1156,7 @@ public class Title : Task
 	{
 		if(GetPhaseTime() == 0)
 		{
-			Work.wipe.FadeOut(PHASE_TERMS_OF_SERVICE);
+			Work.wipe.FadeOut(15);
 			sound.stream.Stop(Work.soundChannel, 0.5f, SoundObject.FadeMode.OutStop);
 			Work.voice.title.Stop(0.5f);
 		}
