@@ -251,15 +251,14 @@ namespace Evlelia
 			{
 				this.f_actIndex.value = 0;
 				this.f_flyCount = 0;
-				UnityEngine.Camera cameraOfUnityEngine = this.f_stage.GetStageCamera().GetCameraOfUnityEngine();
-				Vector2 vector = cameraOfUnityEngine.ViewportToWorldPoint(Vector2.one);
+				Vector2 vector = this.f_stage.GetStageCamera().GetCameraOfUnityEngine().ViewportToWorldPoint(Vector2.one);
 				for (int i = 0; i < this.f_characters.Length; i++)
 				{
 					Vector3 position = this.f_characters[i].GetPosition();
 					this.f_characters[i].Reset();
 					if (!this.f_characters[i].IsFainted())
 					{
-						float num = (float)i * Game.CHARACTER_LAYER_SPACE + -10f;
+						float num = i * Game.CHARACTER_LAYER_SPACE + -10f;
 						this.f_characters[i].SetPosition(position.x, position.y, num);
 						this.f_characters[i].Jump(position.x, vector.y, num, BaseCharacter.Direction.Right, 10, false, 0);
 					}
@@ -301,8 +300,7 @@ namespace Evlelia
 		{
 			if (this.GetPhaseTime() == 0)
 			{
-				UnityEngine.Camera cameraOfUnityEngine = this.f_stage.GetStageCamera().GetCameraOfUnityEngine();
-				Vector2 vector = cameraOfUnityEngine.ViewportToWorldPoint(Vector2.one);
+				Vector2 vector = this.f_stage.GetStageCamera().GetCameraOfUnityEngine().ViewportToWorldPoint(Vector2.one);
 				Vector3 characterInitPosition = this.f_stage.GetStageConstruct().GetCharacterInitPosition();
 				float num = -(vector.x - this.f_stage.GetStageConstruct().GetParentObject().transform.localPosition.x) + this.f_stage.GetStageConstruct().GetParentObject().transform.localPosition.x;
 				float num2 = num - (characterInitPosition.x - 200f);
@@ -311,9 +309,9 @@ namespace Evlelia
 				{
 					this.f_characters[i].Show();
 					this.f_characters[i].RecoveryImmediately();
-					float num4 = (float)i * Game.CHARACTER_LAYER_SPACE + -10f;
-					this.f_characters[i].SetPosition(num - (float)(UnityEngine.Random.Range(0, 20) * 10), characterInitPosition.y, num4);
-					this.f_characters[i].Run(characterInitPosition.x - 200f - (float)(i * 40), characterInitPosition.y, num4, num3);
+					float num4 = i * Game.CHARACTER_LAYER_SPACE + -10f;
+					this.f_characters[i].SetPosition(num - UnityEngine.Random.Range(0, 20) * 10, characterInitPosition.y, num4);
+					this.f_characters[i].Run(characterInitPosition.x - 200f - i * 40, characterInitPosition.y, num4, num3);
 					int uniqueID = this.f_characters[i].GetUniqueID();
 					this.f_gameMenu.ResetCharacterAct(uniqueID);
 					this.f_characters[i].ResetRecovery();
@@ -398,7 +396,7 @@ namespace Evlelia
 					if (this.CheckRecovery(i))
 					{
 						this.f_characters[i].Recovery(true, this.f_recoveryIndexes.Count * 5);
-						this.f_characters[i].SetPosition(characterInitPosition.x - (float)this.f_recoveryIndexes.Count * 150f, characterInitPosition.y, -17f);
+						this.f_characters[i].SetPosition(characterInitPosition.x - this.f_recoveryIndexes.Count * 150f, characterInitPosition.y, -17f);
 						if (this.f_currentUseItemID.value != -1)
 						{
 							if (this.f_effectSprites[this.f_effectCount] == null)
@@ -462,11 +460,11 @@ namespace Evlelia
 					if (i == 0)
 					{
 						this.f_actIndex.value = this.f_recoveryIndexes[i];
-						this.f_characters[this.f_recoveryIndexes[i]].SetPosition(characterInitPosition.x, characterInitPosition.y, (float)this.f_recoveryIndexes[i] * Game.CHARACTER_LAYER_SPACE + -10f);
+						this.f_characters[this.f_recoveryIndexes[i]].SetPosition(characterInitPosition.x, characterInitPosition.y, this.f_recoveryIndexes[i] * Game.CHARACTER_LAYER_SPACE + -10f);
 					}
 					else
 					{
-						this.f_characters[this.f_recoveryIndexes[i]].Jump(characterInitPosition.x - 200f - (float)(this.f_recoveryIndexes[i] * 40), characterInitPosition.y, (float)this.f_recoveryIndexes[i] * Game.CHARACTER_LAYER_SPACE + -10f, BaseCharacter.Direction.Right, 10, false, 0);
+						this.f_characters[this.f_recoveryIndexes[i]].Jump(characterInitPosition.x - 200f - this.f_recoveryIndexes[i] * 40, characterInitPosition.y, this.f_recoveryIndexes[i] * Game.CHARACTER_LAYER_SPACE + -10f, BaseCharacter.Direction.Right, 10, false, 0);
 					}
 				}
 				for (int i = 0; i < this.f_itemEffectPrefabNames.Length; i++)
