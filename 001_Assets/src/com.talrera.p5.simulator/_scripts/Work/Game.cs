@@ -81,7 +81,7 @@ namespace Evlelia
 					}
 				}
 
-				int num = -1;
+				int nextActIndex = -1;
 				for (int i = 0; i < this.f_characters.Length; i++)
 				{
 					this.f_characters[i].ResetAttackObject();
@@ -92,10 +92,10 @@ namespace Evlelia
 					{
 						this.f_gameMenu.DisableCharacter(this.f_characters[i].GetUniqueID());
 					}
-					else if (!this.f_characters[i].IsShot() && num == -1)
+					else if (!this.f_characters[i].IsShot() && nextActIndex == -1)
 					{
 						this.f_actIndex.value = i;
-						num = i;
+						nextActIndex = i;
 					}
 					if (this.f_characters[i].ExistsLocus())
 					{
@@ -172,23 +172,23 @@ namespace Evlelia
 		{
 			if (this.GetPhaseTime() == 0)
 			{
-				int num = -1;
+				int berserkIndex = -1;
 				for (int i = 0; i < this.f_characters.Length; i++)
 				{
 					this.f_characters[i].ResetFaintStart();
-					if (this.f_characters[i].GetPassiveSkill() == Define.PassiveSkill.Berserk && this.f_characters[i].GetBerserkTurn() <= 0 && !this.f_characters[i].IsFainted() && num == -1)
+					if (this.f_characters[i].GetPassiveSkill() == Define.PassiveSkill.Berserk && this.f_characters[i].GetBerserkTurn() <= 0 && !this.f_characters[i].IsFainted() && berserkIndex == -1)
 					{
-						num = i;
+						berserkIndex = i;
 					}
 				}
-				if (num == -1)
+				if (berserkIndex == -1)
 				{
 					this.SetPhase(PHASE_MENU_OPEN, false);
 					return;
 				}
 				this.f_lastCameraMagnification = this.f_stage.GetMagnification();
 				this.f_stage.SetBossEventMode();
-				this.f_stage.MoveCamera(this.f_characters[num].GetPosition(), 1f, 5, Mathf.InterpolationMode.Linear);
+				this.f_stage.MoveCamera(this.f_characters[berserkIndex].GetPosition(), 1f, 5, Mathf.InterpolationMode.Linear);
 			}
 			else if (this.GetPhaseTime() == 7)
 			{
@@ -251,16 +251,16 @@ namespace Evlelia
 			{
 				this.f_actIndex.value = 0;
 				this.f_flyCount = 0;
-				Vector2 vector = this.f_stage.GetStageCamera().GetCameraOfUnityEngine().ViewportToWorldPoint(Vector2.one);
+				Vector2 topRight = this.f_stage.GetStageCamera().GetCameraOfUnityEngine().ViewportToWorldPoint(Vector2.one);
 				for (int i = 0; i < this.f_characters.Length; i++)
 				{
 					Vector3 position = this.f_characters[i].GetPosition();
 					this.f_characters[i].Reset();
 					if (!this.f_characters[i].IsFainted())
 					{
-						float num = i * Game.CHARACTER_LAYER_SPACE + -10f;
-						this.f_characters[i].SetPosition(position.x, position.y, num);
-						this.f_characters[i].Jump(position.x, vector.y, num, BaseCharacter.Direction.Right, 10, false, 0);
+						float z = i * Game.CHARACTER_LAYER_SPACE + -10f;
+						this.f_characters[i].SetPosition(position.x, position.y, z);
+						this.f_characters[i].Jump(position.x, topRight.y, z, BaseCharacter.Direction.Right, 10, false, 0);
 					}
 				}
 				List<ItemInfo> itemInfoList = Data.GetItemInfoList();
@@ -300,18 +300,18 @@ namespace Evlelia
 		{
 			if (this.GetPhaseTime() == 0)
 			{
-				Vector2 vector = this.f_stage.GetStageCamera().GetCameraOfUnityEngine().ViewportToWorldPoint(Vector2.one);
+				Vector2 topRight = this.f_stage.GetStageCamera().GetCameraOfUnityEngine().ViewportToWorldPoint(Vector2.one);
 				Vector3 characterInitPosition = this.f_stage.GetStageConstruct().GetCharacterInitPosition();
-				float num = -(vector.x - this.f_stage.GetStageConstruct().GetParentObject().transform.localPosition.x) + this.f_stage.GetStageConstruct().GetParentObject().transform.localPosition.x;
-				float num2 = num - (characterInitPosition.x - 200f);
-				int num3 = (int)Mathf.Clamp(Mathf.Abs(num2) / 20f, 7f, 40f);
+				float startX = -(topRight.x - this.f_stage.GetStageConstruct().GetParentObject().transform.localPosition.x) + this.f_stage.GetStageConstruct().GetParentObject().transform.localPosition.x;
+				float distance = startX - (characterInitPosition.x - 200f);
+				int runTime = (int)Mathf.Clamp(Mathf.Abs(distance) / 20f, 7f, 40f);
 				for (int i = 0; i < this.f_characters.Length; i++)
 				{
 					this.f_characters[i].Show();
 					this.f_characters[i].RecoveryImmediately();
-					float num4 = i * Game.CHARACTER_LAYER_SPACE + -10f;
-					this.f_characters[i].SetPosition(num - UnityEngine.Random.Range(0, 20) * 10, characterInitPosition.y, num4);
-					this.f_characters[i].Run(characterInitPosition.x - 200f - i * 40, characterInitPosition.y, num4, num3);
+					float z = i * Game.CHARACTER_LAYER_SPACE + -10f;
+					this.f_characters[i].SetPosition(startX - UnityEngine.Random.Range(0, 20) * 10, characterInitPosition.y, z);
+					this.f_characters[i].Run(characterInitPosition.x - 200f - i * 40, characterInitPosition.y, z, runTime);
 					int uniqueID = this.f_characters[i].GetUniqueID();
 					this.f_gameMenu.ResetCharacterAct(uniqueID);
 					this.f_characters[i].ResetRecovery();
@@ -369,10 +369,10 @@ namespace Evlelia
 			{
 				this.f_stage.SetBossEventMode();
 				this.f_lastCameraMagnification = this.f_stage.GetMagnification();
-				Vector3 vector = this.f_stage.GetStageConstruct().GetCharacterInitPosition();
-				vector.x -= 375f;
-				vector.y = 0f;
-				this.f_stage.MoveCamera(vector, 1f, 10, Mathf.InterpolationMode.Add);
+				Vector3 cameraPosition = this.f_stage.GetStageConstruct().GetCharacterInitPosition();
+				cameraPosition.x -= 375f;
+				cameraPosition.y = 0f;
+				this.f_stage.MoveCamera(cameraPosition, 1f, 10, Mathf.InterpolationMode.Add);
 				return;
 			}
 			if (this.GetPhaseTime() >= 15)
@@ -547,21 +547,21 @@ namespace Evlelia
 						}
 						if (!string.IsNullOrEmpty(weaponInfo.damageEffectFilePath))
 						{
-							string text = weaponInfo.damageEffectFilePath;
-							if (text.IndexOf("under") >= 0 || text.IndexOf("upper") >= 0)
+							string damageEffectBaseName = weaponInfo.damageEffectFilePath;
+							if (damageEffectBaseName.IndexOf("under") >= 0 || damageEffectBaseName.IndexOf("upper") >= 0)
 							{
-								int num = text.LastIndexOf("_");
-								string text2 = text.Substring(0, num + 1);
-								string text3 = text.Substring(num + "xxxxx".Length + 1);
-								if (!base.resource.ExistsRsPrefab("AnimPrefabs/" + text2 + "upper" + text3))
+								int lastUnderscoreIndex = damageEffectBaseName.LastIndexOf("_");
+								string damageEffectBaseNamePrefix = damageEffectBaseName.Substring(0, lastUnderscoreIndex + 1);
+								string damageEffectBaseNameSuffix = damageEffectBaseName.Substring(lastUnderscoreIndex + "xxxxx".Length + 1);
+								if (!base.resource.ExistsRsPrefab("AnimPrefabs/" + damageEffectBaseNamePrefix + "upper" + damageEffectBaseNameSuffix))
 								{
-									base.resourceLoader.LoadRsPrefab("AnimPrefabs/" + text2 + "upper" + text3, null);
-									base.resourceLoader.LoadRsPrefab("AnimPrefabs/" + text2 + "under" + text3, null);
+									base.resourceLoader.LoadRsPrefab("AnimPrefabs/" + damageEffectBaseNamePrefix + "upper" + damageEffectBaseNameSuffix, null);
+									base.resourceLoader.LoadRsPrefab("AnimPrefabs/" + damageEffectBaseNamePrefix + "under" + damageEffectBaseNameSuffix, null);
 								}
 							}
-							else if (!base.resource.ExistsRsPrefab("AnimPrefabs/" + text))
+							else if (!base.resource.ExistsRsPrefab("AnimPrefabs/" + damageEffectBaseName))
 							{
-								base.resourceLoader.LoadRsPrefab("AnimPrefabs/" + text, null);
+								base.resourceLoader.LoadRsPrefab("AnimPrefabs/" + damageEffectBaseName, null);
 							}
 						}
 					}
@@ -602,7 +602,7 @@ namespace Evlelia
 						this.SetHelperPassiveSkill(false, this.f_characters[i].GetInfo().passiveSkill, this.f_characters[i].GetInfo().passiveSkillParams, this.f_characters[i].GetID());
 					}
 				}
-				float num = 0f;
+				float itemAttackUp = 0f;
 				for (int i = 0; i < 3; i++)
 				{
 					if (Work.selectedItemIDs[i] != -1)
@@ -610,11 +610,11 @@ namespace Evlelia
 						ItemInfo itemInfo = Data.GetItemInfo(Work.selectedItemIDs[i]);
 						if (itemInfo != null && itemInfo.ability == Define.ItemAbility.HelperAtkUp)
 						{
-							num += itemInfo.parameter;
+							itemAttackUp += itemInfo.parameter;
 						}
 					}
 				}
-				this.f_helperCharacter.SetAttackPointMagnification(this.f_helperCharacter.GetOriginAttackPointMagnification() + num);
+				this.f_helperCharacter.SetAttackPointMagnification(this.f_helperCharacter.GetOriginAttackPointMagnification() + itemAttackUp);
 				CharacterSkillInfo skillInfo = this.f_helperCharacter.GetSkillInfo();
 				Define.ActiveSkill activeSkill = skillInfo.activeSkill;
 				this.DebugPrint(string.Concat(new object[]
@@ -626,64 +626,64 @@ namespace Evlelia
 				}));
 				if (this.f_helperCharacter.GetActiveSkill() == Define.ActiveSkill.Defeat)
 				{
-					List<int> list = new List<int>();
+					List<int> otherSkillIndexes = new List<int>();
 					for (int i = 0; i < this.f_characters.Length; i++)
 					{
 						if (this.f_characters[i].GetActiveSkill() != Define.ActiveSkill.Defeat)
 						{
-							list.Add(i);
+							otherSkillIndexes.Add(i);
 						}
 					}
-					List<int> list2 = new List<int>();
-					for (int i = 0; i < list.Count; i++)
+					List<int> usableSkillIndexes = new List<int>();
+					for (int i = 0; i < otherSkillIndexes.Count; i++)
 					{
-						if (this.f_characters[list[i]].GetActiveSkill() == Define.ActiveSkill.Heal)
+						if (this.f_characters[otherSkillIndexes[i]].GetActiveSkill() == Define.ActiveSkill.Heal)
 						{
 							for (int j = 0; j < this.f_characters.Length; j++)
 							{
 								if (!this.f_characters[j].IsFainted() && this.f_characters[j].GetHitPoint() < this.f_characters[j].GetHitPointMax())
 								{
-									list2.Add(list[i]);
+									usableSkillIndexes.Add(otherSkillIndexes[i]);
 									break;
 								}
 							}
 						}
-						else if (this.f_characters[list[i]].GetActiveSkill() == Define.ActiveSkill.HealHp)
+						else if (this.f_characters[otherSkillIndexes[i]].GetActiveSkill() == Define.ActiveSkill.HealHp)
 						{
 							for (int k = 0; k < this.f_characters.Length; k++)
 							{
 								if (this.f_characters[k].IsFainted())
 								{
-									list2.Add(list[i]);
+									usableSkillIndexes.Add(otherSkillIndexes[i]);
 									break;
 								}
 							}
 						}
-						else if (this.f_characters[list[i]].GetActiveSkill() == Define.ActiveSkill.HealAll)
+						else if (this.f_characters[otherSkillIndexes[i]].GetActiveSkill() == Define.ActiveSkill.HealAll)
 						{
 							for (int l = 0; l < this.f_characters.Length; l++)
 							{
 								if (!this.f_characters[l].IsFainted() && this.f_characters[l].GetActiveSkillUseCount() > 0)
 								{
-									list2.Add(list[i]);
+									usableSkillIndexes.Add(otherSkillIndexes[i]);
 									break;
 								}
 							}
 						}
 						else
 						{
-							list2.Add(list[i]);
+							usableSkillIndexes.Add(otherSkillIndexes[i]);
 						}
 					}
-					if (list2.Count == 0)
+					if (usableSkillIndexes.Count == 0)
 					{
-						list2 = list;
+						usableSkillIndexes = otherSkillIndexes;
 					}
-					if (list2.Count > 0)
+					if (usableSkillIndexes.Count > 0)
 					{
-						int num2 = list2[UnityEngine.Random.Range(0, list2.Count)];
-						this.f_helperCharacter.SetRandomActiveSkillIndex(num2);
-						activeSkill = this.f_characters[num2].GetActiveSkill();
+						int randomIndex = usableSkillIndexes[UnityEngine.Random.Range(0, usableSkillIndexes.Count)];
+						this.f_helperCharacter.SetRandomActiveSkillIndex(randomIndex);
+						activeSkill = this.f_characters[randomIndex].GetActiveSkill();
 					}
 					else
 					{
@@ -691,11 +691,11 @@ namespace Evlelia
 					}
 				}
 				Vector3 characterInitPosition = this.f_stage.GetStageConstruct().GetCharacterInitPosition();
-				Vector3 vector = this.f_characters[this.f_actIndex.value].GetPosition();
+				Vector3 targetPosition = this.f_characters[this.f_actIndex.value].GetPosition();
 				if (activeSkill == Define.ActiveSkill.Heal || activeSkill == Define.ActiveSkill.HealHp || activeSkill == Define.ActiveSkill.HealAll)
 				{
-					vector = characterInitPosition;
-					this.f_helperCharacter.Jump(vector.x + 100f, vector.y, -15.5f, BaseCharacter.Direction.Right, 8, false, 0);
+					targetPosition = characterInitPosition;
+					this.f_helperCharacter.Jump(targetPosition.x + 100f, targetPosition.y, -15.5f, BaseCharacter.Direction.Right, 8, false, 0);
 				}
 				else
 				{
@@ -703,41 +703,41 @@ namespace Evlelia
 					{
 					case Define.AttackRange.Single:
 					{
-						float num3 = float.PositiveInfinity;
-						int num4 = 0;
+						float minX = float.PositiveInfinity;
+						int targetIndex = 0;
 						for (int m = 0; m < this.f_enemies.Count; m++)
 						{
-							if (!this.f_enemies[m].IsFainted() && this.f_enemies[m].GetPosition().x < num3)
+							if (!this.f_enemies[m].IsFainted() && this.f_enemies[m].GetPosition().x < minX)
 							{
-								vector = this.f_enemies[m].GetPosition();
-								num3 = vector.x;
-								num4 = m;
+								targetPosition = this.f_enemies[m].GetPosition();
+								minX = targetPosition.x;
+								targetIndex = m;
 							}
 						}
-						this.f_helperTargetIndexes.Add(num4);
+						this.f_helperTargetIndexes.Add(targetIndex);
 						break;
 					}
 					case Define.AttackRange.Multiple:
 					{
 						for (int m = 0; m < Game.HELPER_ATTACK_MULTIPLE_MAX; m++)
 						{
-							float num3 = float.PositiveInfinity;
-							int num5 = -1;
+							float minX = float.PositiveInfinity;
+							int targetIndex = -1;
 							for (int n = 0; n < this.f_enemies.Count; n++)
 							{
-								if (!this.f_enemies[n].IsFainted() && this.f_enemies[n].GetPosition().x < num3 && !this.f_helperTargetIndexes.Contains(n))
+								if (!this.f_enemies[n].IsFainted() && this.f_enemies[n].GetPosition().x < minX && !this.f_helperTargetIndexes.Contains(n))
 								{
 									if (this.f_helperTargetIndexes.Count == 0)
 									{
-										vector = this.f_enemies[n].GetPosition();
+										targetPosition = this.f_enemies[n].GetPosition();
 									}
-									num3 = this.f_enemies[n].GetPosition().x;
-									num5 = n;
+									minX = this.f_enemies[n].GetPosition().x;
+									targetIndex = n;
 								}
 							}
-							if (num5 != -1)
+							if (targetIndex != -1)
 							{
-								this.f_helperTargetIndexes.Add(num5);
+								this.f_helperTargetIndexes.Add(targetIndex);
 							}
 						}
 						if (activeSkill == Define.ActiveSkill.AllPhysicalUp && this.f_helperTargetIndexes.Count < 3)
@@ -752,16 +752,16 @@ namespace Evlelia
 					}
 					case Define.AttackRange.All:
 					{
-						float num3 = float.PositiveInfinity;
+						float minX = float.PositiveInfinity;
 						for (int m = 0; m < this.f_enemies.Count; m++)
 						{
 							if (!this.f_enemies[m].IsFainted())
 							{
 								this.f_helperTargetIndexes.Add(m);
-								if (this.f_enemies[m].GetPosition().x < num3)
+								if (this.f_enemies[m].GetPosition().x < minX)
 								{
-									vector = this.f_enemies[m].GetPosition();
-									num3 = vector.x;
+									targetPosition = this.f_enemies[m].GetPosition();
+									minX = targetPosition.x;
 								}
 							}
 						}
@@ -773,7 +773,7 @@ namespace Evlelia
 				this.f_helperCharacter.DisableHitPointGauge();
 				Vector3 position = this.f_stage.GetStageCamera().GetPosition();
 				float magnification = this.f_stage.GetMagnification();
-				this.f_stage.MoveCamera(vector, 1f, 0, Mathf.InterpolationMode.Linear);
+				this.f_stage.MoveCamera(targetPosition, 1f, 0, Mathf.InterpolationMode.Linear);
 				if (activeSkill == Define.ActiveSkill.Heal || activeSkill == Define.ActiveSkill.HealHp || activeSkill == Define.ActiveSkill.HealAll)
 				{
 					UnityEngine.Camera cameraOfUnityEngine = Work.game.GetStage().GetStageCamera().GetCameraOfUnityEngine();
@@ -785,7 +785,7 @@ namespace Evlelia
 				}
 				this.f_stage.MoveCamera(position, magnification, 0, Mathf.InterpolationMode.Linear);
 				this.f_stage.SetIgnoreLeftLimit();
-				this.f_stage.MoveCamera(vector, 1f, 8, Mathf.InterpolationMode.Linear);
+				this.f_stage.MoveCamera(targetPosition, 1f, 8, Mathf.InterpolationMode.Linear);
 				BaseCharacter.OpenSpeedLine(BaseCharacter.SpeedLineSprite.CloseOption.Auto);
 				return;
 			}
