@@ -6,19 +6,19 @@ namespace Evlelia
 	public partial class GameCharacter : BaseCharacter
 	{
 		private void PlayDogPounce(int time) {
-			int num = ((!this.f_helper) ? 25 : 1);
+			int effectTime = ((!this.f_helper) ? 25 : 1);
 			if (time == 0) {
 				base.PlayMotion(MotionType.CommonNum, false, MotionType.None);
 				this.f_tempActiveSkillIndex = -1;
 				this.f_tempActiveSkillCount = -1;
 				this.f_tempActiveSkillTime = -1;
 				List<Enemy> enemies = Work.game.GetEnemies();
-				float num2 = Mathf.Infinity;
+				float min = Mathf.Infinity;
 				for (int i = 0; i < enemies.Count; i++) {
 					if (!enemies[i].IsFainted()) {
 						float distance = Vector3.Distance(enemies[i].GetPosition(), this.GetPosition());
-						if (distance < num2) {
-							num2 = distance;
+						if (distance < min) {
+							min = distance;
 							this.f_tempActiveSkillIndex = i;
 						}
 					}
@@ -39,7 +39,7 @@ namespace Evlelia
 				}
 				this.FocusStageCamera(this.f_tempActiveSkillPosition, 3, 1f, false);
 			}
-			if (time == num) {
+			if (time == effectTime) {
 				Vector3 position = this.GetPosition();
 				if (this.f_helper) {
 					position.x += 270f;
@@ -48,9 +48,9 @@ namespace Evlelia
 					position.x += 200f;
 				}
 				else {
-					List<Enemy> enemies2 = Work.game.GetEnemies();
-					position.x = enemies2[this.f_tempActiveSkillIndex].GetPosition().x - 170f;
-					position.y = enemies2[this.f_tempActiveSkillIndex].GetPosition().y;
+					List<Enemy> enemies = Work.game.GetEnemies();
+					position.x = enemies[this.f_tempActiveSkillIndex].GetPosition().x - 170f;
+					position.y = enemies[this.f_tempActiveSkillIndex].GetPosition().y;
 				}
 				this.f_skillEffectSprites = new AnimationSprite[1];
 				this.f_skillEffectSprites[0] = base.graphic.AddSprite(typeof(AnimationSprite), this) as AnimationSprite;
@@ -62,7 +62,7 @@ namespace Evlelia
 					this.f_skillEffectSprites[0].SetScale(base.f_sprite.transform.lossyScale);
 				}
 			}
-			else if (this.f_tempActiveSkillTime == -1 && time > num + 5) {
+			else if (this.f_tempActiveSkillTime == -1 && time > effectTime + 5) {
 				if (!this.f_skillEffectSprites[0].IsAnimating()) {
 					this.f_tempActiveSkillTime = time;
 				}
@@ -70,25 +70,25 @@ namespace Evlelia
 			else if (this.f_tempActiveSkillTime != -1) {
 				if (this.f_tempActiveSkillTime + 10 == time) {
 					if (!this.f_helper) {
-						Stage stage2 = Work.game.GetStage();
-						this.FocusStageCamera(this.GetPosition(), 5, stage2.GetSaveMagnification(), true);
+						Stage stage = Work.game.GetStage();
+						this.FocusStageCamera(this.GetPosition(), 5, stage.GetSaveMagnification(), true);
 					}
 				}
 				else if (this.f_tempActiveSkillTime + 25 < time && this.f_tempActiveSkillCount == -1) {
 					this.f_skillFinished = true;
 					if (this.f_helper) {
-						List<Enemy> enemies3 = Work.game.GetEnemies();
+						List<Enemy> enemies = Work.game.GetEnemies();
 						List<int> helperTargetIndexes = Work.game.GetHelperTargetIndexes();
-						for (int i2 = 0; i2 < helperTargetIndexes.Count; i2++) {
-							enemies3[helperTargetIndexes[i2]].SetPositionOffset(0f, 0f, 0f);
+						for (int i = 0; i < helperTargetIndexes.Count; i++) {
+							enemies[helperTargetIndexes[i]].SetPositionOffset(0f, 0f, 0f);
 						}
 						this.SetPositionOffset(0f, 0f, 0f);
 					}
 					else {
-						Stage stage3 = Work.game.GetStage();
-						stage3.ReturnCamera(0, Mathf.InterpolationMode.Linear);
-						stage3.ResetBossEventMode();
-						stage3.ResetIgnoreMoveScale();
+						Stage stage = Work.game.GetStage();
+						stage.ReturnCamera(0, Mathf.InterpolationMode.Linear);
+						stage.ResetBossEventMode();
+						stage.ResetIgnoreMoveScale();
 						if (this.f_tempActiveSkillIndex != -1) {
 							this.FocusStageCamera(this.GetPosition(), 0, 0f, true);
 						}
@@ -96,50 +96,50 @@ namespace Evlelia
 				}
 			}
 			if (this.f_skillEffectSprites != null) {
-				for (int i3 = 0; i3 < this.f_skillEffectSprites.Length; i3++) {
-					if (this.f_skillEffectSprites[i3] != null) {
-						if (this.f_skillEffectSprites[i3].GetAnimationReceiveParam() == 0) {
+				for (int i = 0; i < this.f_skillEffectSprites.Length; i++) {
+					if (this.f_skillEffectSprites[i] != null) {
+						if (this.f_skillEffectSprites[i].GetAnimationReceiveParam() == 0) {
 							base.sound.effect.PlayOneShot(Constant.SE_JUMP, 0, 1f, 1f, 0f);
-							this.f_skillEffectSprites[i3].ResetAnimationReceiveParam();
+							this.f_skillEffectSprites[i].ResetAnimationReceiveParam();
 						}
-						else if (this.f_skillEffectSprites[i3].GetAnimationReceiveParam() >= 1 && this.f_skillEffectSprites[i3].GetAnimationReceiveParam() <= 6) {
-							if (this.f_skillEffectSprites[i3].GetAnimationReceiveParam() == 1) {
+						else if (this.f_skillEffectSprites[i].GetAnimationReceiveParam() >= 1 && this.f_skillEffectSprites[i].GetAnimationReceiveParam() <= 6) {
+							if (this.f_skillEffectSprites[i].GetAnimationReceiveParam() == 1) {
 								this.f_tempActiveSkillCount = 0;
 							}
 							if (this.f_helper) {
-								if (this.f_skillEffectSprites[i3].GetAnimationReceiveParam() == 6) {
+								if (this.f_skillEffectSprites[i].GetAnimationReceiveParam() == 6) {
 									this.f_helperAttacked = true;
 									base.sound.effect.PlayOneShot(base.GetDamageSoundName(false), 0, 1f, 1f, 0f);
 								}
 							}
-							else if (this.f_tempActiveSkillIndex != -1 && this.f_skillEffectSprites[i3].GetAnimationReceiveParam() == 3) {
+							else if (this.f_tempActiveSkillIndex != -1 && this.f_skillEffectSprites[i].GetAnimationReceiveParam() == 3) {
 								Enemy enemy = Work.game.GetEnemies()[this.f_tempActiveSkillIndex];
 								base.DamageEnemy(enemy, null, null, null, false, true, 0, -1);
 								enemy.ResetCameraShakeCount();
 							}
 							base.sound.effect.PlayOneShot(Constant.SE_BITE, 0, 1f, 1f, 0f);
-							this.f_skillEffectSprites[i3].ResetAnimationReceiveParam();
+							this.f_skillEffectSprites[i].ResetAnimationReceiveParam();
 						}
 					}
 				}
 			}
 			if (this.f_tempActiveSkillCount >= 0) {
-				float num3 = 30f * Mathf.Pow(0.944f, this.f_tempActiveSkillCount++);
+				float shakeAmount = 30f * Mathf.Pow(0.944f, this.f_tempActiveSkillCount++);
 				if (this.f_helper) {
-					Vector3 vector = Random.insideUnitSphere * num3;
-					vector.z = 0f;
-					vector *= 0.5f;
-					List<Enemy> enemies4 = Work.game.GetEnemies();
-					List<int> helperTargetIndexes2 = Work.game.GetHelperTargetIndexes();
-					for (int i4 = 0; i4 < helperTargetIndexes2.Count; i4++) {
-						enemies4[helperTargetIndexes2[i4]].SetPositionOffset(vector);
+					Vector3 shakeOffset = Random.insideUnitSphere * shakeAmount;
+					shakeOffset.z = 0f;
+					shakeOffset *= 0.5f;
+					List<Enemy> enemies = Work.game.GetEnemies();
+					List<int> helperTargetIndexes = Work.game.GetHelperTargetIndexes();
+					for (int i = 0; i < helperTargetIndexes.Count; i++) {
+						enemies[helperTargetIndexes[i]].SetPositionOffset(shakeOffset);
 					}
-					this.SetPositionOffset(vector);
-					this.f_skillEffectSprites[0].SetPositionOffset(vector);
+					this.SetPositionOffset(shakeOffset);
+					this.f_skillEffectSprites[0].SetPositionOffset(shakeOffset);
 				}
 				else {
 					float magnification = Work.game.GetStage().GetMagnification();
-					this.MoveStageCamera(this.f_tempActiveSkillPosition + Random.insideUnitSphere * (num3 * magnification), magnification, 0, Mathf.InterpolationMode.Linear, false);
+					this.MoveStageCamera(this.f_tempActiveSkillPosition + Random.insideUnitSphere * (shakeAmount * magnification), magnification, 0, Mathf.InterpolationMode.Linear, false);
 				}
 				if (this.f_tempActiveSkillCount >= 50) {
 					this.f_tempActiveSkillCount = -1;
@@ -172,12 +172,12 @@ namespace Evlelia
 					this.f_tempActiveSkillIndex = int.MaxValue;
 					if (!this.f_helper) {
 						List<Enemy> enemies = Work.game.GetEnemies();
-						float num = Mathf.Infinity;
+						float min = Mathf.Infinity;
 						for (int i = 0; i < enemies.Count; i++) {
 							if (!enemies[i].IsFainted()) {
-								float num2 = Vector3.Distance(enemies[i].GetPosition(), this.GetPosition());
-								if (num2 < num) {
-									num = num2;
+								float distance = Vector3.Distance(enemies[i].GetPosition(), this.GetPosition());
+								if (distance < min) {
+									min = distance;
 									this.f_tempActiveSkillIndex = i;
 								}
 							}
@@ -190,10 +190,10 @@ namespace Evlelia
 				if (parameters != null) {
 					for (int j = 0; j < parameters.Length; j++) {
 						if (!string.IsNullOrEmpty(parameters[j])) {
-							bool flag = false;
+							bool handled = false;
 							switch (parameters[j]) {
 							case "chara_move1":
-								flag = true;
+								handled = true;
 								if (this.f_helper) {
 									Vector3 position = this.f_sprite.GetPosition();
 									this.f_sprite.SetPosition(position.x + 200f, position.y, position.z);
@@ -215,7 +215,7 @@ namespace Evlelia
 								}
 								break;
 							case "attack1":
-								flag = true;
+								handled = true;
 								if (this.f_helper) {
 									this.f_helperAttacked = true;
 									this.AddHelperDamageEffect(0, 0);
@@ -226,10 +226,10 @@ namespace Evlelia
 								}
 								break;
 							case "chara_move2":
-								flag = true;
+								handled = true;
 								if (this.f_helper) {
-									Vector3 position2 = this.f_sprite.GetPosition();
-									this.f_sprite.SetPosition(position2.x - 200f, position2.y, position2.z);
+									Vector3 position = this.f_sprite.GetPosition();
+									this.f_sprite.SetPosition(position.x - 200f, position.y, position.z);
 								}
 								else {
 									Vector3 characterInitPosition = Work.game.GetStage().GetStageConstruct().GetCharacterInitPosition();
@@ -238,25 +238,24 @@ namespace Evlelia
 								}
 								break;
 							case "attack2":
-								flag = true;
+								handled = true;
 								if (!this.f_helper) {
-									int num3 = this.f_tempActiveSkillCount++;
-									if (num3 == 1) {
-										Vector3 position3 = this.GetPosition();
-										float num4 = 400f * this.f_attackRange.value;
-										position3.x -= num4 * 0.5f;
-										position3.y += this.f_info.colliderHeight;
-										base.DamageRange(position3, num4, this.f_info.colliderHeight, base.f_rigidbody.gameObject, this.f_halfCollideSize.y * 0.25f, AttackDirection.Horizontal, true, true, null, null);
+									if (this.f_tempActiveSkillCount++ == 1) {
+										Vector3 rangePosition = this.GetPosition();
+										float rangeWidth = 400f * this.f_attackRange.value;
+										rangePosition.x -= rangeWidth * 0.5f;
+										rangePosition.y += this.f_info.colliderHeight;
+										base.DamageRange(rangePosition, rangeWidth, this.f_info.colliderHeight, base.f_rigidbody.gameObject, this.f_halfCollideSize.y * 0.25f, AttackDirection.Horizontal, true, true, null, null);
 									}
 								}
 								break;
 							case "attack_throw":
-								flag = true;
+								handled = true;
 								if (!this.f_helper) {
-									Stage stage2 = Work.game.GetStage();
-									stage2.ReturnCamera(0, Mathf.InterpolationMode.Linear);
-									stage2.ResetBossEventMode();
-									stage2.ResetIgnoreMoveScale();
+									Stage stage = Work.game.GetStage();
+									stage.ReturnCamera(0, Mathf.InterpolationMode.Linear);
+									stage.ResetBossEventMode();
+									stage.ResetIgnoreMoveScale();
 									this.FocusStageCamera(this.GetPosition(), 0, 0f, true);
 								}
 								this.f_tempActiveSkillEnabled = true;
@@ -269,13 +268,13 @@ namespace Evlelia
 									this.f_skillWeaponSprites[k].SetCheckPrefixName(Enemy.PREFIX_NAME);
 									this.f_skillWeaponSprites[k].SetType(this.f_info.weaponType);
 									this.f_skillWeaponSprites[k].SetRenderTarget(8, true);
-									GameObject gameObject = this.f_skillWeaponSprites[k].GetGameObject(path);
-									gameObject.name = PREFIX_NAME + "weapon_skill_" + k;
-									gameObject.collider.isTrigger = true;
-									gameObject.rigidbody.isKinematic = true;
-									GameObject gameObject2 = this.f_sprite.GetGameObject("null_throw");
+									GameObject weaponObject = this.f_skillWeaponSprites[k].GetGameObject(path);
+									weaponObject.name = PREFIX_NAME + "weapon_skill_" + k;
+									weaponObject.collider.isTrigger = true;
+									weaponObject.rigidbody.isKinematic = true;
+									GameObject throwNull = this.f_sprite.GetGameObject("null_throw");
 									if (this.f_helper) {
-										this.f_skillWeaponSprites[k].SetParentGameObject(gameObject2);
+										this.f_skillWeaponSprites[k].SetParentGameObject(throwNull);
 										this.f_skillWeaponSprites[k].SetScale(1f, 1f, 1f);
 										this.f_skillWeaponSprites[k].SetRenderTarget(PHASE_SKILL_CHARGE, true);
 										this.f_skillWeaponSprites[k].DisableCollider();
@@ -285,15 +284,15 @@ namespace Evlelia
 										this.f_skillWeaponSprites[k].MovePosition(400f, 0f, -1f, 10, Mathf.InterpolationMode.Linear, Mathf.InterpolationLoopType.None, 0);
 									}
 									else {
-										Vector3 vector = gameObject2.transform.position - base.f_sprite.gameObject.transform.position;
+										Vector3 throwPosition = throwNull.transform.position - base.f_sprite.gameObject.transform.position;
 										this.f_skillWeaponSprites[k].SetParentGameObject(base.f_sprite.gameObject);
-										this.f_skillWeaponSprites[k].SetPosition(vector);
-										this.f_skillWeaponSprites[k].MovePosition(vector.x + this.f_skillInfo.activeSkillParams[0], vector.y, -1f, (int)(this.f_skillInfo.activeSkillParams[0] / this.f_weaponInfo.shotSpeed), Mathf.InterpolationMode.Linear, Mathf.InterpolationLoopType.None, 0);
+										this.f_skillWeaponSprites[k].SetPosition(throwPosition);
+										this.f_skillWeaponSprites[k].MovePosition(throwPosition.x + this.f_skillInfo.activeSkillParams[0], throwPosition.y, -1f, (int)(this.f_skillInfo.activeSkillParams[0] / this.f_weaponInfo.shotSpeed), Mathf.InterpolationMode.Linear, Mathf.InterpolationLoopType.None, 0);
 									}
 								}
 								break;
 							}
-							if (flag) {
+							if (handled) {
 								this.f_animPlayer.ResetParameter(parameters[j]);
 							}
 						}
@@ -301,7 +300,7 @@ namespace Evlelia
 				}
 			}
 			if (this.f_tempActiveSkillEnabled) {
-				int num5 = 0;
+				int finishedCount = 0;
 				if (this.f_helper) {
 					if (!this.f_skillWeaponSprites[0].IsShot()) {
 						if (this.f_skillWeaponSprites[0].IsShown()) {
@@ -314,56 +313,56 @@ namespace Evlelia
 						this.f_skillWeaponSprites[0].Hide();
 						BaseCharacter.f_skillCutin.ResetSupportSkillAttacked();
 						this.f_helperAttacked = true;
-						num5++;
+						finishedCount++;
 					}
 				}
 				else {
-					Vector3 vector2 = new Vector3(-Mathf.Infinity, -Mathf.Infinity, 0f);
+					Vector3 cameraPosition = new Vector3(-Mathf.Infinity, -Mathf.Infinity, 0f);
 					for (int m = 0; m < this.f_skillWeaponSprites.Length; m++) {
-						if (this.f_skillWeaponSprites[m].IsShown() && vector2.y < this.f_skillWeaponSprites[m].transform.position.y) {
-							vector2 = this.f_skillWeaponSprites[m].transform.position;
+						if (this.f_skillWeaponSprites[m].IsShown() && cameraPosition.y < this.f_skillWeaponSprites[m].transform.position.y) {
+							cameraPosition = this.f_skillWeaponSprites[m].transform.position;
 						}
 					}
-					if (vector2.x == (0f - Mathf.Infinity)) {
-						vector2 = this.GetPosition();
+					if (cameraPosition.x == (0f - Mathf.Infinity)) {
+						cameraPosition = this.GetPosition();
 					}
-					if (this.f_lastCameraPosition.x < vector2.x) {
-						this.f_lastCameraPosition = vector2;
-						this.FocusStageCamera(vector2, 0, 0f, true);
+					if (this.f_lastCameraPosition.x < cameraPosition.x) {
+						this.f_lastCameraPosition = cameraPosition;
+						this.FocusStageCamera(cameraPosition, 0, 0f, true);
 					}
 					for (int n = 0; n < this.f_skillWeaponSprites.Length; n++) {
 						if (!this.f_skillWeaponSprites[n].IsShot()) {
-							num5++;
+							finishedCount++;
 							this.f_skillWeaponSprites[n].Hide();
 							continue;
 						}
 						List<GameWeaponSprite.CollideInfo> hitCollideInfos = this.f_skillWeaponSprites[n].GetHitCollideInfos();
-						for (int num6 = 0; num6 < hitCollideInfos.Count; num6++) {
-							if (this.f_attackObjects.Contains(hitCollideInfos[num6].collider.gameObject)) {
+						for (int hitIndex = 0; hitIndex < hitCollideInfos.Count; hitIndex++) {
+							if (this.f_attackObjects.Contains(hitCollideInfos[hitIndex].collider.gameObject)) {
 								continue;
 							}
-							if (hitCollideInfos[num6].collider.gameObject.name.StartsWith(Enemy.PREFIX_NAME)) {
-								CollisionEvent component = hitCollideInfos[num6].collider.gameObject.GetComponent<CollisionEvent>();
-								if (component != null) {
-									component.CollideObject(this.f_skillWeaponSprites[n].GetGameObject());
-									this.f_attackObjects.Add(hitCollideInfos[num6].collider.gameObject);
+							if (hitCollideInfos[hitIndex].collider.gameObject.name.StartsWith(Enemy.PREFIX_NAME)) {
+								CollisionEvent enemyCollisionEvent = hitCollideInfos[hitIndex].collider.gameObject.GetComponent<CollisionEvent>();
+								if (enemyCollisionEvent != null) {
+									enemyCollisionEvent.CollideObject(this.f_skillWeaponSprites[n].GetGameObject());
+									this.f_attackObjects.Add(hitCollideInfos[hitIndex].collider.gameObject);
 								}
 								continue;
 							}
-							CollisionEvent component2 = hitCollideInfos[num6].collider.gameObject.GetComponent<CollisionEvent>();
-							if (component2 != null) {
-								component2.CollideObject(this.f_skillWeaponSprites[n].GetGameObject());
-								this.f_attackObjects.Add(hitCollideInfos[num6].collider.gameObject);
+							CollisionEvent collisionEvent = hitCollideInfos[hitIndex].collider.gameObject.GetComponent<CollisionEvent>();
+							if (collisionEvent != null) {
+								collisionEvent.CollideObject(this.f_skillWeaponSprites[n].GetGameObject());
+								this.f_attackObjects.Add(hitCollideInfos[hitIndex].collider.gameObject);
 							}
 							if (this.f_info.weaponProperty == Define.WeaponProperty.Physical && this.f_weaponInfo.damageEffectForced) {
-								Vector2 position = new Vector2(Mathf.Infinity, Mathf.Infinity);
-								Vector3 position2 = this.f_skillWeaponSprites[n].GetPosition();
+								Vector2 effectPosition = new Vector2(Mathf.Infinity, Mathf.Infinity);
+								Vector3 weaponPosition = this.f_skillWeaponSprites[n].GetPosition();
 								RaycastHit hitInfo;
-								if (Physics.Raycast(position2, hitCollideInfos[num6].collider.gameObject.transform.position - position2, out hitInfo)) {
-									position.Set(hitInfo.point.x, hitInfo.point.y);
+								if (Physics.Raycast(weaponPosition, hitCollideInfos[hitIndex].collider.gameObject.transform.position - weaponPosition, out hitInfo)) {
+									effectPosition.Set(hitInfo.point.x, hitInfo.point.y);
 								}
-								if (position.x != Mathf.Infinity) {
-									this.AddDamageEffect(position, Define.WeaponType.Null, this.f_skillWeaponSprites[n]);
+								if (effectPosition.x != Mathf.Infinity) {
+									this.AddDamageEffect(effectPosition, Define.WeaponType.Null, this.f_skillWeaponSprites[n]);
 									if (!string.IsNullOrEmpty(this.f_weaponInfo.targetDamageSoundName)) {
 										base.sound.effect.PlayOneShot(this.f_weaponInfo.targetDamageSoundName, 0, 1f, 1f, 0f);
 									}
@@ -372,7 +371,7 @@ namespace Evlelia
 						}
 					}
 				}
-				if (num5 == this.f_skillWeaponSprites.Length) {
+				if (finishedCount == this.f_skillWeaponSprites.Length) {
 					this.f_skillFinished = true;
 				}
 			}
@@ -401,18 +400,18 @@ namespace Evlelia
 			}
 			else if (time == 7) {
 				base.PlayMotion(MotionType.CommonNum, false, MotionType.None);
-				Vector3 position2 = this.GetPosition();
+				Vector3 position = this.GetPosition();
 				this.f_skillEffectSprites = new AnimationSprite[1];
 				this.f_skillEffectSprites[0] = base.graphic.AddSprite(typeof(AnimationSprite), this) as AnimationSprite;
 				base.SetSkillEffectSprite(0, Data.GetActiveSkillInfo(this.f_skillInfo.activeSkill), this.f_skillInfo.activeSkillEffectNumber, this.f_info.bodyType, 0, "Open");
 				if (this.f_helper) {
 					this.f_skillEffectSprites[0].SetRenderTarget(PHASE_SKILL_CHARGE, true);
-					this.f_skillEffectSprites[0].SetPosition(position2.x, position2.y + 50f, LAYER_SKILL_EFFECT);
+					this.f_skillEffectSprites[0].SetPosition(position.x, position.y + 50f, LAYER_SKILL_EFFECT);
 					this.f_skillEffectSprites[0].SetRotation(base.f_sprite.transform.eulerAngles);
 					this.f_skillEffectSprites[0].SetScale(1f, 1f, 1f);
 				}
 				else {
-					this.f_skillEffectSprites[0].SetPosition(position2.x, position2.y, LAYER_SKILL_EFFECT);
+					this.f_skillEffectSprites[0].SetPosition(position.x, position.y, LAYER_SKILL_EFFECT);
 				}
 			}
 			else if (time > 7) {
@@ -439,10 +438,10 @@ namespace Evlelia
 							base.sound.effect.PlayOneShot(base.GetDamageSoundName(false), 0, 1f, 1f, 0f);
 						}
 						else {
-							Vector3 position3 = this.GetPosition();
-							position3.x -= this.f_halfCollideSize.x;
-							position3.y += 500f;
-							base.DamageRange(position3, 1000f, 675f, base.f_rigidbody.gameObject, 25f, AttackDirection.Horizontal, true, true, null, null);
+							Vector3 rangePosition = this.GetPosition();
+							rangePosition.x -= this.f_halfCollideSize.x;
+							rangePosition.y += 500f;
+							base.DamageRange(rangePosition, 1000f, 675f, base.f_rigidbody.gameObject, 25f, AttackDirection.Horizontal, true, true, null, null);
 						}
 					}
 					if (this.f_tempActiveSkillTime == -1) {
@@ -456,10 +455,10 @@ namespace Evlelia
 						}
 					}
 					else if (this.f_tempActiveSkillTime + 20 == time) {
-						Stage stage2 = Work.game.GetStage();
-						stage2.ReturnCamera(5, Mathf.InterpolationMode.Linear);
-						stage2.ResetBossEventMode();
-						stage2.ResetIgnoreMoveScale();
+						Stage stage = Work.game.GetStage();
+						stage.ReturnCamera(5, Mathf.InterpolationMode.Linear);
+						stage.ResetBossEventMode();
+						stage.ResetIgnoreMoveScale();
 					}
 					else if (this.f_tempActiveSkillTime + 27 < time && !this.IsMotioning(MotionType.CommonNum)) {
 						this.f_skillFinished = true;
