@@ -961,7 +961,7 @@ namespace Evlelia {
 
 				if (!f_attackStarted)
 				{
-					bool flag = false;
+					bool throwing = false;
 					if (f_attackType == Define.AttackType.NORMAL)
 					{
 						string[] parameters = f_animPlayer.GetParameters();
@@ -971,7 +971,7 @@ namespace Evlelia {
 							{
 								if (parameters[i] == PARAM_NAME_ATTACK_THROW)
 								{
-									flag = true;
+									throwing = true;
 									f_animPlayer.ResetParameter(parameters[i]);
 									break;
 								}
@@ -979,8 +979,8 @@ namespace Evlelia {
 						}
 					}
 					else
-						flag = true;
-					if (flag)
+						throwing = true;
+					if (throwing)
 					{
 						f_attackStarted = true;
 						sound.effect.PlayOneShot(Constant.SE_THROW);
@@ -2257,23 +2257,23 @@ namespace Evlelia {
 			{
 				if (GetConfuseTurn() < 0)
 				{
-					bool flag = f_info.activeSkill != Define.ActiveSkill.NONE;
+					bool useSkill = f_info.activeSkill != Define.ActiveSkill.NONE;
 					if (f_info.activeSkill == Define.ActiveSkill.HIT_STOP || f_info.activeSkill == Define.ActiveSkill.ZTORM || f_info.activeSkill == Define.ActiveSkill.ATTACK_CONFUSE)
 					{
-						flag = false;
+						useSkill = false;
 						GameCharacter[] gameCharacters = Work.game.GetCharacters();
 						for (int i = 0; i < gameCharacters.Length; i++)
 						{
 							if (!gameCharacters[i].IsFainted() && gameCharacters[i].IsShot())
 							{
-								flag = true;
+								useSkill = true;
 								break;
 							}
 						}
 					}
 					else if (f_info.activeSkill == Define.ActiveSkill.CLONE)
 					{
-						flag = false;
+						useSkill = false;
 						int faintedCount = 0;
 						for (int i = 0; i < f_skillEnemies.Count; i++)
 						{
@@ -2281,10 +2281,10 @@ namespace Evlelia {
 								faintedCount++;
 						}
 						if (faintedCount == f_skillEnemies.Count)
-							flag = true;
+							useSkill = true;
 					}
 
-					if (flag)
+					if (useSkill)
 					{
 						if (f_info.maxAttackUsed == -1 || f_info.maxAttackUsed > f_numActiveSkill.value)
 						{
@@ -2413,11 +2413,11 @@ namespace Evlelia {
 							vector.y = Mathf.Cos(angle);
 							f_flyVector.Set(vector.x * f_info.flyDistance,
 								((f_info.habitation == Define.TargetHabitation.GROUND) ? Mathf.Abs(vector.y) : vector.y) * f_info.flyDistance, 0.0f);
-							Vector3 vector2 = attackGameCharacter.GetVelocity().normalized;
-							vector2.x = Mathf.Abs(vector2.x) * ((f_damageDirection == Direction.Left) ? -1 : 1) * f_info.flyDistance;
-							vector2.y = ((f_info.habitation == Define.TargetHabitation.GROUND) ? Mathf.Abs(vector2.y) : vector2.y) * f_info.flyDistance;
-							vector.x = (f_flyVector.x + vector2.x) / 2;
-							vector.y = (f_flyVector.y + vector2.y) / 2;
+							Vector3 attackVector = attackGameCharacter.GetVelocity().normalized;
+							attackVector.x = Mathf.Abs(attackVector.x) * ((f_damageDirection == Direction.Left) ? -1 : 1) * f_info.flyDistance;
+							attackVector.y = ((f_info.habitation == Define.TargetHabitation.GROUND) ? Mathf.Abs(attackVector.y) : attackVector.y) * f_info.flyDistance;
+							vector.x = (f_flyVector.x + attackVector.x) / 2;
+							vector.y = (f_flyVector.y + attackVector.y) / 2;
 							angle = Mathf.Atan2(vector.x, vector.y) * Mathf.Rad2Deg;
 							vector.x = Mathf.Sin(angle);
 							vector.y = Mathf.Cos(angle);
@@ -2457,11 +2457,11 @@ namespace Evlelia {
 								vector.y = Mathf.Cos(angle);
 								f_flyVector.Set(vector.x * f_info.flyDistance,
 									((f_info.habitation == Define.TargetHabitation.GROUND) ? Mathf.Abs(vector.y) : vector.y) * f_info.flyDistance, 0.0f);
-								Vector3 vector2 = enemy.GetFlyVector().normalized;
-								vector2.x = Mathf.Abs(vector2.x) * ((f_damageDirection == Direction.Left) ? -1 : 1) * f_info.flyDistance;
-								vector2.y = ((f_info.habitation == Define.TargetHabitation.GROUND) ? Mathf.Abs(vector2.y) : vector2.y) * f_info.flyDistance;
-								vector.x = (f_flyVector.x + vector2.x) / 2;
-								vector.y = (f_flyVector.y + vector2.y) / 2;
+								Vector3 attackVector = enemy.GetFlyVector().normalized;
+								attackVector.x = Mathf.Abs(attackVector.x) * ((f_damageDirection == Direction.Left) ? -1 : 1) * f_info.flyDistance;
+								attackVector.y = ((f_info.habitation == Define.TargetHabitation.GROUND) ? Mathf.Abs(attackVector.y) : attackVector.y) * f_info.flyDistance;
+								vector.x = (f_flyVector.x + attackVector.x) / 2;
+								vector.y = (f_flyVector.y + attackVector.y) / 2;
 								angle = Mathf.Atan2(vector.x, vector.y) * Mathf.Rad2Deg;
 								vector.x = Mathf.Sin(angle);
 								vector.y = Mathf.Cos(angle);
