@@ -1120,10 +1120,10 @@ namespace Evlelia
 			{
 				menuNames[i] = MenuNames[i];
 			}
-			int num = MENU_NUM;
+			int firstSetMenuIndex = MENU_NUM;
             for (int j = 0; j < f_specialTechniqueInfoList.Count; j++)
 			{
-				menuNames[j + num] = SPECIAL_TECHNIQUE_PREFAB_NAME;
+				menuNames[j + firstSetMenuIndex] = SPECIAL_TECHNIQUE_PREFAB_NAME;
 			}
 
             SetData(menuNames
@@ -1136,17 +1136,17 @@ namespace Evlelia
 			//ボトムにあるUIをそろえる
             SetCorrectionMode(GraphicObject.CorrectionMode.Bottom, MENU_BUTTON_BACK);
 
-            GameObject obj = GetGameObject(MENU_UI_BOTTOM, "grid");
+            GameObject gridObject = GetGameObject(MENU_UI_BOTTOM, "grid");
 
-            if (obj != null) {
-                f_defaultUIGrid = obj.GetComponent<UIGrid>();
+            if (gridObject != null) {
+                f_defaultUIGrid = gridObject.GetComponent<UIGrid>();
                 f_defaultUIGrid.enabled = false;
             }
 
-            obj = GetGameObject(MENU_UI_BOTTOM_SET, "grid");
+            gridObject = GetGameObject(MENU_UI_BOTTOM_SET, "grid");
 
-            if (obj != null) {
-                f_combinationUIGrid = obj.GetComponent<UIGrid>();
+            if (gridObject != null) {
+                f_combinationUIGrid = gridObject.GetComponent<UIGrid>();
                 f_combinationUIGrid.enabled = false;
             }
 
@@ -1180,24 +1180,24 @@ namespace Evlelia
 
             for (int i = 0; i < f_specialTechniqueInfoList.Count; i++)
 			{
-				int num2 = i + num;
+				int setMenuIndex = i + firstSetMenuIndex;
 
 				SetButtonSound(
                     SPECIAL_TECHNIQUE_PREFAB_NAME,
                     MenuSprite.ButtonStatus.Decided,
                     string.Empty,
-                    num2
+                    setMenuIndex
 				);
 
-                SetName(GetCardSetName(i), num2, SPECIAL_TECHNIQUE_PREFAB_NAME);
-                SetParent(GetGameObject(MENU_UI_BOTTOM_SET, "grid"), num2);
-                SetPosition(f_combinationUIGrid.cellWidth * i, GetPosition(num2).y, GetPosition(num2).z, num2);
-                SetDepth((GetDepth(MENU_UI_BOTTOM) + 1), num2);
-                SetDepth((GetDepth(num2) + 1), num2, "check");
-                SetDepth((GetDepth(num2) + 1), num2, "transform");
+                SetName(GetCardSetName(i), setMenuIndex, SPECIAL_TECHNIQUE_PREFAB_NAME);
+                SetParent(GetGameObject(MENU_UI_BOTTOM_SET, "grid"), setMenuIndex);
+                SetPosition(f_combinationUIGrid.cellWidth * i, GetPosition(setMenuIndex).y, GetPosition(setMenuIndex).z, setMenuIndex);
+                SetDepth((GetDepth(MENU_UI_BOTTOM) + 1), setMenuIndex);
+                SetDepth((GetDepth(setMenuIndex) + 1), setMenuIndex, "check");
+                SetDepth((GetDepth(setMenuIndex) + 1), setMenuIndex, "transform");
 				
-                Hide(num2);
-                Hide(num2, "textures_chara");
+                Hide(setMenuIndex);
+                Hide(setMenuIndex, "textures_chara");
             }
 
             //エフェクトを置く場所を設定
@@ -1645,23 +1645,23 @@ namespace Evlelia
                 }
                 for (int i = 0; i < f_specialTechniqueInfoList.Count; i++)
                 {
-                    int num = MENU_NUM + i;
+                    int setMenuIndex = MENU_NUM + i;
                     SpecialTechniqueInfo info = f_specialTechniqueInfoList[i];
 
-                    Show(num);
+                    Show(setMenuIndex);
 
-                    SetText(info.name, num, "text_1");
-                    SetText(info.detail, num, "text_2");
+                    SetText(info.name, setMenuIndex, "text_1");
+                    SetText(info.detail, setMenuIndex, "text_2");
                     if (info.type == 0)
                     {
-                        SetSprite("card_set_text_1", num, "index_1");
+                        SetSprite("card_set_text_1", setMenuIndex, "index_1");
                     }
                     else
                     {
-                        SetSprite("card_set_text_2", num, "index_1");
+                        SetSprite("card_set_text_2", setMenuIndex, "index_1");
                     }
 
-					SetDepth(GetDepth(num) + 1, num, "mask");
+					SetDepth(GetDepth(setMenuIndex) + 1, setMenuIndex, "mask");
                 }
                 break;
 			}
@@ -1919,10 +1919,10 @@ namespace Evlelia
             {
                 if (f_panelInfos[i].menuSprite != null)
                 {
-                    GameObject obj = f_panelInfos[i].menuSprite.GetGameObject();
-                    if (obj != null)
+                    GameObject cardObject = f_panelInfos[i].menuSprite.GetGameObject();
+                    if (cardObject != null)
                     {
-                        obj.name = GetCardCharaName(i);
+                        cardObject.name = GetCardCharaName(i);
                     }
                 }
 
@@ -2510,13 +2510,13 @@ namespace Evlelia
             DisableScroll(MENU_UI_BOTTOM, SCROLL_NAME);
             f_editEnable = false;
 
-            GameObject obj = null;
+            GameObject decidedButton = null;
             if (f_decidedButtonIndex > -1)
             {
-                obj = f_menuSprites[f_decidedButtonIndex].GetParts("button", f_decidedButtonName);
+                decidedButton = f_menuSprites[f_decidedButtonIndex].GetParts("button", f_decidedButtonName);
             }
 
-            Work.wipe.WipeOut(obj);
+            Work.wipe.WipeOut(decidedButton);
             Close(0);
         }
 
@@ -2921,12 +2921,12 @@ namespace Evlelia
                 {
                     if (f_editMemberIDs[i] != -1)
                     {
-                        GameObject obj = GetGameObject(MENU_UI_CENTER, "null_chara_" + (i + 1));
+                        GameObject nullChara = GetGameObject(MENU_UI_CENTER, "null_chara_" + (i + 1));
 
-                        if (obj != null)
+                        if (nullChara != null)
                         {
-                            Vector3 nullCharaPosition = obj.transform.position;
-                            Vector3 nullCharaSize = obj.collider.bounds.extents;
+                            Vector3 nullCharaPosition = nullChara.transform.position;
+                            Vector3 nullCharaSize = nullChara.collider.bounds.extents;
 
                             if (position.x < (nullCharaPosition.x + nullCharaSize.x) && position.y < (nullCharaPosition.y + nullCharaSize.y * 2.0f + 50.0f) && position.x > (nullCharaPosition.x - nullCharaSize.x) && position.y > nullCharaPosition.y)
                             {
@@ -3289,11 +3289,11 @@ namespace Evlelia
                     for (int i = 0; i < 3; i++)
                     {
                         Vector2 combinationSetSize = f_menuSprites[MENU_COMBINATION].GetSize("base", "set_" + (i+1)) * 0.5f;
-                        GameObject obj = f_menuSprites[MENU_COMBINATION].GetGameObject("base", "set_" + (i + 1));
-                        if ((obj.transform.position.x - combinationSetSize.x <= position.x) &&
-                            (obj.transform.position.x + combinationSetSize.x >= position.x) &&
-                            (obj.transform.position.y - combinationSetSize.y <= position.y) &&
-                            (obj.transform.position.y + combinationSetSize.y >= position.y))
+                        GameObject combinationSet = f_menuSprites[MENU_COMBINATION].GetGameObject("base", "set_" + (i + 1));
+                        if ((combinationSet.transform.position.x - combinationSetSize.x <= position.x) &&
+                            (combinationSet.transform.position.x + combinationSetSize.x >= position.x) &&
+                            (combinationSet.transform.position.y - combinationSetSize.y <= position.y) &&
+                            (combinationSet.transform.position.y + combinationSetSize.y >= position.y))
                         {
                             setCombination = true;
 
@@ -3614,7 +3614,7 @@ namespace Evlelia
                                 }
                                 check = true;
                                 int max = 0;
-                                int num = 1;
+                                int matchCount = 1;
                                 for (int l = 0; l < infos[i].characterIDs.Length; l++)
                                 {
                                     if (infos[i].characterIDs[l] != 0)
@@ -3637,13 +3637,13 @@ namespace Evlelia
                                                             continue;
                                                         }
                                                     }
-                                                    num++;
+                                                    matchCount++;
                                                 }
                                             }
                                         }
                                     }
                                 }
-                                if (max == num)
+                                if (max == matchCount)
                                 {
                                     CombinationPanelInfo combinationPanel = new CombinationPanelInfo();
                                     combinationPanel.texturePath = "Textures/" + infos[i].filePath;
@@ -4349,13 +4349,13 @@ namespace Evlelia
         //コンビネーション左上アイコン更新
         private void UpdateCombinationIcon(int editIndex)
         {
-            int num = 0;
+            int setCount = 0;
             for (int i = 0; i < 3; i++)
             {
                 SetSprite("technique_set_icon", MENU_UI_BOTTOM, "icon_set_" + (i + 1));
                 if (f_combinationIDs[editIndex, i] != -1)
                 {
-                    SetSprite("technique_set_icon_on", MENU_UI_BOTTOM, "icon_set_" + (++num));
+                    SetSprite("technique_set_icon_on", MENU_UI_BOTTOM, "icon_set_" + (++setCount));
                 }
             }
         }
