@@ -2570,8 +2570,7 @@ namespace Evlelia {
 			{
 				if (f_info.activeSkill != Define.ActiveSkill.NONE && f_skillAttacked)
 				{
-					float power = Data.GetActiveSkillInfo(f_info.activeSkill).power;
-					return power;
+					return Data.GetActiveSkillInfo(f_info.activeSkill).power;
 				}
 			}
 			return 0.0f;
