@@ -108,10 +108,10 @@ namespace Evlelia
 				if (input.touchPanel.GetTouchStatus(0) == TouchPanel.TouchStatus.Ended ||
 					input.touchPanel.GetTouchStatus(0) == TouchPanel.TouchStatus.Canceled)
 				{
-					GameObject obj = f_menuSprites[MENU_CENTER_1].GetScrollCenteredObject("scroll_view", null);
+					GameObject centeredObject = f_menuSprites[MENU_CENTER_1].GetScrollCenteredObject("scroll_view", null);
 					for (int i = 0; i < 5; ++i)
 					{
-						if (GetMenuSprite(MENU_NUM + i).gameObject == obj)
+						if (GetMenuSprite(MENU_NUM + i).gameObject == centeredObject)
 						{
 							int disabledMarginingNum = 0;
 							for (int j = 0; j < i; ++j)
@@ -417,8 +417,7 @@ namespace Evlelia
 						Work.tutorial.CloseFingerLow ();
 					}
 					DisableButton();
-					GameObject obj = f_menuSprites[spriteIndex].GetParts("button", buttonName);
-					Work.wipe.WipeOut(obj);
+					Work.wipe.WipeOut(f_menuSprites[spriteIndex].GetParts("button", buttonName));
 					Close();
 					break;
 				case BUTTON_NAME_DAILY_MISSION:
@@ -736,8 +735,7 @@ namespace Evlelia
 							if (theEvent != null) {
 								Work.decidedAreaID = theEvent.areaID;
 								
-								GameObject obj = f_menuSprites[MENU_BOTTOM].GetParts("button", BUTTON_NAME_EVENT);
-								Work.wipe.WipeOut(obj);
+								Work.wipe.WipeOut(f_menuSprites[MENU_BOTTOM].GetParts("button", BUTTON_NAME_EVENT));
 								Close();
 							} else {
 								f_okDialog = (OKDialog)CreateEvent(typeof(OKDialog));
@@ -941,10 +939,10 @@ namespace Evlelia
 		{
 			if (spriteIndex == MENU_CENTER_1 && f_opened)
 			{
-				GameObject obj = f_menuSprites[MENU_CENTER_1].GetScrollCenteredObject("scroll_view", null);
+				GameObject centeredObject = f_menuSprites[MENU_CENTER_1].GetScrollCenteredObject("scroll_view", null);
 				for(int i = 0 ; i < 5 ; ++i)
 				{
-					if(GetMenuSprite(MENU_NUM + i).gameObject == obj)
+					if(GetMenuSprite(MENU_NUM + i).gameObject == centeredObject)
 					{
 						int disabledMarginingNum = 0;
 						for(int j = 0 ; j < i ; ++j)
@@ -1213,21 +1211,21 @@ namespace Evlelia
 			
 			if(margin != 0)
 			{
-				int flag = isMinus == true ? -1 : 1;
+				int offset = isMinus == true ? -1 : 1;
 				int loopCount = 0;
 				while(loopCount < margin)
 				{
-					if(f_teamIndex + flag < 0)
+					if(f_teamIndex + offset < 0)
 					{
-						flag += 5;
+						offset += 5;
 					}
-					result = (f_teamIndex + flag)%5;
+					result = (f_teamIndex + offset)%5;
 					if(f_teamEnables[result])
 					{
 						++loopCount;
 					}
 					
-					flag = isMinus == true ? flag - 1 : flag + 1;
+					offset = isMinus == true ? offset - 1 : offset + 1;
 				}
 			}
 			else
