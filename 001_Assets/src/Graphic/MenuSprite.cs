@@ -559,11 +559,11 @@ namespace Evlelia
 
 		protected AnimationInfo GetAnimationInfo( string animationObject, string parentName )
 		{
-			bool flag = string.IsNullOrEmpty(parentName);
+			bool anyParent = string.IsNullOrEmpty(parentName);
 
 			foreach (AnimationInfo info in this.f_animationInfos) {
 				if (info.animationObject.name == animationObject) {
-					if (flag == true || (flag == false && Evlelia.Object.FindParentObject(parentName, info.animationObject))) {
+					if (anyParent == true || (anyParent == false && Evlelia.Object.FindParentObject(parentName, info.animationObject))) {
 						return info;
 					}
 				}
@@ -752,11 +752,11 @@ namespace Evlelia
 
 		protected ButtonInfo GetButtonInfo( string buttonName, string parentName )
 		{
-			bool flag = string.IsNullOrEmpty(parentName);
+			bool anyParent = string.IsNullOrEmpty(parentName);
 			
 			foreach (ButtonInfo info in this.f_buttonInfos) {
 				if (info.buttonObject.name == buttonName) {
-					if (flag == true || (flag == false && Evlelia.Object.FindParentObject(parentName, info.buttonObject))) {
+					if (anyParent == true || (anyParent == false && Evlelia.Object.FindParentObject(parentName, info.buttonObject))) {
 						return info;
 					}
 				}
@@ -853,11 +853,11 @@ namespace Evlelia
 
 		protected SliderInfo GetSliderInfo( string sliderName, string parentName)
 		{
-			bool flag = string.IsNullOrEmpty(parentName);
+			bool anyParent = string.IsNullOrEmpty(parentName);
 			
 			foreach (SliderInfo info in this.f_sliderInfos) {
 				if (info.sliderObject.name == sliderName) {
-					if (flag == true || (flag == false && Evlelia.Object.FindParentObject(parentName, info.sliderObject))) {
+					if (anyParent == true || (anyParent == false && Evlelia.Object.FindParentObject(parentName, info.sliderObject))) {
 						return info;
 					}
 				}
@@ -907,11 +907,11 @@ namespace Evlelia
 		
 		protected ScrollInfo GetScrollInfo( string scrollName, string parentName )
 		{
-			bool flag = string.IsNullOrEmpty(parentName);
+			bool anyParent = string.IsNullOrEmpty(parentName);
 			
 			foreach (ScrollInfo info in this.f_scrollInfos) {
 				if (info.scrollObject.name == scrollName) {
-					if (flag == true || (flag == false && Evlelia.Object.FindParentObject(parentName, info.scrollObject))) {
+					if (anyParent == true || (anyParent == false && Evlelia.Object.FindParentObject(parentName, info.scrollObject))) {
 						return info;
 					}
 				}
@@ -977,11 +977,11 @@ namespace Evlelia
 
 		protected NumberInfo GetNumberInfo( string numberName, string parentName )
 		{
-			bool flag = string.IsNullOrEmpty(parentName);
+			bool anyParent = string.IsNullOrEmpty(parentName);
 			
 			foreach (NumberInfo info in this.f_numberInfos) {
 				if (info.numberObject.name == numberName) {
-					if (flag == true || (flag == false && Evlelia.Object.FindParentObject(parentName, info.numberObject))) {
+					if (anyParent == true || (anyParent == false && Evlelia.Object.FindParentObject(parentName, info.numberObject))) {
 						return info;
 					}
 				}
@@ -1014,11 +1014,11 @@ namespace Evlelia
 
 		protected TextInfo GetTextInfo( string textName, string parentName )
 		{
-			bool flag = string.IsNullOrEmpty(parentName);
+			bool anyParent = string.IsNullOrEmpty(parentName);
 			
 			foreach (TextInfo info in this.f_textInfos) {
 				if (info.textObject.name == textName) {
-					if (flag == true || (flag == false && Evlelia.Object.FindParentObject(parentName, info.textObject))) {
+					if (anyParent == true || (anyParent == false && Evlelia.Object.FindParentObject(parentName, info.textObject))) {
 						return info;
 					}
 				}
@@ -1073,11 +1073,11 @@ namespace Evlelia
 		
 		protected PanelInfo GetPanelInfo( string panelName, string parentName )
 		{
-			bool flag = string.IsNullOrEmpty(parentName);
+			bool anyParent = string.IsNullOrEmpty(parentName);
 			
 			foreach (PanelInfo info in this.f_panelInfos) {
 				if (info.panelObject.name == panelName) {
-					if (flag == true || (flag == false && Evlelia.Object.FindParentObject(parentName, info.panelObject))) {
+					if (anyParent == true || (anyParent == false && Evlelia.Object.FindParentObject(parentName, info.panelObject))) {
 						return info;
 					}
 				}
@@ -3130,15 +3130,15 @@ namespace Evlelia
 
 		public GameObject GetScrollCenteredObject()
 		{
-			GameObject obj = null;
+			GameObject centeredObject = null;
 
 			if ( f_scrollInfos != null )
 			{
 				foreach(ScrollInfo scroll_info in this.f_scrollInfos)
 				{
-					obj = GetScrollCenteredObject(scroll_info);
-					if ( obj != null ) {
-						return obj;
+					centeredObject = GetScrollCenteredObject(scroll_info);
+					if ( centeredObject != null ) {
+						return centeredObject;
 					}
 				}
 			}
@@ -3578,7 +3578,7 @@ namespace Evlelia
 			{
 				int index = 0;
 				Vector3 localPosition = Vector3.zero;
-				int digits = (int)Mathf.GetDigitNumber(numberInfo.volume) - 1;
+				int digits = Mathf.GetDigitNumber(numberInfo.volume) - 1;
 				long volume = numberInfo.volume;
 				float width = numberInfo.rightPoint - numberInfo.leftPoint;
 				
