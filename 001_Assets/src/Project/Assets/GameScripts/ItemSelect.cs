@@ -399,7 +399,7 @@ public class ItemSelect : MenuEx
 			if( buttonName.IndexOf(GetItemButtonName(-1)) > -1 )
 			{
 				int index = int.Parse(buttonName.Replace(GetItemButtonName(-1), string.Empty));
-				int num = MENU_NUM + index;
+				int menuIndex = MENU_NUM + index;
 				
 				ItemSelect.Info itemSelectInfo = f_itemInfoList[index];
 				
@@ -419,8 +419,8 @@ public class ItemSelect : MenuEx
 						itemSelectInfo.selected = true;
 						++f_numSelectItems;
 						
-						Show(num, "check");
-						SetAlpha(SELECT_ITEM_ALPHA, num, "textures_item");
+						Show(menuIndex, "check");
+						SetAlpha(SELECT_ITEM_ALPHA, menuIndex, "textures_item");
 			
 						if( f_tutorialFlag )
 						{
@@ -441,8 +441,8 @@ public class ItemSelect : MenuEx
 					itemSelectInfo.selected = false;
 					--f_numSelectItems;
 					
-					Hide(num, "check");
-					SetAlpha(1.0f, num, "textures_item");
+					Hide(menuIndex, "check");
+					SetAlpha(1.0f, menuIndex, "textures_item");
 				}
 				
 				SetNumberValue(3 - f_numSelectItems,  MenuSprite.AlignmentType.Right, false, 2, "number_00_2", "count");
@@ -510,50 +510,50 @@ public class ItemSelect : MenuEx
 		//グリッドを作成
 		for( int i = 0; i < gridNum; ++i )
 		{
-			int num = MENU_NUM + i;
+			int menuIndex = MENU_NUM + i;
 			
 			//名前をつける
 			string name = GetItemButtonName(i);
 			
-			SetName(name, num, ITEM_CARD_NAME);
+			SetName(name, menuIndex, ITEM_CARD_NAME);
 			
 			//親設定
-			SetParent(GetGameObject(MENU_UI_BOTTOM, "grid"), num);
+			SetParent(GetGameObject(MENU_UI_BOTTOM, "grid"), menuIndex);
 			
 			//位置は手動でずらす
-			SetPosition(GRID_WIDTH * i, GetPosition(num).y, GetPosition(num).z, num);
+			SetPosition(GRID_WIDTH * i, GetPosition(menuIndex).y, GetPosition(menuIndex).z, menuIndex);
 			
 			//非表示を切り替え
-			Hide(num, "check");
-			Hide(num, "textures_item");
+			Hide(menuIndex, "check");
+			Hide(menuIndex, "textures_item");
 			
 			//depth設定
-			SetDepth(2, num, "check", null, false);
-			SetDepth(3, num, "transform", null, false);
-			SetDepth(5, num, "price", null, false);
-			SetDepth(11, num, "transform2", null, false);
+			SetDepth(2, menuIndex, "check", null, false);
+			SetDepth(3, menuIndex, "transform", null, false);
+			SetDepth(5, menuIndex, "price", null, false);
+			SetDepth(11, menuIndex, "transform2", null, false);
 			
 			//アイテム詳細の情報を元に表示
 			ItemSelect.Info itemSelectInfo = f_itemInfoList[i];
 			ItemInfo itemInfo = Data.GetItemInfo(itemSelectInfo.ID);
 			
-			SetText(itemInfo.name, num, "text_name");
+			SetText(itemInfo.name, menuIndex, "text_name");
 			
 			string count = Data.GetSystemText(string.Empty + SYSTEM_TEXT_ID_ITEM_NUM) + itemSelectInfo.num;
 			
 			if( itemSelectInfo.num != 0 )
 			{
-				Show(num, "text_count");
-				SetText(count, num, "text_count");
+				Show(menuIndex, "text_count");
+				SetText(count, menuIndex, "text_count");
 				
-				SetNumberValue(itemSelectInfo.price, MenuSprite.AlignmentType.Right, false, num, "number_00_2", "price");
+				SetNumberValue(itemSelectInfo.price, MenuSprite.AlignmentType.Right, false, menuIndex, "number_00_2", "price");
 			}
 			else
 			{
-				Show(num, "text_count");
-				SetText(count, num, "text_count");
+				Show(menuIndex, "text_count");
+				SetText(count, menuIndex, "text_count");
 				
-				SetNumberValue(itemSelectInfo.price, MenuSprite.AlignmentType.Right, false, num, "number_00_2", "price");
+				SetNumberValue(itemSelectInfo.price, MenuSprite.AlignmentType.Right, false, menuIndex, "number_00_2", "price");
 			}
 		}
 			
@@ -634,7 +634,7 @@ public class ItemSelect : MenuEx
 			Work.selectedItemIDs[i] = -1;
 		}
 
-		int num = 0;
+		int selectedCount = 0;
 
 		for( int i = 0; i < f_itemInfoList.Count; ++i )
 		{
@@ -646,8 +646,8 @@ public class ItemSelect : MenuEx
 			}
 	
 			//最大3つしか保持できない
-			Work.selectedItemIDs[num] = itemInfo.ID;
-			++num;
+			Work.selectedItemIDs[selectedCount] = itemInfo.ID;
+			++selectedCount;
 		}
 	}
 
