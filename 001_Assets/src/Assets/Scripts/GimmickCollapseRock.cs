@@ -233,11 +233,11 @@ namespace Evlelia {
 		 * 全部の岩の位置を取得.
 		 */
 		public override Vector3[] GetPositions() {
-			Vector3[] array = new Vector3[f_gameObjects.Count];
+			Vector3[] positions = new Vector3[f_gameObjects.Count];
 			for (int i = 0; i < f_gameObjects.Count; i++) {
-				array[i].Set(f_gameObjects[i].transform.position.x, f_gameObjects[i].transform.position.y, f_gameObjects[i].transform.position.z);
+				positions[i].Set(f_gameObjects[i].transform.position.x, f_gameObjects[i].transform.position.y, f_gameObjects[i].transform.position.z);
 			}
-			return array;
+			return positions;
 		}
 	}
 }

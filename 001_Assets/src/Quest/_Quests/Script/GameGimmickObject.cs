@@ -635,51 +635,51 @@ namespace Evlelia
         protected void CancelMovePosition(int objectIndex = -1)
         {
             if (f_objects != null && objectIndex < f_objects.Length) {
-                GameObject obj = null;
+                GameObject target = null;
                 if (objectIndex == -1) {
-                    obj = gameObject;
+                    target = gameObject;
                     f_positionMoved = false;
                 }
                 else if (objectIndex >= 0) {
-                    obj = f_objects[objectIndex];
+                    target = f_objects[objectIndex];
                     f_positionMoves[objectIndex] = false;
                 }
-                if (obj != null) {
-                    iTween.Stop(obj, "move");
+                if (target != null) {
+                    iTween.Stop(target, "move");
                 }
             }
         }
         protected void CancelMoveRotation(int objectIndex = -1)
         {
             if (f_objects != null && objectIndex < f_objects.Length) {
-                GameObject obj = null;
+                GameObject target = null;
                 if (objectIndex == -1) {
-                    obj = gameObject;
+                    target = gameObject;
                     f_rotateMoved = false;
                 }
                 else if (objectIndex >= 0) {
-                    obj = f_objects[objectIndex];
+                    target = f_objects[objectIndex];
                     f_rotateMoves[objectIndex] = false;
                 }
-                if (obj != null) {
-                    iTween.Stop(obj, "rotate");
+                if (target != null) {
+                    iTween.Stop(target, "rotate");
                 }
             }
         }
         protected void CancelMoveScale(int objectIndex = -1)
         {
             if (f_objects != null && objectIndex < f_objects.Length) {
-                GameObject obj = null;
+                GameObject target = null;
                 if (objectIndex == -1) {
-                    obj = gameObject;
+                    target = gameObject;
                     f_scaleMoved = false;
                 }
                 else if (objectIndex >= 0) {
-                    obj = f_objects[objectIndex];
+                    target = f_objects[objectIndex];
                     f_scaleMoves[objectIndex] = false;
                 }
-                if (obj != null) {
-                    iTween.Stop(obj, "scale");
+                if (target != null) {
+                    iTween.Stop(target, "scale");
                 }
             }
         }
