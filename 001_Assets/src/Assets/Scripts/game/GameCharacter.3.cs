@@ -18,21 +18,21 @@ namespace Evlelia
 			else if ( time == PHASE_SKILL_CHARGE )
 			{
 				PlayMotion( MotionType.Win, true );
-				int				num			= 0;
+				int				revivedCount	= 0;
 				GameCharacter[]	characters	= Work.game.GetCharacters();
-				Dictionary<int,int> dictionary = new Dictionary<int,int>();
+				Dictionary<int,int> recoveryTurns = new Dictionary<int,int>();
 				for ( int i = 0 ; i < characters.Length ; i++ )
 				{
 					if ( characters[i].IsFainted() )
 					{
-						dictionary[i] = characters[i].GetRecoveryTurn();
+						recoveryTurns[i] = characters[i].GetRecoveryTurn();
 					}
 					else
 					{
-						dictionary[i] = 0;
+						recoveryTurns[i] = 0;
 					}
 				}
-				List<KeyValuePair<int,int>>	pairs = new List<KeyValuePair<int,int>>( dictionary );
+				List<KeyValuePair<int,int>>	pairs = new List<KeyValuePair<int,int>>( recoveryTurns );
 				pairs.Sort( ( KeyValuePair<int,int> a, KeyValuePair<int,int> b ) =>
 				{
 					return b.Value - a.Value;
@@ -48,16 +48,16 @@ namespace Evlelia
 					{
 						characters[pair.Key].Recovery( true, pair.Key * 5 );
 						Work.game.GetGameMenu().EnableCharacter( characters[pair.Key].GetUniqueID() );
-						characters[pair.Key].SetPosition( position.x - ( num + ( f_helper ? 1 : 0 ) ) * 150, position.y, -17.0f );
+						characters[pair.Key].SetPosition( position.x - ( revivedCount + ( f_helper ? 1 : 0 ) ) * 150, position.y, -17.0f );
 						f_tempActiveSkillIndexes.Add( pair.Key );
-						if ( ++num >= f_skillInfo.activeSkillParams[0] )
+						if ( ++revivedCount >= f_skillInfo.activeSkillParams[0] )
 						{
 							break;
 						}
 					}
 				}
 			
-				if ( num > 0 )
+				if ( revivedCount > 0 )
 				{
 					Work.game.GetStage().SetBossEventMode();
 					position.x -= 375;
@@ -350,8 +350,8 @@ namespace Evlelia
 						
 						EnablePhysics();
 						ResumePhysics();
-						Vector3	position2	= Work.game.GetStage().GetStageConstruct().GetWallPosition( StageConstruct.WALL_START_NAME );
-						if ( position2.x + 200 < GetPosition().x - f_halfCollideSize.x )
+						Vector3	wallPosition	= Work.game.GetStage().GetStageConstruct().GetWallPosition( StageConstruct.WALL_START_NAME );
+						if ( wallPosition.x + 200 < GetPosition().x - f_halfCollideSize.x )
 						{
 							BoundVelocity( Direction.Left );
 						}
@@ -508,10 +508,10 @@ namespace Evlelia
 			}
 			else if ( f_tempActiveSkillEnabled )
 			{
-				int num = 0;
+				int finishedCount = 0;
 				if ( f_helper )
 				{
-					bool	flag = false;
+					bool	soundPlayed = false;
 					for ( int i = 0 ; i < f_skillWeaponSprites.Length ; i++ )
 					{
 						if ( !f_skillWeaponSprites[i].IsShot() )
@@ -519,15 +519,15 @@ namespace Evlelia
 							if ( f_skillWeaponSprites[i].IsShown() )
 							{
 								AddHelperDamageEffect( i, -1 );
-								if ( !flag )
+								if ( !soundPlayed )
 								{
-									flag = true;
+									soundPlayed = true;
 									sound.effect.PlayOneShot( GetDamageSoundName(), 0, 1.0f, 1.0f, 0.0f );
 								}
 							}
 							f_skillWeaponSprites[i].Hide();
 							f_helperAttacked = true;
-							num++;
+							finishedCount++;
 						}
 					}
 				}
@@ -600,7 +600,7 @@ namespace Evlelia
 						}
 						else
 						{
-							num++;
+							finishedCount++;
 							f_skillWeaponSprites[i].Hide();
 						}
 					}
@@ -610,7 +610,7 @@ namespace Evlelia
 				{
 					AddForceWall();
 				}
-				if ( num == f_skillWeaponSprites.Length )
+				if ( finishedCount == f_skillWeaponSprites.Length )
 				{
 					if ( ( f_attackType == Define.AttackType.Short && f_rigidbody.isKinematic && !IsMotioning( f_weaponInfo.motionType ) ) || ( f_attackType != Define.AttackType.Short || !IsShown() ) )
 					{
@@ -653,11 +653,11 @@ namespace Evlelia
 			}
 			if ( f_helper )
 			{
-				if ( time == (int)( effectTime- 7 ) )
+				if ( time == ( effectTime- 7 ) )
 				{
 					PlayMotion( BaseCharacter.MotionType.Squat );
 				}
-				if ( time == (int)( effectTime- 5 ) )
+				if ( time == ( effectTime- 5 ) )
 				{
 					Vector3			position		= f_sprite.GetPosition();
 					f_sprite.MovePosition( position.x + 250, position.y, position.z, 8 );
@@ -687,10 +687,10 @@ namespace Evlelia
 					Work.game.GetStage().SetIgnoreMoveScale();
 					FocusStageCamera( GetPosition(), 0, 1.0f, false );
 				
-					Vector3			position2		= GetPosition();
-					position2.x -= f_info.colliderWidth * 0.5f;
-					position2.y += f_info.colliderHeight;
-					DamageRange( position2, f_info.colliderWidth * 5.0f * f_attackRange.value, f_info.colliderHeight, f_rigidbody.gameObject, f_halfCollideSize.y * 0.25f, AttackDirection.Horizontal, true, true );
+					Vector3			rangePosition	= GetPosition();
+					rangePosition.x -= f_info.colliderWidth * 0.5f;
+					rangePosition.y += f_info.colliderHeight;
+					DamageRange( rangePosition, f_info.colliderWidth * 5.0f * f_attackRange.value, f_info.colliderHeight, f_rigidbody.gameObject, f_halfCollideSize.y * 0.25f, AttackDirection.Horizontal, true, true );
 					f_skillAttacked = false;
 				}
 			}
