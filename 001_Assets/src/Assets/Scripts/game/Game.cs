@@ -700,31 +700,31 @@ namespace Evlelia
 									if(csv[13] != "NULL")
 									{
 										// stageNo:fix:n/n/n}
-										string[] ccc0 = csv[13].Split(new char[]{ '}' });
-										for(int k = 0; k < ccc0.Length - 1; k++)
+										string[] entries = csv[13].Split(new char[]{ '}' });
+										for(int k = 0; k < entries.Length - 1; k++)
 										{
-											string ccc1 = ccc0[k].Replace("{", string.Empty);
-											int index0 = ccc1.IndexOf(":");
-											int num = int.Parse(ccc1.Substring(0, index0));
-											if(stageInfo.stageNo == num ||
-											   num == -1)
+											string entry = entries[k].Replace("{", string.Empty);
+											int index0 = entry.IndexOf(":");
+											int stageNo = int.Parse(entry.Substring(0, index0));
+											if(stageInfo.stageNo == stageNo ||
+											   stageNo == -1)
 											{
-												int index1 = ccc1.Remove(0, index0+1).IndexOf(":");
-												string[] ccc2;
+												int index1 = entry.Remove(0, index0+1).IndexOf(":");
+												string[] candidateIDs;
 												if(index1 >= 0)
 												{
-													ccc2 = ccc1.Remove(0, (index0+1)+index1+1).Split(new char[]{ '/' });
-													fixes.Add(ccc1.Substring(index0+1, index1).Equals("fix"));
+													candidateIDs = entry.Remove(0, (index0+1)+index1+1).Split(new char[]{ '/' });
+													fixes.Add(entry.Substring(index0+1, index1).Equals("fix"));
 												}
 												else
 												{
-													ccc2 = ccc1.Remove(0, index0+1).Split(new char[]{ '/' });
+													candidateIDs = entry.Remove(0, index0+1).Split(new char[]{ '/' });
 													fixes.Add(false);
 												}
 												
-												int r = UnityEngine.Random.Range(0, ccc2.Length);
+												int r = UnityEngine.Random.Range(0, candidateIDs.Length);
 												
-												enemyIDs.Add(int.Parse(ccc2[r]));
+												enemyIDs.Add(int.Parse(candidateIDs[r]));
 												enemyIndexes.Add(int.Parse(csv[0]));
 												break;
 											}
