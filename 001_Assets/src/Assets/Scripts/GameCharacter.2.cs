@@ -77,10 +77,10 @@ namespace Evlelia
 									else
 									{
 										f_skillWeaponSprites[i2].SetRenderTarget(8, true);
-										GameObject obj = f_skillWeaponSprites[i2].GetGameObject(weaponResourcePath);
-										obj.name = PREFIX_NAME + "weapon_skill_" + i2;
-										obj.collider.isTrigger = true;
-										obj.rigidbody.isKinematic = true;
+										GameObject weaponObject = f_skillWeaponSprites[i2].GetGameObject(weaponResourcePath);
+										weaponObject.name = PREFIX_NAME + "weapon_skill_" + i2;
+										weaponObject.collider.isTrigger = true;
+										weaponObject.rigidbody.isKinematic = true;
 										f_skillWeaponSprites[i2].SetParentGameObject(throwPoint);
 										f_skillWeaponSprites[i2].SetPosition(0, 0, 0);
 									}

@@ -90,10 +90,10 @@ private void PlayRandomActiveSkill(int time) {
 
 								f_skillWeaponSprites[j].SetRenderTarget(8, true);
 
-								GameObject obj = f_skillWeaponSprites[j].GetGameObject(filePath, null);
-								obj.name = PREFIX_NAME + "weapon_skill_" + j;
-								obj.collider.isTrigger = true;
-								obj.rigidbody.isKinematic = true;
+								GameObject weaponObject = f_skillWeaponSprites[j].GetGameObject(filePath, null);
+								weaponObject.name = PREFIX_NAME + "weapon_skill_" + j;
+								weaponObject.collider.isTrigger = true;
+								weaponObject.rigidbody.isKinematic = true;
 
 								if (f_attackType == Define.AttackType.CONTACT) {
 									f_skillWeaponSprites[j].SetParentGameObject(f_sprite.gameObject);

@@ -1118,9 +1118,9 @@ namespace Evlelia
 		/// <returns>The wall position.</returns>
 		public Vector3 GetWallPosition(string wallName)
 		{
-			var obj = GetWallObject(wallName);
-			if( obj == null )	return Vector3.zero;
-			return obj.transform.position;
+			var wallObject = GetWallObject(wallName);
+			if( wallObject == null )	return Vector3.zero;
+			return wallObject.transform.position;
 		}
 
 		/// <summary>

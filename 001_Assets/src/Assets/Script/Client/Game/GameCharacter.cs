@@ -329,8 +329,8 @@ namespace Evlelia
 			string					spritePrefabPath			= "SpritePrefabs/game_chara/chara" + string.Format( "{0:D2}", (int)f_info.bodyType + 1 );
 			f_sprite.SetData( spritePrefabPath );
 			f_sprite.SetRenderTarget( 8, true );
-			GameObject				obj							= f_sprite.GetGameObject( spritePrefabPath );
-			f_animPlayer			= obj.GetComponent<CharaAnimationPlayer>();
+			GameObject				spriteObject				= f_sprite.GetGameObject( spritePrefabPath );
+			f_animPlayer			= spriteObject.GetComponent<CharaAnimationPlayer>();
 			f_animPlayer.Init();
 
 			// 物理演算を当たり判定用の物に付加、判定組み込み

@@ -42,8 +42,8 @@ namespace Evlelia
 								}
 								else
 								{
-									int num = f_helperCharacter.GetActiveSkillEffectNumber() <= 0 ? 0 : f_helperCharacter.GetActiveSkillEffectNumber() - 1;
-									text += (activeSkillInfo.effectTypeNumbers[i] + num);
+									int effectNumberOffset = f_helperCharacter.GetActiveSkillEffectNumber() <= 0 ? 0 : f_helperCharacter.GetActiveSkillEffectNumber() - 1;
+									text += (activeSkillInfo.effectTypeNumbers[i] + effectNumberOffset);
 									resourceLoader.LoadRsPrefab(text + string.Format("{0:D2}", (int)f_helperCharacter.GetBodyType() + 1), null);
 									if (f_helperCharacter.GetBodyType() != Define.BodyType.AA)
 									{
