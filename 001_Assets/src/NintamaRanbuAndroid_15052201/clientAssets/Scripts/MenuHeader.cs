@@ -269,31 +269,31 @@ namespace Evlelia
 				}
 				break;
 			case "YesNoDialog":
-				Button tmp = Button.None;
+				Button shopButton = Button.None;
 				if ( f_yesNoDialog.GetExitCode() == 0 )		// はい
 				{
-					UnityEngine.GameObject obj = f_yesNoDialog.GetDecidedObject();
-					if( obj != null)
+					UnityEngine.GameObject decidedObject = f_yesNoDialog.GetDecidedObject();
+					if( decidedObject != null)
 					{
-						Work.wipe.WipeOut(obj);		// 演出
+						Work.wipe.WipeOut(decidedObject);		// 演出
 					}
 					switch( f_yesNoDialogType )
 					{
 					case YesNoDialogType.ToGoldShop:
-						tmp = Button.ShopGold;
+						shopButton = Button.ShopGold;
 						break;
 	
 					case YesNoDialogType.ToCoinShop:
-						tmp = Button.ShopCoin;
+						shopButton = Button.ShopCoin;
 						break;
 					
 					}
 				}
 				
 				// 外部にボタンイベントを返すかどうか
-				if (tmp != Button.None)
+				if (shopButton != Button.None)
 				{
-					f_decidecButton = tmp;
+					f_decidecButton = shopButton;
 				}
 				else
 				{
@@ -481,16 +481,16 @@ namespace Evlelia
 				if( f_lastUpdateTime > 0 )
 				{
 					string text;
-					string num;
+					string digits;
 
 					text = Data.GetSystemText("105000");
 
-					num = String.Format("{0:D2}" , f_lastUpdateTime / 60 / 60 );
-					text = Data.ReplaceString(text, "hh", num);
-					num = String.Format("{0:D2}" , ( f_lastUpdateTime % 3600 ) / 60 );
-					text = Data.ReplaceString(text, "mm", num);
-					num = String.Format("{0:D2}" , f_lastUpdateTime % 60 );
-					text = Data.ReplaceString(text, "ss", num);
+					digits = String.Format("{0:D2}" , f_lastUpdateTime / 60 / 60 );
+					text = Data.ReplaceString(text, "hh", digits);
+					digits = String.Format("{0:D2}" , ( f_lastUpdateTime % 3600 ) / 60 );
+					text = Data.ReplaceString(text, "mm", digits);
+					digits = String.Format("{0:D2}" , f_lastUpdateTime % 60 );
+					text = Data.ReplaceString(text, "ss", digits);
 
 					SetText(text, 0, "text_stamina", "ui1");
 					SetText(text, 0, "text_stamina", "ui2");
@@ -598,16 +598,16 @@ namespace Evlelia
 				Show(0, "ui2",null);
 				
 				ServerSaveData.ItemStatus itemStatus = Work.serverSaveData.GetItemStatus(Work.eventInfo.itemID);
-				int num = 0;
+				int numShown = 0;
 				if (itemStatus != null) {
-					num = itemStatus.numOfPossession;
+					numShown = itemStatus.numOfPossession;
 				}
 				
 				ItemInfo itemInfo = Data.GetItemInfo (Work.eventInfo.itemID);
-				if (itemInfo != null && itemInfo.maxShown < num) {
-					num = itemInfo.maxShown;
+				if (itemInfo != null && itemInfo.maxShown < numShown) {
+					numShown = itemInfo.maxShown;
 				}
-				SetNumberValue(num, MenuSprite.AlignmentType.Right, false, 0, "number_01_2", "seal");
+				SetNumberValue(numShown, MenuSprite.AlignmentType.Right, false, 0, "number_01_2", "seal");
 			}
 			else {
 				Show(0, "ui1",null);
