@@ -464,8 +464,8 @@ namespace Evlelia
         private void DrawLucusLine()
         {
             Vector3 position = f_guideNullObject.transform.position - f_waveSizeOffset;
-            float num = Mathf.Abs((position - f_lastLocusPosition).magnitude);
-            if (num >= 40)
+            float distance = Mathf.Abs((position - f_lastLocusPosition).magnitude);
+            if (distance >= 40)
             {
                 f_lastLocusPosition = position;
                 f_lastLocusPosition.z = -9.5f;

@@ -215,12 +215,12 @@ public partial class GameCharacter : BaseCharacter
 						}
 					}
 					if (added == false) {
-						NumberSprite num = graphic.AddSprite(typeof(NumberSprite), this) as NumberSprite;
-						num.SetData("MenuPrefabs/game/game_combo_counter");
-						num.SetNumberName("number_00_3");
-						num.Play(BaseCharacter.NumberSprite.Type.Combo, Work.game.GetNumOfBound() + 1, position);
-						num.SetLayer(-f_boundNumberSprites.Count);
-						f_boundNumberSprites.Add(num);
+						NumberSprite comboSprite = graphic.AddSprite(typeof(NumberSprite), this) as NumberSprite;
+						comboSprite.SetData("MenuPrefabs/game/game_combo_counter");
+						comboSprite.SetNumberName("number_00_3");
+						comboSprite.Play(BaseCharacter.NumberSprite.Type.Combo, Work.game.GetNumOfBound() + 1, position);
+						comboSprite.SetLayer(-f_boundNumberSprites.Count);
+						f_boundNumberSprites.Add(comboSprite);
 					}
 					
 					
