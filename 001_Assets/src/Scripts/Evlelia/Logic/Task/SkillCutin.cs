@@ -278,14 +278,14 @@ namespace Evlelia {
 					f_characters[i].DisableCollider();
 					f_characters[i].SetSkillMode(true);
 				}
-				int num = f_targetCharacters.Count;
-				if(num > 5) {
-					num = 5;
+				int numTargets = f_targetCharacters.Count;
+				if(numTargets > 5) {
+					numTargets = 5;
 				}
-				for(int i = 0;i < num;i++) {
+				for(int i = 0;i < numTargets;i++) {
 					f_targetCharacters[i].SetParent(mountParent);
 					Define.ActiveSkill activeSkill = f_characters[0].GetActiveSkill();
-					Vector3 targetPosition = CharacterPositions[num - 1][i];
+					Vector3 targetPosition = CharacterPositions[numTargets - 1][i];
 					if ( activeSkill == Define.ActiveSkill.ASSIST_GUARD_AND_MOVE_EFFECT_SPOT ) targetPosition.x -= 30.0f;
 					targetPosition.x *= scaleValue;
 					if(f_offenseType != OffenseType.Enemy) {
@@ -813,9 +813,9 @@ namespace Evlelia {
 				} else {
 					x = -( ( rect.width * 0.5f ) + 200.0f);
 				}
-				int num = System.Math.Min(f_targetCharacters.Count, CharacterPositions.Length);
-				for(int i = 0;i < num;i++) {
-					Vector3 targetPosition = CharacterPositions[num - 1][i];
+				int numTargets = System.Math.Min(f_targetCharacters.Count, CharacterPositions.Length);
+				for(int i = 0;i < numTargets;i++) {
+					Vector3 targetPosition = CharacterPositions[numTargets - 1][i];
 					if(f_offenseType != OffenseType.Enemy) {
 						Enemy enemy = f_targetCharacters[i] as Enemy;
 						TargetInfo targetInfo = enemy.GetInfo();
