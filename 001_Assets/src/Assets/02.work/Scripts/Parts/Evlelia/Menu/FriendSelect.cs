@@ -1134,8 +1134,7 @@ namespace Evlelia
 				string characterName = helperInfo.name;
 				if (characterName.Length >= 7)
 				{
-					int num = characterName.Length - 5;
-					characterName = characterName.Remove(5, num);
+					characterName = characterName.Remove(5, characterName.Length - 5);
 					characterName += "..";
 				}
 				if (helperInfo.isFriend != 0)
