@@ -313,7 +313,7 @@ namespace Evlelia
 									f_skillWeaponSprites[idx].SetPosition(0f, 0f, -1f);
 									float x = Mathf.Cos(rot)*500f;
 									float y = Mathf.Sin(rot)*500f;
-									f_skillWeaponSprites[idx].MovePosition(x, y, -1.0f, (int)10 , Mathf.InterpolationMode.Linear, Mathf.InterpolationLoopType.None, 0);
+									f_skillWeaponSprites[idx].MovePosition(x, y, -1.0f, 10 , Mathf.InterpolationMode.Linear, Mathf.InterpolationLoopType.None, 0);
 									f_skillWeaponSprites[idx].SetRotation(0f, 0f, rot);
 								}
 								else {

@@ -1349,8 +1349,8 @@ namespace Evlelia
                             f_menuSprites[MENU_HEADER].SetNumberValue(temp + addNum, MenuSprite.AlignmentType.Right, true, "number_00_3", "mode_score1");
 
                             iTween.ScaleTo(target, iTween.Hash(
-                                "x", (int)1,
-                                "y", (int)1,
+                                "x", 1,
+                                "y", 1,
                                 "time", second,
                                 "easetype", iTween.EaseType.easeInQuad,
                                 "oncomplete", (System.Action<object>)((childParam) =>
