@@ -248,8 +248,8 @@ namespace Evlelia
                     }
 
                     // 上部のスクロールリストを選択状態にする
-                    DisableScroll((int)PIVOT_TYPE_ONE, SCROLL_NAME);
-                    SetScrollCenterOnChild(f_backGroundSpriteList[f_selectedBackGroundIndex], SCROLL_NAME, (int)PIVOT_TYPE_ONE);
+                    DisableScroll(PIVOT_TYPE_ONE, SCROLL_NAME);
+                    SetScrollCenterOnChild(f_backGroundSpriteList[f_selectedBackGroundIndex], SCROLL_NAME, PIVOT_TYPE_ONE);
                 }
             }
         }
@@ -379,12 +379,12 @@ namespace Evlelia
             {
                 SetPhase(PHASE_IDLE, false);
                 
-                Hide((int)MENU_UI_TOP, "button_shop_coin");
-                Hide((int)MENU_UI_TOP, "button_shop_gold");
-                Hide((int)MENU_UI_TOP, "coin");
-                Hide((int)MENU_UI_TOP, "gold");
-                Hide((int)MENU_BUTTON_BACK);
-                Hide((int)MENU_BUTTON_LINE_UP);
+                Hide(MENU_UI_TOP, "button_shop_coin");
+                Hide(MENU_UI_TOP, "button_shop_gold");
+                Hide(MENU_UI_TOP, "coin");
+                Hide(MENU_UI_TOP, "gold");
+                Hide(MENU_BUTTON_BACK);
+                Hide(MENU_BUTTON_LINE_UP);
                 
                 OpenResultSkip();
             }
@@ -443,13 +443,13 @@ namespace Evlelia
         protected override void OnCenterStarted(string SCROLL_NAME, int spriteIndex)
         {
             // センター処理開始時
-            DisableScroll((int)PIVOT_TYPE_ONE, SCROLL_NAME);
+            DisableScroll(PIVOT_TYPE_ONE, SCROLL_NAME);
         }
     
         protected override void OnCenterFinished(string SCROLL_NAME, int spriteIndex)
         {
             // スクロールを有効→スクロールをしない時は有効にする必要がない
-            EnableScroll((int)PIVOT_TYPE_ONE, SCROLL_NAME);
+            EnableScroll(PIVOT_TYPE_ONE, SCROLL_NAME);
             SetPhase(PHASE_EVENT, false);
         }
 
@@ -468,15 +468,15 @@ namespace Evlelia
                     Task.DisableBackKey(Task.BackKeyGroup.B);
                     
                     // オブジェクトの非表示
-                    Hide((int)MENU_UI_TOP, "button_shop_coin");
-                    Hide((int)MENU_UI_TOP, "button_shop_gold");
-                    Hide((int)MENU_UI_TOP, "coin");
-                    Hide((int)MENU_UI_TOP, "gold");
-                    Hide((int)MENU_BUTTON_BACK);
-                    Hide((int)MENU_BUTTON_LINE_UP);
-                    Hide((int)MENU_UI_CENTER);
-                    Hide((int)MENU_UI_TOP);
-                    Hide((int)MENU_UI_BOTTOM);
+                    Hide(MENU_UI_TOP, "button_shop_coin");
+                    Hide(MENU_UI_TOP, "button_shop_gold");
+                    Hide(MENU_UI_TOP, "coin");
+                    Hide(MENU_UI_TOP, "gold");
+                    Hide(MENU_BUTTON_BACK);
+                    Hide(MENU_BUTTON_LINE_UP);
+                    Hide(MENU_UI_CENTER);
+                    Hide(MENU_UI_TOP);
+                    Hide(MENU_UI_BOTTOM);
                     Work.home.HideFooter();
 
                     // リストの再編成
@@ -496,8 +496,8 @@ namespace Evlelia
                     break;
                     
                 case "NintamaWebView":
-                    Hide((int)MENU_BUTTON_BACK);
-                    Hide((int)MENU_BUTTON_LINE_UP);
+                    Hide(MENU_BUTTON_BACK);
+                    Hide(MENU_BUTTON_LINE_UP);
                     break;
             }
         }
@@ -526,9 +526,9 @@ namespace Evlelia
                         screeObject.EnableButton(GetButtonGachaNamse(buttonIndex));
                     }
 
-                    Show((int)MENU_UI_TOP);
-                    Show((int)MENU_BUTTON_BACK);
-                    Show((int)MENU_BUTTON_LINE_UP);
+                    Show(MENU_UI_TOP);
+                    Show(MENU_BUTTON_BACK);
+                    Show(MENU_BUTTON_LINE_UP);
                     break;
 
                 case "InputAgeDialog":
@@ -553,9 +553,9 @@ namespace Evlelia
                                 screeObject.EnableButton(GetButtonGachaNamse(buttonIndex));
                             }
 
-                            Show((int)MENU_UI_TOP);
-                            Show((int)MENU_BUTTON_BACK);
-                            Show((int)MENU_BUTTON_LINE_UP);
+                            Show(MENU_UI_TOP);
+                            Show(MENU_BUTTON_BACK);
+                            Show(MENU_BUTTON_LINE_UP);
                             f_selectedAgeLimitButton = false;
                             f_selectedGachaDrawInfo = null;
                             f_moneyType = (Define.GachaMoneyType)(-1);
@@ -599,9 +599,9 @@ namespace Evlelia
                                 screeObject.EnableButton(GetButtonGachaNamse(buttonIndex));
                             }
 
-                            Show((int)MENU_UI_TOP);
-                            Show((int)MENU_BUTTON_BACK);
-                            Show((int)MENU_BUTTON_LINE_UP);
+                            Show(MENU_UI_TOP);
+                            Show(MENU_BUTTON_BACK);
+                            Show(MENU_BUTTON_LINE_UP);
                             break;
 
                         // 1回引く
@@ -701,9 +701,9 @@ namespace Evlelia
 
                     // 背景とフッターを表示
                     Work.home.ShowFooter();
-                    Show((int)MENU_UI_CENTER);
-                    Show((int)MENU_UI_TOP);
-                    Show((int)MENU_UI_BOTTOM);
+                    Show(MENU_UI_CENTER);
+                    Show(MENU_UI_TOP);
+                    Show(MENU_UI_BOTTOM);
 
                     // リザルト画面へ
                     OpenResult();
@@ -798,12 +798,12 @@ namespace Evlelia
                     if (3 != f_townHouseResult.GetExitCode() &&
                         4 != f_townHouseResult.GetExitCode())
                     {
-                        Show((int)MENU_BUTTON_LINE_UP);
-                        Show((int)MENU_BUTTON_BACK);
-                        Show((int)MENU_UI_TOP, "button_shop_coin");
-                        Show((int)MENU_UI_TOP, "button_shop_gold");
-                        Show((int)MENU_UI_TOP, "coin");
-                        Show((int)MENU_UI_TOP, "gold");
+                        Show(MENU_BUTTON_LINE_UP);
+                        Show(MENU_BUTTON_BACK);
+                        Show(MENU_UI_TOP, "button_shop_coin");
+                        Show(MENU_UI_TOP, "button_shop_gold");
+                        Show(MENU_UI_TOP, "coin");
+                        Show(MENU_UI_TOP, "gold");
                     }
                     break;
 
@@ -812,8 +812,8 @@ namespace Evlelia
                     SetPhase(PHASE_EVENT, false);
                     EnableButton();
                     Task.EnableBackKey(Task.BackKeyGroup.B);
-                    Show((int)MENU_BUTTON_BACK);
-                    Show((int)MENU_BUTTON_LINE_UP);
+                    Show(MENU_BUTTON_BACK);
+                    Show(MENU_BUTTON_LINE_UP);
 
                     // ガチャボタンを有効化
                     for (int buttonIndex = 0; buttonIndex < f_gachaSpriteList.Count; buttonIndex++)
@@ -892,9 +892,9 @@ namespace Evlelia
                                         screeObject.EnableButton(GetButtonGachaNamse(buttonIndex));
                                     }
 
-                                    Show((int)MENU_UI_TOP);
-                                    Show((int)MENU_BUTTON_BACK);
-                                    Show((int)MENU_BUTTON_LINE_UP);
+                                    Show(MENU_UI_TOP);
+                                    Show(MENU_BUTTON_BACK);
+                                    Show(MENU_BUTTON_LINE_UP);
                                     break;
                             
                                 case YesNoDialogType.Minor:
@@ -914,9 +914,9 @@ namespace Evlelia
                                         screeObject.EnableButton(GetButtonGachaNamse(buttonIndex));
                                     }
 
-                                    Show((int)MENU_UI_TOP);
-                                    Show((int)MENU_BUTTON_BACK);
-                                    Show((int)MENU_BUTTON_LINE_UP);
+                                    Show(MENU_UI_TOP);
+                                    Show(MENU_BUTTON_BACK);
+                                    Show(MENU_BUTTON_LINE_UP);
                                     break;
                             }
                             break;
@@ -954,9 +954,9 @@ namespace Evlelia
                                 screeObject.EnableButton(GetButtonGachaNamse(buttonIndex));
                             }
 
-                            Show((int)MENU_UI_TOP);
-                            Show((int)MENU_BUTTON_BACK);
-                            Show((int)MENU_BUTTON_LINE_UP);
+                            Show(MENU_UI_TOP);
+                            Show(MENU_BUTTON_BACK);
+                            Show(MENU_BUTTON_LINE_UP);
                             break;
 
                         case ERROR_NOT_INPUT:
@@ -1015,9 +1015,9 @@ namespace Evlelia
                                 screeObject.EnableButton(GetButtonGachaNamse(buttonIndex));
                             }
 
-                            Show((int)MENU_UI_TOP);
-                            Show((int)MENU_BUTTON_BACK);
-                            Show((int)MENU_BUTTON_LINE_UP);
+                            Show(MENU_UI_TOP);
+                            Show(MENU_BUTTON_BACK);
+                            Show(MENU_BUTTON_LINE_UP);
                             break;
                     }
                     break;
@@ -1210,7 +1210,7 @@ namespace Evlelia
                                 // 初回
                                 if (0 == f_menuSprites.Count)
                                 {
-                                    Load((int)MENU_UI_CENTER);
+                                    Load(MENU_UI_CENTER);
                                 }
                                 else
                                 {
@@ -1237,7 +1237,7 @@ namespace Evlelia
                             // 初回
                             if (0 == f_menuSprites.Count)
                             {
-                                Load((int)MENU_UI_CENTER);
+                                Load(MENU_UI_CENTER);
                             }
                             else
                             {
@@ -1670,9 +1670,9 @@ namespace Evlelia
                                     screeObject.EnableButton(GetButtonGachaNamse(buttonIndex));
                                 }
 
-                                Show((int)MENU_UI_TOP);
-                                Show((int)MENU_BUTTON_BACK);
-                                Show((int)MENU_BUTTON_LINE_UP);
+                                Show(MENU_UI_TOP);
+                                Show(MENU_BUTTON_BACK);
+                                Show(MENU_BUTTON_LINE_UP);
                                 break;
                         }
                         break;
@@ -1864,8 +1864,8 @@ namespace Evlelia
                             }
 
                             // 上部のスクロールリストを選択状態にする
-                            DisableScroll((int)PIVOT_TYPE_ONE, SCROLL_NAME);
-                            SetScrollCenterOnChild(f_backGroundSpriteList[f_selectedBackGroundIndex], SCROLL_NAME, (int)PIVOT_TYPE_ONE);
+                            DisableScroll(PIVOT_TYPE_ONE, SCROLL_NAME);
+                            SetScrollCenterOnChild(f_backGroundSpriteList[f_selectedBackGroundIndex], SCROLL_NAME, PIVOT_TYPE_ONE);
                             SetPhase(PHASE_IDLE, false);
                             break;
 
@@ -1882,8 +1882,8 @@ namespace Evlelia
                             }
 
                             // 上部のスクロールリストを選択状態にする
-                            DisableScroll((int)PIVOT_TYPE_ONE, SCROLL_NAME);
-                            SetScrollCenterOnChild(f_backGroundSpriteList[f_selectedBackGroundIndex], SCROLL_NAME, (int)PIVOT_TYPE_ONE);
+                            DisableScroll(PIVOT_TYPE_ONE, SCROLL_NAME);
+                            SetScrollCenterOnChild(f_backGroundSpriteList[f_selectedBackGroundIndex], SCROLL_NAME, PIVOT_TYPE_ONE);
                             SetPhase(PHASE_IDLE, false);
                             break;
                     }
@@ -2067,8 +2067,8 @@ namespace Evlelia
                 SetPosition(0.0f, gridPosition.y, gridPosition.z, MENU_UI_BOTTOM, "grid");
                 
                 // ピポットを移動
-                SetScrollPivot(Sprite.CenterPoint.Center, (int)MENU_UI_BOTTOM, SCROLL_NAME);
-                SetScrollClipOffset(Vector2.zero, (int)MENU_UI_BOTTOM, SCROLL_NAME);
+                SetScrollPivot(Sprite.CenterPoint.Center, MENU_UI_BOTTOM, SCROLL_NAME);
+                SetScrollClipOffset(Vector2.zero, MENU_UI_BOTTOM, SCROLL_NAME);
 
                 // スクロールの座標設定
                 Vector3 scrollPosition = GetPosition(MENU_UI_BOTTOM, SCROLL_NAME);
@@ -2108,9 +2108,9 @@ namespace Evlelia
                 f_bottomScrollEnable = true;
 
                 // 座標を「最初の座標」へ再設定
-                SetPosition(f_gridPosition, (int)MENU_UI_BOTTOM, "grid");
-                SetScrollPivot(Sprite.CenterPoint.Left, (int)MENU_UI_BOTTOM, SCROLL_NAME);
-                SetScrollClipOffset(Vector2.zero, (int)MENU_UI_BOTTOM, SCROLL_NAME);
+                SetPosition(f_gridPosition, MENU_UI_BOTTOM, "grid");
+                SetScrollPivot(Sprite.CenterPoint.Left, MENU_UI_BOTTOM, SCROLL_NAME);
+                SetScrollClipOffset(Vector2.zero, MENU_UI_BOTTOM, SCROLL_NAME);
 
                 // スクロールの座標設定
                 Vector3 scrollPosition = GetPosition(MENU_UI_BOTTOM, SCROLL_NAME);
@@ -2260,17 +2260,17 @@ namespace Evlelia
             // 背景が複数なら左右ボタンを消してはいけない
             if (2 > f_backGroundInfoList.Count)
             {
-                Hide((int)MENU_UI_CENTER, "button_cursor_th_r");
-                Hide((int)MENU_UI_CENTER, "button_cursor_th_l");
+                Hide(MENU_UI_CENTER, "button_cursor_th_r");
+                Hide(MENU_UI_CENTER, "button_cursor_th_l");
             }
             else
             {
-                Show((int)MENU_UI_CENTER, "button_cursor_th_r");
-                Show((int)MENU_UI_CENTER, "button_cursor_th_l");
+                Show(MENU_UI_CENTER, "button_cursor_th_r");
+                Show(MENU_UI_CENTER, "button_cursor_th_l");
             }
 
             // 先頭の背景をセンターに移動
-            SetScrollCenterOnChild(f_backGroundSpriteList[0], SCROLL_NAME, (int)MENU_UI_CENTER);
+            SetScrollCenterOnChild(f_backGroundSpriteList[0], SCROLL_NAME, MENU_UI_CENTER);
         }
 
         private void OpenDialog()
@@ -2832,7 +2832,7 @@ namespace Evlelia
                         // 初回
                         if (0 == f_menuSprites.Count)
                         {
-                            Load((int)MENU_UI_CENTER);
+                            Load(MENU_UI_CENTER);
                         }
                         else
                         {
