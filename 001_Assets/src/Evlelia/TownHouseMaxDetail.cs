@@ -29,7 +29,7 @@ namespace Evlelia {
 			SetDepth(menuDepth + 15, MENU_DETAIL, "transform");
 			SetDepth(menuDepth + 20);
 			for(int i = 0; i < MENU_NUM; i++) {
-				f_animationMenuSprite[i] = (MenuSprite)graphic.AddMenuSprite(typeof(MenuSprite));
+				f_animationMenuSprite[i] = graphic.AddMenuSprite(typeof(MenuSprite));
 				f_animationMenuSprite[i].SetData(AnimationMenuNames[i]);
 				f_animationMenuSprite[i].Hide();
 			}

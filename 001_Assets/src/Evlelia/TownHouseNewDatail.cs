@@ -30,7 +30,7 @@ namespace Evlelia {
 			SetDepth(MENU_DEPTH + 1, MENU_DETAIL, "attack");
 			SetDepth(menuDepth + 20);
 			for(int i = 0; i < MENU_NUM; i++) {
-				f_animationMenuSprite[i] = (MenuSprite)graphic.AddMenuSprite(typeof(MenuSprite));
+				f_animationMenuSprite[i] = graphic.AddMenuSprite(typeof(MenuSprite));
 				f_animationMenuSprite[i].SetData(AnimationMenuNames[i]);
 				f_animationMenuSprite[i].Hide();
 			}

@@ -107,7 +107,7 @@ namespace Evlelia
 			int num = IconFileNames.Length;
 			f_iconSprites = new MenuSprite[num];
 			for (int i = 0; i < num; i++) {
-				f_iconSprites[i] = (MenuSprite)graphic.AddMenuSprite(typeof(MenuSprite));
+				f_iconSprites[i] = graphic.AddMenuSprite(typeof(MenuSprite));
 				f_iconSprites[i].SetData(IconFileNames[i]);
 			}
 		}

@@ -177,7 +177,7 @@ namespace Evlelia
 			{
 				return false;
 			}
-			int code = GetJisOrder((char)character);
+			int code = GetJisOrder(character);
 			return code >= GetJisOrder((char)f_kanjiFirst) && code <= GetJisOrder((char)f_kanjiLast);
 		}
 

@@ -1268,7 +1268,7 @@ namespace Evlelia
 				f_balloonSprites	= new MenuSprite[numBalloons];
 				for( int i = 0; i < numBalloons; i++ )
 				{
-					f_balloonSprites[i] = graphic.AddMenuSprite( typeof( MenuSprite ) ) as MenuSprite;
+					f_balloonSprites[i] = graphic.AddMenuSprite( typeof( MenuSprite ) );
 					f_balloonSprites[i].SetData( "MenuPrefabs/area/ui_guide_story_balloon" );
 				}
 				
@@ -1314,7 +1314,7 @@ namespace Evlelia
 				f_lockIconSprites	= new MenuSprite[numClosedStages];
 				for( int i = 0; i < numClosedStages; i++ )
 				{
-					f_lockIconSprites[i] = graphic.AddMenuSprite( typeof( MenuSprite ) ) as MenuSprite;
+					f_lockIconSprites[i] = graphic.AddMenuSprite( typeof( MenuSprite ) );
 					f_lockIconSprites[i].SetData( "MenuPrefabs/area/ui_guide_key_locked" );
 				}
 				

@@ -317,7 +317,7 @@ namespace Evlelia
 				//--------------------------------------
 				// MenuSpriteを作成.
 				//--------------------------------------
-				f_dropIconSprites[i] = (MenuSprite)graphic.AddMenuSprite(typeof(MenuSprite));
+				f_dropIconSprites[i] = graphic.AddMenuSprite(typeof(MenuSprite));
 				f_dropIconSprites[i].SetParent(grid);		// NGUIの配下にする
 				f_dropIconSprites[i].PlayAnimation("open", true);
 				f_dropIconSprites[i].Hide();
@@ -433,7 +433,7 @@ namespace Evlelia
 		{
 			f_buttonSprites = new MenuSprite[BUTTON_NUM];
 			for (int i = 0 ; i < BUTTON_NUM ; ++ i) {
-				f_buttonSprites[i] = (MenuSprite)graphic.AddMenuSprite(typeof(MenuSprite));
+				f_buttonSprites[i] = graphic.AddMenuSprite(typeof(MenuSprite));
 				f_buttonSprites[i].SetData(ButtonMenuNames[i]);
 				f_buttonSprites[i].SetCorrectionMode(GraphicObject.CorrectionMode.Bottom);
 				f_buttonSprites[i].SetName("button_next");

@@ -332,7 +332,7 @@ namespace Evlelia
 		{
 			f_buttonSprites = new MenuSprite[BUTTON_NUM];
 			for (int i = 0 ; i < BUTTON_NUM ; ++ i) {
-				f_buttonSprites[i] = (MenuSprite)graphic.AddMenuSprite(typeof(MenuSprite));
+				f_buttonSprites[i] = graphic.AddMenuSprite(typeof(MenuSprite));
 				f_buttonSprites[i].SetData(ButtonMenuNames[i]);
 				f_buttonSprites[i].SetCorrectionMode(GraphicObject.CorrectionMode.Bottom);
 				f_buttonSprites[i].SetName("button_next");

@@ -102,7 +102,7 @@ namespace Evlelia
 			f_uiGrid = GetGameObject(MENU_SCROLL, "grid").GetComponent<UIGrid>();
 			f_uiGrid.enabled = false;
 
-			f_scrollBarSprite = (MenuSprite)graphic.AddMenuSprite(typeof(MenuSprite), this);
+			f_scrollBarSprite = graphic.AddMenuSprite(typeof(MenuSprite), this);
 			f_scrollBarSprite.SetData(SCROLL_BAR_FILE_NAME);
 			f_scrollBarSprite.SetPosition(GetPosition(MENU_SCROLL, "null_scroll_bar"));
 			SetScrollBarOfVertical("scroll_view", f_scrollBarSprite.GetGameObject("background"), MENU_SCROLL);
@@ -201,7 +201,7 @@ namespace Evlelia
 		{
 			if (f_panelInfos[index].menuSprite == null)
 			{
-				f_panelInfos[index].menuSprite = (MenuSprite)graphic.AddMenuSprite(typeof(MenuSprite), this);
+				f_panelInfos[index].menuSprite = graphic.AddMenuSprite(typeof(MenuSprite), this);
 				f_panelInfos[index].menuSprite.SetData(PANEL_FILE_NAME);
 				f_panelInfos[index].menuSprite.gameObject.name = "panel_" + index;
 

@@ -744,13 +744,13 @@ namespace Evlelia
 			f_scrollPosition = GetPosition(MENU_UI_CENTER, SCROLL_NAME);
 
 			// 確認ボタン
-			f_batchButtonSprite = (MenuSprite)graphic.AddMenuSprite(typeof(MenuSprite), this);
+			f_batchButtonSprite = graphic.AddMenuSprite(typeof(MenuSprite), this);
 			f_batchButtonSprite.SetData(BUTTON_BATCH_PATH);
 			f_batchButtonSprite.GetGameObject(BUTTON_BATCH_PATH).name = BUTTON_BATCH_NAME;
 			f_batchButtonSprite.SetButtonCallback(OnButtonListenerDecided, BUTTON_BATCH_NAME);
 
 			// スクロールバー
-			f_scrollBarSprite = (MenuSprite)graphic.AddMenuSprite(typeof(MenuSprite), this);
+			f_scrollBarSprite = graphic.AddMenuSprite(typeof(MenuSprite), this);
 			f_scrollBarSprite.SetData(SCROLL_BAR_NAME);
 			f_scrollBarSprite.SetPosition(GetPosition(MENU_UI_CENTER, "null_scroll_bar"));
 			SetScrollBarOfVertical(SCROLL_NAME, f_scrollBarSprite.GetGameObject("background"),MENU_UI_CENTER);
@@ -846,7 +846,7 @@ namespace Evlelia
 		private void CreateMailMenuSprite(int index)
 		{
 			// メールの作成
-			MenuSprite menuSprite = (MenuSprite)graphic.AddMenuSprite(typeof(MenuSprite));
+			MenuSprite menuSprite = graphic.AddMenuSprite(typeof(MenuSprite));
 			menuSprite.SetData(MAIL_NAME);
 			
 			menuSprite.GetGameObject(MAIL_NAME).name = GetMailName(index);
@@ -859,7 +859,7 @@ namespace Evlelia
 			menuSprite.Hide("icon_present");
 			f_mailSpriteList.Add(menuSprite);
 			
-			MenuSprite mailButtonMenuSprite = (MenuSprite)graphic.AddMenuSprite(typeof(MenuSprite));
+			MenuSprite mailButtonMenuSprite = graphic.AddMenuSprite(typeof(MenuSprite));
 			mailButtonMenuSprite.SetData(MAIL_BUTTON_NAME);
 			mailButtonMenuSprite.GetGameObject(MAIL_BUTTON_NAME).name = GetMailButtonName(index);
 			mailButtonMenuSprite.SetParent(f_mailSpriteList[index].GetGameObject("null_button"));
@@ -945,7 +945,7 @@ namespace Evlelia
 		/// <summary>戻るときの終了処理.</summary>
 		private void EndProcessing()
 		{
-			DisableButton((int)MENU_BUTTON_BACK);
+			DisableButton(MENU_BUTTON_BACK);
 			Task.DisableBackKey(BACK_KEY_GROUP);
 			
 			if (f_numMails != 0)
@@ -1553,7 +1553,7 @@ namespace Evlelia
 			{
 				f_mailButtonSpriteList[i].EnableButton();
 			}
-			EnableButton((int)MENU_BUTTON_BACK);
+			EnableButton(MENU_BUTTON_BACK);
 			
 			if (f_numMails == 0)
 			{

@@ -152,7 +152,7 @@ namespace Evlelia
 				case Network.ErrorCode.NGWord:
 					EnableButton();
 					// ヘルプボタン非表示
-					DisableButton((int)InputName.MENU_UI_POP, "button_helper");
+					DisableButton(InputName.MENU_UI_POP, "button_helper");
 					Show(MENU_UI_POP);
 					Show(MENU_NAVI);
 					ShowBase();

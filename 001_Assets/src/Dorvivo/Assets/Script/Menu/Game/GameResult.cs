@@ -661,9 +661,9 @@ namespace Evlelia
 					//次のアイテム取得
 					RewardItem rewardItem = f_rewardItemList[f_dropItemCount];
 					
-					if ((Define.RewardType)rewardItem.type != Define.RewardType.Character)
+					if (rewardItem.type != Define.RewardType.Character)
 					{
-						f_resultMenu.OpenItem(f_dropItemCount, (Define.RewardType)rewardItem.type, rewardItem.ID, rewardItem.num);
+						f_resultMenu.OpenItem(f_dropItemCount, rewardItem.type, rewardItem.ID, rewardItem.num);
 					}
 					
 					f_dropItemCount++;
@@ -693,7 +693,7 @@ namespace Evlelia
 					}
 					
 					//サーバーセーブ
-					switch ((Define.RewardType)rewardItem.type)
+					switch (rewardItem.type)
 					{
 					case Define.RewardType.Item:
 						ServerSaveData.ItemStatus itemStatus = Work.serverSaveData.GetItemStatus(rewardItem.ID);
@@ -824,7 +824,7 @@ namespace Evlelia
 				{
 					for (int i = 0; i <  f_rewardItemList.Count ; i++)
 					{
-						if ((Define.RewardType)f_rewardItemList[i].type == Define.RewardType.Character)
+						if (f_rewardItemList[i].type == Define.RewardType.Character)
 						{
 							SetPhase(PHASE_CHARACTER_GET, false);
 							return;
@@ -1343,9 +1343,9 @@ namespace Evlelia
 				for (int i = 0; i < f_rewardItemList.Count; i ++)
 				{
 					RewardItem rewardItem = f_rewardItemList[i];
-					if ((Define.RewardType)rewardItem.type == Define.RewardType.Character)
+					if (rewardItem.type == Define.RewardType.Character)
 					{
-						f_resultMenu.OpenItem(i, (Define.RewardType)rewardItem.type, rewardItem.ID, rewardItem.num);
+						f_resultMenu.OpenItem(i, rewardItem.type, rewardItem.ID, rewardItem.num);
 					}
 				}
 			}

@@ -1041,8 +1041,8 @@ namespace Evlelia
 
 			// 戻る処理のキャンセルSE情報
 			SetButtonSound(
-				MenuNames[(int)MENU_BUTTON_BACK],
-				MenuSprite.ButtonStatus.Decided, Constant.SE_CANCEL, (int)MENU_BUTTON_BACK);
+				MenuNames[MENU_BUTTON_BACK],
+				MenuSprite.ButtonStatus.Decided, Constant.SE_CANCEL, MENU_BUTTON_BACK);
 
 			Hide(MENU_UI_CENTER, "attack_7");
 			Hide(MENU_UI_CENTER, "attribute_7", "normal");
