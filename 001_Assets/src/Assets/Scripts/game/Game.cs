@@ -825,7 +825,7 @@ namespace Evlelia
 				int gimmickPath = Data.GetAreaInfo(Work.decidedAreaID).gimmickPath;
 				if(gimmickPath == -1)
 				{
-					gimmickPath = (int)(Work.playStageID / 1000);
+					gimmickPath = Work.playStageID / 1000;
 				}
 				resourceLoader.LoadRsPrefab("DependencyPrefabs/game/object/GameObjectTextures_" + gimmickPath);
 			}

@@ -845,7 +845,7 @@ namespace Evlelia
 						if(friends[i].GetHitPoint() < friends[i].GetHitPointMax())
 						{
 							int heal = (int)(friends[i].GetHitPointMax() * (f_skillInfo.activeSkillParams[0] * 0.01f));
-							friends[i].AddHitPoint((int)heal);
+							friends[i].AddHitPoint(heal);
 							healedFriends.Add(friends[i]);
 
 							if(Data.GetVoiceInfoOfGame(friends[i].GetInfo().voiceNoOfGame) != null)
@@ -885,7 +885,7 @@ namespace Evlelia
 				// 回復したキャラにボイスがあれば専用ボイスを流す.
 				if(moveIndices.Count > 0)
 				{
-					Work.voice.game.Play(moveIndices[Random.NextInt(int.MaxValue, 0) % moveIndices.Count], (Voice.Game)(UnityEngine.Random.Range(0, 100) < 50 ? Voice.Game.Heal21 : Voice.Game.Heal22));
+					Work.voice.game.Play(moveIndices[Random.NextInt(int.MaxValue, 0) % moveIndices.Count], UnityEngine.Random.Range(0, 100) < 50 ? Voice.Game.Heal21 : Voice.Game.Heal22);
 				}
 			}
 			else if(time > 30)

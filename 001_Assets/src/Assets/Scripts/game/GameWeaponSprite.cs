@@ -517,7 +517,7 @@ namespace Evlelia
       f_collideInfos.Clear();
       f_time = 0f;
       f_trajectoryType = Define.TrajectoryType.LINE;
-      f_targetTime = (float)(f_targetFrameCount / (float)Application.targetFrameRate);
+      f_targetTime = f_targetFrameCount / (float)Application.targetFrameRate;
       f_startPosition = base.transform.localPosition;
       f_endPosition.Set(x, y, z);
 
@@ -540,10 +540,10 @@ namespace Evlelia
           var tSpriteRenderer = GetSpriteRenderer(part);
           if (tSpriteRenderer != null)
           {
-            var tSpriteList = tSpriteRenderer.GetComponent<SpriteList>() as SpriteList;
+            var tSpriteList = tSpriteRenderer.GetComponent<SpriteList>();
             if (tSpriteList != null)
             {
-              SetSprite(tSpriteList.sprites[(int)UnityEngine.Random.Range(0, tSpriteList.sprites.Length)].name, part);
+              SetSprite(tSpriteList.sprites[UnityEngine.Random.Range(0, tSpriteList.sprites.Length)].name, part);
             }
           }
         }

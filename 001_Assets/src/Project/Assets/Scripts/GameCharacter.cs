@@ -237,7 +237,7 @@ public partial class GameCharacter : BaseCharacter
 	 */
 	public void Fall()
 	{
-		if ((GetPhase() == (int)PHASE_FLY || GetPhase() == (int)PHASE_BOUND)) {
+		if ((GetPhase() == PHASE_FLY || GetPhase() == PHASE_BOUND)) {
 			DisableSkill();
 			SetPhase(PHASE_FALL);
 		}
@@ -386,7 +386,7 @@ public partial class GameCharacter : BaseCharacter
 	
 	public bool IsFly()
 	{
-		if (GetPhase() == (int)PHASE_FLY && GetPhaseTime() > f_cameraZoomTime) {
+		if (GetPhase() == PHASE_FLY && GetPhaseTime() > f_cameraZoomTime) {
 			return true;
 		}
 		return false;
@@ -394,7 +394,7 @@ public partial class GameCharacter : BaseCharacter
 	
 	public bool IsBound()
 	{
-		return GetPhase() == (int)PHASE_BOUND;
+		return GetPhase() == PHASE_BOUND;
 	}
 	
 	
@@ -563,13 +563,13 @@ public partial class GameCharacter : BaseCharacter
 	/** 動いているかどうか */
 	public bool IsMoving()
 	{
-		return GetPhase() == (int)PHASE_FLY || GetPhase() == (int)PHASE_BOUND;
+		return GetPhase() == PHASE_FLY || GetPhase() == PHASE_BOUND;
 	}
 	
 	/** 攻撃中かどうか */
 	public bool IsWeaponAttack()
 	{
-		return GetPhase() == PHASE.ATTACK || GetPhase() == (int)PHASE_SHOT || GetPhase() == PHASE.HELPER;
+		return GetPhase() == PHASE.ATTACK || GetPhase() == PHASE_SHOT || GetPhase() == PHASE.HELPER;
 	}
 	public void ResetWaveDamagePoint()
 	{

@@ -107,8 +107,8 @@ namespace Evlelia
 									
 									Vector2 distance		= (Vector2)(f_focusSprite.gameObject.transform.position + (collideObject.transform.position - f_focusSprite.gameObject.transform.position));
 
-									effectPosition.x		= ( distance.x + (float)f_focusSprite.gameObject.transform.position.x ) / 2;
-									effectPosition.y		= ( distance.y + (float)f_focusSprite.gameObject.transform.position.y ) / 2;
+									effectPosition.x		= ( distance.x + f_focusSprite.gameObject.transform.position.x ) / 2;
+									effectPosition.y		= ( distance.y + f_focusSprite.gameObject.transform.position.y ) / 2;
 									
 									f_damageEffect.Show();
 									f_damageEffect.SetData("AnimPrefabs/game/eff_damage_shock1");
