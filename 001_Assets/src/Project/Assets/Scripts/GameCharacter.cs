@@ -215,12 +215,12 @@ public partial class GameCharacter : BaseCharacter
 						}
 					}
 					if (added == false) {
-						NumberSprite num = graphic.AddSprite(typeof(NumberSprite), this) as NumberSprite;
-						num.SetData("MenuPrefabs/game/game_combo_counter");
-						num.SetNumberName("number_00_3");
-						num.Play(BaseCharacter.NumberSprite.Type.Combo, Work.game.GetNumOfBound() + 1, position);
-						num.SetLayer(-f_boundNumberSprites.Count);
-						f_boundNumberSprites.Add(num);
+						NumberSprite comboSprite = graphic.AddSprite(typeof(NumberSprite), this) as NumberSprite;
+						comboSprite.SetData("MenuPrefabs/game/game_combo_counter");
+						comboSprite.SetNumberName("number_00_3");
+						comboSprite.Play(BaseCharacter.NumberSprite.Type.Combo, Work.game.GetNumOfBound() + 1, position);
+						comboSprite.SetLayer(-f_boundNumberSprites.Count);
+						f_boundNumberSprites.Add(comboSprite);
 					}
 					
 					
@@ -237,7 +237,7 @@ public partial class GameCharacter : BaseCharacter
 	 */
 	public void Fall()
 	{
-		if ((GetPhase() == (int)PHASE_FLY || GetPhase() == (int)PHASE_BOUND)) {
+		if ((GetPhase() == PHASE_FLY || GetPhase() == PHASE_BOUND)) {
 			DisableSkill();
 			SetPhase(PHASE_FALL);
 		}
@@ -386,7 +386,7 @@ public partial class GameCharacter : BaseCharacter
 	
 	public bool IsFly()
 	{
-		if (GetPhase() == (int)PHASE_FLY && GetPhaseTime() > f_cameraZoomTime) {
+		if (GetPhase() == PHASE_FLY && GetPhaseTime() > f_cameraZoomTime) {
 			return true;
 		}
 		return false;
@@ -394,7 +394,7 @@ public partial class GameCharacter : BaseCharacter
 	
 	public bool IsBound()
 	{
-		return GetPhase() == (int)PHASE_BOUND;
+		return GetPhase() == PHASE_BOUND;
 	}
 	
 	
@@ -563,13 +563,13 @@ public partial class GameCharacter : BaseCharacter
 	/** 動いているかどうか */
 	public bool IsMoving()
 	{
-		return GetPhase() == (int)PHASE_FLY || GetPhase() == (int)PHASE_BOUND;
+		return GetPhase() == PHASE_FLY || GetPhase() == PHASE_BOUND;
 	}
 	
 	/** 攻撃中かどうか */
 	public bool IsWeaponAttack()
 	{
-		return GetPhase() == PHASE.ATTACK || GetPhase() == (int)PHASE_SHOT || GetPhase() == PHASE.HELPER;
+		return GetPhase() == PHASE.ATTACK || GetPhase() == PHASE_SHOT || GetPhase() == PHASE.HELPER;
 	}
 	public void ResetWaveDamagePoint()
 	{
