@@ -507,7 +507,7 @@ namespace Evlelia
 			// 影
 			f_shadowSprite = graphic.AddSprite(typeof(AnimationSprite), null) as AnimationSprite;
 			f_shadowSprite.SetData("AnimPrefabs/game/eff_shadow");
-			f_shadowSprite.SetRenderTarget(8, true);
+			f_shadowSprite.SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 			f_shadowSprite.Hide();
 			// エフェクト
 			for (int i = 0; i < f_effectSprites.Length; ++i)
@@ -521,7 +521,7 @@ namespace Evlelia
 			{
 				f_baseSprite = graphic.AddSprite(typeof(PlaneSprite), Work.game) as PlaneSprite;
 				f_baseSprite.SetData(1, 1);
-				f_baseSprite.SetRenderTarget(8, true);
+				f_baseSprite.SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 				f_baseSprite.Hide();
 			}
 			// 高速線
@@ -533,15 +533,15 @@ namespace Evlelia
 			}
 			// 撃破のエフェクト
 			f_effectSprites[EFFECT_DEFEAT].SetData("AnimPrefabs/game/eff_lose");
-			f_effectSprites[EFFECT_DEFEAT].SetRenderTarget(8, true);
+			f_effectSprites[EFFECT_DEFEAT].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 			f_effectSprites[EFFECT_DEFEAT].Hide();
 			// 復活のスモーク
 			f_effectSprites[EFFECT_RECOVERY].SetData("AnimPrefabs/game/eff_smoke3");
-			f_effectSprites[EFFECT_RECOVERY].SetRenderTarget(8, true);
+			f_effectSprites[EFFECT_RECOVERY].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 			f_effectSprites[EFFECT_RECOVERY].Hide();
 			// スモーク
 			f_effectSprites[EFFECT_SMOKE].SetData("AnimPrefabs/game/eff_damage_smoke_upper1");
-			f_effectSprites[EFFECT_SMOKE].SetRenderTarget(8, true);
+			f_effectSprites[EFFECT_SMOKE].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 			f_effectSprites[EFFECT_SMOKE].Hide();
 		}
 
@@ -1201,7 +1201,7 @@ namespace Evlelia
 					f_skillEffectSprites[index].SetData(setName + number);
 				}
 			}
-			f_skillEffectSprites[index].SetRenderTarget(8, true);
+			f_skillEffectSprites[index].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 			f_skillEffectSprites[index].PlayAnimation(animationName);
 		}
 		// スキルのエフェクトスプライトを削除
@@ -1871,7 +1871,7 @@ namespace Evlelia
 				}
 				animSprite.SetData("AnimPrefabs/" + setName);
 			}
-			animSprite.SetRenderTarget(8, true);
+			animSprite.SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 			// ダメージエフェクトのポジション設定
 			if (weaponSprite != null)
 			{
@@ -2156,7 +2156,7 @@ namespace Evlelia
 			}
 			// エフェクト設定
 			f_effectSprites[EFFECT_GUARD].SetData("AnimPrefabs/game_item/item_guard_01");
-			f_effectSprites[EFFECT_GUARD].SetRenderTarget(8, true);
+			f_effectSprites[EFFECT_GUARD].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 			f_effectSprites[EFFECT_GUARD].SetPosition(GetPosition().x, GetPosition().y, LAYER_SKILL_EFFECT);
 			f_effectSprites[EFFECT_GUARD].Show();
 			f_effectSprites[EFFECT_GUARD].PlayAnimation("Open");
@@ -2377,7 +2377,7 @@ namespace Evlelia
 		{
 			if (f_weaponSprite != null)
 			{
-				f_weaponSprite.SetRenderTarget(8, true);
+				f_weaponSprite.SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 				f_weaponSprite.ResetPosition();
 				f_weaponSprite.EnableCollider();
 				f_weaponSprite.Hide();

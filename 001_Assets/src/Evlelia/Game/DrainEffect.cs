@@ -123,7 +123,7 @@ namespace Evlelia
 			{
 				this.f_sprites[ i ] = this.graphic.AddSprite( typeof( StillSprite ), null ) as StillSprite;
 				this.f_sprites[ i ].SetData( "AnimPrefabs/game/eff_drain1" );
-				this.f_sprites[ i ].SetRenderTarget( 8 );
+				this.f_sprites[ i ].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK );
 				this.f_sprites[ i ].Hide();
 			}
 		}
@@ -347,7 +347,7 @@ namespace Evlelia
 				this.f_animationPlaying = true;
 				f_animationSprite = this.graphic.AddSprite( typeof( AnimationSprite ), Work.game ) as AnimationSprite;
 				f_animationSprite.SetData( "AnimPrefabs/game_skill/skill_26101101" );
-				f_animationSprite.SetRenderTarget( 8 );
+				f_animationSprite.SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK );
 				f_animationSprite.SetParentGameObject( character.GetGameObjectOfRigidbody() );
 				f_animationSprite.SetPosition( 0, 0, -11f );
 				f_animationSprite.Show();

@@ -269,7 +269,7 @@ namespace Evlelia
 					if (itemInfoList[i].ability == Define.ItemAbility.RightPassion && !string.IsNullOrEmpty(itemInfoList[i].effectFilePath))
 					{
 						this.f_animationSprites[1].SetData("AnimPrefabs/" + itemInfoList[i].effectFilePath);
-						this.f_animationSprites[1].SetRenderTarget(15, true);
+						this.f_animationSprites[1].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 						this.f_animationSprites[1].SetPosition(0f, 0f, -1f);
 						this.f_animationSprites[1].Show();
 						this.f_animationSprites[1].PlayAnimation("Open");
@@ -405,7 +405,7 @@ namespace Evlelia
 							}
 							Vector3 position = this.f_characters[i].GetPosition();
 							this.f_effectSprites[this.f_effectCount].SetData("AnimPrefabs/" + Data.GetItemInfo(this.f_currentUseItemID.value).effectFilePath);
-							this.f_effectSprites[this.f_effectCount].SetRenderTarget(8, true);
+							this.f_effectSprites[this.f_effectCount].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 							this.f_effectSprites[this.f_effectCount].SetPosition(position.x, position.y, -17f);
 							this.f_effectSprites[this.f_effectCount].Hide();
 							this.f_effectCount++;

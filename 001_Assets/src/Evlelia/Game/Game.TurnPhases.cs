@@ -275,7 +275,7 @@ namespace Evlelia
 						}
 						Vector3 basePosition = f_characters[i].GetPosition();
 						f_effectSprites[i].SetData( "AnimPrefabs/game_skill/skill_26101101" );
-						f_effectSprites[i].SetRenderTarget( 8, true );
+						f_effectSprites[i].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true );
 						f_effectSprites[i].SetPosition( basePosition.x, basePosition.y, -17f );
 						f_effectSprites[i].PlayAnimation( "Open" );
 					}

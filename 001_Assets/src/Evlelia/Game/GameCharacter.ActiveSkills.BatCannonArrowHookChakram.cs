@@ -50,7 +50,7 @@ namespace Evlelia
 								f_effectSprites[0].PlayAnimation("Open");
 								if (f_helper)
 								{
-									f_effectSprites[0].SetRenderTarget(15, true);
+									f_effectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 								}
 
 								f_skillWeaponSprites = new GameWeaponSprite[f_skillInfo.activeSkillParams[0]];
@@ -66,7 +66,7 @@ namespace Evlelia
 									GameObject throwPoint = f_sprite.GetGameObject("null_throw");
 									if (f_helper)
 									{
-										f_skillWeaponSprites[i2].SetRenderTarget(15, true);
+										f_skillWeaponSprites[i2].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 										f_skillWeaponSprites[i2].DisableCollider();
 										f_skillWeaponSprites[i2].ResetPosition();
 										f_skillWeaponSprites[i2].SetSkillMode(true);
@@ -76,7 +76,7 @@ namespace Evlelia
 									}
 									else
 									{
-										f_skillWeaponSprites[i2].SetRenderTarget(8, true);
+										f_skillWeaponSprites[i2].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 										GameObject weaponObject = f_skillWeaponSprites[i2].GetGameObject(weaponResourcePath);
 										weaponObject.name = PREFIX_NAME + "weapon_skill_" + i2;
 										weaponObject.collider.isTrigger = true;
@@ -270,15 +270,15 @@ namespace Evlelia
 				f_skillEffectSprites[2].Hide();
 				if (f_helper)
 				{
-					f_skillEffectSprites[1].SetRenderTarget(15, true);
-					f_skillEffectSprites[2].SetRenderTarget(15, true);
+					f_skillEffectSprites[1].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
+					f_skillEffectSprites[2].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 					f_skillEffectSprites[1].SetScale(1.3f, 1.3f, 1.0f);
 					f_skillEffectSprites[2].SetScale(f_sprite.transform.lossyScale);
 				}
 				else
 				{
-					f_skillEffectSprites[1].SetRenderTarget(8, true);
-					f_skillEffectSprites[2].SetRenderTarget(8, true);
+					f_skillEffectSprites[1].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
+					f_skillEffectSprites[2].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 				}
 			}
 			else if (time > phaseTime)
@@ -410,7 +410,7 @@ namespace Evlelia
 				f_skillEffectSprites[0].SetPosition(0, 0, -1);
 				if (f_helper)
 				{
-					f_skillEffectSprites[0].SetRenderTarget(15, true);
+					f_skillEffectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 					f_skillEffectSprites[0].SetRotation(0, 0, 0);
 					f_skillEffectSprites[0].SetScale(1.0f, 1.0f, 1.0f);
 				}
@@ -553,7 +553,7 @@ namespace Evlelia
 				f_skillEffectSprites[0].SetPosition(0, 0, -1.5f);
 				if (f_helper)
 				{
-					f_skillEffectSprites[0].SetRenderTarget(15, true);
+					f_skillEffectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 					f_skillEffectSprites[0].SetRotation(0, 0, 0);
 					f_skillEffectSprites[0].SetScale(1.0f, 1.0f, 1.0f);
 				}
@@ -637,7 +637,7 @@ namespace Evlelia
 				f_skillEffectSprites[0].SetPosition(0, 0, -1);
 				if (f_helper)
 				{
-					f_skillEffectSprites[0].SetRenderTarget(15, true);
+					f_skillEffectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 					f_skillEffectSprites[0].SetRotation(0, 0, 0);
 					f_skillEffectSprites[0].SetScale(0.8f, 0.8f, 1.0f);
 				}

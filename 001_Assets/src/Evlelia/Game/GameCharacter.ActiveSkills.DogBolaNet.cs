@@ -57,7 +57,7 @@ namespace Evlelia
 				base.SetSkillEffectSprite(0, Data.GetActiveSkillInfo(this.f_skillInfo.activeSkill), this.f_skillInfo.activeSkillEffectNumber, this.f_info.bodyType, 0, "Open");
 				this.f_skillEffectSprites[0].SetPosition(position.x, position.y, LAYER_SKILL_EFFECT);
 				if (this.f_helper) {
-					this.f_skillEffectSprites[0].SetRenderTarget(PHASE_SKILL_CHARGE, true);
+					this.f_skillEffectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 					this.f_skillEffectSprites[0].SetRotation(base.f_sprite.transform.eulerAngles);
 					this.f_skillEffectSprites[0].SetScale(base.f_sprite.transform.lossyScale);
 				}
@@ -161,7 +161,7 @@ namespace Evlelia
 				this.f_skillEffectSprites[0].SetParentGameObject(base.f_rigidbody.gameObject);
 				this.f_skillEffectSprites[0].SetPosition(base.f_sprite.GetPosition("null_eff1"));
 				if (this.f_helper) {
-					this.f_skillEffectSprites[0].SetRenderTarget(PHASE_SKILL_CHARGE, true);
+					this.f_skillEffectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 					this.f_skillEffectSprites[0].SetRotation(0f, 0f, 0f);
 					this.f_skillEffectSprites[0].SetScale(1f, 1f, 1f);
 				}
@@ -267,7 +267,7 @@ namespace Evlelia
 									this.f_skillWeaponSprites[k].SetProperty(Define.WeaponProperty.Entity);
 									this.f_skillWeaponSprites[k].SetCheckPrefixName(Enemy.PREFIX_NAME);
 									this.f_skillWeaponSprites[k].SetType(this.f_info.weaponType);
-									this.f_skillWeaponSprites[k].SetRenderTarget(8, true);
+									this.f_skillWeaponSprites[k].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 									GameObject weaponObject = this.f_skillWeaponSprites[k].GetGameObject(path);
 									weaponObject.name = PREFIX_NAME + "weapon_skill_" + k;
 									weaponObject.collider.isTrigger = true;
@@ -276,7 +276,7 @@ namespace Evlelia
 									if (this.f_helper) {
 										this.f_skillWeaponSprites[k].SetParentGameObject(throwNull);
 										this.f_skillWeaponSprites[k].SetScale(1f, 1f, 1f);
-										this.f_skillWeaponSprites[k].SetRenderTarget(PHASE_SKILL_CHARGE, true);
+										this.f_skillWeaponSprites[k].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 										this.f_skillWeaponSprites[k].DisableCollider();
 										this.f_skillWeaponSprites[k].ResetPosition();
 										this.f_skillWeaponSprites[k].SetSkillMode(true);
@@ -405,7 +405,7 @@ namespace Evlelia
 				this.f_skillEffectSprites[0] = base.graphic.AddSprite(typeof(AnimationSprite), this) as AnimationSprite;
 				base.SetSkillEffectSprite(0, Data.GetActiveSkillInfo(this.f_skillInfo.activeSkill), this.f_skillInfo.activeSkillEffectNumber, this.f_info.bodyType, 0, "Open");
 				if (this.f_helper) {
-					this.f_skillEffectSprites[0].SetRenderTarget(PHASE_SKILL_CHARGE, true);
+					this.f_skillEffectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 					this.f_skillEffectSprites[0].SetPosition(position.x, position.y + 50f, LAYER_SKILL_EFFECT);
 					this.f_skillEffectSprites[0].SetRotation(base.f_sprite.transform.eulerAngles);
 					this.f_skillEffectSprites[0].SetScale(1f, 1f, 1f);

@@ -40,7 +40,7 @@ namespace Evlelia {
 				f_skillEffectSprites[0].SetPosition(0f, 0f, -1f);
 
 				if(f_helper == true) {
-					f_skillEffectSprites[0].SetRenderTarget(PHASE_SKILL_CHARGE);
+					f_skillEffectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT);
 					f_skillEffectSprites[0].SetRotation(0f, 0f, 0f);
 					f_skillEffectSprites[0].SetScale(1f, 1f, 1f);
 				}
@@ -197,7 +197,7 @@ namespace Evlelia {
 
 				//応援の場合は前面に出す
 				if(f_helper == true) {
-					f_skillEffectSprites[0].SetRenderTarget(PHASE_SKILL_CHARGE);
+					f_skillEffectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT);
 					f_skillEffectSprites[0].SetRotation(0f, 0f, 0f);
 					f_skillEffectSprites[0].SetScale(1f, 1f, 1f);
 				}
@@ -246,7 +246,7 @@ namespace Evlelia {
 
 								//応援の場合は前面に出す
 								if(f_helper == true) {
-									f_skillEffectSprites[enemies_count + 1].SetRenderTarget(PHASE_SKILL_CHARGE);
+									f_skillEffectSprites[enemies_count + 1].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT);
 									f_skillEffectSprites[enemies_count + 1].SetRotation(0f, 0f, 0f);
 								}
 
@@ -408,7 +408,7 @@ namespace Evlelia {
 				f_skillEffectSprites[0].SetPosition(0f, 0f, -1f);
 
 				if(f_helper == true) {
-					f_skillEffectSprites[0].SetRenderTarget(PHASE_SKILL_CHARGE);
+					f_skillEffectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT);
 					f_skillEffectSprites[0].SetRotation(0f, 0f, 0f);
 					f_skillEffectSprites[0].SetScale(1f, 1f, 1f);
 
@@ -486,7 +486,7 @@ namespace Evlelia {
 
 						//位置の計算は応援と本体で異なる
 						if(f_helper == true) {
-							f_skillEffectSprites[1].SetRenderTarget(PHASE_SKILL_CHARGE);
+							f_skillEffectSprites[1].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT);
 							f_skillEffectSprites[1].SetPosition(0f, -150f, -1f);
 							f_skillEffectSprites[1].SetRotation(0f, 0f, 0f);
 							f_skillEffectSprites[1].SetScale(1f, 1f, 1f);
@@ -643,7 +643,7 @@ namespace Evlelia {
 				f_skillEffectSprites[0].SetPosition(0f, 0f, -1f);
 
 				if(f_helper == true) {
-					f_skillEffectSprites[0].SetRenderTarget(PHASE_SKILL_CHARGE);
+					f_skillEffectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT);
 					f_skillEffectSprites[0].SetRotation(0f, 0f, 0f);
 					f_skillEffectSprites[0].SetScale(1f, 1f, 1f);
 				}

@@ -58,7 +58,7 @@ private void PlayRandomActiveSkill(int time) {
 						f_effectSprites[0].Show();
 						f_effectSprites[0].PlayAnimation("Open");
 						if (f_helper == true) {
-							f_effectSprites[0].SetRenderTarget(PHASE_SKILL_CHARGE, true);
+							f_effectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 						}
 
 
@@ -79,7 +79,7 @@ private void PlayRandomActiveSkill(int time) {
 							// 助っ人
 							if (f_helper == true) {
 
-								f_skillWeaponSprites[j].SetRenderTarget(PHASE_SKILL_CHARGE, true);
+								f_skillWeaponSprites[j].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 								f_skillWeaponSprites[j].DisableCollider();
 								f_skillWeaponSprites[j].ResetPosition();
 								f_skillWeaponSprites[j].SetSkillMode(true);
@@ -88,7 +88,7 @@ private void PlayRandomActiveSkill(int time) {
 								f_skillWeaponSprites[j].SetRotation(0, 0, f_sprite.transform.eulerAngles.z);
 							} else {
 
-								f_skillWeaponSprites[j].SetRenderTarget(8, true);
+								f_skillWeaponSprites[j].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 
 								GameObject weaponObject = f_skillWeaponSprites[j].GetGameObject(filePath, null);
 								weaponObject.name = PREFIX_NAME + "weapon_skill_" + j;
@@ -371,7 +371,7 @@ private void PlayRandomActiveSkill(int time) {
 
 			// 助っ人モード
 			if (f_helper == true) {
-				f_skillEffectSprites[0].SetRenderTarget(PHASE_SKILL_CHARGE, true);
+				f_skillEffectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 				f_skillEffectSprites[0].SetRotation(0, 0, 0);
 				f_skillEffectSprites[0].SetScale(f_sprite.transform.lossyScale);
 			}
@@ -429,7 +429,7 @@ private void PlayRandomActiveSkill(int time) {
 					characters[f_randomActiveSkillIndex].GetActiveSkill() != Define.ActiveSkill.CHARGE_ATTACK1
 					) {
 
-					f_randomCharacter.SetRenderTarget(PHASE_SKILL_CHARGE);
+					f_randomCharacter.SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT);
 					f_randomCharacter.SetParent(f_sprite.gameObject.transform.parent.gameObject);
 					f_randomCharacter.SetPosition(f_sprite.GetPosition());
 					f_randomCharacter.SetScale(f_sprite.GetScale());

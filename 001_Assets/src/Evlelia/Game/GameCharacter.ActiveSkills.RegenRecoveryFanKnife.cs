@@ -28,7 +28,7 @@ public partial class GameCharacter : BaseCharacter
                 f_skillEffectSprites[0] = graphic.AddSprite(typeof(AnimationSprite), this) as AnimationSprite;
                 SetSkillEffectSprite(0, Data.GetActiveSkillInfo(f_skillInfo.activeSkill), f_skillInfo.activeSkillEffectNumber, f_info.bodyType, 0, "Open");
                 f_skillEffectSprites[0].SetPosition(0.0f, 0.0f, -10.0f);
-                f_skillEffectSprites[0].SetRenderTarget(PHASE_SKILL_CHARGE);
+                f_skillEffectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT);
                 f_skillEffectSprites[0].SetRotation(f_sprite.transform.eulerAngles);
                 f_skillEffectSprites[0].SetScale(f_sprite.transform.lossyScale);
             }
@@ -77,7 +77,7 @@ public partial class GameCharacter : BaseCharacter
                     f_skillEffectSprites[0].SetPosition(position.x + 200.0f, position.y, position.z - 5.0f);
                     f_skillEffectSprites[0].SetRotation(f_sprite.transform.eulerAngles);
                     f_skillEffectSprites[0].SetScale(f_sprite.transform.lossyScale);
-                    f_skillEffectSprites[0].SetRenderTarget(PHASE_SKILL_CHARGE);
+                    f_skillEffectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT);
                 
                     sound.effect.PlayOneShot(Constant.SE_ITEMDROP);
                 }
@@ -103,7 +103,7 @@ public partial class GameCharacter : BaseCharacter
                     f_skillEffectSprites[1].SetPosition(position.x, position.y, position.z - 5.0f);
                     f_skillEffectSprites[1].SetRotation(f_sprite.transform.eulerAngles);
                     f_skillEffectSprites[1].SetScale(f_sprite.transform.lossyScale);
-                    f_skillEffectSprites[1].SetRenderTarget(PHASE_SKILL_CHARGE);
+                    f_skillEffectSprites[1].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT);
                     string path = "AnimPrefabs/" + data.effectPrefixPaths[2];
                     if(data.effectTypeNumbers[2] != -1)
                         path += data.effectTypeNumbers[2] +
@@ -549,7 +549,7 @@ public partial class GameCharacter : BaseCharacter
 
             if(f_helper)
             {
-                f_skillEffectSprites[0].SetRenderTarget(PHASE_SKILL_CHARGE);
+                f_skillEffectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT);
                 f_skillEffectSprites[0].SetRotation(0.0f, 0.0f, 0.0f);
                 f_skillEffectSprites[0].SetScale(1.3f, 1.3f, 1.0f);
             }
@@ -642,7 +642,7 @@ public partial class GameCharacter : BaseCharacter
 
             if(f_helper)
             {
-                f_skillEffectSprites[0].SetRenderTarget(PHASE_SKILL_CHARGE);
+                f_skillEffectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT);
                 f_skillEffectSprites[0].SetRotation(0.0f, 0.0f, 0.0f);
                 f_skillEffectSprites[0].SetScale(f_sprite.transform.lossyScale);
             }

@@ -208,7 +208,7 @@ namespace Evlelia
 				f_skillEffectSprites[0].SetPosition( 0, 0, LAYER_SKILL_EFFECT );
 				if ( f_helper )
 				{
-					f_skillEffectSprites[0].SetRenderTarget( 15 );
+					f_skillEffectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT );
 					f_skillEffectSprites[0].SetRotation( 0, 0, 0 );
 					f_skillEffectSprites[0].SetScale( 1, 1, 1 );
 				}
@@ -375,7 +375,7 @@ namespace Evlelia
 					f_effectSprites[0].PlayAnimation( "Open" );
 					if ( f_helper )
 					{
-						f_effectSprites[0].SetRenderTarget( 15 );
+						f_effectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT );
 					}
 				}
 			
@@ -393,7 +393,7 @@ namespace Evlelia
 
 					if ( f_helper )
 					{
-						f_skillWeaponSprites[i].SetRenderTarget( 15 );
+						f_skillWeaponSprites[i].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT );
 						f_skillWeaponSprites[i].DisableCollider();
 						f_skillWeaponSprites[i].ResetPosition();
 						f_skillWeaponSprites[i].SetSkillMode();
@@ -403,7 +403,7 @@ namespace Evlelia
 					}
 					else
 					{
-						f_skillWeaponSprites[i].SetRenderTarget( 8 );
+						f_skillWeaponSprites[i].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK );
 						GameObject	game = f_skillWeaponSprites[i].GetGameObject( filePath );
 						game.name = PREFIX_NAME + "weapon_skill_" + i;
 						game.collider.isTrigger = true;
@@ -673,7 +673,7 @@ namespace Evlelia
 				f_skillEffectSprites[0].SetPosition( position.x, position.y, position.z - 1 );
 				if ( f_helper )
 				{
-					f_skillEffectSprites[0].SetRenderTarget( 15 );
+					f_skillEffectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT );
 					f_skillEffectSprites[0].SetRotation( 0, 0, 0 );
 					f_skillEffectSprites[0].SetScale( f_sprite.transform.lossyScale );
 					f_helperAttacked = true;

@@ -39,7 +39,7 @@ namespace Evlelia
 			    f_skillEffect.SetCharacter(this);
 
 				if(f_helper){
-					f_skillEffectSprites[0].SetRenderTarget( 15, true);
+					f_skillEffectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 					f_skillEffectSprites[0].SetRotation(0f, 0f, 0f);
 					f_skillEffectSprites[0].SetScale(1f, 1f, 1f);
 
@@ -234,7 +234,7 @@ namespace Evlelia
 				f_skillEffectSprites[0].SetPosition(0f, 0f, -1f);
 
 				if(f_helper){
-					f_skillEffectSprites[0].SetRenderTarget( 15, true);
+					f_skillEffectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 					f_skillEffectSprites[0].SetRotation(0f, 0f, 0f);
 					f_skillEffectSprites[0].SetScale(1f, 1f, 1f);
 
@@ -293,7 +293,7 @@ namespace Evlelia
 								f_skillWeaponSprites[idx].SetProperty(Define.WeaponProperty.Normal);
 								f_skillWeaponSprites[idx].SetCheckPrefixName(Enemy.PREFIX_NAME);
 								f_skillWeaponSprites[idx].SetType(f_info.weaponType);
-								f_skillWeaponSprites[idx].SetRenderTarget(8, true);
+								f_skillWeaponSprites[idx].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 								GameObject skillGO = f_skillWeaponSprites[idx].GetGameObject(weaponFilePath);
 								skillGO.name = PREFIX_NAME + "weapon_skill_" + idx;
 								skillGO.collider.isTrigger = true;
@@ -306,7 +306,7 @@ namespace Evlelia
 								if (f_helper) {
 									f_skillWeaponSprites[idx].SetParentGameObject(atkPos);
 									f_skillWeaponSprites[idx].SetScale(1f, 1f, 1f);
-									f_skillWeaponSprites[idx].SetRenderTarget( 15, true);
+									f_skillWeaponSprites[idx].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 									f_skillWeaponSprites[idx].DisableCollider();
 									f_skillWeaponSprites[idx].ResetPosition();
 									f_skillWeaponSprites[idx].SetSkillMode(true);
@@ -481,7 +481,7 @@ namespace Evlelia
 				f_skillEffectSprites[0].SetPosition(0f, 0f, -1f);
 
 				if(f_helper){
-					f_skillEffectSprites[0].SetRenderTarget( 15, true);
+					f_skillEffectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 					f_skillEffectSprites[0].SetRotation(0f, 0f, 0f);
 					f_skillEffectSprites[0].SetScale(1f, 1f, 1f);
 

@@ -39,7 +39,7 @@ namespace Evlelia
 
 				if (f_helper)
 				{
-					f_skillEffectSprites[0].SetRenderTarget(PHASE_SKILL_CHARGE, true);
+					f_skillEffectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 					f_skillEffectSprites[0].SetRotation(0, 0, 0);
 					f_skillEffectSprites[0].SetScale(1, 1, 1);
 				}
@@ -170,7 +170,7 @@ namespace Evlelia
 									case 2: offsetX = 200; break;
 									}
 									AnimationSprite animSprite = AddDamageEffect(new Vector2(position.x + offsetX, position.y), (Define.WeaponType)(-1), null);
-									animSprite.SetRenderTarget(PHASE_SKILL_CHARGE, true);
+									animSprite.SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 
 									sound.effect.PlayOneShot(GetDamageSoundName(false));
 								}
@@ -308,7 +308,7 @@ namespace Evlelia
 					SetSkillEffectSprite(0, Data.GetActiveSkillInfo(f_skillInfo.activeSkill), f_skillInfo.activeSkillEffectNumber, f_info.bodyType, 0, "Open");
 					f_skillEffectSprites[0].SetParentGameObject(f_sprite.GetGameObject("null_guide"));
 					f_skillEffectSprites[0].SetPosition(0, 0, -1);
-					f_skillEffectSprites[0].SetRenderTarget(PHASE_SKILL_CHARGE, true);
+					f_skillEffectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 					f_skillEffectSprites[0].SetRotation(0, 0, 0);
 					f_skillEffectSprites[0].SetScale(1, 1, 1);
 				}
@@ -501,7 +501,7 @@ namespace Evlelia
 				f_skillEffectSprites[0].SetPosition(0, 0, -1);
 				if (f_helper)
 				{
-					f_skillEffectSprites[0].SetRenderTarget(PHASE_SKILL_CHARGE, true);
+					f_skillEffectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 					f_skillEffectSprites[0].SetPosition(0, 0, -2);
 					f_skillEffectSprites[0].SetRotation(0, 0, 0);
 					f_skillEffectSprites[0].SetScale(1, 1, 1);

@@ -31,7 +31,7 @@ namespace Evlelia {
 				// 武器の移動開始
 				GameObject weaponObject = f_sprite.GetGameObject("null_throw");
 				if (f_helper) {
-					f_skillWeaponSprites[0].SetRenderTarget(15, true);
+					f_skillWeaponSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 					f_skillWeaponSprites[0].DisableCollider();
 					f_skillWeaponSprites[0].ResetPosition();
 					f_skillWeaponSprites[0].SetSkillMode(true);
@@ -43,7 +43,7 @@ namespace Evlelia {
 					};
 					f_skillWeaponSprites[0].MovePositions(weaponMovePositions, 20, Mathf.InterpolationMode.OutSine, Mathf.InterpolationLoopType.None);
 				}else {
-					f_skillWeaponSprites[0].SetRenderTarget(8, true);
+					f_skillWeaponSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 					GameObject weaponObject2 = f_skillWeaponSprites[0].GetGameObject(weaponPrefabPath);
 					weaponObject2.collider.isTrigger = true;
 					weaponObject2.rigidbody.isKinematic = true;
@@ -72,7 +72,7 @@ namespace Evlelia {
 							f_skillEffectSprites[0] = graphic.AddSprite(typeof(AnimationSprite), this) as AnimationSprite;
 							SetSkillEffectSprite(0, Data.GetActiveSkillInfo(f_skillInfo.activeSkill), f_skillInfo.activeSkillEffectNumber, f_info.bodyType, 1, "Open");
 							f_skillEffectSprites[0].SetPosition(weaponObject.transform.position.x + 500, weaponObject.transform.position.y + 10, -12);
-							f_skillEffectSprites[0].SetRenderTarget(15, true);
+							f_skillEffectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 							sound.effect.PlayOneShot(Constant.SE_RESTART, 0);
 							f_helperAttacked = true;
 						}
@@ -208,7 +208,7 @@ namespace Evlelia {
 							Vector3 supportPosition = f_sprite.GetPosition();
 							f_sprite.CancelMovePosition();
 							f_sprite.MovePosition(supportPosition.x + 210, supportPosition.y, supportPosition.z, 3, Mathf.InterpolationMode.InCubic, Mathf.InterpolationLoopType.None);
-							f_skillEffectSprites[1].SetRenderTarget(15, true);
+							f_skillEffectSprites[1].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 							f_skillEffectSprites[1].SetRotation(0, 0, 0);
 							f_skillEffectSprites[1].SetScale(1, 1, 1);
 							AddHelperDamageEffect(0, -1);
@@ -333,13 +333,13 @@ namespace Evlelia {
 				// 攻撃時の距離
 				if (f_helper) {
 					// ヘルパー攻撃
-					f_skillEffectSprites[0].SetRenderTarget(15, true);
+					f_skillEffectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 					f_skillEffectSprites[0].SetRotation(0, 0, 0);
 					f_skillEffectSprites[0].SetScale(1, 1, 1);
 					f_helperAttacked = true;
 					// エモーション表示
 					AnimationSprite emotionSprite = AddDamageEffect(new Vector2(GetPosition().x + f_halfCollideSize.x, GetPosition().y + f_halfCollideSize.y));
-					emotionSprite.SetRenderTarget(15, true);
+					emotionSprite.SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 					// ダメージ効果音
 					sound.effect.PlayOneShot(GetDamageSoundName(), 0);
 				} else {
@@ -428,7 +428,7 @@ namespace Evlelia {
 				f_skillEffectSprites[0].SetPosition(0, 0, LAYER_SKILL_EFFECT - f_sprite.GetPosition().z);
 				if (f_helper) {
 					// ヘルパー攻撃
-					f_skillEffectSprites[0].SetRenderTarget(15, true);
+					f_skillEffectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 					f_skillEffectSprites[0].SetRotation(0, 0, 0);
 					f_skillEffectSprites[0].SetScale(1, 1, 1);
 				}

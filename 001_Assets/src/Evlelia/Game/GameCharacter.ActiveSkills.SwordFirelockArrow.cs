@@ -201,7 +201,7 @@ namespace Evlelia
                 if (f_helper)
                 {
                     f_skillEffectSprites[0].SetPosition(f_rigidbody.transform.position.x, -220, LAYER_SKILL_EFFECT);
-                    f_skillEffectSprites[0].SetRenderTarget(15);
+                    f_skillEffectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT);
                     f_skillEffectSprites[0].SetRotation(0, 0, f_sprite.transform.eulerAngles.z);
                     f_skillEffectSprites[0].SetScale(f_sprite.transform.lossyScale.x, f_sprite.transform.lossyScale.y, 1);
                 }
@@ -308,7 +308,7 @@ namespace Evlelia
                                 AnimationSprite sprite = AddDamageEffect(offset);
                                 if (f_helper)
                                 {
-                                    sprite.SetRenderTarget(15);
+                                    sprite.SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT);
                                 }
                             }
 
@@ -320,7 +320,7 @@ namespace Evlelia
                             // ヘルパーの場合でも範囲攻撃は対象範囲が広すぎるため、演出を簡略化します。
                             if (f_helper)
                             {
-                                f_effectSprites[0].SetRenderTarget(15);
+                                f_effectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT);
                                 f_helperAttacked = true;
                                 sound.effect.PlayOneShot(GetDamageSoundName());
                             }
@@ -435,7 +435,7 @@ namespace Evlelia
                                 if (f_helper)
                                 {
                                     f_skillWeaponSprites[k].SetSkillMode(true);
-                                    f_skillWeaponSprites[k].SetRenderTarget(15);
+                                    f_skillWeaponSprites[k].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT);
                                     f_skillWeaponSprites[k].SetRotation(0, 0, 0);
                                     f_skillWeaponSprites[k].SetScale(f_rigidbody.transform.lossyScale.x, f_rigidbody.transform.lossyScale.y, 1);
                                     float offset_position = display.GetRangeLeft() + Work.cameras[0].GetRect().width / 7f * k + 80;
@@ -444,7 +444,7 @@ namespace Evlelia
                                 }
                                 else
                                 {
-                                    f_skillWeaponSprites[k].SetRenderTarget(8);
+                                    f_skillWeaponSprites[k].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK);
                                     f_skillWeaponSprites[k].SetPosition(top.x + width * k + 80, top.y, LAYER_SKILL_EFFECT);
                                     GameObject weapon_object = f_skillWeaponSprites[k].GetGameObject();
                                     weapon_object.rigidbody.velocity = Vector3.down * 100;
@@ -477,7 +477,7 @@ namespace Evlelia
 
                             AnimationSprite sprite = graphic.AddSprite(typeof(AnimationSprite), this) as AnimationSprite;
                             sprite.SetData("AnimPrefabs/" + path);
-                            sprite.SetRenderTarget(15);
+                            sprite.SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT);
                             sprite.SetPosition(position_x + add_x * k + Random.Range(-30f, 30f) + 80, (k % 2 == 0 ? -110 : 130) + Random.Range(-50f, 50f), LAYER_DAMAGE_EFFECT);
                             sprite.PlayAnimation("Open");
 

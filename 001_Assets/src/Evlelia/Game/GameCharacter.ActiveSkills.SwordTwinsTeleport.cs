@@ -94,7 +94,7 @@ namespace Evlelia
                 f_skillEffectSprites[f_tempActiveSkillIndex].SetPosition( pos.x, pos.y, LAYER_SKILL_EFFECT );
 
                 if ( f_helper ) {
-                    f_skillEffectSprites[f_tempActiveSkillIndex].SetRenderTarget( PHASE_SKILL_CHARGE, true );
+                    f_skillEffectSprites[f_tempActiveSkillIndex].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true );
                     f_skillEffectSprites[f_tempActiveSkillIndex].SetRotation( f_sprite.gameObject.transform.eulerAngles );
                     f_skillEffectSprites[f_tempActiveSkillIndex].SetScale( f_sprite.gameObject.transform.lossyScale );
 
@@ -231,7 +231,7 @@ namespace Evlelia
                 f_skillEffectSprites[0].SetPosition( 0.0f, 0.0f, -1.6f );
 
                 if ( f_helper ) {
-                    f_skillEffectSprites[0].SetRenderTarget( PHASE_SKILL_CHARGE, true );
+                    f_skillEffectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true );
                     f_skillEffectSprites[0].SetRotation( 0.0f, 0.0f, 0.0f );
                     f_skillEffectSprites[0].SetScale( 1.0f, 1.0f, 1.0f );
                 }
@@ -521,7 +521,7 @@ namespace Evlelia
                 f_skillEffectSprites[0].SetPosition( 0.0f, 0.0f, 0.0f );
 
                 if ( f_helper ) {
-                    f_skillEffectSprites[0].SetRenderTarget( PHASE_SKILL_CHARGE, true );
+                    f_skillEffectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true );
                     f_skillEffectSprites[0].SetRotation( 0.0f, 0.0f, 0.0f );
                     f_skillEffectSprites[0].SetScale( 1.0f, 1.0f, 1.0f );
                 }

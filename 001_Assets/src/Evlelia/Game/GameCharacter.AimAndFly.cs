@@ -302,7 +302,7 @@ namespace Evlelia
 											if(j >= f_guideSprites.Count){
 												AnimationSprite guideSprite = graphic.AddSprite(typeof(AnimationSprite), this) as AnimationSprite;
 												guideSprite.SetData("AnimPrefabs/game/eff_guide_throw");
-												guideSprite.SetRenderTarget(8, true);
+												guideSprite.SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 												f_guideSprites.Add(guideSprite);
 											}
 											f_guideSprites[j].SetPosition(prevFrameGuidePos.x, prevFrameGuidePos.y - 8, prevFrameGuidePos.z);
@@ -349,7 +349,7 @@ namespace Evlelia
 															if(j >= f_guideSprites.Count){
 																AnimationSprite guideSprite = graphic.AddSprite(typeof(AnimationSprite), this) as AnimationSprite;
 																guideSprite.SetData("AnimPrefabs/game/eff_guide_throw");
-																guideSprite.SetRenderTarget(8, true);
+																guideSprite.SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 																f_guideSprites.Add(guideSprite);
 															}
 															
@@ -535,7 +535,7 @@ namespace Evlelia
 								if(!f_skillFailed){
 									f_skillFailed = true;
 									f_effectSprites[6].SetData("AnimPrefabs/game/eff_skill_failed");
-									f_effectSprites[6].SetRenderTarget(8, true);
+									f_effectSprites[6].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 									f_effectSprites[6].SetParentGameObject(f_rigidbody.gameObject);
 									f_effectSprites[6].SetPosition(0, 0, -1);
 									f_effectSprites[6].Show();

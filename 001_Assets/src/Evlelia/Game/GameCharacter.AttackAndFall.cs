@@ -344,7 +344,7 @@ namespace Evlelia{
 				SetPosition(GetPositionOfSprite().x, GetPositionOfSprite().y, -17f);
 				
 				f_effectSprites[6].SetData("AnimPrefabs/game/eff_skill_success");
-				f_effectSprites[6].SetRenderTarget(8, true);
+				f_effectSprites[6].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 				
 				f_effectSprites[6].SetParentGameObject(f_rigidbody.gameObject);
 				f_effectSprites[6].SetPosition(0, 0, -1 * 5.0f);

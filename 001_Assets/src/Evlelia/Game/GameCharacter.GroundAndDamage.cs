@@ -475,7 +475,7 @@ namespace Evlelia
                 {
                     AnimationSprite animation = graphic.AddSprite(typeof(AnimationSprite), this) as AnimationSprite;
                     animation.SetData("AnimPrefabs/game/eff_guide_throw");
-                    animation.SetRenderTarget(8, true);
+                    animation.SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
                     animation.SetColor(Color.yellow);
                     animation.SetPosition(f_lastLocusPosition + f_waveSizeOffset);
                     animation.Show();

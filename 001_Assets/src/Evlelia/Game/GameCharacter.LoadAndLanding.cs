@@ -328,7 +328,7 @@ namespace Evlelia
 			// 体の生成
 			string					spritePrefabPath			= "SpritePrefabs/game_chara/chara" + string.Format( "{0:D2}", (int)f_info.bodyType + 1 );
 			f_sprite.SetData( spritePrefabPath );
-			f_sprite.SetRenderTarget( 8, true );
+			f_sprite.SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true );
 			GameObject				spriteObject				= f_sprite.GetGameObject( spritePrefabPath );
 			f_animPlayer			= spriteObject.GetComponent<CharaAnimationPlayer>();
 			f_animPlayer.Init();
@@ -367,7 +367,7 @@ namespace Evlelia
 				
 				f_effectSprites[0].SetParentGameObject( f_sprite.GetGameObject( f_weaponInfo.parentObjectName ) );
 				f_effectSprites[0].SetPosition( 0, 0, 0 );
-				f_effectSprites[0].SetRenderTarget( 8, true );
+				f_effectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true );
 				f_animPlayer.AddEffectObject( f_effectSprites[0].GetGameObject(), f_weaponInfo.parentObjectName );
 			}
 			f_effectSprites[0].Hide();
@@ -381,7 +381,7 @@ namespace Evlelia
 				f_weaponSprite					= graphic.AddSprite( typeof( GameWeaponSprite ), this ) as GameWeaponSprite;
 				string					prefabPath			= "AnimPrefabs/" + f_weaponInfo.gameFilePath;
 				f_weaponSprite.SetData( prefabPath );
-				f_weaponSprite.SetRenderTarget( 8, true );
+				f_weaponSprite.SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true );
 				f_weaponSprite.Hide();
 
 
@@ -697,7 +697,7 @@ namespace Evlelia
 			{
 				if( !f_randomActiveSkill )
 				{
-					f_effectSprites[9].SetRenderTarget( 8, true );
+					f_effectSprites[9].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true );
 					f_effectSprites[9].Show();
 					f_effectSprites[9].PlayAnimation( "Open" );
 				}

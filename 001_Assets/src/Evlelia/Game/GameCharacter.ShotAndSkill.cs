@@ -52,7 +52,7 @@ namespace Evlelia
 							if(!f_attackSuccess.value)
 							{
 								f_effectSprites[9].SetData("AnimPrefabs/game/eff_emote1");
-								f_effectSprites[9].SetRenderTarget(8, true);
+								f_effectSprites[9].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 								f_effectSprites[9].SetPosition(f_sprite.GetGameObject("null_eff2").transform.position);
 								f_effectSprites[9].Show();
 							}
@@ -505,7 +505,7 @@ namespace Evlelia
 								sound.effect.PlayOneShot(f_weaponInfo.attackSoundName, 0, 1.0f, 1.0f, 0.0f);
 							}
 							f_weaponSprite.Show();
-							f_weaponSprite.SetRenderTarget(15, true);
+							f_weaponSprite.SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 							f_weaponSprite.DisableCollider();
 
 							// 射出位置/速度を生成.
@@ -551,7 +551,7 @@ namespace Evlelia
 
 							f_effectSprites[0].Show();
 							f_effectSprites[0].PlayAnimation("Open");
-							f_effectSprites[0].SetRenderTarget(15, true);
+							f_effectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 
 							f_animPlayer.ResetParameter(animNames[i]);
 						}
@@ -600,7 +600,7 @@ namespace Evlelia
 
 						f_effectSprites[0].SetAlpha(1.0f);
 						f_effectSprites[0].Hide();
-						f_effectSprites[0].SetRenderTarget(8, true);
+						f_effectSprites[0].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 
 						// 元の位置にキャラクターを戻す.
 						ReturnLast();
@@ -619,7 +619,7 @@ namespace Evlelia
 				{
 					f_helperAttacked = true;
 					AnimationSprite effectSprite =AddDamageEffect(new Vector2(f_targetPosition.x - 100.0f, f_weaponSprite.transform.position.y), Define.WeaponType.invalid, null);
-					effectSprite.SetRenderTarget(15, true);
+					effectSprite.SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 					sound.effect.PlayOneShot(GetDamageSoundName(false), 0, 1.0f, 1.0f, 0.0f);
 				}
 			}

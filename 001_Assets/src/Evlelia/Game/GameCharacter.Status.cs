@@ -812,7 +812,7 @@ public partial class GameCharacter : BaseCharacter
 		f_maxRegenerateTurn = turn;
 		f_regeneratePercentage = percentage;
 		f_effectSprites[7].SetData(effectPath);
-		f_effectSprites[7].SetRenderTarget(8);
+		f_effectSprites[7].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK);
 		f_effectSprites[7].SetParentGameObject(f_sprite.GetGameObject("null_eff2"));
 		f_effectSprites[7].SetPosition(0, 0, -0.5f);
 		f_effectSprites[7].Show();
@@ -880,7 +880,7 @@ public partial class GameCharacter : BaseCharacter
 			f_effectSprites[8].SetData(
 				"AnimPrefabs/game/eff_buff_berserk"
 			);
-			f_effectSprites[8].SetRenderTarget(8);
+			f_effectSprites[8].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK);
 			f_effectSprites[8].SetParentGameObject(f_sprite.GetGameObject("null_eff2"));
 			f_effectSprites[8].SetPosition(0, 0, -0.5f);
 			f_effectSprites[8].Show();

@@ -88,7 +88,7 @@ namespace Evlelia
 				f_objects[OBJECT_BOMB].name = GimmickObject.GIMMICK_NAME_ATTACK + "bomb";
 
 				f_effectSprite.SetData("AnimPrefabs/game/eff_damage_explode1");
-				f_effectSprite.SetRenderTarget(8, true);
+				f_effectSprite.SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 				f_effectSprite.SetParentGameObject(gameObject);
 				f_effectSprite.SetPosition(0f, 0f, -10);
 				f_effectSprite.Show();

@@ -179,7 +179,7 @@ namespace Evlelia
 			}
 			else if (GetPhaseTime() == 50)
 			{
-				f_effectSprite.SetRenderTarget(8, true);
+				f_effectSprite.SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 				f_effectSprite.SetPosition(f_leftPosition.x + (f_rightPosition.x - f_leftPosition.x) * 0.5f,
 										   -600.0f,
 										   f_objects[OBJECT_BRIDGE].transform.position.z - 5.0f);

@@ -102,7 +102,7 @@ namespace Evlelia {
 				// 爆発を飛ばす
 				f_animSprites[ANIM_SHELL].SetData("AnimPrefabs/game/eff_shell1");
 				f_shellObject = f_animSprites[ANIM_SHELL].GetGameObject("AnimPrefabs/game/eff_shell1");
-				f_animSprites[ANIM_SHELL].SetRenderTarget(8, true);
+				f_animSprites[ANIM_SHELL].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 				f_shellObject.transform.parent = f_objects[OBJECT_NULL].transform;
 				f_animSprites[ANIM_SHELL].SetPosition(0.0f, 0.0f, -10.0f, "AnimPrefabs/game/eff_shell1");
 				f_animSprites[ANIM_SHELL].SetScale(1.0f, 1.0f, 1.0f, "AnimPrefabs/game/eff_shell1");
@@ -110,7 +110,7 @@ namespace Evlelia {
 				
 				// 発破
 				f_animSprites[ANIM_EFFECT].SetData("AnimPrefabs/game/eff_explode1");
-				f_animSprites[ANIM_EFFECT].SetRenderTarget(8, true);
+				f_animSprites[ANIM_EFFECT].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 				f_animSprites[ANIM_EFFECT].SetParentGameObject(gameObject);
 				f_animSprites[ANIM_EFFECT].SetPosition(0.0f, 0.0f, -11.0f);
 				f_animSprites[ANIM_EFFECT].SetScale(1.0f, 1.0f, 1.0f);

@@ -97,7 +97,7 @@ namespace Evlelia {
 
 				// 煙を吹かす
 				f_effectSprite.SetData("AnimPrefabs/game/eff_smoke2");
-				f_effectSprite.SetRenderTarget(8, true);
+				f_effectSprite.SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 				f_effectSprite.SetPosition(f_objects[OBJECT_NULL].transform.position);
 				f_effectSprite.PlayAnimation("Open");
 

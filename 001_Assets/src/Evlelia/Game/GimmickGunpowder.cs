@@ -108,7 +108,7 @@ namespace Evlelia
                 f_objects[0].collider.enabled = true;
                 f_objects[0].name = GIMMICK_NAME_ATTACK + "pot";
                 f_effectSprite.SetData("AnimPrefabs/game/eff_damage_explode_under1");
-                f_effectSprite.SetRenderTarget(8, true);
+                f_effectSprite.SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
                 f_effectSprite.SetParentGameObject(f_objects[1]);
                 f_effectSprite.SetPosition(0, 0, -1);
                 f_effectSprite.Show();

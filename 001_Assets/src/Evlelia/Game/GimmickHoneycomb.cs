@@ -208,7 +208,7 @@ namespace Evlelia
             {
                 // 着地するエフェクト
                 f_effectSprite.SetData("AnimPrefabs/game/eff_landing");
-                f_effectSprite.SetRenderTarget(8, true);
+                f_effectSprite.SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
                 f_effectSprite.SetPosition(
                     gameObject.transform.position.x,
                     gameObject.transform.position.y - 40,

@@ -141,7 +141,7 @@ namespace Evlelia
             // フォーカス.
             f_focusSprite = (graphic.AddSprite(typeof(AnimationSprite), Work.game.GetStage().GetStageConstruct())) as AnimationSprite;
             f_focusSprite.SetData("AnimPrefabs/game/eff_gimmick_operate");
-            f_focusSprite.SetRenderTarget(8, true);
+            f_focusSprite.SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
             f_focusSprite.Hide();
 
             // 初期化.

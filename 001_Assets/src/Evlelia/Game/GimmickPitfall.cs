@@ -101,7 +101,7 @@ namespace Evlelia
 				}
 				
 				f_effectSprite.SetData("AnimPrefabs/game/eff_smoke1");
-				f_effectSprite.SetRenderTarget(8,true);
+				f_effectSprite.SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK,true);
 				f_effectSprite.SetPosition(f_objects[OBJECT_NULL].transform.position.x,f_objects[OBJECT_NULL].transform.position.y,f_objects[OBJECT_NULL].transform.position.z - 5.0f);
 				f_effectSprite.Show();
 				f_effectSprite.PlayAnimation("Open");

@@ -112,7 +112,7 @@ namespace Evlelia
 									
 									f_damageEffect.Show();
 									f_damageEffect.SetData("AnimPrefabs/game/eff_damage_shock1");
-									f_damageEffect.SetRenderTarget(8,true);
+									f_damageEffect.SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK,true);
 									f_damageEffect.SetPosition(effectPosition.x,effectPosition.y,BaseCharacter.LAYER_DAMAGE_EFFECT);
 									f_damageEffect.PlayAnimation("Open");
 								}

@@ -166,7 +166,7 @@ namespace Evlelia {
 				string path2 = "MenuPrefabs/game/game_cutin_" + ( f_offenseType == OffenseType.Friend ? "player" : "enemy" ) + f_characters.Count;
 				f_menuSprite.SetData(path2);
 				f_menuSprite.SetScale(1.5f, 1.5f, 1.0f);
-				f_menuSprite.SetRenderTarget(15, true);
+				f_menuSprite.SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT, true);
 				for ( int i = 0; i < f_characters.Count; i++ ) {
 					string cutinFilePath = string.Empty;
 					if ( f_offenseType == OffenseType.Friend ) {
@@ -302,7 +302,7 @@ namespace Evlelia {
 							}
 						}
 					}
-					f_targetCharacters[i].SetRenderTarget(15);
+					f_targetCharacters[i].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT);
 					f_targetCharacters[i].SetPosition(x,targetPosition.y,targetPosition.z);
 					f_targetCharacters[i].SetPositionOfRigidbody(Vector3.zero);
 					f_targetCharacters[i].MovePosition(targetPosition,10,Mathf.InterpolationMode.Sub,Mathf.InterpolationLoopType.None, 0);
@@ -352,7 +352,7 @@ namespace Evlelia {
 					scale = -1;
 				}
 				for(int i = 0;i < f_characters.Count;i++) {
-					f_characters[i].SetRenderTarget(15);
+					f_characters[i].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_FRONT);
 					f_characters[i].SetPositionOfRigidbody(Vector3.zero);
 					Vector3 target = CharacterPositions[f_characters.Count - 1][i];
 					target.x *= scale;
@@ -866,7 +866,7 @@ namespace Evlelia {
 					graphic.RemoveSprite(f_attackEffectSprites[i]);
 					f_attackEffectSprites[i] = null;
 				}
-				f_characters[f_characterOriginInfos[i].index].SetRenderTarget(8);
+				f_characters[f_characterOriginInfos[i].index].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK);
 				f_characters[f_characterOriginInfos[i].index].SetParent(f_characterOriginInfos[i].parentObject);
 				f_characters[f_characterOriginInfos[i].index].SetPosition(f_characterOriginInfos[i].spritePosition);
 				f_characters[f_characterOriginInfos[i].index].SetPositionOfRigidbody(f_characterOriginInfos[i].rigidbodyPosition);
@@ -893,7 +893,7 @@ namespace Evlelia {
 				}
 			}
 			for(int i = 0;i < f_targetCharacters.Count;i++) {
-				f_targetCharacters[i].SetRenderTarget(8);
+				f_targetCharacters[i].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK);
 				f_targetCharacters[i].SetParent(f_targetCharacterOriginInfos[i].parentObject);
 				f_targetCharacters[i].SetPosition(f_targetCharacterOriginInfos[i].spritePosition);
 				f_targetCharacters[i].SetPositionOfRigidbody(f_targetCharacterOriginInfos[i].rigidbodyPosition);

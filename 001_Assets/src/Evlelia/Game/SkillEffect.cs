@@ -685,7 +685,7 @@ namespace Evlelia {
 				}
 				f_splashEffects[i].SetData("AnimPrefabs/game/eff_splash1");
 				f_splashEffects[i].SetPosition(x - 120.0f + 100 * (i % 3), y - 100 * (i / 3) + 100.0f, BaseCharacter.LAYER_FRONT_EFFECT);
-				f_splashEffects[i].SetRenderTarget(8); 
+				f_splashEffects[i].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK); 
 				f_splashEffects[i].Hide();
 			}
 			// 下段のスプラッシュを再生

@@ -1473,14 +1473,14 @@ namespace Evlelia
 			// エモーション
 			f_emotionSprites[index].Show();
 			f_emotionSprites[index].SetData("AnimPrefabs/game/eff_result_emotion");
-			f_emotionSprites[index].SetRenderTarget(8, true);
+			f_emotionSprites[index].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 			f_emotionSprites[index].SetPosition(charaPos);
 			f_emotionSprites[index].PlayAnimation("Open");
 			
 			// ステータス上昇
 			f_effectSprites[index].Show();
 			f_effectSprites[index].SetData("AnimPrefabs/game/eff_result_statusup");
-			f_effectSprites[index].SetRenderTarget(8, true);
+			f_effectSprites[index].SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 			f_effectSprites[index].SetPosition(charaPos);
 			f_effectSprites[index].PlayAnimation("Open");
 			if (!powerUp)

@@ -153,7 +153,7 @@ namespace Evlelia
 			// 壁ライン
 			f_wallSprite = graphic.AddMenuSprite(typeof(MenuSprite));
 			f_wallSprite.SetData("MenuPrefabs/game/game_borderline");
-			f_wallSprite.SetRenderTarget(8, true);
+			f_wallSprite.SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 			f_wallSprite.Hide();
 		}
 		
@@ -543,7 +543,7 @@ namespace Evlelia
 				f_areaChipInfos[i].sprite.SetRotation(f_areaChipInfos[i].rotationX, f_areaChipInfos[i].rotationY, f_areaChipInfos[i].rotationZ);
 				f_areaChipInfos[i].sprite.SetScale(f_areaChipInfos[i].scaleX, f_areaChipInfos[i].scaleY, f_areaChipInfos[i].scaleZ);
 				f_areaChipInfos[i].sprite.SetColor(f_areaChipInfos[i].color);
-				f_areaChipInfos[i].sprite.SetRenderTarget(8, true);
+				f_areaChipInfos[i].sprite.SetRenderTarget(Define.RenderTarget.GAME_OBJECT_ATTACK, true);
 
 
 				if( string.IsNullOrEmpty(f_areaChipInfos[i].spriteName) == false )
