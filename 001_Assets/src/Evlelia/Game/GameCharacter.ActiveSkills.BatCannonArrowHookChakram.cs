@@ -233,7 +233,7 @@ namespace Evlelia
 
 		private void PlayFireCannon(int time)
 		{
-			int phaseTime = f_helper ? 1 : PHASE_SKILL_CHARGE;
+			int phaseTime = f_helper ? 1 : 15;
 
 			if (time == 0)
 			{

@@ -58,7 +58,7 @@ namespace Evlelia {
 				}
 
 				//アクティブスキルの発動
-				if(time == motion_time + (7 + f_tempActiveSkillCount * PHASE_SKILL_CHARGE) && f_tempActiveSkillCount < 4) {
+				if(time == motion_time + (7 + f_tempActiveSkillCount * 15) && f_tempActiveSkillCount < 4) {
 					if(f_helper == true) {
 						//応援スキルの発動
 						BaseCharacter.f_skillCutin.ResetSupportSkillAttacked();
@@ -414,7 +414,7 @@ namespace Evlelia {
 
 					//移動する
 					Vector3 move_pos = f_sprite.GetPosition();
-					f_sprite.MovePosition(move_pos.x - 50f, move_pos.y, move_pos.z, PHASE_SKILL_CHARGE, Mathf.InterpolationMode.Sub, Mathf.InterpolationLoopType.None, 0);
+					f_sprite.MovePosition(move_pos.x - 50f, move_pos.y, move_pos.z, 15, Mathf.InterpolationMode.Sub, Mathf.InterpolationLoopType.None, 0);
 
 				//本体の時はジャンプさせる
 				}else {
@@ -566,7 +566,7 @@ namespace Evlelia {
 							}
 
 						//応援スキルの場合はダメージ表示の追加
-						}else if(time == f_tempActiveSkillTime + PHASE_SKILL_CHARGE) {
+						}else if(time == f_tempActiveSkillTime + 15) {
 							if(f_helper == true) {
 								List<int> indexes = Work.game.GetHelperTargetIndexes();
 								for(int i = 0; i < indexes.Count; i++) {
@@ -789,7 +789,7 @@ namespace Evlelia {
 					PlayMotion(BaseCharacter.MotionType.JumpEnd, true);
 
 				//中盤で着地
-				}else if(f_tempActiveSkillTime + PHASE_SKILL_CHARGE == time) {
+				}else if(f_tempActiveSkillTime + 15 == time) {
 					f_effectSprites[5].Show();
 					f_effectSprites[5].PlayAnimation("Open");
 					f_shadowSprite.SetScale(1f, 1f, 1f);
@@ -799,7 +799,7 @@ namespace Evlelia {
 					PlayMotion(BaseCharacter.MotionType.Idle, true);
 
 					//移動が完了してたらスキル終わり
-				}else if(f_tempActiveSkillTime + PHASE_SKILL_CHARGE < time && f_sprite.IsPositionMoving() == false) {
+				}else if(f_tempActiveSkillTime + 15 < time && f_sprite.IsPositionMoving() == false) {
 					f_skillFinished = true;
 				}
 			}

@@ -348,7 +348,7 @@ private void PlayRandomActiveSkill(int time) {
 
 		// 擬似発動スキルの場合はチャージフェイズ分待つ
 		if (f_tempActiveSkillIndex != -1) {
-			posY = PHASE_SKILL_CHARGE;
+			posY = 15;
 
 			// 対象のキャラクタを消去
 			if (time == 4) {
@@ -548,7 +548,7 @@ private void PlayRandomActiveSkill(int time) {
 					if (f_tempActiveSkillIndex != -1) {
 
 						// チャージフェイズ
-						if (f_tempActiveSkillTime + waitTime + PHASE_SKILL_CHARGE == time) {
+						if (f_tempActiveSkillTime + waitTime + 15 == time) {
 							f_effectSprites[3].PlayAnimation("Open");
 
 							// SE

@@ -482,7 +482,7 @@ public partial class GameCharacter : BaseCharacter
                         {
                             FocusStageCamera(GetPosition(), 3, 0, true);
                         }
-                        else if(f_tempActiveSkillTime + PHASE_SKILL_CHARGE <= time)
+                        else if(f_tempActiveSkillTime + 15 <= time)
                         {
                             f_skillFinished = true;
                         }
@@ -493,7 +493,7 @@ public partial class GameCharacter : BaseCharacter
                 else
                 {
                     //  プレイヤー主人公キャラ
-                    if(f_tempActiveSkillTime + PHASE_SKILL_CHARGE == time)
+                    if(f_tempActiveSkillTime + 15 == time)
                     {
                         // ステージカメラ動作
                         // ヘルパーキャラとプレイヤーキャラ動作の違い
@@ -652,7 +652,7 @@ public partial class GameCharacter : BaseCharacter
                 position.y += 400.0f;
 
                 // 水平投げナイフ
-                for(int i = 0; i < PHASE_FALL; ++ i)
+                for(int i = 0; i < 17; ++ i)
                 {
                     RaycastHit [] hits = Physics.RaycastAll(position, Vector3.right, 920.0f);
                     for(int j = 0; j < hits.Length; ++ j)
@@ -762,7 +762,7 @@ public partial class GameCharacter : BaseCharacter
                     position.y += 400.0f;
 
                     // 水平投げナイフ
-                    for(int i = 0; i < PHASE_FALL; ++ i)
+                    for(int i = 0; i < 17; ++ i)
                     {
                         RaycastHit [] hits = Physics.RaycastAll(position, Vector3.right, 920.0f);
                         for(int j = 0; j < hits.Length; ++ j)

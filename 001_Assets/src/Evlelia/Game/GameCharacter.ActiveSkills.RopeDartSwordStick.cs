@@ -315,7 +315,7 @@ namespace Evlelia
 			}
 			else
 			{
-				startTime = PHASE_SKILL_CHARGE;
+				startTime = 15;
 				if (time == 0)
 				{
 					ShowBase(-16f, 0.25f, 0f, 0f);
@@ -361,7 +361,7 @@ namespace Evlelia
 				{
 					PlayMotion(MotionType.Idle, true, MotionType.None);
 				}
-				else if (time == PHASE_SKILL_CHARGE)
+				else if (time == 15)
 				{
 					PlayMotion(MotionType.CommonNum, false, MotionType.None);
 					f_skillEffectSprites = new AnimationSprite[1];
@@ -546,7 +546,7 @@ namespace Evlelia
 				}
 
 
-				if (time > skipTime + PHASE_SKILL_CHARGE)
+				if (time > skipTime + 15)
 				{
 					if (f_tempActiveSkillTime == -1 && parameters != null)
 					{

@@ -212,7 +212,7 @@ namespace Evlelia
             // テンポラリアクティブスキル関連.
             if ( f_tempActiveSkillIndex != -1 ) {
                 count = 25;
-                if ( time == PHASE_SKILL_CHARGE ) {
+                if ( time == 15 ) {
                     // バトルキャラを消す.
                     GameCharacter[] characters = Work.game.GetCharacters( );
                     characters[f_tempActiveSkillIndex].Hide( );
