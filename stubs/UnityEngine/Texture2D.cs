@@ -3,7 +3,7 @@ namespace UnityEngine
 {
 	public class Texture2D : Texture
 	{
-		private static Texture2D s_whiteTexture;
+		private static Texture2D f_whiteTexture;
 
 		private int f_width;
 		private int f_height;
@@ -15,14 +15,14 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (s_whiteTexture == null)
+				if (f_whiteTexture == null)
 				{
-					s_whiteTexture = new Texture2D();
-					s_whiteTexture.name = "UnityWhite";
-					s_whiteTexture.f_width = 4;
-					s_whiteTexture.f_height = 4;
+					f_whiteTexture = new Texture2D();
+					f_whiteTexture.name = "UnityWhite";
+					f_whiteTexture.f_width = 4;
+					f_whiteTexture.f_height = 4;
 				}
-				return s_whiteTexture;
+				return f_whiteTexture;
 			}
 		}
 

@@ -1221,7 +1221,10 @@ namespace Evlelia
 					case ITEM_TYPE_CHARACTER:	// キャラ獲得
 						f_dialogDetailFlag[CHECK_CHARA_RECEIVED] = true;
 						CharacterInfo characterInfo = Data.GetCharacterInfo(f_mailList[mailIndex].attachId);
-						if (characterInfo == null) break;
+						if (characterInfo == null)
+						{
+							break;
+						}
 						ServerSaveData.CharaStatus charaStatus = Work.serverSaveData.GetCharaStatus(characterInfo.ID);
 						
 						SearchInfo characterReceiveInfo = f_numReceiveCharas.Find(delegate(SearchInfo info){ return info.ID == characterInfo.ID;});
@@ -1275,7 +1278,10 @@ namespace Evlelia
 					case ITEM_TYPE_ITEM:
 						f_dialogDetailFlag[CHECK_ITEM_RECEIVED] = true;
 						ItemInfo itemInfo = Data.GetItemInfo(f_mailList[mailIndex].attachId);
-						if (itemInfo == null) break;
+						if (itemInfo == null)
+						{
+							break;
+						}
 						ServerSaveData.ItemStatus itemStatus = Work.serverSaveData.GetItemStatus(itemInfo.ID);
 
 						SearchInfo itemSerchInfo = f_numReceiveItems.Find(delegate(SearchInfo info){ return info.ID == itemInfo.ID;});
