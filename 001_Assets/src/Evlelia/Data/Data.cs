@@ -989,7 +989,7 @@ namespace Evlelia
                 }
                 else if(gameConstantType == Define.GameConstantType.EVENT_STAGE_FAILURE_PLAYER_EXP_MAGNIFICATION)
                 {   // ステージ失敗した場合のプレイヤー経験値の倍率
-                    Work.stageFailurePlayerExpMagnification = sheet.GetInteger(index++, i);
+                    Work.eventStageFailurePlayerExpMagnification = sheet.GetInteger(index++, i);
                 }
             }
         }

@@ -37,6 +37,7 @@ namespace Evlelia
 		public static int numOfCoinsRecoveryGuts;				// (ja)スタミナ回復のコイン数
 		public static int numOfGoldsRecoveryGuts;				// (ja)スタミナ回復のゴールド数
 		public static int stageFailurePlayerExpMagnification;	// (ja)失敗時のプレイヤー経験値倍率(%)
+		public static int eventStageFailurePlayerExpMagnification;	// (ja)イベントステージ失敗時のプレイヤー経験値倍率(%)
 		public static int stageFailureCharaExpMagnification;	// (ja)失敗時のキャラクター経験値倍率(%)
 
 		public static int decidedAreaID = -1;					// (ja)選んだエリア
