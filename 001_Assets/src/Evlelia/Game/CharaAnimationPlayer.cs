@@ -31,6 +31,7 @@ namespace Evlelia
 		private AnimInfo   f_currentAnimInfo = null;
 		private bool            f_paused = false;
 		private int             f_currentCategory;
+		private Define.BodyType	f_currentBodyType;
 		private CharaAnimator.AnimType   f_currentAnimType = CharaAnimator.AnimType.Num;
 		private CharaSkillAnimator.AnimType	 f_currentSkillType = CharaSkillAnimator.AnimType.Num;
 		private Type			f_nextType;
@@ -739,7 +740,7 @@ namespace Evlelia
 					{
 						if (f_nextType == Type.Default)
 						{
-							Play((Define.BodyType)f_currentCategory, f_nextAnimType, true);
+							Play(f_currentBodyType, f_nextAnimType, true);
 						}
 						else if (f_nextType == Type.Skill)
 						{
@@ -982,6 +983,7 @@ namespace Evlelia
 			f_nextType          			= Type.None;
 			
 			f_currentCategory   			= (int)bodyType;
+			f_currentBodyType   			= bodyType;
 			f_currentAnimType   			= animType;
 			f_currentSkillType  			= CharaSkillAnimator.AnimType.Num;
 			
