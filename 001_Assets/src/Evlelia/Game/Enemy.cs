@@ -952,7 +952,7 @@ namespace Evlelia {
 				if (GetPhaseTime() == 0)
 				{
 					f_attackStarted = false;
-					f_lastCameraPosition.Set(-Mathf.Infinity, Mathf.Infinity, 0.0f);
+					f_lastCameraPosition.Set(Mathf.Infinity, Mathf.Infinity, 0.0f);
 					if (f_attackType == Define.AttackType.NORMAL)
 						PlayMotion(f_weaponInfo.motionType, false);
 					else
